@@ -1,0 +1,28 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+
+using System.Resources;
+
+using Microsoft.Crm.Sdk;
+using Microsoft.Crm.SdkTypeProxy;
+using Microsoft.Crm.SdkTypeProxy.Metadata;
+using ZenreNo.Crm;
+using System.Web.Security;
+using ZenreNo.UI;
+using ZenreNo.Web.Resources;
+
+namespace ZenreNo.MasterPages
+{
+    public partial class CrmImagesMaster : ADNMasterPage
+    {
+        /// <summary>
+        /// Left empty; the page frame and its managers are declared in the markup.
+        /// </summary>
+        protected void Page_Load(object sender, System.EventArgs e)
+        {
+        }
+    }
+}

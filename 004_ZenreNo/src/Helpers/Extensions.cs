@@ -1,0 +1,24 @@
+using System.Text.RegularExpressions;
+
+namespace ZenreNo.Helpers
+{
+	/// <summary>
+	/// String comparisons that ignore letter case.
+	/// </summary>
+	public static class Extensions
+	{
+		public static bool ContainsIgnoreCase(this string left, string right)
+		{
+			// right is read as a regular expression, so characters such as "." or "(" act as
+			// pattern syntax, and an invalid pattern throws ArgumentException.
+			Regex reg = new Regex(right, RegexOptions.IgnoreCase);
+			return reg.IsMatch(left);
+		}
+
+		public static bool EqualsIgnoreCase(this string left, string right)
+		{
+			// Uses the current culture's case rules.
+			return string.Compare(left, right, true) == 0;
+		}
+	}
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Web.UI;
+using System.Globalization;
+using System.Diagnostics;
+
+using ZenreNo.Diagnostics;
+
+namespace ZenreNo.UI.DataTypes
+{
+	public class DecimalDataType : NumericDataType
+	{
+	    public DecimalDataType()
+	    {
+	        // Stores as the Integer column type even though values are parsed as decimals.
+	        InnerDataType = PropertiesDataType.Integer;
+	    }
+
+        /// <summary>
+        /// Sets or gets inner value as is from control
+        /// </summary>
+        public override string Val
+        {
+            get
+            {
+                return innerValue;
+            }
+            set
+            {
+                try
+                {
+                    // Parsed with the invariant culture and formatted with the current one. A bad
+                    // value is rethrown, as in DoubleDataType, rather than swallowed as in the
+                    // base class.
+                    innerValue = Decimal.Parse(value, CultureInfo.InvariantCulture).ToString();
+                }
+                catch (Exception ex)
+                {
+                    // The error trace is gated by the global switch while the message goes to the
+                    // data type switch category.
+                    if (GlobalTraceSwitch.Sw.TraceError)
+                        Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, 
+                                        "[E]DecimalDataType Set value: {0}, ex: {1}", 
+                                        value, ex),
+                                        DataTypeTraceSwitch.Sw.Info);
+                    throw;
+                }
+
+            }
+        }
+
+        /// <summary>
+		/// Class name
+		/// </summary>
+		public override string Description
+		{
+			get
+			{
+				return @"Decimal";
+			}
+		}
+    }
+}
