@@ -1,0 +1,2 @@
+<%@ Page Language="C#" %>
+<html><body>ASP.NET is up.</body></html>

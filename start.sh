@@ -1,0 +1,18 @@
+#!/bin/bash
+# Builds the solution and starts what the portal needs on 127.0.0.1:
+# fastcgi-mono-server4 serving 001_ZenreNo/src, behind nginx on port ${PORT:-8080}.
+set -e
+root=$(cd "$(dirname "$0")" && pwd)
+port=${PORT:-8080}
+run=${RUN_DIR:-/tmp/zenreno-run}
+mkdir -p "$run"
+export MONO_IOMAP=all
+dotnet build "$root/ZenreNo.sln" -nologo -v q
+pkill -f fastcgi-mono-server4 || true
+[ -f "$run/nginx.pid" ] && kill "$(cat "$run/nginx.pid")" 2>/dev/null || true
+nohup fastcgi-mono-server4 /applications=/:"$root/001_ZenreNo/src" /socket=tcp:127.0.0.1:9000 \
+  /logfile="$run/fastcgi.log" > "$run/fastcgi.out" 2>&1 &
+sed -e "s|@PORT@|$port|g" -e "s|@RUN@|$run|g" "$root/nginx.conf" > "$run/nginx.conf"
+nginx -c "$run/nginx.conf"
+for i in $(seq 1 60); do curl -sf -o /dev/null "http://127.0.0.1:$port/" && break; sleep 1; done
+echo "The portal is at http://127.0.0.1:$port/"
