@@ -8,6 +8,11 @@ run=${RUN_DIR:-/tmp/zenreno-run}
 mkdir -p "$run"
 export MONO_IOMAP=all
 dotnet build "$root/ZenreNo.sln" -nologo -v q
+# The SQL Server stand-in (stubs/SqlServer) on 127.0.0.1:1433, handing each call on to MariaDB.
+[ -f "$run/sqlserver.pid" ] && kill "$(cat "$run/sqlserver.pid")" 2>/dev/null || true
+nohup mono "$root/stubs/SqlServer/bin/Debug/net48/SqlServerStandIn.exe" 1433 > "$run/sqlserver.log" 2>&1 &
+echo $! > "$run/sqlserver.pid"
+for i in $(seq 1 30); do (echo > /dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 0.5; done
 pkill -f fastcgi-mono-server4 || true
 [ -f "$run/nginx.pid" ] && kill "$(cat "$run/nginx.pid")" 2>/dev/null || true
 nohup fastcgi-mono-server4 /applications=/:"$root/001_ZenreNo/src" /socket=tcp:127.0.0.1:9000 \
