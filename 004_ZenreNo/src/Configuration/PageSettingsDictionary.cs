@@ -7,7 +7,7 @@ using System.Globalization;
 
 using ZenreNo.Diagnostics;
 using ZenreNo.Settings;
-using ZenreNo.Settings.Cache;
+using static ZenreNo.Settings.Cache;
 
 namespace ZenreNo.Configuration
 {

@@ -7,7 +7,7 @@ using System.Xml.Serialization;
 
 using ZenreNo.Configuration.Settings;
 using ZenreNo.Diagnostics;
-using ZenreNo.Settings.Cache;
+using static ZenreNo.Settings.Cache;
 
 #region Page Strip Details
 

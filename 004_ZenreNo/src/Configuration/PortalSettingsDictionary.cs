@@ -6,7 +6,7 @@ using System.Data.SqlClient;
 using System.Globalization;
 using ZenreNo.UI.DataTypes;
 using ZenreNo.Diagnostics;
-using ZenreNo.Settings.Cache;
+using static ZenreNo.Settings.Cache;
 using ZenreNo.Db;
 using ZenreNo.Security;
 

@@ -3,7 +3,7 @@ using System.Web.Caching;
 using System.Data.SqlClient;
 using ZenreNo.UI.DataTypes;
 using ZenreNo.Diagnostics;
-using ZenreNo.Settings.Cache;
+using static ZenreNo.Settings.Cache;
 using ZenreNo.Db;
 using ZenreNo.Security;
 

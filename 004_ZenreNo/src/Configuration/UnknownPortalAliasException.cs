@@ -6,7 +6,7 @@ using System.Security.Permissions;
 
 using ZenreNo.Diagnostics;
 using ZenreNo.Settings;
-using ZenreNo.Settings.Cache;
+using static ZenreNo.Settings.Cache;
 
 
 namespace ZenreNo.Configuration

@@ -73,7 +73,7 @@ namespace ZenreNo.HttpHandlers
             HttpContext context = HttpContext.Current;
             if (context != null && context.Request.PhysicalApplicationPath != null)
             {
-                string appRootPath = context.Request.PhysicalApplicationPath.TrimEnd('\\');
+                string appRootPath = context.Request.PhysicalApplicationPath.TrimEnd('\\', '/');
                 string tmp = path.Replace(appRootPath, String.Empty);
                 string tmp2 = tmp.Replace('\\', '/');
                 return tmp2.Insert(0, "~");

@@ -7,7 +7,7 @@ using System.Web.Caching;
 
 using ZenreNo.BLL.UserConfig;
 using ZenreNo.Settings;
-using ZenreNo.Settings.Cache;
+using static ZenreNo.Settings.Cache;
 
 namespace ZenreNo.BLL.User
 {

@@ -5,9 +5,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
-using SELTATIX;
-using SELTATIX.Security.Cryptography;
-using SELTATIX.Settings;
 using ZenreNo.Diagnostics;
 
 namespace ZenreNo.BLL.Utils
