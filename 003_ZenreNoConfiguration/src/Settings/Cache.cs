@@ -33,6 +33,32 @@ namespace ZenreNo.Settings
                 }
                 foreach (string k in keys) HttpRuntime.Cache.Remove(k);
             }
+            // Portal core (004): inserts with a dependency, and the global pages key that every
+            // page-tree entry depends on.
+            public static void Insert(string key, object obj, CacheDependency dep) { HttpRuntime.Cache.Insert(key, obj, dep, DateTime.UtcNow.AddMinutes(10), System.Web.Caching.Cache.NoSlidingExpiration); }
+            public static void InsertLong(string key, object obj, CacheDependency dep) { HttpRuntime.Cache.Insert(key, obj, dep, DateTime.UtcNow.AddMinutes(60), System.Web.Caching.Cache.NoSlidingExpiration); }
+            public static void InsertVLong(string key, object obj, CacheDependency dep) { HttpRuntime.Cache.Insert(key, obj, dep, DateTime.UtcNow.AddHours(24), System.Web.Caching.Cache.NoSlidingExpiration); }
+            private const string GlobalPagesKey = "_GlobalPages";
+            /// <summary>A dependency that fires when RemoveGlobalPagesCacheKey is called.</summary>
+            public static CacheDependency GlobalPagesDependency()
+            {
+                if (HttpRuntime.Cache[GlobalPagesKey] == null)
+                    HttpRuntime.Cache.Insert(GlobalPagesKey, DateTime.UtcNow);
+                return new CacheDependency(null, new string[] { GlobalPagesKey });
+            }
+            public static void RemoveGlobalPagesCacheKey() { HttpRuntime.Cache.Remove(GlobalPagesKey); }
+        }
+
+        /// <summary>Cache keys of the portal core (004).</summary>
+        public static class Key
+        {
+            public static string ModuleSettings(int moduleID) { return "_ModuleSettings_" + moduleID; }
+            public static string ModuleSettingsGUID(int moduleID) { return "_ModuleSettingsGUID_" + moduleID; }
+            public static string TabSettings(int pageID) { return "_TabSettings_" + pageID; }
+            public static string TabNavigationSettings(int portalID, int pageID) { return "_PageNavigationSettings_" + portalID + "_" + pageID; }
+            public static string MasterPageList(string path) { return "_MasterPageList_" + path; }
+            public static string PortalSettings(int portalID) { return "_PortalSettings_" + portalID; }
+            public static string PortalBaseSettings(int portalID) { return "_PortalBaseSettings_" + portalID; }
         }
     }
 }
