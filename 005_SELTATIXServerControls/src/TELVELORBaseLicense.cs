@@ -85,6 +85,12 @@ namespace SELTATIX.ServerControls
         }
         #endregion
 
+        /// <summary>The licence switch, also reachable as TELVELORBaseLicense.LicenseTraceSwitch.</summary>
+        public class LicenseTraceSwitch
+        {
+            public static TELVELORTraceSwitch0 Sw { get { return SELTATIX.ServerControls.LicenseTraceSwitch.Sw; } }
+        }
+
         #region LicenseProvider Members
 
         public override void Dispose()

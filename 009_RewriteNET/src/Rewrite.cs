@@ -197,7 +197,7 @@ namespace Rewrite.NET
                     }
                     if (AvoidAnyUrlList[j] != string.Empty)
                     {
-                        if (url.IndexOf (AvoidAnyUrlList[j],StringComparison.InvariantCultureIgnoreCase) >0)
+                        if (url.IndexOf (AvoidAnyUrlList[j],StringComparison.InvariantCultureIgnoreCase) >= 0)
                         {
                             Skip = false;
                         }
