@@ -10,7 +10,6 @@ using Microsoft.Crm.Sdk;
 using ZenreNo.CRMWrapper.CRM4Server;
 using ZenreNo.CRMWrapper.CRM4Meta;
 
-using ExecuteResponse = ZenreNo.CRMWrapper.CRM4Server.ExecuteResponse;
 
 namespace ZenreNo.CRMWrapper
 {
