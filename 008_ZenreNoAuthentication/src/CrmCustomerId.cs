@@ -61,8 +61,8 @@ namespace ZenreNo.Authentication
          DynEntity dyn=null;
          switch(typeCode)
          {
-            case 1: dyn=DynEntity.GetFromCache<ADNDynAccount>("account", wrapper, fn, CrmId);break;
-            case 2: dyn=DynEntity.GetFromCache<ADNDynContact>("contact", wrapper, fn, CrmId);break;
+            case 1: dyn=DynEntity.GetFromCache<TELVELORDynAccount>("account", wrapper, fn, CrmId);break;
+            case 2: dyn=DynEntity.GetFromCache<TELVELORDynContact>("contact", wrapper, fn, CrmId);break;
             case 4: dyn=DynEntity.GetFromCache<ADNDynLead>("lead", wrapper, fn, CrmId);break;
             case 8: dyn=DynEntity.GetFromCache<ADNDynSystemUser>("systemuser", wrapper, fn, CrmId);break;
          }

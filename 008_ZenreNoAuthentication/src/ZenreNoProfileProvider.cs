@@ -193,6 +193,7 @@ namespace ZenreNo.Authentication
             {
                 return values;
             }
+            dynEnt.adminRetrieve();
             if (SecurityTraceSwitch.Sw.TraceVerbose)
             {
                 Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]ZenreNoProfileProvider GetPropertyValues begin portalID: {0}, CrmCustomerId: {1}, isAuthenticated: {2} ",
@@ -254,7 +255,7 @@ namespace ZenreNo.Authentication
             // The activity date is written after the values are built, using the "activity only"
             // procedure. A database failure here surfaces as a CRMWrapperException, so the caller
             // receives no values even though the CRM read succeeded.
-            UpdateActivityDates(this.PortalID, dynEnt.PrimaryKeyGuidValue, isAuthenticated, true);
+            UpdateActivityDates(this.PortalID, dynEnt.PrimaryKeyGuidValue, username, isAuthenticated, true);
             return values;
         }
 
@@ -263,9 +264,9 @@ namespace ZenreNo.Authentication
 
         private string GetEMail(DynEntity dynEnt, Boolean isAuthenticated)
         {
-            // A contact without an "email" attribute yields an empty string, never null.
-            if (dynEnt.ContainsKey("email"))
-                return dynEnt.StringPropertyValue("email");
+            // A contact without an "emailaddress1" attribute yields an empty string, never null.
+            if (dynEnt.ContainsKey("emailaddress1"))
+                return dynEnt.StringPropertyValue("emailaddress1");
             return String.Empty;
         }
 
@@ -388,6 +389,7 @@ namespace ZenreNo.Authentication
                         throw new ProviderException("Unsupported property.");
                 }
             }
+            dynEnt.adminUpdate();
 
             if (SecurityTraceSwitch.Sw.TraceVerbose)
             {
@@ -397,7 +399,7 @@ namespace ZenreNo.Authentication
 
             // Passing false selects the second procedure, which records an update as well as
             // activity.
-            UpdateActivityDates(this.PortalID, dynEnt.PrimaryKeyGuidValue, isAuthenticated, false);
+            UpdateActivityDates(this.PortalID, dynEnt.PrimaryKeyGuidValue, username, isAuthenticated, false);
         }
 
         #region set entity properties
@@ -410,7 +412,7 @@ namespace ZenreNo.Authentication
 
         private void SetEMail(DynEntity dynEnt, string Email)
         {
-
+            dynEnt.AddStringProperty("emailaddress1", Email);
         }
 
 
@@ -422,7 +424,7 @@ namespace ZenreNo.Authentication
 
         private void SetBillingCountry(DynEntity dynEnt, String BillingCountry)
         {
-
+            dynEnt.AddStringProperty("address1_country", BillingCountry);
         }
 
 
@@ -458,7 +460,7 @@ namespace ZenreNo.Authentication
         /// <param name="CrmCustomerId">The id of the customer that we want to update</param>
         /// <param name="isAuthenticated">Is the user authenticated? true : false</param>
         /// <param name="activityOnly">If <c>true</c> [activity only].</param>
-        private void UpdateActivityDates(int portalID, Guid CrmCustomerId, Boolean isAuthenticated, Boolean activityOnly)
+        private void UpdateActivityDates(int portalID, Guid CrmCustomerId, String username, Boolean isAuthenticated, Boolean activityOnly)
         {
             if (SecurityTraceSwitch.Sw.TraceVerbose)
             {
@@ -487,6 +489,9 @@ namespace ZenreNo.Authentication
                 cmd.Parameters.Add("@PortalID", System.Data.SqlDbType.Int).Value = portalID; 
                 cmd.Parameters.Add("@CrmCustomerId", System.Data.SqlDbType.UniqueIdentifier).Value = CrmCustomerId; 
             }
+            // The name and the anonymity are kept with the activity, for the profile searches.
+            cmd.Parameters.Add("@ProfileName", System.Data.SqlDbType.NVarChar, 255).Value = username;
+            cmd.Parameters.Add("@IsAnonymous", System.Data.SqlDbType.Bit).Value = !isAuthenticated;
  
             try
             {
@@ -599,7 +604,7 @@ namespace ZenreNo.Authentication
             }
 
             Guid CrmCustomerId = Guid.Empty;
-            DynEntity dynEnt = null;
+            DynEntity dynEnt = new TELVELORDynContact(Wrapper, string.Empty, username);
 
             try
             {
@@ -1020,8 +1025,22 @@ namespace ZenreNo.Authentication
             totalRecords = 0;
             ProfileInfoCollection profiles = new ProfileInfoCollection();
 
+            SqlConnection conn = new SqlConnection(connectionString);
+            SqlCommand cmd = new SqlCommand("dbo.adn_FindZenreNoProfiles", conn);
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Parameters.Add("@PortalID", System.Data.SqlDbType.Int).Value = this.PortalID;
+            // All matches both kinds, hence null.
+            cmd.Parameters.Add("@IsAnonymous", System.Data.SqlDbType.Bit).Value =
+                authenticationOption == ProfileAuthenticationOption.All ? (object)DBNull.Value : authenticationOption == ProfileAuthenticationOption.Anonymous;
+            // A LIKE pattern, as ASP.NET passes it.
+            cmd.Parameters.Add("@UserNameToMatch", System.Data.SqlDbType.NVarChar, 255).Value = (object)usernameToMatch ?? DBNull.Value;
+            cmd.Parameters.Add("@InactiveSinceDate", System.Data.SqlDbType.DateTime).Value =
+                userInactiveSinceDate == null ? (object)DBNull.Value : ((DateTime)userInactiveSinceDate).ToUniversalTime();
+
             try
             {
+                conn.Open();
+                reader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 // The first result set carries the total count. When several rows come back, the
                 // last one wins.
                 while (reader != null && reader.Read())
@@ -1037,10 +1056,10 @@ namespace ZenreNo.Authentication
                 reader.NextResult();
 
                 Int32 counter = 0;
-                // Rows are skipped client-side until the page start. Example: pageIndex 2 with
-                // pageSize 10 gives startIndex 10 and endIndex 19, so rows 10 to 19 are returned
+                // Rows are skipped client-side until the page start. Example: pageIndex 1 (0-based)
+                // with pageSize 10 gives startIndex 10 and endIndex 19, so rows 10 to 19 are returned
                 // and reading stops after row 19.
-                Int32 startIndex = pageSize * (pageIndex - 1);
+                Int32 startIndex = pageSize * pageIndex;
                 Int32 endIndex = startIndex + pageSize - 1;
 
                 while (reader.Read())

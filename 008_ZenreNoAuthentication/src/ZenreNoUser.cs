@@ -286,24 +286,24 @@ namespace ZenreNo.Authentication
                 switch (this.CrmCustomer.typeName)
                 {
                     case "account":
-                        return ((ADNDynAccount)caller).defaultpricelevelid;
+                        return ((TELVELORDynAccount)caller).defaultpricelevelid;
 
                     case "contact":
-                        Guid pid = ((ADNDynContact)caller).defaultpricelevelid;
+                        Guid pid = ((TELVELORDynContact)caller).defaultpricelevelid;
                         // The parent is consulted only when the contact has no price list of its
                         // own, so a contact value always takes precedence over the parent's.
-                        if (pid == Guid.Empty && ((ADNDynContact)caller).parentcustomerid != Guid.Empty)
+                        if (pid == Guid.Empty && ((TELVELORDynContact)caller).parentcustomerid != Guid.Empty)
                         {
                             // A parent type other than "account" or "contact" falls through and
                             // returns the contact's own empty id.
-                            switch (((ADNDynContact)caller).parentcustomerName)
+                            switch (((TELVELORDynContact)caller).parentCustomerType)
                             {
                                 case "account":
-                                    ADNDynAccount account = ADNDynAccount.GetFromCache<ADNDynAccount>("account", wrapper, ResetWrapper, ((ADNDynContact)caller).parentcustomerid);
+                                    TELVELORDynAccount account = TELVELORDynAccount.GetFromCache<TELVELORDynAccount>("account", wrapper, ResetWrapper, ((TELVELORDynContact)caller).parentcustomerid);
                                     return account.defaultpricelevelid;
 
                                 case "contact":
-                                    ADNDynContact contact = ADNDynContact.GetFromCache<ADNDynContact>("contact", wrapper, ResetWrapper, ((ADNDynContact)caller).parentcustomerid);
+                                    TELVELORDynContact contact = TELVELORDynContact.GetFromCache<TELVELORDynContact>("contact", wrapper, ResetWrapper, ((TELVELORDynContact)caller).parentcustomerid);
                                     return contact.defaultpricelevelid;
                             }
                         }
@@ -981,7 +981,7 @@ namespace ZenreNo.Authentication
         /// string.Empty for a null or empty name, or when the lookup throws. Exceptions are traced,
         /// never propagated.
         /// </summary>
-        public String GetCountryID(String CountryName)
+        public static String GetCountryID(String CountryName)
         {
             if (!String.IsNullOrEmpty(CountryName))
             {
@@ -1014,7 +1014,7 @@ namespace ZenreNo.Authentication
         /// Returns string.Empty when the country is empty, the county is not found, or the lookup
         /// throws.
         /// </summary>
-        public String GetCountyID(String CountryName, String CountyName)
+        public static String GetCountyID(String CountryName, String CountyName)
         {
             if (!String.IsNullOrEmpty(CountryName))
             {
