@@ -15,7 +15,8 @@ echo $! > "$run/sqlserver.pid"
 for i in $(seq 1 30); do (echo > /dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 0.5; done
 pkill -f fastcgi-mono-server4 || true
 [ -f "$run/nginx.pid" ] && kill "$(cat "$run/nginx.pid")" 2>/dev/null || true
-nohup fastcgi-mono-server4 /applications=/:"$root/001_ZenreNo/src" /socket=tcp:127.0.0.1:9000 \
+# The CRM 4 stand-in (stubs/CrmServer) is a second application under /mscrmservices/, the path the wrapper builds.
+nohup fastcgi-mono-server4 /applications=/:"$root/001_ZenreNo/src",/mscrmservices/:"$root/stubs/CrmServer" /socket=tcp:127.0.0.1:9000 \
   /logfile="$run/fastcgi.log" > "$run/fastcgi.out" 2>&1 &
 sed -e "s|@PORT@|$port|g" -e "s|@RUN@|$run|g" "$root/nginx.conf" > "$run/nginx.conf"
 nginx -c "$run/nginx.conf"
