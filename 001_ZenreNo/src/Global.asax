@@ -1,1 +1,1 @@
-<%@ Application Language="C#" %>
+<%@ Application Language="C#" Inherits="ZenreNo.Site.Global" %>

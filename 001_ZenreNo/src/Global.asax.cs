@@ -1,0 +1,47 @@
+using System;
+using System.ComponentModel;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using System.Web;
+using ZenreNo.Configuration;
+using ZenreNo.Settings;
+
+namespace ZenreNo.Site
+{
+    /// <summary>
+    /// The portal application: what runs around each request, and the portal's handling of a
+    /// licence failure.
+    /// </summary>
+    public class Global : HttpApplication
+    {
+        /// <summary>The request's shared connection (DBDataStore) is closed with the request.</summary>
+        protected void Application_EndRequest(object sender, EventArgs e)
+        {
+            SqlConnection cn = Context.Items["SELTATIX_Connection"] as SqlConnection;
+            if (cn != null)
+                cn.Dispose();
+        }
+
+        /// <summary>
+        /// A licence refused while serving the request (LicenseException) is answered as a
+        /// SELTATIXNoLicense: logged at its level, then a redirect to its URL, or its status code
+        /// when it has none.
+        /// </summary>
+        protected void Application_Error(object sender, EventArgs e)
+        {
+            Exception ex = Server.GetLastError();
+            while (ex != null && !(ex is LicenseException) && !(ex is SELTATIXNoLicense))
+                ex = ex.InnerException;
+            if (ex == null)
+                return;
+            SELTATIXNoLicense nl = ex as SELTATIXNoLicense ?? new SELTATIXNoLicense(Config.SmartErrorRedirect, InternalLogLevel.Fatal, ex.Message, ex);
+            Trace.WriteLine(string.Format("[{0}]Global Application_Error {1}: {2}", nl.Level, Request.RawUrl, nl.Message));
+            Server.ClearError();
+            Response.Clear();
+            if (!string.IsNullOrEmpty(nl.RedirectUrl))
+                Response.Redirect(nl.RedirectUrl, false);
+            else
+                Response.StatusCode = (int)nl.StatusCode;
+        }
+    }
+}

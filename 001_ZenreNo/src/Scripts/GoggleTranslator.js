@@ -1,0 +1,1 @@
+// Included on pages whose module has the translator turned on.

@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using Xunit;
+
+namespace ZenreNo.Tests
+{
+    // The portal as start.sh serves it (001_ZenreNo/src behind nginx on 127.0.0.1:$PORT).
+    public class SiteTests
+    {
+        static readonly string Site = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("PORT") ?? "8080") + "/";
+
+        [Fact]
+        public void ThemeCssIsServedCombinedAndCompressed()
+        {
+            var req = (HttpWebRequest)WebRequest.Create(Site + "adncss.axd?t=Default&p=1");
+            req.Headers["Accept-Encoding"] = "gzip";
+            using (var resp = (HttpWebResponse)req.GetResponse())
+            using (var css = new StreamReader(new GZipStream(resp.GetResponseStream(), CompressionMode.Decompress)))
+            {
+                Assert.Equal("gzip", resp.Headers["Content-Encoding"]);
+                string text = css.ReadToEnd();
+                Assert.Contains(".CommandButton", text);     // App_Themes/Default/Default.css
+                Assert.Contains(".SettingsTableRow", text);  // App_Themes/Default/Controls/Settings.css
+            }
+            Assert.Equal("", new WebClient().DownloadString(Site + "adncss.axd?t=../bin")); // nothing outside App_Themes
+        }
+    }
+}
