@@ -18,7 +18,6 @@ using ZenreNo.Settings.CRMImage;
 using System.Data.SqlClient;
 using ZenreNo.CRMImage.UI.WebControls;
 using System.Data.Common;
-using ZenreNo.Crm;
 
 namespace ZenreNo.CRMImage
 {

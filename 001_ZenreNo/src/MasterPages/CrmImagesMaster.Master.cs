@@ -6,13 +6,8 @@ using System.Web.UI.WebControls;
 
 using System.Resources;
 
-using Microsoft.Crm.Sdk;
-using Microsoft.Crm.SdkTypeProxy;
-using Microsoft.Crm.SdkTypeProxy.Metadata;
-using ZenreNo.Crm;
 using System.Web.Security;
 using ZenreNo.UI;
-using ZenreNo.Web.Resources;
 
 namespace ZenreNo.MasterPages
 {

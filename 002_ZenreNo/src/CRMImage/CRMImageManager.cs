@@ -12,8 +12,6 @@ using ZenreNo.Diagnostics;
 using ZenreNo.Settings;
 using ZenreNo.Settings.CRMImage;
 
-using ZenreNo.CRMWrapper.Install;
-using ZenreNo.Install;
 
 using SELTATIX.ServerControls;
 

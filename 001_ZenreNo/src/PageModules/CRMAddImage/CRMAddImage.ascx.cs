@@ -258,7 +258,7 @@ namespace ZenreNo.PageModules.CRMAddImage {
             string entityName = RadComboEntities.SelectedValue;
             // The form layout is exported again from CRM each time, so the tree reflects the
             // current form of the selected entity.
-            CrmUtil4Form cu4f = new CrmUtil4Form(Wrapper, entityName);
+            CrmUtil4Form cu4f = new CrmUtil4Form((CrmWrapper4)Wrapper, entityName);
             cu4f.ExportXml();
             TreeUtil fTree = cu4f.BuildTree(true, true);
             FillTreeView(fTree);
@@ -293,11 +293,11 @@ namespace ZenreNo.PageModules.CRMAddImage {
                 return;
             }
             // Tab 2 loads the form tree and tab 3 builds the summary. Other tabs need no loading.
-            switch (e.Tab.TabIndex) {
-                case 2:
+            switch (e.Tab.Index) {
+                case 1:
                     FillTree();
                     break;
-                case 3:
+                case 2:
                     FillSummary(true);
                     break;
                 default:
@@ -316,7 +316,7 @@ namespace ZenreNo.PageModules.CRMAddImage {
             rcItem.Selected = true;
             if (tabName != StrNewTab) {
                 string entityName = RadComboEntities.SelectedValue;
-                CrmUtil4Form cu4f = new CrmUtil4Form(Wrapper, entityName);
+                CrmUtil4Form cu4f = new CrmUtil4Form((CrmWrapper4)Wrapper, entityName);
                 cu4f.ExportXml();
                 TreeUtil fTree = cu4f.BuildTree(true, true);
                 FindSectionsInTab(tabName, fTree.Node, false);
@@ -356,7 +356,7 @@ namespace ZenreNo.PageModules.CRMAddImage {
                 ModulesDB mdb = new ModulesDB();
                 // The module definition is looked up by this fixed GUID. The new module goes into
                 // "contentpane" of the page created just above.
-                Int32 modDefId = mdb.GetModuleDefinitionByGuid(0, new Guid("{661EC290-CADF-4341-976F-854D366B0C3B}"));
+                Int32 modDefId = mdb.GetModuleDefinitionByGuid(portalSettings.PortalID, new Guid("{661EC290-CADF-4341-976F-854D366B0C3B}"));
                 Int32 newModuleId = mdb.AddModule(newPageId, 1, 0, "contentpane", string.Format("Image Book for {0}", entityName), modDefId,
                     0, DBAdmin2, DBAllUser2, DBAdmin2, DBAdmin2,
                     DBAdmin2, DBAdmin2, DBAdmin2, false, false);
@@ -383,7 +383,7 @@ namespace ZenreNo.PageModules.CRMAddImage {
                 if (ModuleTraceSwitch.Sw.TraceVerbose) {
                     System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMAddImage CRMAddImage_ADNUpdateModule Url: {0}", newURl), ModuleTraceSwitch.Sw.Info);
                 }
-                CrmUtil4Form cu4f = new CrmUtil4Form(Wrapper, entityId);
+                CrmUtil4Form cu4f = new CrmUtil4Form((CrmWrapper4)Wrapper, entityId);
                 cu4f.entityDisplayName = entityName;
 
                 bool success = false;

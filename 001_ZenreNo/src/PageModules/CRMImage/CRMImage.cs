@@ -16,7 +16,6 @@ namespace ZenreNo.PageModules.CRMImage
     using System.Web.UI.HtmlControls;
     using System.Web.UI.WebControls;
     using System.Xml;
-    using ZenreNo.PageModules.PageModulesItems;
     using ZenreNo.Security;
     using ZenreNo.UI;
     using ZenreNo.UI.WebControls;
@@ -25,8 +24,6 @@ namespace ZenreNo.PageModules.CRMImage
     using ZenreNo.Configuration;
     using ZenreNo.Helpers;
     using ZenreNo.CRMWrapper.Design;
-    using ZenreNo.UI.Custom;
-    using ZenreNo.WebControls;
     using ZenreNo.Settings;
 
 
@@ -66,9 +63,9 @@ namespace ZenreNo.PageModules.CRMImage
         public CRMImage()
         {
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine("[V]CRMImage Ctor BEG.", CrmImageTrace.Sw.Info);
+                System.Diagnostics.Trace.WriteLine("[V]CRMImage Ctor BEG.", CrmImageTrace.Sw.Info);
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine("[V]CRMImage Ctor END.", CrmImageTrace.Sw.Info);
+                System.Diagnostics.Trace.WriteLine("[V]CRMImage Ctor END.", CrmImageTrace.Sw.Info);
         }
 
         #region PortalCrmImageModuleControl method implementations
@@ -122,7 +119,7 @@ namespace ZenreNo.PageModules.CRMImage
                 {
                     _layoutModule = Config.ModulesPath + "/CRMImage/Layout/" + Settings["THUMBNAILLAYOUT"].Value;
                     if (CrmImageTrace.Sw.TraceVerbose)
-                        Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                        System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                       "[V]CRMImage layoutModule GET cached: {0}",
                                                       _layoutModule)
                                                       , CrmImageTrace.Sw.Info);
@@ -149,7 +146,7 @@ namespace ZenreNo.PageModules.CRMImage
                         _AlbumPath = portalSettings.CustomSettings["ALBUMPATH"].FullPath;
                     }
                     if (CrmImageTrace.Sw.TraceVerbose)
-                        Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                        System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                       "[V]CRMImage AlbumPath GET cached: {0}",
                                                       _AlbumPath)
                                                       , CrmImageTrace.Sw.Info);
@@ -219,7 +216,7 @@ namespace ZenreNo.PageModules.CRMImage
         {
             string qsParameter;
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                               "[V]CRMImage Page_Load IsPostBack: {0}, IsInAsyncPostBack: {1}, PageNumber: {2}.",
                                               IsPostBack,
                                               IsInAsyncPostBack,
@@ -257,7 +254,7 @@ namespace ZenreNo.PageModules.CRMImage
                 }
 
                 if (CrmImageTrace.Sw.TraceVerbose)
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                               "[V]CRMImage Page_Load CatFilter: {0}, SortKey: {1}, PageNumber: {2}.",
                                                               CatFilter,
                                                               SortKey,
@@ -276,7 +273,7 @@ namespace ZenreNo.PageModules.CRMImage
         private void FillCatCombo()
         {
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine("[V]CRMImage FillCatCombo BEG.", CrmImageTrace.Sw.Info);
+                System.Diagnostics.Trace.WriteLine("[V]CRMImage FillCatCombo BEG.", CrmImageTrace.Sw.Info);
             ArrayList categories = GetPickListArray("telvelor_category", "telvelor_image");
             // The value -1 stands for no category filter. It matches the default of CatFilter.
             CrmListInt AllCategory = new CrmListInt("All categories", -1);
@@ -287,7 +284,7 @@ namespace ZenreNo.PageModules.CRMImage
             RadComboCat.DataBind();
             RadComboCat.SelectedValue = CatFilter.ToString();
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                           "[V]CRMImage FillCatCombo END Count: {0}, CatFilter: {1}.",
                                                           categories.Count,
                                                           CatFilter),
@@ -299,7 +296,7 @@ namespace ZenreNo.PageModules.CRMImage
         private void Page_Changed(Object sender, EventArgs e)
         {
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                               "[V]CRMImage Page_Changed BEG PageNumber: {0}.",
                                               pgPictures.PageNumber),
                                               CrmImageTrace.Sw.Info);
@@ -309,7 +306,7 @@ namespace ZenreNo.PageModules.CRMImage
             dlPictures.Controls.Clear();
             BindData(pgPictures.PageNumber);
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine("[V]CRMImage Page_Changed END.",
+                System.Diagnostics.Trace.WriteLine("[V]CRMImage Page_Changed END.",
                                 CrmImageTrace.Sw.Info);
 
         }
@@ -318,7 +315,7 @@ namespace ZenreNo.PageModules.CRMImage
         private void dlPictures_ItemCommand(object source, DataListCommandEventArgs e)
         {
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                               "[V]CRMImage dlPictures_ItemCommand BEG CommandName: {0}, CommandArgument: {1}",
                                               e.CommandName,
                                               e.CommandArgument)
@@ -329,7 +326,7 @@ namespace ZenreNo.PageModules.CRMImage
             }
 
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                               "[V]CRMImage dlPictures_ItemCommand END CommandName: {0}, CommandArgument: {1}",
                                               e.CommandName,
                                               e.CommandArgument)
@@ -341,7 +338,7 @@ namespace ZenreNo.PageModules.CRMImage
         private void RadComboDir_SelectedIndexChanged(object o, RadComboBoxSelectedIndexChangedEventArgs e)
         {
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                               "[V]CRMImage RadComboDir_SelectedIndexChanged Value: {0}",
                                               e.Value)
                                               ,CrmImageTrace.Sw.Info);
@@ -352,7 +349,7 @@ namespace ZenreNo.PageModules.CRMImage
         private void RadComboSort_SelectedIndexChanged(object o, RadComboBoxSelectedIndexChangedEventArgs e)
         {
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                               "[V]CRMImage RadComboSort_SelectedIndexChanged Value: {0}",
                                               e.Value)
                                               , CrmImageTrace.Sw.Info);
@@ -373,7 +370,7 @@ namespace ZenreNo.PageModules.CRMImage
         private void RadComboCat_SelectedIndexChanged(object o, RadComboBoxSelectedIndexChangedEventArgs e)
         {
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                               "[V]CRMImage RadComboCat_SelectedIndexChanged Value: {0}",
                                               e.Value)
                                               , CrmImageTrace.Sw.Info);
@@ -390,7 +387,7 @@ namespace ZenreNo.PageModules.CRMImage
         private void dlPictures_ItemCreated(object sender, DataListItemEventArgs e)
         {
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                               "[V]CRMImage dlPictures_ItemCreated BEG IsUnderCRM: {0}, IsInAsyncPostBack: {1}, ItemIndex: {2}, Item.ItemType: {3}, Item.ID: {4}, Item.HasControls: {5}.",
                                               IsUnderCRM,
                                               IsInAsyncPostBack,
@@ -405,7 +402,7 @@ namespace ZenreNo.PageModules.CRMImage
             // recreates them.
             e.Item.ID = String.Format("Itm_{0}", e.Item.ItemIndex);
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                               "[V]CRMImage dlPictures_ItemCreated END Item.ID: {0}.",
                                               e.Item.ID)
                                               , CrmImageTrace.Sw.Info);
@@ -419,7 +416,7 @@ namespace ZenreNo.PageModules.CRMImage
         private void AddToolTipImage(CRMImageItem ImgItem)
         {
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                               "[V]CRMImage AddToolTipImage BEG ImgItem.ID: {0}, ClientID: {1}.",
                                               ImgItem.ID,
                                               ImgItem.ClientID)
@@ -429,7 +426,7 @@ namespace ZenreNo.PageModules.CRMImage
             {
                 string url = ImgItem.imageModifiedSrc;
                 if (CrmImageTrace.Sw.TraceVerbose)
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                   "[V]CRMImage AddToolTipImage img.ClientID: {0}, url: {1}.",
                                                   img.ClientID,
                                                   url), CrmImageTrace.Sw.Info);
@@ -445,7 +442,7 @@ namespace ZenreNo.PageModules.CRMImage
                 string okButtonText = LocalizeHelper.Localize("DELETE", "Delete");
                 // This wires the client-side confirm dialog, so the delete postback only happens
                 // after the user confirms.
-                TELVELORPage.setClientConfirmAttributes(BtnDelImage, confirmTitle, okButtonText);
+                ADNPage.setClientConfirmAttributes(BtnDelImage, confirmTitle, okButtonText);
 
                 RadToolTip tt = new RadToolTip();
                 tt.ID = String.Format("tt_{0}", BtnDelImage.ID);
@@ -462,14 +459,14 @@ namespace ZenreNo.PageModules.CRMImage
                 BtnDelImage.Parent.Controls.AddAt(BtnDelImage.Parent.Controls.IndexOf(BtnDelImage), tt);
                 tt.Text = String.Format("Delete {0}", ImgItem.imageCaption);
 
-                ((TELVELORPage)Page).AddAjaxSetting(BtnDelImage, ((TELVELORPage)Page).LoadedModules[ModuleID]); ;
+                ((ADNPage)Page).AddAjaxSetting(BtnDelImage, ((ADNPage)Page).LoadedModules[ModuleID]); ;
 
                 // The ajax settings let a delete click refresh both the module and the tooltip
                 // manager. Without them the manager would keep targets that point at removed
                 // images.
                 if (RadToolTipManager1 != null)
                 {
-                    ((TELVELORPage)Page).AddAjaxSetting(BtnDelImage, RadToolTipManager1);
+                    ((ADNPage)Page).AddAjaxSetting(BtnDelImage, RadToolTipManager1);
                 }
             }
 
@@ -561,7 +558,7 @@ namespace ZenreNo.PageModules.CRMImage
         private void CRMImage_ItemDataBound(object sender, DataListItemEventArgs e)
         {
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                               "[V]CRMImage CRMImage_ItemDataBound BEG IsUnderCRM: {0}, IsInAsyncPostBack: {1}, ItemIndex: {2}, Item.ItemType: {3}, Item.ID: {4}, Item.HasControls: {5}.",
                                               IsUnderCRM,
                                               IsInAsyncPostBack,
@@ -574,7 +571,7 @@ namespace ZenreNo.PageModules.CRMImage
             try
             {
                 if (CrmImageTrace.Sw.TraceVerbose)
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                   "[V]CRMImage CRMImage_ItemDataBound LoadControl: {0}.",
                                                   layoutModule)
                                                   , CrmImageTrace.Sw.Info);
@@ -607,7 +604,7 @@ namespace ZenreNo.PageModules.CRMImage
                     PrevItem.Controls.Add(PrevCRMImgItem);
                     PrevCRMImgItem.DataBind();
                     if (CrmImageTrace.Sw.TraceVerbose)
-                        Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                        System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                       "[V]CRMImage CRMImage_ItemDataBound PrevCRMImgItem added to PrevItem.ID: {0}.",
                                                       PrevItem.ID)
                                                       , CrmImageTrace.Sw.Info);
@@ -620,7 +617,7 @@ namespace ZenreNo.PageModules.CRMImage
             catch (Exception ex)
             {
                 if (CrmImageTrace.Sw.TraceError)
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                   "[E]CRMImage CRMImage_ItemDataBound ex : {0}.",
                                                  ex)
                                                  , CrmImageTrace.Sw.Info);
@@ -628,7 +625,7 @@ namespace ZenreNo.PageModules.CRMImage
             }
 
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine("[V]CRMImage CRMImage_ItemDataBound END.", CrmImageTrace.Sw.Info);
+                System.Diagnostics.Trace.WriteLine("[V]CRMImage CRMImage_ItemDataBound END.", CrmImageTrace.Sw.Info);
         }
         #endregion
 
@@ -640,7 +637,7 @@ namespace ZenreNo.PageModules.CRMImage
         {
             
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                               "[V]CRMImage BindData BEG Page: {0}, RecordsPerPage: {1}, IsInAsyncPostBack: {2}, IsUnderCRM: {3}.",
                                               page,
                                               pgPictures.RecordsPerPage,
@@ -662,7 +659,7 @@ namespace ZenreNo.PageModules.CRMImage
                 CRMImageDB cmdSample = new CRMImageDB();
                 // The order clause is built as the sort key, a space and the direction, so the
                 // sort key must already have passed IsSortKey before it gets here.
-                MyDataReader = cmdSample.GetAllCRMImagesPagedEx(lib, page, pgPictures.RecordsPerPage, CatFilter, SortKey + " " + SortOrder);
+                MyDataReader = cmdSample.GetAllCRMImagesPagedEx(lib, page, pgPictures.RecordsPerPage, CatFilter, SortKey + " " + SortDir);
                 if (MyDataReader != null)
                 {
                     // The previous-id chain and the held-back item must be reset before each bind.
@@ -685,7 +682,7 @@ namespace ZenreNo.PageModules.CRMImage
                         PrevItem.Controls.Add(PrevCRMImgItem);
                         PrevCRMImgItem.DataBind();
                         if (CrmImageTrace.Sw.TraceVerbose)
-                            Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                            System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                                       "[V]CRMImage BindData PrevCRMImgItem added to PrevItem.ID: {0}.",
                                                                       PrevItem.ID)
                                                                       , CrmImageTrace.Sw.Info);
@@ -694,7 +691,7 @@ namespace ZenreNo.PageModules.CRMImage
 
                     pgPictures.RecordCount = rowCount;
                     if (CrmImageTrace.Sw.TraceVerbose)
-                        Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                        System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                       "[V]CRMImage BindData RecordCount: {0}.",
                                                       rowCount)
                                                       , CrmImageTrace.Sw.Info);
@@ -703,7 +700,7 @@ namespace ZenreNo.PageModules.CRMImage
             catch (Exception ex)
             {
                 if (CrmImageTrace.Sw.TraceError)
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                   "[E]CRMImage BindData ex: {0}",
                                                  ex)
                                                  , CrmImageTrace.Sw.Info);
@@ -715,7 +712,7 @@ namespace ZenreNo.PageModules.CRMImage
             }
 
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                               "[V]CRMImage BindData END rowCount: {0}.",
                                               rowCount)
                                               , CrmImageTrace.Sw.Info);
@@ -730,7 +727,7 @@ namespace ZenreNo.PageModules.CRMImage
         private void DeleteImage(string arg)
         {
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                               "[V]CRMImage DeleteImage args: {0}, IsDeletable: {1}",
                                               arg,
                                               IsDeletable)
@@ -767,7 +764,7 @@ namespace ZenreNo.PageModules.CRMImage
             catch (Exception ex)
             {
                 if (CrmImageTrace.Sw.TraceError)
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                   "[E]CRMImage DeleteImage ex :{0}",
                                                  ex)
                                                  , CrmImageTrace.Sw.Info);
@@ -787,7 +784,7 @@ namespace ZenreNo.PageModules.CRMImage
             catch (Exception ex)
             {
                 if (CrmImageTrace.Sw.TraceError)
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                   "[E]CRMImage DeleteImage ex :{0}",
                                                  ex)
                                                  , CrmImageTrace.Sw.Info);
@@ -799,14 +796,14 @@ namespace ZenreNo.PageModules.CRMImage
                 try
                 {
                     // Get an instance to the dynamic entity proxy and removes it from CRM
-                    TELVELORDynImage crmImageEntity = new TELVELORDynImage(Security.PortalSecurity.Wrapper, CrmImageId);
+                    ADNDynImage crmImageEntity = new ADNDynImage(Security.PortalSecurity.Wrapper, CrmImageId);
                     crmImageEntity.Delete();
                 }
                 catch (Exception ex)
                 {
                     //Nothing that the user has to know so far, just internal logging for now.
                     if (CrmImageTrace.Sw.TraceError)
-                        Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                        System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                       "[E]CRMImage DeleteImage Delete TELVELORDynImage ex :{0}",
                                                       ex)
                                                       , CrmImageTrace.Sw.Info);
@@ -821,7 +818,7 @@ namespace ZenreNo.PageModules.CRMImage
             catch (Exception ex)
             {
                 if (CrmImageTrace.Sw.TraceError)
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                   "[E]CRMImage DeleteImage Error deleting physical files ex :{0}",
                                                   ex)
                                                   , CrmImageTrace.Sw.Info);
@@ -838,7 +835,7 @@ namespace ZenreNo.PageModules.CRMImage
             {
                 pgPictures.PageNumber--;
                 if (CrmImageTrace.Sw.TraceVerbose)
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                   "[V]CRMImage DeleteImage oldPgNumber: {0}, PageNumber: {1}",
                                                   oldPgNumber,
                                                   pgPictures.PageNumber)
@@ -846,13 +843,13 @@ namespace ZenreNo.PageModules.CRMImage
             }
             BindData(pgPictures.PageNumber);
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine("[V]CRMImage DeleteImage END", CrmImageTrace.Sw.Info);
+                System.Diagnostics.Trace.WriteLine("[V]CRMImage DeleteImage END", CrmImageTrace.Sw.Info);
         }
 
         private void GridDock_Command(object sender, DockCommandEventArgs e)
         {
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                               "[V]CRMImage GridDock_Command BEG name: {0}.",
                                               e.Command.Name)
                                               , CrmImageTrace.Sw.Info);
@@ -865,14 +862,14 @@ namespace ZenreNo.PageModules.CRMImage
         public override void Page_PreInit(object sender, System.EventArgs e)
         {
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine("[V]CRMImage Page_PreInit BEG.", CrmImageTrace.Sw.Info);
+                System.Diagnostics.Trace.WriteLine("[V]CRMImage Page_PreInit BEG.", CrmImageTrace.Sw.Info);
             // The add link is set before base.Page_PreInit, so the base class sees it when it
             // runs.
             AddText = "ADD";
             AddUrl = Config.ModulesPath + "/CRMImage/CRMImageEdit.aspx";
             base.Page_PreInit(sender, e);
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine("[V]CRMImage Page_PreInit END.", CrmImageTrace.Sw.Info);
+                System.Diagnostics.Trace.WriteLine("[V]CRMImage Page_PreInit END.", CrmImageTrace.Sw.Info);
         }
 
         #region Web Form Designer generated code
@@ -882,13 +879,13 @@ namespace ZenreNo.PageModules.CRMImage
             // CODEGEN: This call is required by the ASP.NET Web Form Designer.
             //
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine("[V]CRMImage OnInit BEG.", CrmImageTrace.Sw.Info);
+                System.Diagnostics.Trace.WriteLine("[V]CRMImage OnInit BEG.", CrmImageTrace.Sw.Info);
             // Event handlers are wired before base.OnInit, so they are in place before the Load
             // event.
             InitializeComponent();
             base.OnInit(e);
             if (CrmImageTrace.Sw.TraceVerbose)
-                Trace.WriteLine("[V]CRMImage OnInit END.", CrmImageTrace.Sw.Info);
+                System.Diagnostics.Trace.WriteLine("[V]CRMImage OnInit END.", CrmImageTrace.Sw.Info);
         }
 
         /// <summary>
@@ -914,7 +911,7 @@ namespace ZenreNo.PageModules.CRMImage
             catch (Exception ex)
             {
                 if (CrmImageTrace.Sw.TraceVerbose)
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                                                   "[E]CRMImage InitializeComponent ex: {0}.",
                                                   ex)
                                                   , CrmImageTrace.Sw.Info);

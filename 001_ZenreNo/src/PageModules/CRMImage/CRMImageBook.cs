@@ -13,15 +13,12 @@ namespace ZenreNo.PageModules.CRMImage
 
     using Telerik.Web.UI;
 
-    using SELTATIX.Core;
     using ZenreNo.CRMWrapper;
     using ZenreNo.CRMImage.UI.WebControls;
     using ZenreNo.CRMImage.UI;
     using ZenreNo.Web;
-    using ZenreNo.Settings.Core;
     using ZenreNo.Settings.CRMImage;
     using ZenreNo.Settings;
-    using ZenreNo.Utils;
     using ZenreNo.Configuration;
     using ZenreNo.Diagnostics;
     using ZenreNo.UI.WebControls; using ZenreNo.CRMImage;
@@ -112,7 +109,7 @@ namespace ZenreNo.PageModules.CRMImage
 
         public override String ExtendedResourcesGroup { get { return "CRMIMAGEBOOK"; } }
 
-        public override void InitPortalModuleControl(Configuration.ModuleSettingsDictionary bSettings)
+        public override void InitPortalModuleControl(ZenreNo.Configuration.ModuleSettingsDictionary bSettings)
         {
             this.PortalModuleInitializer = new CRMImageBookSI(bSettings, this);
             

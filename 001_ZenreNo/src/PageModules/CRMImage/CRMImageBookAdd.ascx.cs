@@ -10,10 +10,8 @@ using ZenreNo.Security;
 using ZenreNo.Helpers;
 using ZenreNo.CRMWrapper;
 using ZenreNo.CRMWrapper.CRMImage;
-using ZenreNo.CRMWrapper.SecuritySchema;
 using ZenreNo.UI;
 using ZenreNo.CRMImage;
-using AdnUser = ZenreNo.CRMWrapper.SecuritySchema.ADNUser;
 using SysWeb = System.Web.UI.WebControls;
 using ZenreNo.CRMImage.UI;
 
@@ -122,7 +120,7 @@ namespace ZenreNo.PageModules.CRMImage
             }
         }
 
-        protected override void OnUpdate(ADNPageEventArgs e)
+        protected override void OnUpdate(TELVELORPageEventArgs e)
         {
             if (PageTraceSwitch.Sw.TraceVerbose || CrmImageTrace.Sw.TraceVerbose)
                 System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]CRMImageBookAdd OnUpdate BEG IsDemo: {0}.", IsDemo), (PageTraceSwitch.Sw.TraceVerbose) ? PageTraceSwitch.Sw.Info : CrmImageTrace.Sw.Info);
@@ -136,7 +134,7 @@ namespace ZenreNo.PageModules.CRMImage
         }
 
 
-        private void CRMImageBookAdd_Update(object sender, ADNPageEventArgs e)
+        private void CRMImageBookAdd_Update(object sender, TELVELORPageEventArgs e)
         {
             if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]CRMImageBookAdd CRMImageBookAdd_Update BEG RadTabStrip1.SelectedIndex : {0}", RadTabStrip1.SelectedIndex), CrmImageTrace.Sw.Info);
             string picType = portalSettings.CustomSettings["IMG_IMAGE_FORMAT"].Value;

@@ -12,14 +12,10 @@ using System.Web.Script.Serialization;
 using System.Collections;
 using ZenreNo.CRMImage;
 using ZenreNo.Security;
-using ZenreNo.Common;
 using ZenreNo.Configuration;
 using ZenreNo.CRMImage.UI;
-using ZenreNo.Components;
 using ZenreNo.CRMWrapper;
-using ZenreNo.CRMWrapper.Util;
 using ZenreNo.CRMWrapper.CRMImage;
-using ZenreNo.CSFileManage;
 using ZenreNo.Helpers;
 using ZenreNo.Settings;
 
@@ -182,7 +178,7 @@ namespace ZenreNo.PageModules.CRMImage
 
                         Img2Edit.AlternateText = Caption.Text;
 
-                        string imgsrc = Settings.Path.WebPathCombine(path, ThumbnailFilename);
+                        string imgsrc = ZenreNo.Settings.Path.WebPathCombine(path, ThumbnailFilename);
                         if (CrmImageTrace.Sw.TraceVerbose) { System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
                                                                         "[V]CRMImageBookEdit PageLoad ImgSrc :{0}", imgsrc), CrmImageTrace.Sw.Info); }
                         Img2Edit.ImageUrl = imgsrc;
@@ -250,7 +246,7 @@ namespace ZenreNo.PageModules.CRMImage
         }
         #endregion
 
-        private void CRMImageBookEdit_Update(object sender, ZenreNo.UI.ADNPageEventArgs e)
+        private void CRMImageBookEdit_Update(object sender, ZenreNo.UI.TELVELORPageEventArgs e)
         {
             if (CrmImageTrace.Sw.TraceVerbose) { System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
                                                  "[V]CRMImageBookEdit CRMImageBookEdit_Update BEG ItemCrmID: {0}, ImageDBID:{1}, Order: {2}", ItemCrmID, ImageDBID, Order.Text), CrmImageTrace.Sw.Info); }
@@ -474,7 +470,7 @@ namespace ZenreNo.PageModules.CRMImage
         /// This removes only the book row for this item and id. Errors are logged and rethrown to
         /// the caller.
         /// </summary>
-        private void CRMImageBookEdit_Delete(object sender, ZenreNo.UI.ADNPageEventArgs e)
+        private void CRMImageBookEdit_Delete(object sender, ZenreNo.UI.TELVELORPageEventArgs e)
         {
             try
             {

@@ -13,7 +13,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Xml.Linq;
 
 using SELTATIX;
-using SELTATIX.Settings;
 using Telerik.Web.UI;
 using System.Globalization;
 using ZenreNo.CRMImage;

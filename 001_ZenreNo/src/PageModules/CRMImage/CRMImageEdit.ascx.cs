@@ -72,7 +72,7 @@ namespace ZenreNo.PageModules.CRMImage
 
         private void FillCatCombo(int catId)
         {
-            if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit FillCatCombo catId:{0}", catId), CrmImageTrace.Sw.Info);
+            if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit FillCatCombo catId:{0}", catId), CrmImageTrace.Sw.Info);
             ArrayList alCategories = this.Wrapper.Util.ListFromPickList("adn_category", "adn_image");
             this.RadComboCat.ClearSelection();
             this.RadComboCat.Items.Clear();
@@ -87,13 +87,13 @@ namespace ZenreNo.PageModules.CRMImage
             else
             {
                 string catString = catId.ToString();
-                if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit FillCatComboSelected FindItemByValue: [{0}], catId:{1}", catString, catId ), CrmImageTrace.Sw.Info);
+                if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit FillCatComboSelected FindItemByValue: [{0}], catId:{1}", catString, catId ), CrmImageTrace.Sw.Info);
                 RadComboBoxItem rrrr = this.RadComboCat.Items.FindItemByValue(catString);
-                if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit FillCatComboSelected FindItemByValue found : {0}", (rrrr != null)), CrmImageTrace.Sw.Info);
+                if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit FillCatComboSelected FindItemByValue found : {0}", (rrrr != null)), CrmImageTrace.Sw.Info);
                 if (null != rrrr)
                 {
                     rrrr.Selected = true;
-                    if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit FillCatCombo Selected Item: {0}, catId: '{1}'", rrrr.Text, rrrr.Value), CrmImageTrace.Sw.Info);
+                    if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit FillCatCombo Selected Item: {0}, catId: '{1}'", rrrr.Text, rrrr.Value), CrmImageTrace.Sw.Info);
                 }
             }
         }
@@ -128,7 +128,7 @@ namespace ZenreNo.PageModules.CRMImage
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit Page_Load IsModeCreate: {0}, ImageUrl: '{1}'", IsModeCreate, Img2Edit.ImageUrl), CrmImageTrace.Sw.Info);
+            if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit Page_Load IsModeCreate: {0}, ImageUrl: '{1}'", IsModeCreate, Img2Edit.ImageUrl), CrmImageTrace.Sw.Info);
             if (IsModeCreate)
             {
                 RadProgressArea1.Visible = true;
@@ -148,9 +148,9 @@ namespace ZenreNo.PageModules.CRMImage
             }
         }
 
-        protected void CRMImageEdit_Update(object sender, ADNPageEventArgs e)
+        protected void CRMImageEdit_Update(object sender, TELVELORPageEventArgs e)
         {
-            if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update IsModeCreate: {0}", IsModeCreate), CrmImageTrace.Sw.Info);
+            if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update IsModeCreate: {0}", IsModeCreate), CrmImageTrace.Sw.Info);
             string entityName = string.IsNullOrEmpty(this.RequestEntityTypename) ? this.moduleSettingsDic["MODULESETTINGS_CRM_ENTITYNAME_SETTINGS"].Value : this.RequestEntityTypename;
             if (string.IsNullOrEmpty(entityName))
             {
@@ -163,39 +163,39 @@ namespace ZenreNo.PageModules.CRMImage
             if (string.IsNullOrEmpty(entityName))
             {
                 string errmsg = "[E]CRMImageEdit CRMImageEdit_Update No EntityName.";
-                if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(errmsg, CrmImageTrace.Sw.Info);
+                if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(errmsg, CrmImageTrace.Sw.Info);
                 throw new Exception(errmsg);
             }
 
             PicResizeOption thumbnailResize = !this.moduleSettingsDic.ContainsKey("THUMBNAILRESIZE") || this.moduleSettingsDic["THUMBNAILRESIZE"].Value == string.Empty ? PicResizeOption.Resize : (PicResizeOption)this.moduleSettingsDic["THUMBNAILRESIZE"].ToInt();
-            if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update thumbnailResize: {0}", thumbnailResize), CrmImageTrace.Sw.Info);
+            if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update thumbnailResize: {0}", thumbnailResize), CrmImageTrace.Sw.Info);
             PicResizeOption originalResize = !this.moduleSettingsDic.ContainsKey("ORIGINALRESIZE") || this.moduleSettingsDic["ORIGINALRESIZE"].Value == string.Empty ? PicResizeOption.KeepSize : (PicResizeOption)this.moduleSettingsDic["ORIGINALRESIZE"].ToInt();
-            if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update originalResize: {0}", originalResize), CrmImageTrace.Sw.Info);
+            if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update originalResize: {0}", originalResize), CrmImageTrace.Sw.Info);
             Directory.CreateDirectory(this.PathToSave);
             int thumbnailWidth = (int)this.moduleSettingsDic["THUMBNAILWIDTH"].ToUnit().Value;
             int thumbnailHeight = (int)this.moduleSettingsDic["THUMBNAILHEIGHT"].ToUnit().Value;
-            if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update thumbnailWidth: {0}, thumbnailHeight: {1}", thumbnailWidth, thumbnailHeight), CrmImageTrace.Sw.Info);
+            if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update thumbnailWidth: {0}, thumbnailHeight: {1}", thumbnailWidth, thumbnailHeight), CrmImageTrace.Sw.Info);
             int originalWidth = (int)this.moduleSettingsDic["ORIGINALWIDTH"].ToUnit().Value;
             int originalHeight = (int)this.moduleSettingsDic["ORIGINALHEIGHT"].ToUnit().Value;
-            if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update originalWidth: {0}, originalHeight: {1}", originalWidth, originalHeight), CrmImageTrace.Sw.Info);
+            if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update originalWidth: {0}, originalHeight: {1}", originalWidth, originalHeight), CrmImageTrace.Sw.Info);
 
             int category = int.Parse(RadComboCat.SelectedValue);
             int libId = (TbImageLib.Value.HasValue) ? (int)TbImageLib.Value.Value : this.moduleSettingsDic["IMAGE_IMAGELIBID"].ToInt();
-            if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update Category: {0}", category), CrmImageTrace.Sw.Info);
+            if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update Category: {0}", category), CrmImageTrace.Sw.Info);
             if (IsModeCreate && RadUpload1.UploadedFiles.Count == 0 && this.BulkDir.Text != string.Empty)  //	BULK UPLOAD ONLY	
             {
                 string inexistPath = Server.HtmlDecode(Server.HtmlEncode(BulkFormat.Text));
-                if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update BulkUpload BulkDir: '{0}', Caption: '{1}', BulkFormat: '{2}'-'{3}'", BulkDir.Text, Caption.Text, BulkFormat.Text, inexistPath), CrmImageTrace.Sw.Info);
+                if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update BulkUpload BulkDir: '{0}', Caption: '{1}', BulkFormat: '{2}'-'{3}'", BulkDir.Text, Caption.Text, BulkFormat.Text, inexistPath), CrmImageTrace.Sw.Info);
                 string[] serverFiles = GetAllServerFile(BulkDir.Text);
                 StringBuilder sberr = new StringBuilder();
                 int cpt = 1;
-                if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update BEG COPY Server count: {0}.", serverFiles.Length), CrmImageTrace.Sw.Info);
+                if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update BEG COPY Server count: {0}.", serverFiles.Length), CrmImageTrace.Sw.Info);
                 foreach (string serverFile in serverFiles)
                 {
                     Guid uniqueName = Guid.NewGuid();
                     string eventualFileName = FormatName(cpt++, Caption.Text, inexistPath);
                     string operationName = eventualFileName;
-                    if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update BulkUpload ImageName: '{0}'", operationName), CrmImageTrace.Sw.Info);
+                    if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update BulkUpload ImageName: '{0}'", operationName), CrmImageTrace.Sw.Info);
                     ADNDynImage imgCRM = new ADNDynImage(PortalSecurity.Wrapper, operationName);
                     imgCRM.SetOwnerFromUserId();
                     Guid crmId = Guid.Empty;
@@ -203,11 +203,11 @@ namespace ZenreNo.PageModules.CRMImage
                     {
                         imgCRM.adn_category = category;
                         crmId = imgCRM.Create();
-                        if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update created CrmId: {0}.", crmId), CrmImageTrace.Sw.Info);
+                        if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update created CrmId: {0}.", crmId), CrmImageTrace.Sw.Info);
                     }
                     catch (Exception exc)
                     {
-                        if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error adding in CRM ex: {0}", exc));
+                        if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error adding in CRM ex: {0}", exc));
                         continue;
                     }
                     try
@@ -228,18 +228,18 @@ namespace ZenreNo.PageModules.CRMImage
                     {
                         if (sberr.Length == 0) { sberr.Append(LocalizeHelper.Localize("ResourcesIMGMAN", "ResourcesIMG", "PICTURES_INVALID_IMAGE_FILE", "Invalid Image File")); }
                         sberr.AppendFormat(" {0} : {1}<br/>", serverFile, exc);
-                        if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error in SaveImage ex: {0}", exc));
+                        if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error in SaveImage ex: {0}", exc));
                         continue;
                     }
                     try
                     {
                         imgCRM.adn_externalid = this.ImageDBID;
                         imgCRM.Update();
-                        if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update updated Crm ImageDBID: {0}.", this.ImageDBID), CrmImageTrace.Sw.Info);
+                        if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update updated Crm ImageDBID: {0}.", this.ImageDBID), CrmImageTrace.Sw.Info);
                     }
                     catch (Exception exc)
                     {
-                        if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error update in CRM ex: {0}", exc));
+                        if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error update in CRM ex: {0}", exc));
                         continue;
                     }
                 }// next file!
@@ -252,7 +252,7 @@ namespace ZenreNo.PageModules.CRMImage
             }
             else if (RadUpload1.UploadedFiles.Count > 0)
             {
-                if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update BEG Upload Files Count: {0}.", RadUpload1.UploadedFiles.Count), CrmImageTrace.Sw.Info);
+                if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update BEG Upload Files Count: {0}.", RadUpload1.UploadedFiles.Count), CrmImageTrace.Sw.Info);
                 string strImageFormat = this.portalSettings.CustomSettings["IMG_IMAGE_FORMAT"].Value;
                 ImageFormat imageFormat = strImageFormat == "Jpeg" ? System.Drawing.Imaging.ImageFormat.Jpeg : System.Drawing.Imaging.ImageFormat.Png;
                 string extension = strImageFormat == "Jpeg" ? "jpg" : "png";
@@ -264,7 +264,7 @@ namespace ZenreNo.PageModules.CRMImage
                     try
                     {
                         // Save the file in TEMPORARY repository
-                        if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update Saving file physicalPath: {0}", phisicalPath), CrmImageTrace.Sw.Info);
+                        if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update Saving file physicalPath: {0}", phisicalPath), CrmImageTrace.Sw.Info);
                         file.SaveAs(phisicalPath);
                         FileInfo fInfo = new FileInfo(phisicalPath);
                         Guid crmId = EntityID;
@@ -278,17 +278,17 @@ namespace ZenreNo.PageModules.CRMImage
                                 imgCRM.adn_category = category;
                                 imgCRM.adn_imagelib = libId;
                                 crmId = imgCRM.Create();
-                                if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update created CrmId: {0}.", crmId), CrmImageTrace.Sw.Info);
+                                if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update created CrmId: {0}.", crmId), CrmImageTrace.Sw.Info);
 
                             }
                             catch (Exception exc)
                             {
-                                if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error adding in CRM ex: {0}", exc));
+                                if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error adding in CRM ex: {0}", exc));
                                 continue;
                             }
                         }
-                        if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update RadEditorSD.Content:{0}", RadEditorSD.Content), CrmImageTrace.Sw.Info);
-                        if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update RadEditorLD.Content:{0}", RadEditorLD.Content), CrmImageTrace.Sw.Info);
+                        if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update RadEditorSD.Content:{0}", RadEditorSD.Content), CrmImageTrace.Sw.Info);
+                        if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update RadEditorLD.Content:{0}", RadEditorLD.Content), CrmImageTrace.Sw.Info);
                         SaveImage(crmId,
                                     fInfo,
                                     thumbnailWidth, thumbnailHeight, originalWidth, originalHeight,
@@ -305,12 +305,12 @@ namespace ZenreNo.PageModules.CRMImage
                             {
                                 imgCRM.adn_externalid = this.ImageDBID;
                                 imgCRM.Update();
-                                if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update updated Crm ImageDBID: {0}.", this.ImageDBID), CrmImageTrace.Sw.Info);
+                                if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update updated Crm ImageDBID: {0}.", this.ImageDBID), CrmImageTrace.Sw.Info);
 
                             }
                             catch (Exception exc)
                             {
-                                if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error update in CRM ex: {0}", exc));
+                                if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error update in CRM ex: {0}", exc));
                             }
                         }
                     }
@@ -318,7 +318,7 @@ namespace ZenreNo.PageModules.CRMImage
                     {
                         this.Message.Text = LocalizeHelper.Localize("ResourcesIMGMAN", "ResourcesIMG", "PICTURES_INVALID_IMAGE_FILE", "Invalid Image File") + "!<br/>" + exc.Message;
                         e.Cancel = true;
-                        if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error in SaveImage ex: {0}", exc));
+                        if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error in SaveImage ex: {0}", exc));
                     }
                 }
             }
@@ -326,26 +326,26 @@ namespace ZenreNo.PageModules.CRMImage
             {
                 if (IsModeCreate)
                 {
-                    if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine("[V]CRMImageEdit CRMImageEdit_Update Create and no file", CrmImageTrace.Sw.Info);
+                    if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine("[V]CRMImageEdit CRMImageEdit_Update Create and no file", CrmImageTrace.Sw.Info);
                     //				no file, if create give error !
                     this.Message.Text = LocalizeHelper.Localize("ResourcesIMGMAN", "ResourcesIMG", "PICTURES_SPECIFY_FILENAME", "Please specify a filename") + "!<br/>";
                     e.Cancel = true;
                     return;
                 }
-                if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine("[V]CRMImageEdit CRMImageEdit_Update update no file change.", CrmImageTrace.Sw.Info);
+                if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine("[V]CRMImageEdit CRMImageEdit_Update update no file change.", CrmImageTrace.Sw.Info);
                 //we update metadata only and not image
 
                 // update xml
                 try
                 {
                     this.SetMetadata("ShortDescription", RadEditorSD.Content);
-                    if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update RadEditorSD.Content: {0}.", RadEditorSD.Content), CrmImageTrace.Sw.Info);
+                    if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update RadEditorSD.Content: {0}.", RadEditorSD.Content), CrmImageTrace.Sw.Info);
                     this.SetMetadata("LongDescription", RadEditorLD.Content);
-                    if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update RadEditorLD.Content: {0}.", RadEditorLD.Content), CrmImageTrace.Sw.Info);
+                    if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update RadEditorLD.Content: {0}.", RadEditorLD.Content), CrmImageTrace.Sw.Info);
                     this.SetMetadata("Caption", Caption.Text);
-                    if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update MetadataXml: {0}.", this.MetadataXml), CrmImageTrace.Sw.Info);
+                    if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update MetadataXml: {0}.", this.MetadataXml), CrmImageTrace.Sw.Info);
                     // update data
-                    if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update ImageDBID: {0}.", this.ImageDBID), CrmImageTrace.Sw.Info);
+                    if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update ImageDBID: {0}.", this.ImageDBID), CrmImageTrace.Sw.Info);
                     ImageDB.UpdateCRMImageData(this.ImageDBID,
                                                 Caption.Text,
                                                 category,
@@ -359,26 +359,26 @@ namespace ZenreNo.PageModules.CRMImage
                     {
                         imgToUpdate.adn_category = category;
                         imgToUpdate.Update();
-                        if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update updated Crm Category: {0}.", category), CrmImageTrace.Sw.Info);
+                        if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update updated Crm Category: {0}.", category), CrmImageTrace.Sw.Info);
                     }
                     catch (Exception exc)
                     {
-                        if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error updating Crm category ex: {0}", exc));	
+                        if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error updating Crm category ex: {0}", exc));	
                     }
                 }
                 catch (Exception exc)
                 {
-                    if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error updating data ex: {0}", exc));
+                    if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error updating data ex: {0}", exc));
                     this.Message.Text = LocalizeHelper.Localize("ResourcesIMGMAN", "ResourcesIMG", "PICTURES_INVALID_DATA", "Invalid Data") + "!<br/>" + exc.Message;
                     e.Cancel = true;
                     return;
                 }
             }
-            if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine("[V]CRMImageEdit CRMImageEdit_Update END.", CrmImageTrace.Sw.Info);
+            if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine("[V]CRMImageEdit CRMImageEdit_Update END.", CrmImageTrace.Sw.Info);
         }
-        protected void CRMImageEdit_Delete(object sender, ADNPageEventArgs e)
+        protected void CRMImageEdit_Delete(object sender, TELVELORPageEventArgs e)
         {
-            if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Delete IsModeCreate :{0}", IsModeCreate),  CrmImageTrace.Sw.Info);
+            if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Delete IsModeCreate :{0}", IsModeCreate),  CrmImageTrace.Sw.Info);
             if (!IsModeCreate)
             {
                 string path = this.PathToSave;
@@ -399,7 +399,7 @@ namespace ZenreNo.PageModules.CRMImage
                 }
                 catch (Exception exc)
                 {
-                    if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Delete ex :{0}", exc), CrmImageTrace.Sw.Info);
+                    if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Delete ex :{0}", exc), CrmImageTrace.Sw.Info);
                     throw;
                 }
                 finally
@@ -415,7 +415,7 @@ namespace ZenreNo.PageModules.CRMImage
                     }
                     catch (Exception exc)
                     {
-                        if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Delete Delete ADNDynImage ex :{0}", exc), CrmImageTrace.Sw.Info);
+                        if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Delete Delete ADNDynImage ex :{0}", exc), CrmImageTrace.Sw.Info);
                     }
                 }
                 try
@@ -424,7 +424,7 @@ namespace ZenreNo.PageModules.CRMImage
                 }
                 catch (Exception exc)
                 {
-                    if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Delete DeleteCRMImage ex :{0}", exc), CrmImageTrace.Sw.Info);
+                    if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Delete DeleteCRMImage ex :{0}", exc), CrmImageTrace.Sw.Info);
                     throw;
                 }
                 try
@@ -433,7 +433,7 @@ namespace ZenreNo.PageModules.CRMImage
                     File.Delete(path + thumbnailFilename);
                 }
                 catch (Exception exc) {
-                    if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImage DeleteImage Error deleting physical files ex :{0}", exc), CrmImageTrace.Sw.Info);
+                    if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImage DeleteImage Error deleting physical files ex :{0}", exc), CrmImageTrace.Sw.Info);
                 }
             }
         }

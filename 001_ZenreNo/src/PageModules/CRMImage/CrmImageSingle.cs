@@ -68,7 +68,7 @@ namespace ZenreNo.PageModules.CRMImage {
           bRet = base.CanAdd;
         }
         if (CrmImageTrace.Sw.TraceInfo) {
-          Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+          System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
             "[I]CRMImageSingle CanAdd GET ModuleId: {0}, CanAdd: {1}, AuthorizedAddRoles : {2}",
             ModuleID, bRet, ModuleBaseConfiguration.AuthorizedAddRoles), CrmImageTrace.Sw.Info);
         }
@@ -101,7 +101,7 @@ namespace ZenreNo.PageModules.CRMImage {
         if (string.IsNullOrEmpty(_layoutModule)) {
           _layoutModule = Config.ModulesPath + "/CRMImage/Layout/" + Settings["THUMBNAILLAYOUT"].Value;
           if (CrmImageTrace.Sw.TraceVerbose) {
-            Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+            System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
               "[V]CRMImageSingle layoutModule GET cached: {0}",_layoutModule), CrmImageTrace.Sw.Info);
           }
         }
@@ -124,7 +124,7 @@ namespace ZenreNo.PageModules.CRMImage {
             _AlbumPath = portalSettings.CustomSettings["ALBUMPATH"].FullPath;
           }
           if(CrmImageTrace.Sw.TraceVerbose){
-            Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+            System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
               "[V]CRMImageSingle AlbumPath GET cached: {0}", _AlbumPath), CrmImageTrace.Sw.Info);
           }
         }
@@ -140,7 +140,7 @@ namespace ZenreNo.PageModules.CRMImage {
     private void AddToolTipImage(CRMImageItem ImgItem) {
 
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+        System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
         "[V]CRMImageSingle AddToolTipImage BEG ImgItem.ID: {0}, ClientID: {1}.",
           ImgItem.ID, ImgItem.ClientID), CrmImageTrace.Sw.Info);
       }
@@ -149,7 +149,7 @@ namespace ZenreNo.PageModules.CRMImage {
       if (!object.Equals(img, null)) {
         string url = ImgItem.imageModifiedSrc;
         if (CrmImageTrace.Sw.TraceVerbose) {
-          Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+          System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
             "[V]CRMImageSingle AddToolTipImage img.ClientID: {0}, url: {1}.",
             img.ClientID, url), CrmImageTrace.Sw.Info);
         }
@@ -172,13 +172,13 @@ namespace ZenreNo.PageModules.CRMImage {
 
     private void Page_Load(object sender, EventArgs e) {
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+        System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
           "[V]CRMImageSingle Page_Load IsPostBack: {0}, IsInAsyncPostBack: {1}.",
             IsPostBack, IsInAsyncPostBack), CrmImageTrace.Sw.Info);
       }
       if (!UseSettingsFromAnotherModule) {
         if (CrmImageTrace.Sw.TraceVerbose) {
-          Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+          System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
             "[V]CRMImageSingle Page_Load module not installes with its settings ModuleID: {0}," +
             " Title: {1}.", ModuleID, TitleText), CrmImageTrace.Sw.Info);
         }
@@ -207,7 +207,7 @@ namespace ZenreNo.PageModules.CRMImage {
     private void dlPictures_ItemCreated(object sender, DataListItemEventArgs e) {
 
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+        System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
           "[V]CRMImageSingle dlPictures_ItemCreated BEG IsUnderCRM: {0}, IsInAsyncPostBack: {1}, "+
           "ItemIndex: {2}, Item.ItemType: {3}, Item.ID: {4}, Item.HasControls: {5}.",
             IsUnderCRM, IsInAsyncPostBack, e.Item.ItemIndex, e.Item.ItemType, e.Item.ID,
@@ -218,7 +218,7 @@ namespace ZenreNo.PageModules.CRMImage {
       // same between the first request and a postback.
       e.Item.ID = string.Format("Itm_{0}", e.Item.ItemIndex);
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+        System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
           "[V]CRMImageSingle dlPictures_ItemCreated END Item.ID: {0}.", e.Item.ID), CrmImageTrace.Sw.Info);
       }
     }
@@ -226,14 +226,14 @@ namespace ZenreNo.PageModules.CRMImage {
     private void CRMImageSingle_ItemDataBound(object sender, System.Web.UI.WebControls.DataListItemEventArgs e) {
 
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+        System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
           "[V]CRMImageSingle CRMImageSingle_ItemDataBound BEG IsUnderCRM: {0}, IsInAsyncPostBack: {1}, ItemIndex: {2}, Item.ItemType: {3}, Item.ID: {4}, Item.HasControls: {5}.",
             IsUnderCRM, IsInAsyncPostBack, e.Item.ItemIndex, e.Item.ItemType, e.Item.ID, e.Item.HasControls()), CrmImageTrace.Sw.Info);
       }
 
       try {
         if (CrmImageTrace.Sw.TraceVerbose) {
-          Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+          System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
             "[V]CRMImageSingle CRMImageSingle_ItemDataBound LoadControl: {0}.",layoutModule), CrmImageTrace.Sw.Info);
         }
         // The layout control is loaded per row; its path comes from module settings.
@@ -256,19 +256,19 @@ namespace ZenreNo.PageModules.CRMImage {
 
         AddToolTipImage(crmImgItem);
         if (CrmImageTrace.Sw.TraceVerbose) {
-          Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+          System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
             "[V]CRMImageSingle CRMImageSingle_ItemDataBound CRMImgItem added to Item.ID: {0}.",
               e.Item.ID), CrmImageTrace.Sw.Info);
         }
       } catch (Exception ex) {
         if (CrmImageTrace.Sw.TraceError) {
-          Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+          System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
           "[E]CRMImageSingle CRMImageSingle_ItemDataBound ex : {0}.", ex), CrmImageTrace.Sw.Info);
         }
         throw;
       }
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine("[V]CRMImageSingle CRMImageSingle_ItemDataBound END.", CrmImageTrace.Sw.Info); 
+        System.Diagnostics.Trace.WriteLine("[V]CRMImageSingle CRMImageSingle_ItemDataBound END.", CrmImageTrace.Sw.Info); 
       }
     }
 
@@ -279,7 +279,7 @@ namespace ZenreNo.PageModules.CRMImage {
     private void BindData() {
 
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+        System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
         "[V]CRMImageSingle BindData BEG IsInAsyncPostBack: {0}, IsUnderCRM: {1}.", 
           IsInAsyncPostBack, IsUnderCRM), CrmImageTrace.Sw.Info);
       }
@@ -298,7 +298,7 @@ namespace ZenreNo.PageModules.CRMImage {
         }
       } catch (Exception ex) {
         if (CrmImageTrace.Sw.TraceError) {
-          Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+          System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
           "[E]CRMImageSingle BindData ex: {0}", ex), CrmImageTrace.Sw.Info);
         }
         throw;
@@ -308,7 +308,7 @@ namespace ZenreNo.PageModules.CRMImage {
         }
       }
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine("[V]CRMImageSingle BindData END.", CrmImageTrace.Sw.Info); 
+        System.Diagnostics.Trace.WriteLine("[V]CRMImageSingle BindData END.", CrmImageTrace.Sw.Info); 
       }
     }
 
@@ -318,7 +318,7 @@ namespace ZenreNo.PageModules.CRMImage {
     /// </summary>
     private void DeleteImage(string arg) {
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+        System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
         "[V]CRMImageSingle DeleteImage BEG args :{0}", arg), CrmImageTrace.Sw.Info);
       }
 
@@ -345,7 +345,7 @@ namespace ZenreNo.PageModules.CRMImage {
         }
       } catch (Exception ex) {
         if (CrmImageTrace.Sw.TraceError) {
-          Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+          System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
           "[E]CRMImageSingle DeleteImage ex :{0}", ex), CrmImageTrace.Sw.Info);
         }
         throw;
@@ -359,7 +359,7 @@ namespace ZenreNo.PageModules.CRMImage {
         ImageDB.DeleteCRMImage(ImageId);
       } catch (Exception ex) {
         if (CrmImageTrace.Sw.TraceError) {
-          Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+          System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
           "[E]CRMImageSingle DeleteImage ex :{0}", ex), CrmImageTrace.Sw.Info);
         }
         throw;
@@ -372,7 +372,7 @@ namespace ZenreNo.PageModules.CRMImage {
         System.IO.File.Delete(AbsoluteAlbumPath + ThumbnailPath);
       } catch (Exception ex) {
         if (CrmImageTrace.Sw.TraceError) {
-          Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+          System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
           "[E]CRMImageSingle DeleteImage Error deleting physical files ex :{0}", ex), CrmImageTrace.Sw.Info);
         }
       }
@@ -381,13 +381,13 @@ namespace ZenreNo.PageModules.CRMImage {
       // deleted.
       BindData();
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine("[V]CRMImageSingle DeleteImage END", CrmImageTrace.Sw.Info);
+        System.Diagnostics.Trace.WriteLine("[V]CRMImageSingle DeleteImage END", CrmImageTrace.Sw.Info);
       }
     }
 
     private void dlPictures_ItemCommand(object source, DataListCommandEventArgs e) {
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+        System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
         "[V]CRMImageSingle dlPictures_ItemCommand BEG CommandName: {0}, CommandArgument: {1}",
         e.CommandName, e.CommandArgument), CrmImageTrace.Sw.Info);
       }
@@ -396,7 +396,7 @@ namespace ZenreNo.PageModules.CRMImage {
       }
 
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+        System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
         "[V]CRMImageSingle dlPictures_ItemCommand END CommandName: {0}, CommandArgument: {1}",
         e.CommandName, e.CommandArgument), CrmImageTrace.Sw.Info);
       }
@@ -408,13 +408,13 @@ namespace ZenreNo.PageModules.CRMImage {
     public CRMImageSingle()
       : base() {
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine("[V]CRMImageSingle Ctor Called.", CrmImageTrace.Sw.Info);
+        System.Diagnostics.Trace.WriteLine("[V]CRMImageSingle Ctor Called.", CrmImageTrace.Sw.Info);
       }
     }
 
     public override void Page_PreInit(object sender, EventArgs e) {
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine("[V]CRMImageSingle Page_PreInit BEG.", CrmImageTrace.Sw.Info);
+        System.Diagnostics.Trace.WriteLine("[V]CRMImageSingle Page_PreInit BEG.", CrmImageTrace.Sw.Info);
       }
       // Add text and URL must be set before the base PreInit, which builds the Add button from
       // them.
@@ -422,18 +422,18 @@ namespace ZenreNo.PageModules.CRMImage {
       this.AddUrl = Config.ModulesPath + "/CRMImage/CRMImageEdit.aspx";
       base.Page_PreInit(sender, e);
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine("[V]CRMImageSingle Page_PreInit END.", CrmImageTrace.Sw.Info);
+        System.Diagnostics.Trace.WriteLine("[V]CRMImageSingle Page_PreInit END.", CrmImageTrace.Sw.Info);
       }
     }
 
     override protected void OnInit(EventArgs e) {
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine("[V]CRMImageSingle OnInit BEG.", CrmImageTrace.Sw.Info);
+        System.Diagnostics.Trace.WriteLine("[V]CRMImageSingle OnInit BEG.", CrmImageTrace.Sw.Info);
       }
       InitializeComponent();
       base.OnInit(e);
       if (CrmImageTrace.Sw.TraceVerbose) {
-        Trace.WriteLine("[V]CRMImageSingle OnInit END.", CrmImageTrace.Sw.Info);
+        System.Diagnostics.Trace.WriteLine("[V]CRMImageSingle OnInit END.", CrmImageTrace.Sw.Info);
       }
     }
     #endregion

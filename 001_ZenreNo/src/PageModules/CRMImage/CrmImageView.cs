@@ -43,7 +43,7 @@ namespace ZenreNo.PageModules.CRMImage{
           _layoutModule = Config.ModulesPath + "/CRMImage/Layout/" 
             + moduleSettingsDic["IMAGELAYOUT"].Value;
           if (PageTraceSwitch.Sw.TraceVerbose) {
-            Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+            System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
               "[V]CRMImage layoutModule: {0}", _layoutModule), PageTraceSwitch.Sw.Info);
           }
         }
@@ -54,7 +54,7 @@ namespace ZenreNo.PageModules.CRMImage{
 
     private void Page_Load(object sender, System.EventArgs e){
       if (PageTraceSwitch.Sw.TraceVerbose) {
-        Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+        System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
           "[V]CRMImageView Page_Load ImageDBID : {0}.", ImageDBID), PageTraceSwitch.Sw.Info);
       }
       // The picture is built only on the first request and is not rebuilt on postback.
@@ -65,7 +65,7 @@ namespace ZenreNo.PageModules.CRMImage{
           if (dr.Read()) {
 
             if (PageTraceSwitch.Sw.TraceVerbose) {
-              Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+              System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
                 "[V]CRMImageView Page_Load layoutModule : {0}.", layoutModule), PageTraceSwitch.Sw.Info);
             }
 
@@ -85,7 +85,7 @@ namespace ZenreNo.PageModules.CRMImage{
           }
         } catch (Exception ex) {
           if (PageTraceSwitch.Sw.TraceError) {
-            Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+            System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
               "[E]CRMImageView Page_Load ex: {0}", ex), PageTraceSwitch.Sw.Info);
           }
         } finally {

@@ -39,7 +39,7 @@ namespace ZenreNo.CRMImage.UI
                     foreach (string mg in AllowedModules)
                     {
                         if (PageTraceSwitch.Sw.TraceVerbose)
-                            Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[E]SecureImagePage.ModuleGuidInCookie ModuleID : {0}, guidsInUse : '{1}', mg: '{2}'", this.ModuleID, guidsInUse, mg), PageTraceSwitch.Sw.Info);
+                            System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[E]SecureImagePage.ModuleGuidInCookie ModuleID : {0}, guidsInUse : '{1}', mg: '{2}'", this.ModuleID, guidsInUse, mg), PageTraceSwitch.Sw.Info);
 
                         if (guidsInUse.IndexOf(mg.ToUpper()) > -1)
                             return;
@@ -48,7 +48,7 @@ namespace ZenreNo.CRMImage.UI
                 }
 
                 if (PageTraceSwitch.Sw.TraceError)
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[E]SecureImagePage.ModuleGuidInCookie AccessDenied ModuleID : {0}, guidsInUse : {1}", this.ModuleID, guidsInUse), PageTraceSwitch.Sw.Info);
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[E]SecureImagePage.ModuleGuidInCookie AccessDenied ModuleID : {0}, guidsInUse : {1}", this.ModuleID, guidsInUse), PageTraceSwitch.Sw.Info);
                 PortalSecurity.AccessDenied();                
             }
         }

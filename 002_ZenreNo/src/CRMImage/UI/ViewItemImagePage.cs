@@ -39,7 +39,7 @@ namespace ZenreNo.CRMImage.UI
 
 
         #region Override UI
-        protected override void OnUpdate(ZenreNo.UI.ADNPageEventArgs e)
+        protected override void OnUpdate(ZenreNo.UI.TELVELORPageEventArgs e)
         {
             if (this.EntityName != null && this.EntityName.Length > 0)  //entityname
             {

@@ -140,8 +140,8 @@ namespace ZenreNo.CRMWrapper.CRMImage
 					return (int)NumberPropertyValue("adn_externalid") ;
 				else
 					{
-					if (ZenreNo.Diagnostics.CRMTraceSwitch.Sw.TraceError)
-						Trace.WriteLine("[E]DynImage adn_externalid not found", ZenreNo.Diagnostics.CRMTraceSwitch.Sw.Info) ;
+					if (ZenreNo.CRMWrapper.CRMTraceSwitch.Sw.TraceError)
+						Trace.WriteLine("[E]DynImage adn_externalid not found", ZenreNo.CRMWrapper.CRMTraceSwitch.Sw.Info) ;
 					throw new Exception("[E]DynImage adn_externalid not found") ;
 					}
 				}
@@ -163,8 +163,8 @@ namespace ZenreNo.CRMWrapper.CRMImage
 					return (int)PicklistPropertyIntValue("adn_category") ; //here no value in form not a string but an enum.toString(i)
 				else
 					{
-					if (ZenreNo.Diagnostics.CRMTraceSwitch.Sw.TraceError)
-						Trace.WriteLine("[E]DynImage adn_category not found", ZenreNo.Diagnostics.CRMTraceSwitch.Sw.Info) ;
+					if (ZenreNo.CRMWrapper.CRMTraceSwitch.Sw.TraceError)
+						Trace.WriteLine("[E]DynImage adn_category not found", ZenreNo.CRMWrapper.CRMTraceSwitch.Sw.Info) ;
 					throw new Exception("[E]DynImage adn_category not found") ;
 					}
 				}
@@ -184,8 +184,8 @@ namespace ZenreNo.CRMWrapper.CRMImage
 					return PicklistPropertyNameValue("adn_category") ;
 				else
 					{
-					if (ZenreNo.Diagnostics.CRMTraceSwitch.Sw.TraceError)
-						Trace.WriteLine("[E]DynImage adn_category not found", ZenreNo.Diagnostics.CRMTraceSwitch.Sw.Info) ;
+					if (ZenreNo.CRMWrapper.CRMTraceSwitch.Sw.TraceError)
+						Trace.WriteLine("[E]DynImage adn_category not found", ZenreNo.CRMWrapper.CRMTraceSwitch.Sw.Info) ;
 					throw new Exception("[E]DynImage adn_category not found") ;
 					}
 				}
@@ -204,8 +204,8 @@ namespace ZenreNo.CRMWrapper.CRMImage
 					}
 				else
 					{
-					if (ZenreNo.Diagnostics.CRMTraceSwitch.Sw.TraceError)
-						Trace.WriteLine("[E]DynImage adn_thumbnail not found", ZenreNo.Diagnostics.CRMTraceSwitch.Sw.Info) ;
+					if (ZenreNo.CRMWrapper.CRMTraceSwitch.Sw.TraceError)
+						Trace.WriteLine("[E]DynImage adn_thumbnail not found", ZenreNo.CRMWrapper.CRMTraceSwitch.Sw.Info) ;
 					throw new Exception("[E]DynImage adn_thumbnail not found") ;
 					}
 				}
@@ -225,8 +225,8 @@ namespace ZenreNo.CRMWrapper.CRMImage
 					return (int)NumberPropertyValue("adn_imagelibid") ;
 				else
 					{
-					if (ZenreNo.Diagnostics.CRMTraceSwitch.Sw.TraceError)
-						Trace.WriteLine("[E]DynImage adn_imagelibid not found", ZenreNo.Diagnostics.CRMTraceSwitch.Sw.Info) ;
+					if (ZenreNo.CRMWrapper.CRMTraceSwitch.Sw.TraceError)
+						Trace.WriteLine("[E]DynImage adn_imagelibid not found", ZenreNo.CRMWrapper.CRMTraceSwitch.Sw.Info) ;
 					throw new Exception("[E]DynImage adn_imagelibid not found") ;
 					}
 				}
@@ -267,8 +267,8 @@ namespace ZenreNo.CRMWrapper.CRMImage
 		public ArrayList CategoryList
 			{
 			get	{
-				if (ZenreNo.Diagnostics.CRMTraceSwitch.Sw.TraceVerbose)
-					Trace.WriteLine("[V]ADNDynImage CategoryList BEG.", ZenreNo.Diagnostics.CRMTraceSwitch.Sw.Info) ;
+				if (ZenreNo.CRMWrapper.CRMTraceSwitch.Sw.TraceVerbose)
+					Trace.WriteLine("[V]ADNDynImage CategoryList BEG.", ZenreNo.CRMWrapper.CRMTraceSwitch.Sw.Info) ;
 				// The category list is read from the live CRM picklist metadata on every call and
 				// is not cached.
 				return wrapper.Util.ListFromPickList("adn_category", "adn_image") ;
@@ -510,7 +510,7 @@ namespace ZenreNo.CRMWrapper.CRMImage
 			// is returned.
 			bool result = crmForm.AddNewIframeNoImport(urliFrame);
 
-			result = crmForm.Save(crmDestImportXml, publishCustom: publishCustom) ;
+			result = crmForm.Save(crmDestImportXml, publish: publishCustom) ;
 			if (ZenreNo.Diagnostics.InstallTraceSwitch.Sw.TraceVerbose)
 				Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture,
 					"[V]ADNDynImage InsertIFrame END Result: {0}", result), ZenreNo.Diagnostics.InstallTraceSwitch.Sw.Info) ;
@@ -544,23 +544,23 @@ namespace ZenreNo.CRMWrapper.CRMImage
 			if (!crmForm.ExistAttributeInFirstTabAndSection("adn_category"))
 				{
 				crmForm.AddAttributeInFirstTabAndSection("adn_category",
-					logicalName, AttributeInternalType.picklist, 1, 1) ;
+					logicalName, AttributeInternalType.Picklist, 1, 1) ;
 				XmlElement adminTabElement = crmForm.AddNewTab("Admin") ;
 				XmlElement parametersSectionElement = crmForm.AddNewSection(adminTabElement, "Parameters") ;
 				logicalName = LocalizeHelper.Localize("ResourcesIMGMAN", "ResourcesIMG", "IMAGE_EXTERNALID", "External Id");
 				crmForm.AddAttributeInExistingSection(parametersSectionElement,
-					"adn_externalid", logicalName, AttributeInternalType.Number, 1, 1) ;
+					"adn_externalid", logicalName, AttributeInternalType.Integer, 1, 1) ;
 				logicalName = LocalizeHelper.Localize("ResourcesIMGMAN", "ResourcesIMG", "IMAGE_LIBID", "Library Id");
 				// This adds to the row just created, so it must follow the
 				// AddAttributeInExistingSection call for adn_externalid.
 				crmForm.AddAttributeInSameRow("adn_imagelibid",
-					logicalName, AttributeInternalType.Number, 1, 1) ;
+					logicalName, AttributeInternalType.Integer, 1, 1) ;
 
 				logicalName = LocalizeHelper.Localize("ResourcesIMGMAN", "ResourcesIMG", "IMAGE_THUMBNAIL", "Thumbnail");
 				crmForm.AddAttributeInLastRows("adn_thumbnail",
 					logicalName, AttributeInternalType.Memo, 1, 1) ;
 
-				result = crmForm.Save(crmDestImportXml, publishCustom: publishCustom) ;
+				result = crmForm.Save(crmDestImportXml, publish: publishCustom) ;
 				}
 
 			if (ZenreNo.Diagnostics.InstallTraceSwitch.Sw.TraceVerbose)
@@ -597,7 +597,7 @@ namespace ZenreNo.CRMWrapper.CRMImage
 					string subAreaAttributes = CrmUtil4SiteMap.NewEntitySubAreaWithReadPrivileges("adn_images", "adn_image", false, entites, "Web") ;
 					crmSiteMap.AddNewSubAreaNoImport("Area_ZenreNo", "Group_ZenreNo", string.Empty,
 						subAreaAttributes, "adn_images");
-					result = crmSiteMap.Save(crmSMImportXml, publishSiteMap: publishSiteMap) ;
+					result = crmSiteMap.Save(crmSMImportXml, publish: publishSiteMap) ;
 					}
 				}
 			catch (Exception ex)

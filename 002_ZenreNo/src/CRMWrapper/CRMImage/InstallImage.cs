@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using ZenreNo.Diagnostics;
-using ZenreNo.CRMWrapper.Install;
-using CrmInterop;
 using System.Globalization;
 
 namespace ZenreNo.CRMWrapper.CRMImage
@@ -11,7 +9,7 @@ namespace ZenreNo.CRMWrapper.CRMImage
 	/// <summary>
 	/// Image install class meant to be called from the framework.
 	/// </summary>
-	public class InstallImage : CRMWrapper.Install.InstallDynEntity
+	public class InstallImage : InstallDynEntity
 	{
 
         public override DynEntity NewEntity(string schemaName, CRMWrapperBase wrapper)
@@ -26,7 +24,7 @@ namespace ZenreNo.CRMWrapper.CRMImage
           
             // Every schema name yields the same image entity type. The schema name is not passed
             // on.
-            return new TELVELORDynImage(wrapper, String.Empty);
+            return new ADNDynImage(wrapper, String.Empty);
         }
 
 

@@ -5,7 +5,6 @@ using System.Web;
 using System.Xml;
 using System.Diagnostics;
 using System.Globalization;
-using SELTATIX.Data;
 using ZenreNo.CRMImage;
 
 namespace ZenreNo.Settings.CRMImage

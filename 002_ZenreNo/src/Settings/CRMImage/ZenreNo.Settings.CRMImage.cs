@@ -151,7 +151,7 @@ namespace ZenreNo.Settings.CRMImage
 
             ImageId = Convert.ToInt32(reader["ImageId"]);
             // Provisional caption; replaced by the CRM name when the entity is retrieved.
-            adn_name = wConfig.GetMetadata("@Caption");
+            adn_name = wConfig.GetMetadata("Caption");
             ShortDescription = (string)reader["ShortDescription"];
             CrmImageId = (Guid)reader["CrmImageId"];
             if (CrmImageTrace.Sw.TraceVerbose)
@@ -253,7 +253,7 @@ namespace ZenreNo.Settings.CRMImage
             SqlDataReader dr = null;
             try
                 {
-                dr = new ZenreNo.CRMImage.CRMImageDB().GetCRMImage(ImageId);
+                dr = new CRMImageDB().GetCRMImage(ImageId);
                 if (dr.Read())
                     {
                     ev.InitializeFromReader(dr);
@@ -309,7 +309,7 @@ namespace ZenreNo.Settings.CRMImage
             SqlDataReader dr = null;
             try
                 {
-                dr = new ZenreNo.CRMImage.CRMImageDB().GetAllCRMImagesEx(CRMId, ImageLibId);
+                dr = new CRMImageDB().GetAllCRMImagesEx(CRMId, ImageLibId);
                 while (dr.Read())
                     {
                     CRMImageListItem ne = new CRMImageListItem();

@@ -53,7 +53,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 							GetMetadata("EntityID"), GetMetadata("ModuleID"), DBEntityName,
 							GetMetadata("PageNum"), GetMetadata("ParentPageNum")) ;
 				if (CrmImageTrace.Sw.TraceVerbose)
-					Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+					System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 						"[V]CRMImageBookImageItem StdArgString GET: {0}", ret), CrmImageTrace.Sw.Info) ;
 				return ret ;
 				}
@@ -76,7 +76,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 					_layoutThumbnailModule = Config.ModulesPath + "/CRMImageBook/Layout/Thumbnails/"
 					+ ThumbnailLayout ;
 					if (ModuleTraceSwitch.Sw.TraceVerbose)
-						Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+						System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 							"[V]CRMImageBookImageItem layoutModule: {0}", _layoutThumbnailModule), ModuleTraceSwitch.Sw.Info) ;
 					}
 				return _layoutThumbnailModule ;
@@ -87,11 +87,11 @@ namespace ZenreNo.CRMImage.UI.WebControls
 		private void CRMImageBookImageItem_Load(object sender, EventArgs e)
 			{
 			if (ModuleTraceSwitch.Sw.TraceVerbose)
-				Trace.WriteLine("[V]CRMImageBookImageItem CRMImageBookImageItem_Load BEG.", ModuleTraceSwitch.Sw.Info) ;
+				System.Diagnostics.Trace.WriteLine("[V]CRMImageBookImageItem CRMImageBookImageItem_Load BEG.", ModuleTraceSwitch.Sw.Info) ;
 			// The control binds itself on Load, so its values must be set before the Load event.
 			this.DataBind() ;
 			if (ModuleTraceSwitch.Sw.TraceVerbose)
-				Trace.WriteLine("[V]CRMImageBookImageItem CRMImageBookImageItem_Load END.", ModuleTraceSwitch.Sw.Info) ;
+				System.Diagnostics.Trace.WriteLine("[V]CRMImageBookImageItem CRMImageBookImageItem_Load END.", ModuleTraceSwitch.Sw.Info) ;
 			}
 
 		#region Web Form Designer generated code

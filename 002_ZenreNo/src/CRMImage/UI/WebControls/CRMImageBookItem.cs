@@ -151,7 +151,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 
                 if (CrmImageTrace.Sw.TraceVerbose)
                 {
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                         "[V]CRMImageBookItem StdArgString GET: {0}",
                         ret), CrmImageTrace.Sw.Info);
                 }
@@ -192,7 +192,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 
                     if (ModuleTraceSwitch.Sw.TraceVerbose)
                     {
-                        Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                        System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                             "[V]CRMImage layoutModule: {0}"
                             , _layoutThumbnailModule), ModuleTraceSwitch.Sw.Info);
                     }
@@ -213,7 +213,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 
             if (CrmImageTrace.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem CRMImageBookItem_Load IsPostBack: {0}, IsInAsyncPostBack: {1}, PageNumber: {2}.",
                     IsPostBack, ((TELVELORPage)this.Page).IsInAsyncPostBack,
                     pgPictures == null ? 0 : pgPictures.PageNumber), CrmImageTrace.Sw.Info);
@@ -241,7 +241,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 
             if (ModuleTraceSwitch.Sw.TraceVerbose)
             {
-                Trace.WriteLine(
+                System.Diagnostics.Trace.WriteLine(
                     String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem CRMImageBookItem_Load DLItems null: {0}, type: {1}",
                     DLItems == null, GetType()), ModuleTraceSwitch.Sw.Info);
@@ -277,14 +277,14 @@ namespace ZenreNo.CRMImage.UI.WebControls
         {
             if (CrmImageTrace.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem BindData BEG Page: {0}, RepeatColumns: {1}.",
                     wpage, RepeatColumns), CrmImageTrace.Sw.Info);
             }
 
             if (pgPictures != null && CrmImageTrace.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                   "[V]CRMImageBookItem BindData RecordsPerPage: {0}, pgPictures.RecordsPerPage: {1}.",
                   RecordsPerPage, pgPictures.RecordsPerPage), CrmImageTrace.Sw.Info);
             }
@@ -327,7 +327,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
             {
 
                 if (CrmImageTrace.Sw.TraceError)
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                         "[E]CRMImageBook BindData ex :{0}", ex), CrmImageTrace.Sw.Info);
                 throw;
 
@@ -344,7 +344,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
             }
             if (CrmImageTrace.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem BindData END rowCount: {0}.",
                     rowCount), CrmImageTrace.Sw.Info);
             }
@@ -359,7 +359,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
         {
             if (ModuleTraceSwitch.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem DLItems_ItemCommand CommandEventArgs CommandName: {0}, CommandArgument: {1}",
                     e.CommandName, e.CommandArgument), ModuleTraceSwitch.Sw.Info);
             }
@@ -399,7 +399,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
           
             if (CrmImageTrace.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem AddToolTipImage BEG ImgItem.ID: {0}, ClientID: {1}.",
                     ImgItem.ID, ImgItem.ClientID), CrmImageTrace.Sw.Info);
             }
@@ -407,7 +407,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
             Image img = (Image)ImgItem.FindControl("CrmImg");
             if (CrmImageTrace.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem AddToolTipImage img found: {0}, RadToolTipManager: {1}.",
                     !Object.Equals(img, null), !Object.Equals(RadToolTipManager1, null)), CrmImageTrace.Sw.Info);
             }
@@ -418,7 +418,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
                 string url = ImgItem.imageModifiedSrc;
                 if (CrmImageTrace.Sw.TraceVerbose)
                 {
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                         "[V]CRMImageBookItem AddToolTipImage img.ClientID: {0}, url: {1}.",
                         img.ClientID, url), CrmImageTrace.Sw.Info);
                 }
@@ -568,7 +568,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 
                     if (ModuleTraceSwitch.Sw.TraceVerbose)
                     {
-                        Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                        System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                             "[V]CrmImageBookItem DLItems_ItemDataBound LoadControl: '{0}'."
                             , layoutThumbnailModule), ModuleTraceSwitch.Sw.Info);
                     }
@@ -615,7 +615,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
                     }
                     if (ModuleTraceSwitch.Sw.TraceError)
                     {
-                        Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                        System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                             "[V]CrmImageBookItem DLItems_ItemDataBound Metadata Version: {0}.",
                             Metadata.Version), ModuleTraceSwitch.Sw.Info);
                     }
@@ -656,7 +656,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
                 {
                     if (ModuleTraceSwitch.Sw.TraceError)
                     {
-                        Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                        System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                             "[E]CRMImageBookItem DLItems_ItemDataBound ex: {0}",
                             ex), ModuleTraceSwitch.Sw.Info);
                     }
@@ -671,7 +671,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
         {
             if (CrmImageTrace.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem Page_Changed PageNumber: {0}.",
                     pgPictures.PageNumber), CrmImageTrace.Sw.Info);
             }

@@ -67,7 +67,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 			get 
 			{
 				string res = GetMetadata("LongDescription");
-				if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+				if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 					"[V]CRMImageItem imageLongDescription GET BEG : '{0}'.",
 					res), CrmImageTrace.Sw.Info);
 				if (this.mVersion == 0) return Server.HtmlDecode(res);
@@ -80,7 +80,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 			get
 			{
 				string res = GetMetadata("CatId");
-				if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+				if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 					"[V]CRMImageItem imageCategory GET BEG CatId: '{0}'.",
 					res), CrmImageTrace.Sw.Info);
 				return res;
@@ -91,7 +91,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 			get
 			{
 				string res = GetMetadata("CatId");
-				if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+				if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 					"[V]CRMImageItem imageCategory GET BEG CatId: '{0}'.",
 					res), CrmImageTrace.Sw.Info);
 				int idPicklist = 0;
@@ -102,7 +102,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 					// This cast requires the hosting page to be a CRMPage, or an
 					// InvalidCastException is thrown.
 					res = ((CRMPage)this.Page).Wrapper.Util.PickListData("adn_category", "adn_image", idPicklist);
-					if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+					if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 						"[V]CRMImageItem imageCategory GET Crm Category: '{0}'.",
 						res), CrmImageTrace.Sw.Info);
 				}
@@ -142,14 +142,14 @@ namespace ZenreNo.CRMImage.UI.WebControls
 					// and "a.jpg" give "/albums/a.jpg". A missing element yields an empty segment
 					// in the path.
 					string s = GetMetadata("AlbumPath") + "/" + GetMetadata("ThumbnailFilename");
-					if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+					if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 							"[V]CRMImageItem imageSrc type:{0}, imageSrc: [{1}]",
 							this.GetType(), s), CrmImageTrace.Sw.Info);
 					return s;
 				}
 				catch (Exception ex)
 				{
-					if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+					if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 						"[E]CRMImageItem imageSrc type:{0}, ex: [{1}]",
 						this.GetType(), ex), CrmImageTrace.Sw.Info);
 					throw;
@@ -161,7 +161,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 			get 
 			{
 				string s = GetMetadata("ThumbnailWidth");
-				if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+				if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 						"[V]CRMImageItem thumbnailWidth type:{0}, thumbnailWidth: [{1}]",
 						this.GetType(), s), CrmImageTrace.Sw.Info);
 				return s;
@@ -183,14 +183,14 @@ namespace ZenreNo.CRMImage.UI.WebControls
 				try
 				{
 					string s = GetMetadata("AlbumPath") + "/" + GetMetadata("ModifiedFilename");
-					if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+					if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 						"[V]CRMImageItem imageModifiedSrc type:{0}, imageSrc: [{1}]",
 						this.GetType(), s), CrmImageTrace.Sw.Info);
 					return s;
 				}
 				catch (Exception ex)
 				{
-					if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+					if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 						"[E]CRMImageItem imageModifiedSrc type:{0}, ex: [{1}]",
 						this.GetType(), ex), CrmImageTrace.Sw.Info);
 					throw;
@@ -228,7 +228,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 					GetMetadata("CatFilterId"),
 					GetMetadata("SortKey"),
 					GetMetadata("PageNum"));
-				if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+				if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 								"[V]CRMImageItem StdArgString GET:{0}", strQS),
 								CrmImageTrace.Sw.Info);
 				return strQS;
@@ -247,7 +247,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 			{
 				// This returns the bare image id rather than a page URL.
 				string fakeUrl = GetMetadata("ImageDBID");
-				if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+				if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 					"[V]CRMImageItem imageDelete ImageDBID:{0}", fakeUrl),
 					CrmImageTrace.Sw.Info);
 				return fakeUrl;
@@ -275,7 +275,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 					GetMetadata("CatFilterId"),
 					GetMetadata("SortKey"),
 					GetMetadata("PageNum"));
-				if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+				if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 								"[V]CRMImageItem PrevImageView GET:{0}", strQs),
 								CrmImageTrace.Sw.Info);
 				return HttpUrlBuilder.BuildUrl(ZenreNo.Settings.Config.ModulesPath + "/CRMImage/CRMImageView.aspx", strQs);
@@ -296,7 +296,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 					GetMetadata("CatFilterId"),
 					GetMetadata("SortKey"),
 					GetMetadata("PageNum"));
-				if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+				if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 								"[V]CRMImageItem NextImageView GET:{0}", strQs),
 								CrmImageTrace.Sw.Info);
 				return HttpUrlBuilder.BuildUrl(ZenreNo.Settings.Config.ModulesPath + "/CRMImage/CRMImageView.aspx", strQs);
@@ -353,7 +353,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 					}
 					catch (Exception ex)
 					{
-						if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+						if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 							"[E]CRMImageItem CRMEntId GuidStr: {0}, ex: {1}",
 							ss, ex), CrmImageTrace.Sw.Info);
 					}
@@ -370,14 +370,14 @@ namespace ZenreNo.CRMImage.UI.WebControls
 			bool IsEditable, bool IsDeletable, string RequestEntityName, string EntityName, int ModuleID, 
 			int ItemIndex, int pageNum, int catFilterId, string sortKey)
 		{
-			if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+			if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 				"[V]CRMImageItem BindFromDB BEG FieldCount: {0},", 
 				di.FieldCount), CrmImageTrace.Sw.Info);
 			try
 			{
 				if (di["MetadataXml"] == DBNull.Value)
 				{
-					if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+					if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 						"[E]CRMImageItem BindFromDB corrupted Database EntityName: {0}", 
 						RequestEntityName), CrmImageTrace.Sw.Info);
 					// This returns without loading any metadata and without setting ID, so every
@@ -387,7 +387,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 				// A DBNull ShortDescription makes the cast to string throw, and the outer catch
 				// traces and rethrows it. Only MetadataXml is checked for DBNull above.
 				string s = (string)di["MetadataXml"];
-				if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+				if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 					"[V]CRMImageItem BindFromDB metadata: {0}", 
 					s), CrmImageTrace.Sw.Info);
 				try
@@ -399,13 +399,13 @@ namespace ZenreNo.CRMImage.UI.WebControls
 				}
 				catch (Exception ex)
 				{
-					if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+					if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 						"[E]CRMImageItem BindFromDB LoadXml ex : {0}.", 
 						ex), CrmImageTrace.Sw.Info);
 					throw;
 				}
 				int v = Metadata.Version;
-				if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+				if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 					"[V]CRMImageItem BindFromDB Metadata Version: {0}.",
 					v), CrmImageTrace.Sw.Info);
 				// Information from web.config
@@ -417,11 +417,11 @@ namespace ZenreNo.CRMImage.UI.WebControls
 				AddMetadataElement("ShortDescription", (string)di["ShortDescription"]);
 				// Information from web.config
 				XmlElement x = AddMetadataElement("IsEditable", IsEditable.ToString());
-				if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+				if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 					"[V]CRMImageItem BindFromDB IsEditable: {0}", 
 					x.Attributes["Value"].Value), CrmImageTrace.Sw.Info);
 				x = AddMetadataElement("IsDeletable", IsDeletable.ToString());
-				if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+				if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 					"[V]CRMImageItem BindFromDB xIsDeletable: {0}", 
 					x.Attributes["Value"].Value), CrmImageTrace.Sw.Info);
 				// Information from app
@@ -436,18 +436,18 @@ namespace ZenreNo.CRMImage.UI.WebControls
 				// distinct index or the control IDs collide. For example, index 3 gives
 				// "ImgItm_3".
 				this.ID = string.Format("ImgItm_{0}", ItemIndex);
-				if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+				if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 					"[V]CRMImageItem BindFromDB CRMImgItem.ID: {0}.", 
 					this.ID), CrmImageTrace.Sw.Info);
 			}
 			catch (Exception ex)
 			{
-				if (CrmImageTrace.Sw.TraceError) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+				if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 					"[E]CRMImageItem BindFromDB ex : {0}.", 
 					ex), CrmImageTrace.Sw.Info);
 				throw;
 			}
-			if (CrmImageTrace.Sw.TraceVerbose) Trace.WriteLine("[V]CRMImageItem BindFromDB END.", 
+			if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine("[V]CRMImageItem BindFromDB END.", 
 				CrmImageTrace.Sw.Info);
 		}
 
