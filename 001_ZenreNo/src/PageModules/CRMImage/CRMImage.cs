@@ -743,7 +743,7 @@ namespace ZenreNo.PageModules.CRMImage
             // The command argument is the numeric ImageId, which is also the DataKeyField.
             // Non-numeric input throws a FormatException.
             int id = int.Parse(arg);
-            string absoluteAlbumPath = Server.MapPath(AlbumPath) + "\\";
+            string absoluteAlbumPath = Server.MapPath(AlbumPath) + System.IO.Path.DirectorySeparatorChar;
             string modifiedFilename = string.Empty;
             string thumbnailFilename = string.Empty;
             Guid CrmImageId = Guid.Empty;
@@ -755,10 +755,10 @@ namespace ZenreNo.PageModules.CRMImage
                 if (MyDataReader.Read())
                 {
                     CrmImageId = (Guid)MyDataReader["CrmImageId"];
-                    XmlDocument docAddress = new XmlDocument();
+                    ZenreNo.CRMImage.UI.ImageMetaData docAddress = new ZenreNo.CRMImage.UI.ImageMetaData();
                     docAddress.LoadXml((string)MyDataReader["MetadataXml"]);
-                    modifiedFilename = GetMetadata(docAddress, "ModifiedFilename");
-                    thumbnailFilename = GetMetadata(docAddress, "ThumbnailFilename");
+                    modifiedFilename = docAddress.GetMetadata("ModifiedFilename");
+                    thumbnailFilename = docAddress.GetMetadata("ThumbnailFilename");
                 }
             }
             catch (Exception ex)

@@ -171,10 +171,9 @@ namespace ZenreNo.PageModules.CRMImage
             {
                 // Splits a full file path into the bare name and the file name, e.g.
                 // "...\Layout\Thumbnails\DefaultThumbnailView.ascx" gives key
-                // "DefaultThumbnailView" and value "DefaultThumbnailView.ascx". The split relies
-                // on the backslash separators of the mapped Windows path.
-                layoutName = path.Substring(path.LastIndexOf("\\") + 1, path.LastIndexOf(".") - path.LastIndexOf("\\") - 1);
-                layoutPath = path.Substring(path.LastIndexOf("\\") + 1);
+                // "DefaultThumbnailView" and value "DefaultThumbnailView.ascx".
+                layoutName = System.IO.Path.GetFileNameWithoutExtension(path);
+                layoutPath = System.IO.Path.GetFileName(path);
                 // Hashtable.Add throws on a duplicate key. Names are unique here because every
                 // file comes from one folder with the same extension.
                 templates.Add(layoutName, layoutPath);
@@ -204,8 +203,8 @@ namespace ZenreNo.PageModules.CRMImage
             layouts = Directory.GetFiles(HttpContext.Current.Server.MapPath(ZenreNo.Settings.Config.ModulesPath + "/CRMImageBook/Layout/"), "*.ascx");
             foreach (string path in layouts)
             {
-                layoutName = path.Substring(path.LastIndexOf("\\") + 1, path.LastIndexOf(".") - path.LastIndexOf("\\") - 1);
-                layoutPath = path.Substring(path.LastIndexOf("\\") + 1);
+                layoutName = System.IO.Path.GetFileNameWithoutExtension(path);
+                layoutPath = System.IO.Path.GetFileName(path);
                 templates.Add(layoutName, layoutPath);
             }
 

@@ -231,9 +231,8 @@ namespace ZenreNo.PageModules.CRMImage
             }
 
             // The cached image list for this entity is removed after inserting, so the next load
-            // reads the new images; the key is "CRMAllImages" followed by the entity Guid, and a
-            // Guid.Empty entity gives a key ending in the all-zero Guid text.
-            String key = "CRMAllImages" + EntityID.ToString();
+            // reads the new images; the key is the one getImages caches under (entity and library).
+            String key = String.Format("CRMAllImages_{0}_{1}", EntityID, ImageLibId);
             ZenreNo.Settings.Cache.CurrentCache.Remove(key);
 
             // refresh grid

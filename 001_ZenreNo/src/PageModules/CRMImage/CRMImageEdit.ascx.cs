@@ -128,6 +128,16 @@ namespace ZenreNo.PageModules.CRMImage
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (!IsPostBack)
+            {
+                // no picture id: a new picture; else the picture's data (read by AddEditImagePage) fills the form
+                IsModeCreate = ImageDBID == 0;
+                FillCatCombo(Metadata.GetIntMetadata("CatId"));
+                Caption.Text = GetMetadata("Caption");
+                RadEditorSD.Content = GetMetadata("ShortDescription");
+                RadEditorLD.Content = GetMetadata("LongDescription");
+                Img2Edit.ImageUrl = AlbumPath + "/" + GetMetadata("ThumbnailFilename");
+            }
             if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit Page_Load IsModeCreate: {0}, ImageUrl: '{1}'", IsModeCreate, Img2Edit.ImageUrl), CrmImageTrace.Sw.Info);
             if (IsModeCreate)
             {

@@ -259,12 +259,10 @@ namespace ZenreNo.PageModules.CRMImage
             // An empty folder yields an empty list.
             foreach (string file in Directory.GetFiles(HttpContext.Current.Server.MapPath(Config.ModulesPath + "/CRMImage/Layout"), "*.ascx"))
             {
-                // The slicing assumes MapPath returns a backslash-separated path. For
-                // "...\Layout\DefaultThumbnailView.ascx", viewName is "DefaultThumbnailView" (the
-                // text between the last "\" and the last ".") and viewUrl is
-                // "DefaultThumbnailView.ascx".
-                string viewName = file.Substring(file.LastIndexOf(@"\") + 1, (file.LastIndexOf(@".") - file.LastIndexOf(@"\") - 1));
-                string viewUrl = file.Substring(file.LastIndexOf(@"\") + 1);
+                // For "...\Layout\DefaultThumbnailView.ascx", viewName is "DefaultThumbnailView"
+                // and viewUrl is "DefaultThumbnailView.ascx".
+                string viewName = System.IO.Path.GetFileNameWithoutExtension(file);
+                string viewUrl = System.IO.Path.GetFileName(file);
                 // Hashtable.Add throws on a key that is already present. Keys are file names
                 // without extension, taken from a single folder.
                 LayoutsOptions.Add(viewName, viewUrl);

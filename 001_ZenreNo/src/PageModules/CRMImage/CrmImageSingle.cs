@@ -324,7 +324,7 @@ namespace ZenreNo.PageModules.CRMImage {
 
       CRMImageDB ImageDB = new CRMImageDB();
       int ImageId = int.Parse(arg);
-      string AbsoluteAlbumPath = Server.MapPath(AlbumPath) + "\\";
+      string AbsoluteAlbumPath = Server.MapPath(AlbumPath) + System.IO.Path.DirectorySeparatorChar;
 
       System.Data.SqlClient.SqlDataReader rd = null;
 
@@ -338,10 +338,10 @@ namespace ZenreNo.PageModules.CRMImage {
         // album folder path.
         if (rd.Read()) {
           crmImageId = (Guid)rd["CrmImageId"];
-          System.Xml.XmlDocument metadataXml = new System.Xml.XmlDocument();
+          ZenreNo.CRMImage.UI.ImageMetaData metadataXml = new ZenreNo.CRMImage.UI.ImageMetaData();
           metadataXml.LoadXml((string)rd["MetadataXml"]);
-          ModifiedPath = GetMetadata(metadataXml, "ModifiedFilename");
-          ThumbnailPath = GetMetadata(metadataXml, "ThumbnailFilename");
+          ModifiedPath = metadataXml.GetMetadata("ModifiedFilename");
+          ThumbnailPath = metadataXml.GetMetadata("ThumbnailFilename");
         }
       } catch (Exception ex) {
         if (CrmImageTrace.Sw.TraceError) {

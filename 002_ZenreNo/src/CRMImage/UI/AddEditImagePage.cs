@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
@@ -70,6 +71,23 @@ namespace ZenreNo.CRMImage.UI
                 return _ImageDBID;
             }
             set { _ImageDBID = value; }
+        }
+
+        /// <summary>On the first load of an existing picture, its metadata comes from its row.</summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            if (!IsPostBack && ImageDBID > 0)
+            {
+                using (SqlDataReader dr = ImageDB.GetCRMImage(ImageDBID))
+                {
+                    if (dr.Read())
+                    {
+                        MetadataXml = (string)dr[ImStr.DBMetadataXml];
+                        _Metadata = null;
+                    }
+                }
+            }
+            base.OnLoad(e);
         }
 
         public string ThumbnailFilename { get; set; }

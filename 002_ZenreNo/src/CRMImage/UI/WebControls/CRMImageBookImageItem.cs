@@ -4,9 +4,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Web.UI.WebControls;
 
-using ZenreNo.CRMNN;
 using ZenreNo.Helpers;
-using ZenreNo.CRMDynEntities;
 using ZenreNo.Diagnostics;
 using ZenreNo.CRMWrapper.CRMImage;
 using ZenreNo.Core;

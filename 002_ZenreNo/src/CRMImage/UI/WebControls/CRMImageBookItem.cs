@@ -12,7 +12,6 @@ using System.Web.UI.WebControls;
 
 using ZenreNo.Core;
 using ZenreNo.Diagnostics;
-using ZenreNo.Drawing.Text;
 using ZenreNo.UI;
 using ZenreNo.UI.WebControls;
 using ZenreNo.Settings;
@@ -215,7 +214,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
             {
                 System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem CRMImageBookItem_Load IsPostBack: {0}, IsInAsyncPostBack: {1}, PageNumber: {2}.",
-                    IsPostBack, ((TELVELORPage)this.Page).IsInAsyncPostBack,
+                    IsPostBack, ((ADNPage)this.Page).IsInAsyncPostBack,
                     pgPictures == null ? 0 : pgPictures.PageNumber), CrmImageTrace.Sw.Info);
             }
 
@@ -249,15 +248,15 @@ namespace ZenreNo.CRMImage.UI.WebControls
 
             if (DLItems != null)
             {
-                ((TELVELORPage)Page).AddAjaxSetting(DLItems, ((TELVELORPage)Page).LoadedModules[ModuleID]);
+                ((ADNPage)Page).AddAjaxSetting(DLItems, ((ADNPage)Page).LoadedModules[ModuleID]);
 
                 if (pgPictures != null)
                 {
-                    ((TELVELORPage)Page).AddAjaxSetting(pgPictures, ((TELVELORPage)Page).LoadedModules[ModuleID]);
+                    ((ADNPage)Page).AddAjaxSetting(pgPictures, ((ADNPage)Page).LoadedModules[ModuleID]);
 
                     if (RadToolTipManager1 != null)
                     {
-                        ((TELVELORPage)Page).AddAjaxSetting(pgPictures, RadToolTipManager1);
+                        ((ADNPage)Page).AddAjaxSetting(pgPictures, RadToolTipManager1);
                     }
 
                     // The pager's page number may have just been set from the query string above.
@@ -435,7 +434,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
             {
                 string title = LocalizeHelper.Localize("CONFIRM_DELETE", "Confirm Delete");
                 string button1Text = LocalizeHelper.Localize("DELETE", "Delete");
-                ((TELVELORPage)Page).setClientConfirmAttributes(btn, title, button1Text);
+                ((ADNPage)Page).setClientConfirmAttributes(btn, title, button1Text);
 
                 RadToolTip rtt = new RadToolTip();
                 rtt.ID = String.Format("tt_{0}", btn.ID);
@@ -454,10 +453,10 @@ namespace ZenreNo.CRMImage.UI.WebControls
 
                 rtt.Text = String.Format("Delete {0}", ImgItem.imageCaption);
 
-                ((TELVELORPage)Page).AddAjaxSetting(btn, ((TELVELORPage)Page).LoadedModules[ModuleID]);
+                ((ADNPage)Page).AddAjaxSetting(btn, ((ADNPage)Page).LoadedModules[ModuleID]);
                 if (RadToolTipManager1 != null)
                 {
-                    ((TELVELORPage)Page).AddAjaxSetting(btn, RadToolTipManager1);
+                    ((ADNPage)Page).AddAjaxSetting(btn, RadToolTipManager1);
                 }
             }
 
