@@ -1,5 +1,5 @@
 #!/bin/bash
-# Builds the solution and starts what the portal needs on 127.0.0.1:
+# Builds the solution and starts what the portal needs on 127.0.0.1: MariaDB with the database,
 # fastcgi-mono-server4 serving 001_ZenreNo/src, behind nginx on port ${PORT:-8080}.
 set -e
 root=$(cd "$(dirname "$0")" && pwd)
@@ -8,6 +8,9 @@ run=${RUN_DIR:-/tmp/zenreno-run}
 mkdir -p "$run"
 export MONO_IOMAP=all
 dotnet build "$root/ZenreNo.sln" -nologo -v q
+# MariaDB, with the portal's database zenreno (Database/load.sh reloads it when its scripts changed).
+mysqladmin ping >/dev/null 2>&1 || /etc/init.d/mariadb start >/dev/null
+"$root/Database/load.sh"
 # The SQL Server stand-in (stubs/SqlServer) on 127.0.0.1:1433, handing each call on to MariaDB.
 [ -f "$run/sqlserver.pid" ] && kill "$(cat "$run/sqlserver.pid")" 2>/dev/null || true
 nohup mono "$root/stubs/SqlServer/bin/Debug/net48/SqlServerStandIn.exe" 1433 > "$run/sqlserver.log" 2>&1 &

@@ -18,9 +18,16 @@ namespace ZenreNo.Tests
 
         public static PortalSite Get()
         {
-            if (_site != null) return _site;
+            lock (typeof(PortalSite)) return _site ?? Create();
+        }
+
+        static PortalSite Create()
+        {
             Root = Path.Combine(Path.GetTempPath(), "zenreno-site-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(Root, "bin"));
+            // the database that start.sh loads, through the SQL Server stand-in (DatabaseTests)
+            File.WriteAllText(Path.Combine(Root, "web.config"), "<configuration><appSettings><add key=\"ConnectionString\" "
+                + "value=\"Data Source=127.0.0.1,1433;Initial Catalog=zenreno;User ID=sa;Password=standin\"/></appSettings></configuration>");
             foreach (string f in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
                 File.Copy(f, Path.Combine(Root, "bin", Path.GetFileName(f)));
             return _site = (PortalSite)ApplicationHost.CreateApplicationHost(typeof(PortalSite), "/", Root);
@@ -34,6 +41,13 @@ namespace ZenreNo.Tests
         }
 
         public string GetRoot() { return HttpRuntime.AppDomainAppPath; }
+
+        /// <summary>Runs f in the site's domain, inside a request.</summary>
+        public string Call(Func<string> f)
+        {
+            HttpContext.Current = new HttpContext(new Request("default.aspx", "", null));
+            return f();
+        }
 
         /// <summary>Runs the handler on a request; returns the body and the Content-Encoding sent.</summary>
         public byte[] Run(Type handler, string page, string query, string acceptEncoding, out string encoding)

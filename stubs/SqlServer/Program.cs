@@ -8,7 +8,8 @@
 //   name (without '@') against the procedure's own (information_schema), NULL for those not sent. OUT/INOUT
 //   parameters come back as output parameters; the return status is the session variable @ReturnValue as the
 //   procedure leaves it (0 when it sets none).
-// - sp_executesql and plain SQL batches run their text on MariaDB as it is.
+// - sp_executesql and plain SQL batches run their text on MariaDB as it is; a batch naming a procedure
+//   ("dbo.X 12", "EXEC X 1") calls it.
 // - Transactions of SqlTransaction (TM requests) map to START TRANSACTION / COMMIT / ROLLBACK.
 // - Errors come back as SQL error tokens (number = MariaDB's error number), so SqlException carries MariaDB's message.
 using System;
@@ -20,6 +21,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using MySqlConnector;
 
@@ -88,7 +90,7 @@ namespace SqlServerStandIn
                     {
                         case 0x12: PreLogin(); break;
                         case 0x10: Login(); break;
-                        case 0x01: SkipHeaders(); Execute(new MySqlCommand(Encoding.Unicode.GetString(msg, pos, msg.Length - pos), db), null, null, false); break;
+                        case 0x01: SkipHeaders(); Execute(new MySqlCommand(Batch(Encoding.Unicode.GetString(msg, pos, msg.Length - pos)), db), null, null, false); break;
                         case 0x03: SkipHeaders(); Rpc(); break;
                         case 0x0E: SkipHeaders(); Transaction(); break;
                         case 0x06: Done(0xFD, 0x20, 0, 0); break;
@@ -410,6 +412,13 @@ namespace SqlServerStandIn
             call.CommandText = set + "; CALL " + string.Join(".", proc.Split('.').Select(s => "`" + s + "`")) + "(" + string.Join(", ", args)
                 + "); SELECT @ReturnValue" + string.Concat(outs.Select(p => ", " + p.Var));
             Execute(call, name, ps, true);
+        }
+
+        // A batch that names a procedure ("dbo.X 12", "EXEC X 1, 'a'") executes it, as on SQL Server.
+        static string Batch(string sql)
+        {
+            var m = Regex.Match(sql, @"^\s*(?:EXEC(?:UTE)?\s+(?:dbo\.)?|dbo\.)(\w+)\s*(.*?)[\s;]*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            return m.Success ? "CALL `" + m.Groups[1].Value + "`(" + m.Groups[2].Value + ")" : sql;
         }
 
         static bool Same(string declared, string sent) => string.Equals(declared, sent.TrimStart('@'), StringComparison.OrdinalIgnoreCase);
