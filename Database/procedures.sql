@@ -930,15 +930,16 @@ END//
 
 -- ===== Profiles (008 ZenreNoProfileProvider) =====
 
-CREATE PROCEDURE adn_UpdateZenreNoProfileActivity(IN PortalID INT, IN CrmCustomerId CHAR(36))
-  INSERT INTO ZenreNoProfiles (PortalID, CrmCustomerId, ProfileLastActivityDate, ProfileLastUpdatedDate)
-  VALUES (PortalID, CrmCustomerId, UTC_TIMESTAMP(), UTC_TIMESTAMP())
-  ON DUPLICATE KEY UPDATE ProfileLastActivityDate = VALUES(ProfileLastActivityDate)//
+CREATE PROCEDURE adn_UpdateZenreNoProfileActivity(IN PortalID INT, IN CrmCustomerId CHAR(36), IN ProfileName VARCHAR(255), IN IsAnonymous BOOLEAN)
+  INSERT INTO ZenreNoProfiles (PortalID, CrmCustomerId, ProfileName, ProfileLastActivityDate, ProfileLastUpdatedDate, ProfileIsAnonymous)
+  VALUES (PortalID, CrmCustomerId, ProfileName, UTC_TIMESTAMP(), UTC_TIMESTAMP(), IsAnonymous)
+  ON DUPLICATE KEY UPDATE ProfileLastActivityDate = VALUES(ProfileLastActivityDate), ProfileName = VALUES(ProfileName), ProfileIsAnonymous = VALUES(ProfileIsAnonymous)//
 
-CREATE PROCEDURE adn_UpdateZenreNoProfileActivity2(IN PortalID INT, IN CrmCustomerId CHAR(36))
-  INSERT INTO ZenreNoProfiles (PortalID, CrmCustomerId, ProfileLastActivityDate, ProfileLastUpdatedDate)
-  VALUES (PortalID, CrmCustomerId, UTC_TIMESTAMP(), UTC_TIMESTAMP())
-  ON DUPLICATE KEY UPDATE ProfileLastActivityDate = VALUES(ProfileLastActivityDate), ProfileLastUpdatedDate = VALUES(ProfileLastUpdatedDate)//
+CREATE PROCEDURE adn_UpdateZenreNoProfileActivity2(IN PortalID INT, IN CrmCustomerId CHAR(36), IN ProfileName VARCHAR(255), IN IsAnonymous BOOLEAN)
+  INSERT INTO ZenreNoProfiles (PortalID, CrmCustomerId, ProfileName, ProfileLastActivityDate, ProfileLastUpdatedDate, ProfileIsAnonymous)
+  VALUES (PortalID, CrmCustomerId, ProfileName, UTC_TIMESTAMP(), UTC_TIMESTAMP(), IsAnonymous)
+  ON DUPLICATE KEY UPDATE ProfileLastActivityDate = VALUES(ProfileLastActivityDate), ProfileLastUpdatedDate = VALUES(ProfileLastUpdatedDate),
+    ProfileName = VALUES(ProfileName), ProfileIsAnonymous = VALUES(ProfileIsAnonymous)//
 
 -- The caller counts the rows deleted, so the DELETE is the last statement.
 CREATE PROCEDURE adn_DeleteZenreNoProfile(IN PortalID INT, IN CrmCustomerId CHAR(36))
@@ -949,6 +950,19 @@ CREATE PROCEDURE adn_GetAllZenreNoInactiveProfile(IN PortalID INT, IN LastActivi
   SELECT p.ProfileName FROM ZenreNoProfiles p
   WHERE p.PortalID = PortalID AND p.ProfileLastActivityDate <= LastActivityDate AND p.ProfileIsAnonymous = IsAnonymous
     AND p.ProfileName IS NOT NULL//
+
+-- The profile searches (GetProfileInfo): the count, then the profiles. A null filter matches all;
+-- UserNameToMatch is a LIKE pattern.
+CREATE PROCEDURE adn_FindZenreNoProfiles(IN PortalID INT, IN IsAnonymous BOOLEAN, IN UserNameToMatch VARCHAR(255), IN InactiveSinceDate DATETIME)
+BEGIN
+  SELECT COUNT(*) FROM ZenreNoProfiles p
+  WHERE p.PortalID = PortalID AND p.ProfileName IS NOT NULL AND (IsAnonymous IS NULL OR p.ProfileIsAnonymous = IsAnonymous)
+    AND (UserNameToMatch IS NULL OR p.ProfileName LIKE UserNameToMatch) AND (InactiveSinceDate IS NULL OR p.ProfileLastActivityDate <= InactiveSinceDate);
+  SELECT p.ProfileName, p.ProfileLastActivityDate, p.ProfileLastUpdatedDate, p.ProfileIsAnonymous FROM ZenreNoProfiles p
+  WHERE p.PortalID = PortalID AND p.ProfileName IS NOT NULL AND (IsAnonymous IS NULL OR p.ProfileIsAnonymous = IsAnonymous)
+    AND (UserNameToMatch IS NULL OR p.ProfileName LIKE UserNameToMatch) AND (InactiveSinceDate IS NULL OR p.ProfileLastActivityDate <= InactiveSinceDate)
+  ORDER BY p.ProfileName;
+END//
 
 -- ===== Packages (004 PackageInstall, through DatabaseDB) =====
 
