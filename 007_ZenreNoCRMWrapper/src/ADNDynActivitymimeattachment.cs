@@ -64,7 +64,7 @@ namespace ZenreNo.CRMWrapper
             }
             set { ; }
         }
-        public override ADNTypeCodes ADNTypeCode { get { return ADNTypeCodes.ActivityMimeAttachment; } }
+        public override TELVELORTypeCodes ADNTypeCode { get { return TELVELORTypeCodes.ActivityMimeAttachment; } }
         public override Int32 ObjectTypeCode
         {
             get

@@ -142,9 +142,9 @@ namespace ZenreNo.CRMWrapper
             }
         }
 
-        public override ADNTypeCodes ADNTypeCode
+        public override TELVELORTypeCodes ADNTypeCode
         {
-            get { return ADNTypeCodes.Annotation; }
+            get { return TELVELORTypeCodes.Annotation; }
         }
 
         /// <summary>

@@ -107,11 +107,11 @@ namespace ZenreNo.CRMWrapper
         /// The three lists are public and are applied only inside internalCreate. Later edits do
         /// not reach an already created record through that path.
         /// </summary>
-        public List<ADNDynActivityParty> organizerList = new List<ADNDynActivityParty>();
+        public List<TELVELORDynActivityParty> organizerList = new List<TELVELORDynActivityParty>();
 
-        public List<ADNDynActivityParty> optionalattendeesList = new List<ADNDynActivityParty>();
+        public List<TELVELORDynActivityParty> optionalattendeesList = new List<TELVELORDynActivityParty>();
 
-        public List<ADNDynActivityParty> requiredattendeesList = new List<ADNDynActivityParty>();
+        public List<TELVELORDynActivityParty> requiredattendeesList = new List<TELVELORDynActivityParty>();
 
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace ZenreNo.CRMWrapper
         {
             // Party name comes from the entity schema name and the id from the entity key at the
             // moment of the call. A later change to the entity's key is not reflected here.
-            ADNDynActivityParty p = new ADNDynActivityParty(this.wrapper);
+            TELVELORDynActivityParty p = new TELVELORDynActivityParty(this.wrapper);
             p.DefaultPartyName = ent.SchemaName;
             p.partyid = ent.PrimaryKeyGuidValue;
             organizerList.Add(p);
@@ -134,7 +134,7 @@ namespace ZenreNo.CRMWrapper
         /// <param name="ent">deve essere: una dynsystemuser, un dynuser o un dynaccount</param>
         public void AddRequiredAttende(DynEntity ent)
         {
-            ADNDynActivityParty p = new ADNDynActivityParty(this.wrapper);
+            TELVELORDynActivityParty p = new TELVELORDynActivityParty(this.wrapper);
             p.DefaultPartyName = ent.SchemaName;
             p.partyid = ent.PrimaryKeyGuidValue;
             requiredattendeesList.Add(p);
@@ -146,7 +146,7 @@ namespace ZenreNo.CRMWrapper
         /// <param name="ent">deve essere: una dynsystemuser, un dynuser o un dynaccount</param>
         public void AddOptionalAttende(DynEntity ent)
         {
-            ADNDynActivityParty p = new ADNDynActivityParty(this.wrapper);
+            TELVELORDynActivityParty p = new TELVELORDynActivityParty(this.wrapper);
             p.DefaultPartyName = ent.SchemaName;
             p.partyid = ent.PrimaryKeyGuidValue;
             optionalattendeesList.Add(p);

@@ -46,7 +46,7 @@ public class ADNDynCampaignActivity : ADNDynActivity
     /// Partners added here are kept locally and written into the "partners" property only at create
     /// time.
     /// </summary>
-    public List<ADNDynActivityParty> PartnersList = new List<ADNDynActivityParty>();
+    public List<TELVELORDynActivityParty> PartnersList = new List<TELVELORDynActivityParty>();
 
     
     #endregion
@@ -207,7 +207,7 @@ public class ADNDynCampaignActivity : ADNDynActivity
     {
         // Only the schema name and primary key of the entity are copied, so later changes to that
         // entity are not reflected here.
-        ADNDynActivityParty ap = new ADNDynActivityParty(wrapper);
+        TELVELORDynActivityParty ap = new TELVELORDynActivityParty(wrapper);
         ap.DefaultPartyName = ent.SchemaName;
         ap.partyid = ent.PrimaryKeyGuidValue;
         PartnersList.Add(ap);

@@ -26,19 +26,19 @@ namespace ZenreNo.CRMWrapper
         /// <summary>
         /// From list property Email 
         /// </summary>
-        public List<ADNDynActivityParty> fromList = new List<ADNDynActivityParty>();
+        public List<TELVELORDynActivityParty> fromList = new List<TELVELORDynActivityParty>();
         /// <summary>
         /// to List property Email
         /// </summary>
-        public List<ADNDynActivityParty> toList = new List<ADNDynActivityParty>();
+        public List<TELVELORDynActivityParty> toList = new List<TELVELORDynActivityParty>();
         /// <summary>
         /// Bcc list property Email
         /// </summary>
-        public List<ADNDynActivityParty> bccList = new List<ADNDynActivityParty>();
+        public List<TELVELORDynActivityParty> bccList = new List<TELVELORDynActivityParty>();
         /// <summary>
         /// Cc List Property Email
         /// </summary>
-        public List<ADNDynActivityParty> ccList = new List<ADNDynActivityParty>();
+        public List<TELVELORDynActivityParty> ccList = new List<TELVELORDynActivityParty>();
 
 
 
@@ -384,7 +384,7 @@ namespace ZenreNo.CRMWrapper
         {
             // The sender address is the system user's internalemailaddress, and the party type is
             // always "systemuser".
-            ADNDynActivityParty ap = new ADNDynActivityParty(this.wrapper);
+            TELVELORDynActivityParty ap = new TELVELORDynActivityParty(this.wrapper);
             ap.addressused = ent.internalemailaddress;
             ap.DefaultPartyName = "systemuser";
             ap.partyid = ent.systemuserid;
@@ -400,7 +400,7 @@ namespace ZenreNo.CRMWrapper
         {
             // Duplicates are not checked. Adding the same sender twice puts it twice in the "from"
             // array.
-            ADNDynActivityParty ap = new ADNDynActivityParty(this.wrapper);
+            TELVELORDynActivityParty ap = new TELVELORDynActivityParty(this.wrapper);
             ap.addressused = email;
             ap.DefaultPartyName = ent.SchemaName;
             ap.partyid = ent.PrimaryKeyGuidValue;
@@ -411,11 +411,11 @@ namespace ZenreNo.CRMWrapper
         /// Add destinaion mail for email typeName
         /// </summary>
         /// <param name="ent">customer</param>
-        public void AddDest(ADNDynCustomer ent)
+        public void AddDest(TELVELORDynCustomer ent)
         {
             // Uses the customer's emailaddress1 and the customer's own schema name as the party
             // type.
-            ADNDynActivityParty ap = new ADNDynActivityParty(this.wrapper);
+            TELVELORDynActivityParty ap = new TELVELORDynActivityParty(this.wrapper);
             ap.addressused = ent.emailaddress1;
             ap.DefaultPartyName = ent.SchemaName;
             ap.partyid = ent.PrimaryKeyGuidValue;
@@ -431,7 +431,7 @@ namespace ZenreNo.CRMWrapper
         {
             // The address given is used as is, even if it differs from the entity's stored
             // address.
-            ADNDynActivityParty ap = new ADNDynActivityParty(this.wrapper);
+            TELVELORDynActivityParty ap = new TELVELORDynActivityParty(this.wrapper);
             ap.addressused = email;
             ap.DefaultPartyName = ent.SchemaName;
             ap.partyid = ent.PrimaryKeyGuidValue;
@@ -445,7 +445,7 @@ namespace ZenreNo.CRMWrapper
         /// <param name="email">CC address</param>
         public void Addcc(DynEntity ent, string email)
         {
-            ADNDynActivityParty ap = new ADNDynActivityParty(this.wrapper);
+            TELVELORDynActivityParty ap = new TELVELORDynActivityParty(this.wrapper);
             ap.addressused = email;
             ap.DefaultPartyName = ent.SchemaName;
             ap.partyid = ent.PrimaryKeyGuidValue;
@@ -459,7 +459,7 @@ namespace ZenreNo.CRMWrapper
         /// <param name="email">BCC address</param>
         public void Addbcc(DynEntity ent, string email)
         {
-            ADNDynActivityParty ap = new ADNDynActivityParty(this.wrapper);
+            TELVELORDynActivityParty ap = new TELVELORDynActivityParty(this.wrapper);
             ap.addressused = email;
             ap.DefaultPartyName = ent.SchemaName;
             ap.partyid = ent.PrimaryKeyGuidValue;

@@ -354,9 +354,9 @@ namespace ZenreNo.CRMWrapper
         get { return 8; }
         set {/* do nothing */ }
     }
-    public override ADNTypeCodes ADNTypeCode
+    public override TELVELORTypeCodes ADNTypeCode
     {
-        get { return ADNTypeCodes.SystemUser; }
+        get { return TELVELORTypeCodes.SystemUser; }
     }
 
     #region Primary Key

@@ -13,7 +13,7 @@ namespace ZenreNo.CRMWrapper
     /// Wrapper for the "lead" record. Its primary field is fullname, but the name constructors fill
     /// firstname and lastname instead.
     /// </summary>
-    public class ADNDynLead : ADNDynCustomer
+    public class ADNDynLead : TELVELORDynCustomer
     {
         #region Constructors
         /// <summary>

@@ -19,7 +19,7 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public enum ListType { Account = 1, Contact = 2, Lead = 4 }
 
-        public delegate bool ListMemberDelegate(ADNDynCustomer dynCust);
+        public delegate bool ListMemberDelegate(TELVELORDynCustomer dynCust);
 
         /// <summary>
         /// Creating the factory once registers this type under "list", which is how entities named
@@ -66,7 +66,7 @@ namespace ZenreNo.CRMWrapper
         /// Member cache filled by GetMembers; null means not fetched yet, and ForceGetMembers sets
         /// it back to null to refetch.
         /// </summary>
-        List<ADNDynCustomer> _List = null;
+        List<TELVELORDynCustomer> _List = null;
 
         public ADNDynList()
             : base()
@@ -454,7 +454,7 @@ namespace ZenreNo.CRMWrapper
         /// Hands the work to wrapper.Util; it does not touch the member cache, so call
         /// ForceGetMembers afterwards to see the new member.
         /// </summary>
-        public System.Guid AddMemberList(ADNDynCustomer dynTarget, bool isAdmin)
+        public System.Guid AddMemberList(TELVELORDynCustomer dynTarget, bool isAdmin)
         {
             return this.wrapper.Util.AddMemberList(this, dynTarget, isAdmin);
         }
@@ -462,7 +462,7 @@ namespace ZenreNo.CRMWrapper
         /// <summary>
         /// Drops the cache first, so members added since the last fetch are seen.
         /// </summary>
-        public List<ADNDynCustomer> ForceGetMembers(ResetWrapperHandler fn)
+        public List<TELVELORDynCustomer> ForceGetMembers(ResetWrapperHandler fn)
         { // member may have been added by a different call
             _List = null;
             return GetMembers(fn);
@@ -473,7 +473,7 @@ namespace ZenreNo.CRMWrapper
         ///  the returned list must not be modified. cache it only.
         /// </summary>
         /// <returns></returns>
-        public List<ADNDynCustomer> GetMembers(ResetWrapperHandler fn)
+        public List<TELVELORDynCustomer> GetMembers(ResetWrapperHandler fn)
         {
             // Returns the cached list when there is one; otherwise it queries the member entity
             // joined through listmember to this list and caches the result, even an empty one.
@@ -498,7 +498,7 @@ namespace ZenreNo.CRMWrapper
             int cnt = 0;
             // The cache is set before the query, so if the query throws, the next call returns
             // this empty or partly filled list instead of querying again.
-            _List = new List<ADNDynCustomer>();
+            _List = new List<TELVELORDynCustomer>();
             try
             {
                 //listmember, id= entityid, id, listid
@@ -560,7 +560,7 @@ namespace ZenreNo.CRMWrapper
                             _columnDescriptors = list.PropertyDescriptorCollection;
                             // Uses as, so a built entity that is not an ADNDynCustomer is added as
                             // null.
-                            _List.Add(list as ADNDynCustomer);
+                            _List.Add(list as TELVELORDynCustomer);
                             if (CRMDynTraceSwitch.Sw.TraceVerbose)
                             {
                                 Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
@@ -611,13 +611,13 @@ namespace ZenreNo.CRMWrapper
             int cnt = 0;
             try
             {
-                List<ADNDynCustomer> list = this.GetMembers(fn);
+                List<TELVELORDynCustomer> list = this.GetMembers(fn);
                 // The count is read once, so the loop walks the list exactly as it was when
                 // fetched.
                 cnt = list.Count;
                 for ( int idx = 0; idx < cnt ; ++idx )
                 {
-                    ADNDynCustomer dEC = list[idx] as ADNDynCustomer;
+                    TELVELORDynCustomer dEC = list[idx] as TELVELORDynCustomer;
                     string retrieivedEntName = dEC.PrimaryFieldStringValue;
                     if (CRMDynTraceSwitch.Sw.TraceVerbose)
                     {

@@ -88,9 +88,9 @@ namespace ZenreNo.CRMWrapper
         /// Public and filled by AddSender. It is only written to "from" by internalCreate, so
         /// changes after creation are not saved by that path.
         /// </summary>
-        public List<ADNDynActivityParty> fromList = new List<ADNDynActivityParty>();
+        public List<TELVELORDynActivityParty> fromList = new List<TELVELORDynActivityParty>();
 
-        public List<ADNDynActivityParty> toList = new List<ADNDynActivityParty>();
+        public List<TELVELORDynActivityParty> toList = new List<TELVELORDynActivityParty>();
 
         
         /// <summary>
@@ -101,7 +101,7 @@ namespace ZenreNo.CRMWrapper
         {
             // The party takes its name from the entity schema name and its id from the entity key.
             // An entity with no key yet gives a party with an empty id.
-            ADNDynActivityParty p = new ADNDynActivityParty(this.wrapper);
+            TELVELORDynActivityParty p = new TELVELORDynActivityParty(this.wrapper);
             p.DefaultPartyName = ent.SchemaName;
             p.partyid = ent.PrimaryKeyGuidValue;
             fromList.Add(p);
@@ -113,7 +113,7 @@ namespace ZenreNo.CRMWrapper
         /// <param name="ent">deve essere: una dynsystemuser, un dynuser o un dynaccount</param>
         public void AddDest(DynEntity ent)
         {
-            ADNDynActivityParty p = new ADNDynActivityParty(this.wrapper);
+            TELVELORDynActivityParty p = new TELVELORDynActivityParty(this.wrapper);
             p.DefaultPartyName = ent.SchemaName;
             p.partyid = ent.PrimaryKeyGuidValue;
             toList.Add(p);

@@ -563,7 +563,7 @@ namespace ZenreNo.CRMWrapper
         /// wrapper, so each call makes a fresh retrieve. It returns null when the type is none of
         /// "account", "contact" or "lead". Exceptions from adminRetrieve are not caught here.
         /// </summary>
-        public ADNDynCustomer RetrieveCustomer()
+        public TELVELORDynCustomer RetrieveCustomer()
         {
             // Both customerType and customerid are read only when verbose tracing is on.
             if (CRMDynTraceSwitch.Sw.TraceVerbose)
@@ -580,7 +580,7 @@ namespace ZenreNo.CRMWrapper
                     {
                         // Built on the same wrapper as this entity so the load uses the same
                         // connection.
-                        ADNDynAccount account = new ADNDynAccount(wrapper, customerid);
+                        TELVELORDynAccount account = new TELVELORDynAccount(wrapper, customerid);
                         account.adminRetrieve();
                         if (account != null)
                         {
@@ -597,7 +597,7 @@ namespace ZenreNo.CRMWrapper
                     }
                 case "contact":
                     {
-                        ADNDynContact contact = new ADNDynContact(wrapper, customerid);
+                        TELVELORDynContact contact = new TELVELORDynContact(wrapper, customerid);
                         contact.adminRetrieve();
                         if (contact != null)
                         {

@@ -261,7 +261,7 @@ namespace ZenreNo.CRMWrapper
 		/// </summary>
         /// <param name="prod">ADNDynProduct</param>
         /// <param name="isAdmin">bool</param>
-		public void SetRelated(ADNDynProduct prod, bool isAdmin)
+		public void SetRelated(TELVELORDynProduct prod, bool isAdmin)
 		{
 			// Linking to the product is done by the wrapper utility; the admin flag chooses the
 			// credentials used.
@@ -271,16 +271,16 @@ namespace ZenreNo.CRMWrapper
 		/// Returns the products joined to this document through productsalesliterature; the list is
 		/// empty, never null, when nothing matches, and errors are traced and rethrown.
 		/// </summary>
-		public List<ADNDynProduct> GetRelatedProducts(ResetWrapperHandler fn, bool isAdmin)
+		public List<TELVELORDynProduct> GetRelatedProducts(ResetWrapperHandler fn, bool isAdmin)
 		{
             if (CRMDynTraceSwitch.Sw.TraceVerbose)
                 Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]ADNDynProduct GetRelatedProducts BEG name: {0}, isAdmin: {1}", this.name, isAdmin), CRMDynTraceSwitch.Sw.Info);
-			List<ADNDynProduct> l = new List<ADNDynProduct>();
+			List<TELVELORDynProduct> l = new List<TELVELORDynProduct>();
 			try
 			{
 				DynamicEntityDelegate delDynamicEntityDelegate = null;
 				{
-                    GenericDynQueryMultiple<ADNDynProduct> q = new GenericDynQueryMultiple<ADNDynProduct>(this.wrapper, fn, "product");
+                    GenericDynQueryMultiple<TELVELORDynProduct> q = new GenericDynQueryMultiple<TELVELORDynProduct>(this.wrapper, fn, "product");
 					InternalQueryExpression qExp = new InternalQueryExpression();
 					qExp.EntityName = "product";
 					InternalAllColumns ac = new InternalAllColumns();
@@ -343,8 +343,8 @@ namespace ZenreNo.CRMWrapper
                                     // descriptor collection is then kept and reused for all later
                                     // rows, so every row is assumed to share the first row's
                                     // columns.
-                                    ADNDynProduct p = new 
-                                        ADNDynProduct(wrapper,
+                                    TELVELORDynProduct p = new 
+                                        TELVELORDynProduct(wrapper,
                                         de, _columnDescriptors, null);
                                     p.EntityMData = ListMemberTConfig2.entityMetaData;
                                     _columnDescriptors = p.PropertyDescriptorCollection;

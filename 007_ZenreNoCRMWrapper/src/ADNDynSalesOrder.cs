@@ -328,18 +328,18 @@ namespace ZenreNo.CRMWrapper {
             if (CRMDynTraceSwitch.Sw.TraceVerbose) 
                     Trace.WriteLine("[V]ADNDynSalesOrder SendMail BEG.", CRMDynTraceSwitch.Sw.Info);
             try {
-                ADNDynCustomer customer = null;
+                TELVELORDynCustomer customer = null;
                 // Only account and contact customers are handled; any other customerType returns
                 // false before an email is built.
                 switch (customerType) {
                     case "account": 
                         // Loads the customer through the cache, so repeated mails to the same
                         // customer reuse the loaded record.
-                        customer = (ADNDynAccount)DynEntity.GetFromCache<ADNDynAccount>("account", 
+                        customer = (TELVELORDynAccount)DynEntity.GetFromCache<TELVELORDynAccount>("account", 
                             wrapper, fn, this.customerid, true);
                         break;
                     case "contact": 
-                        customer = (ADNDynContact)DynEntity.GetFromCache<ADNDynContact>("contact", 
+                        customer = (TELVELORDynContact)DynEntity.GetFromCache<TELVELORDynContact>("contact", 
                             wrapper, fn, this.customerid, true);
                         break;
                     default:
@@ -394,14 +394,14 @@ namespace ZenreNo.CRMWrapper {
                 Trace.WriteLine("[V]ADNDynSalesOrder SendMailWithTemplate BEG.", 
                     CRMDynTraceSwitch.Sw.Info);
             try {
-                ADNDynCustomer customer = null;
+                TELVELORDynCustomer customer = null;
                 switch (customerType) {
                     case "account": 
-                        customer = (ADNDynAccount)DynEntity.GetFromCache<ADNDynAccount>("account", 
+                        customer = (TELVELORDynAccount)DynEntity.GetFromCache<TELVELORDynAccount>("account", 
                             wrapper, fn, this.customerid, true);
                         break;
                     case "contact": 
-                        customer = (ADNDynContact)DynEntity.GetFromCache<ADNDynContact>("contact", 
+                        customer = (TELVELORDynContact)DynEntity.GetFromCache<TELVELORDynContact>("contact", 
                             wrapper, fn, this.customerid, true);
                         break;
                     default:

@@ -75,11 +75,11 @@ namespace ZenreNo.CRMWrapper
         /// <summary>
         /// 'EntityTypeCode'.
         /// </summary>
-        public override ADNTypeCodes ADNTypeCode
+        public override TELVELORTypeCodes ADNTypeCode
         {
             get
             {
-                return ADNTypeCodes.SalesLiteratureItem;
+                return TELVELORTypeCodes.SalesLiteratureItem;
             }
         }
 

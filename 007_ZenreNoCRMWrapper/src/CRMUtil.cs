@@ -119,19 +119,19 @@ namespace ZenreNo.CRMWrapper {
 
         #region States
         public abstract DynEntity CheckDuplicate(object[] objCheck, string entity);
-        public abstract void SetLeadState(TELVELORDynLead dyn, TELVELORDynLead.LeadState state, int status, bool isAdmin);
+        public abstract void SetLeadState(ADNDynLead dyn, ADNDynLead.LeadState state, int status, bool isAdmin);
         public abstract void SetAccountState(TELVELORDynAccount dyn, TELVELORDynAccount.AccountState state, int status, bool isAdmin);
         public abstract void SetContactState(TELVELORDynContact dyn, TELVELORDynContact.ContactState state, int status, bool isAdmin);
         public abstract bool SetStateOperation(string EntName, Guid eId, int eState, int eStatus);
         public abstract bool SetStateOperation(string EntName, Guid eId, string eState, int eStatus);
         public abstract bool SetStateOperation(string EntName, Guid eId, string eState, string eStatus);
         public abstract bool CloseQuote(string EntName, Guid eId, int eStatus, string subj);
-        public abstract bool FulfillOrder(TELVELORDynSalesOrder o, int eStatus, string comment);
+        public abstract bool FulfillOrder(ADNDynSalesOrder o, int eStatus, string comment);
         public abstract bool FulfillOrder(Guid salesorderid, string ordernumber, int eStatus, string comment);
-        public abstract bool CancelOrder(TELVELORDynSalesOrder o, int eStatus, string comment);
+        public abstract bool CancelOrder(ADNDynSalesOrder o, int eStatus, string comment);
         public abstract bool CancelOrder(Guid salesorderid, string ordernumber, int eStatus, string comment);
-        public abstract TELVELORDynInvoice ConvertOrderToInvoice(TELVELORDynSalesOrder o, InternalColumnSet cols);
-        public abstract TELVELORDynInvoice ConvertOrderToInvoice(Guid salesorderid, InternalColumnSet cols);
+        public abstract ADNDynInvoice ConvertOrderToInvoice(ADNDynSalesOrder o, InternalColumnSet cols);
+        public abstract ADNDynInvoice ConvertOrderToInvoice(Guid salesorderid, InternalColumnSet cols);
         public abstract int StateCodeValueFromName(string EntName, string eState);
         public abstract string StateCodeNameFromValue(string EntName, int eState);
         public abstract int DefaultStatusCodeForStateCode(string EntName, int eState);
@@ -141,7 +141,7 @@ namespace ZenreNo.CRMWrapper {
         #endregion
 
         #region Find
-        public abstract TELVELORDynDiscount FindDiscount(bool isAmountType, decimal lowQuantity, decimal highQuantity,
+        public abstract ADNDynDiscount FindDiscount(bool isAmountType, decimal lowQuantity, decimal highQuantity,
             decimal percentage, decimal amount, string discountTypeName);
         public abstract DynEntity FindEntityByStringField(string SchemaName, string searchFieldName, string searchVal,
             bool CreateIfNotFound, ref bool Created);
@@ -152,13 +152,13 @@ namespace ZenreNo.CRMWrapper {
             ResetWrapperHandler fn, ref int count, bool onlyOne, List<DynEntity> Result) where T : DynEntity, new();
         public abstract T FindOrReplicateEntity<T>(T wdyn2, bool CreateIfNotFound, ref bool created, DynEntityCopyDelegate fn,
             ResetWrapperHandler fnr, ref int count, bool onlyOne, List<DynEntity> Result) where T : DynEntity, new();
-        public abstract TELVELORDynSystemUser FindSystemUserByDomainName(string domainName, bool All);
-        public abstract TELVELORDynSystemUser FindSystemUserByFirstLastName(string firstName, string lastName, bool CreateIfNotFound, ref bool Created);
-        public abstract TELVELORDynSystemUser FindSystemUserByName(string fullName, bool CreateIfNotFound, ref bool Created);
+        public abstract ADNDynSystemUser FindSystemUserByDomainName(string domainName, bool All);
+        public abstract ADNDynSystemUser FindSystemUserByFirstLastName(string firstName, string lastName, bool CreateIfNotFound, ref bool Created);
+        public abstract ADNDynSystemUser FindSystemUserByName(string fullName, bool CreateIfNotFound, ref bool Created);
         public abstract TELVELORDynAccount FindAccountByName(string accountName, bool CreateIfNotFound, ref bool created);
         public abstract TELVELORDynContact FindContactByName(string fullName, bool CreateIfNotFound, ref bool Created);
         public abstract TELVELORDynContact FindContactByName(string firstName, string lastName, bool CreateIfNotFound, ref bool created);
-        public abstract TELVELORDynLead FindLeadByName(TELVELORDynLead wdyn2, bool CreateIfNotFound, ref bool created, DynEntityCopyDelegate fn);
+        public abstract ADNDynLead FindLeadByName(ADNDynLead wdyn2, bool CreateIfNotFound, ref bool created, DynEntityCopyDelegate fn);
         public abstract SortedList<string, T> FindEntitiesByQuery<T>(InternalQueryExpression qe, ResetWrapperHandler fn,
             ref Guid selectedEntity) where T : DynEntity, new();
         public abstract SortedList<Guid, T> QueryAsSortedList<T>(InternalQueryExpression qe, ResetWrapperHandler fn, bool isAdmin,
@@ -270,15 +270,15 @@ namespace ZenreNo.CRMWrapper {
 
         #region Email, Marketing
         public abstract string GetTrackingToken(string subject, bool isAdmin);
-        public abstract TELVELORDynEmail InstantiateTemplate(TELVELORDynTemplate dynTemp, DynEntity dyn, bool isAdmin);
-        public abstract void SendTemplate(TELVELORDynTemplate dynTemp, List<DynEntity> dynLst, DynEntity Regarding, TELVELORDynSystemUser user, bool isAdmin);
+        public abstract ADNDynEmail InstantiateTemplate(ADNDynTemplate dynTemp, DynEntity dyn, bool isAdmin);
+        public abstract void SendTemplate(ADNDynTemplate dynTemp, List<DynEntity> dynLst, DynEntity Regarding, ADNDynSystemUser user, bool isAdmin);
         public abstract Guid PromoteEmail(string To, string From, string bcc, string cc, string submittedBy,
             string subject, string importance, string body);
-        public abstract string SendEmail(TELVELORDynEmail mail, string TrackingToken, bool send, bool isAdmin);
-        public abstract Guid AddMemberList(TELVELORDynList list, TELVELORDynCustomer cust, bool isAdmin);
-        public abstract Guid AddCampaignActivityItem(TELVELORDynCampaignActivity dynAct, DynEntity dynItem, bool isAdmin);
-        public abstract Guid DistributeCampaignActivity(TELVELORDynCampaignActivity dynCampAct, TELVELORDynActivity dynAct, TELVELORDynTemplate dynTemp,
-            bool propagate, bool listmemberOwner, bool sendmail, TELVELORDynSystemUser Owner, bool isAdmin);
+        public abstract string SendEmail(ADNDynEmail mail, string TrackingToken, bool send, bool isAdmin);
+        public abstract Guid AddMemberList(ADNDynList list, TELVELORDynCustomer cust, bool isAdmin);
+        public abstract Guid AddCampaignActivityItem(ADNDynCampaignActivity dynAct, DynEntity dynItem, bool isAdmin);
+        public abstract Guid DistributeCampaignActivity(ADNDynCampaignActivity dynCampAct, ADNDynActivity dynAct, ADNDynTemplate dynTemp,
+            bool propagate, bool listmemberOwner, bool sendmail, ADNDynSystemUser Owner, bool isAdmin);
         public abstract SortedList<string, T> RetrieveMembersBulkOperation<T>(Guid BulkOperationId,
             TELVELORDynBulkoperation.BulkOperationSource bulkOperationSource, TELVELORDynBulkoperation.EntitySource entitySrc,
             ResetWrapperHandler fn, bool isAdmin) where T : DynEntity, new();
@@ -299,13 +299,13 @@ namespace ZenreNo.CRMWrapper {
         public abstract void ConvertKitToProduct(TELVELORDynProduct kit, bool isAdmin);
         public abstract void AddSubstituteProduct(TELVELORDynProduct prod, TELVELORDynProduct subst, bool isAdmin);
         public abstract void RemoveSubstituteProduct(TELVELORDynProduct prod, TELVELORDynProduct subst, bool isAdmin);
-        public abstract void SetRelated(TELVELORDynSalesLiterature lit, TELVELORDynProduct prod, bool isAdmin);
+        public abstract void SetRelated(ADNDynSalesLiterature lit, TELVELORDynProduct prod, bool isAdmin);
         #endregion
 
         #region Queues
-        public abstract TELVELORDynQueue GetWipQueue(Guid systmuserid);
-        public abstract void Route(TELVELORDynActivity dynCase, TELVELORDynQueue dynQ, RouteType type, bool isAdmin);
-        public abstract void RouteIncident(TELVELORDynIncident dynCase, TELVELORDynQueue dynQ, RouteType type, bool isAdmin);
+        public abstract ADNDynQueue GetWipQueue(Guid systmuserid);
+        public abstract void Route(ADNDynActivity dynCase, ADNDynQueue dynQ, RouteType type, bool isAdmin);
+        public abstract void RouteIncident(TELVELORDynIncident dynCase, ADNDynQueue dynQ, RouteType type, bool isAdmin);
         #endregion
 
         #region Keys
@@ -606,7 +606,7 @@ namespace ZenreNo.CRMWrapper {
         /// <summary>
         /// Convenience overload that always passes false for the All flag.
         /// </summary>
-        public TELVELORDynSystemUser FindSystemUserByDomainName(string domainName)
+        public ADNDynSystemUser FindSystemUserByDomainName(string domainName)
         {
             return FindSystemUserByDomainName(domainName, false);
         }

@@ -289,12 +289,12 @@ namespace ZenreNo.CRMWrapper
             return newToken;
         }
 
-        public override TELVELORDynEmail InstantiateTemplate(TELVELORDynTemplate dynTemp, DynEntity dyn, bool isAdmin)
+        public override ADNDynEmail InstantiateTemplate(ADNDynTemplate dynTemp, DynEntity dyn, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
                 Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMUtil3 InstantiateTemplate BEG templateid: {0}, SchemaName: {1}.", dynTemp.templateid, dyn.SchemaName), CRMTraceSwitch.Sw.Info);
 
-            TELVELORDynEmail mail = null;
+            ADNDynEmail mail = null;
             try
             {
                 InstantiateTemplateRequest req = new InstantiateTemplateRequest();
@@ -313,7 +313,7 @@ namespace ZenreNo.CRMWrapper
 
                 // Only the first entity of the response is used. An empty collection makes this
                 // line throw, which is then traced and rethrown.
-                mail = new TELVELORDynEmail(this.wrapper3, 
+                mail = new ADNDynEmail(this.wrapper3, 
                     new InternalDynamicEntity(res.BusinessEntityCollection.BusinessEntities[0]));
             }
             catch (Exception ex)
@@ -335,7 +335,7 @@ namespace ZenreNo.CRMWrapper
         /// <param name="Regarding">REGARDING</param>
         /// <param name="user">sender</param>
         /// <param name="isAdmin"></param>
-        public override void SendTemplate(TELVELORDynTemplate dynTemp, List<DynEntity> dynLst, DynEntity Regarding, TELVELORDynSystemUser user, bool isAdmin)
+        public override void SendTemplate(ADNDynTemplate dynTemp, List<DynEntity> dynLst, DynEntity Regarding, ADNDynSystemUser user, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
                 Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMUtil3 SendTemplate BEG templateid: {0}, SchemaName: {1}.", dynTemp.templateid, dynTemp.templatetypecode), CRMTraceSwitch.Sw.Info);
@@ -432,7 +432,7 @@ namespace ZenreNo.CRMWrapper
         /// <param name="send">issue send email</param>
         /// <param name="isAdmin">impersonate SYSTEM user</param>
         /// <returns>The email subject</returns>
-        public override string SendEmail(TELVELORDynEmail mail, string TrackingToken, bool send, bool isAdmin)
+        public override string SendEmail(ADNDynEmail mail, string TrackingToken, bool send, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
                 Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMUtil3 SendEmail BEG activityid: {0}, TrackingToken: {1}, send: {2}, isAdmin: {3}.", mail.activityid, TrackingToken, send, isAdmin), CRMTraceSwitch.Sw.Info);
@@ -472,8 +472,8 @@ namespace ZenreNo.CRMWrapper
         /// The not-implemented members below always trace the error and throw a plain Exception
         /// with NotImpV3. Callers on version 3 must not invoke them.
         /// </summary>
-        public override Guid DistributeCampaignActivity(TELVELORDynCampaignActivity dynCampAct, TELVELORDynActivity dynAct, TELVELORDynTemplate dynTemp, bool propagate, bool listmemberOwner,
-            bool sendmail, TELVELORDynSystemUser Owner, bool isAdmin)
+        public override Guid DistributeCampaignActivity(ADNDynCampaignActivity dynCampAct, ADNDynActivity dynAct, ADNDynTemplate dynTemp, bool propagate, bool listmemberOwner,
+            bool sendmail, ADNDynSystemUser Owner, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
                 Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMUtil3 DistributeCampaignActivity BEG activityid: {0}, dynCampAct: {1}, propagate: {2}, sendmail: {3}, isAdmin: {4}.", 
@@ -537,11 +537,11 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         /// <param name="systmuserid">The systemuser</param>
         /// <returns>The wip queue.</returns>
-        public override TELVELORDynQueue GetWipQueue(Guid systmuserid)
+        public override ADNDynQueue GetWipQueue(Guid systmuserid)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
                 Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMUtil3 GetWipQueue BEG systmuserid: {0}", systmuserid), CRMTraceSwitch.Sw.Info);
-            TELVELORDynQueue dyn = null;
+            ADNDynQueue dyn = null;
             try
             {
                 // Both attributes must match together. Values line up with Attributes by position,
@@ -559,7 +559,7 @@ namespace ZenreNo.CRMWrapper
                 BusinessEntityCollection ent = res.BusinessEntityCollection;
                 // Only the first matching queue is used. When no queue matches, indexing throws,
                 // and the error is traced and rethrown.
-                dyn = new TELVELORDynQueue(this.wrapper3, new InternalDynamicEntity(ent.BusinessEntities[0]));
+                dyn = new ADNDynQueue(this.wrapper3, new InternalDynamicEntity(ent.BusinessEntities[0]));
             }
             catch (Exception ex)
             {

@@ -132,7 +132,7 @@ namespace ZenreNo.CRMWrapper
         /// Same flow as Route, with the incident as the only target type. The source queue again
         /// comes from the owner's work-in-progress queue.
         /// </summary>
-        public override void RouteIncident(ADNDynIncident dynCase, ADNDynQueue dynQ, CRMWrapper.RouteType type, bool isAdmin)
+        public override void RouteIncident(TELVELORDynIncident dynCase, ADNDynQueue dynQ, CRMWrapper.RouteType type, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
@@ -177,7 +177,7 @@ namespace ZenreNo.CRMWrapper
         /// Adds prd as a component of kit, identified by product id. The display names are used
         /// only for tracing.
         /// </summary>
-        public override void AddProductToKit(ADNDynProduct kit, ADNDynProduct prd, bool isAdmin)
+        public override void AddProductToKit(TELVELORDynProduct kit, TELVELORDynProduct prd, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
@@ -215,7 +215,7 @@ namespace ZenreNo.CRMWrapper
             }
         }
 
-        public override void RemoveProductFromKit(ADNDynProduct kit, ADNDynProduct prd, bool isAdmin)
+        public override void RemoveProductFromKit(TELVELORDynProduct kit, TELVELORDynProduct prd, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
@@ -257,7 +257,7 @@ namespace ZenreNo.CRMWrapper
         /// The single product is sent as ProductId here. ConvertKitToProduct sends the same id as
         /// KitId instead.
         /// </summary>
-        public override void ConvertProductToKit(ADNDynProduct kit, bool isAdmin)
+        public override void ConvertProductToKit(TELVELORDynProduct kit, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
@@ -294,7 +294,7 @@ namespace ZenreNo.CRMWrapper
             }
         }
 
-        public override void ConvertKitToProduct(ADNDynProduct kit, bool isAdmin)
+        public override void ConvertKitToProduct(TELVELORDynProduct kit, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
@@ -335,7 +335,7 @@ namespace ZenreNo.CRMWrapper
         /// prod is the product that gains the substitute and subst is the product offered in its
         /// place. Swapping the arguments reverses the relation.
         /// </summary>
-        public override void AddSubstituteProduct(ADNDynProduct prod, ADNDynProduct subst, bool isAdmin)
+        public override void AddSubstituteProduct(TELVELORDynProduct prod, TELVELORDynProduct subst, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
@@ -376,7 +376,7 @@ namespace ZenreNo.CRMWrapper
         /// <summary>
         /// The argument order must match AddSubstituteProduct for the same pair to be removed.
         /// </summary>
-        public override void RemoveSubstituteProduct(ADNDynProduct prod, ADNDynProduct subst, bool isAdmin)
+        public override void RemoveSubstituteProduct(TELVELORDynProduct prod, TELVELORDynProduct subst, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
@@ -418,7 +418,7 @@ namespace ZenreNo.CRMWrapper
         /// Links sales literature to a product through a related-entity target rather than a typed
         /// request. Product and literature ids both go on the target.
         /// </summary>
-        public override void SetRelated(ADNDynSalesLiterature lit, ADNDynProduct prod, bool isAdmin)
+        public override void SetRelated(ADNDynSalesLiterature lit, TELVELORDynProduct prod, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {

@@ -160,7 +160,7 @@ namespace ZenreNo.CRMWrapper
         /// CRMUtil3 implementation of AddMemberList.
         /// </summary>
         public override Guid AddMemberList(ADNDynList list,
-                                    ADNDynCustomer cust,
+                                    TELVELORDynCustomer cust,
                                     bool isAdmin)
         {
             // Both list and cust are read here before the try block, so a null argument throws

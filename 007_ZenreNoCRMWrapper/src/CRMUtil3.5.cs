@@ -427,7 +427,7 @@ namespace ZenreNo.CRMWrapper
         /// Finds an account by exact name, or creates one when asked. Only the name and id columns
         /// are fetched, so other properties of the returned account are not loaded.
         /// </summary>
-        public ADNDynAccount FindAccountByNameRaw(String searchedCompany, Boolean CreateIfNotFound, out Boolean created)
+        public TELVELORDynAccount FindAccountByNameRaw(String searchedCompany, Boolean CreateIfNotFound, out Boolean created)
         {
             created = false;
             // Null or empty names return null before the query, and so never create an account.
@@ -435,11 +435,11 @@ namespace ZenreNo.CRMWrapper
                 return null;
 
             ColumnSet cols = new ColumnSet();
-            cols.Attributes = new string[] { ADNDynAccount.Property.name, ADNDynAccount.Property.accountid };
+            cols.Attributes = new string[] { TELVELORDynAccount.Property.name, TELVELORDynAccount.Property.accountid };
 
             ConditionExpression nameConditon = new ConditionExpression();
             nameConditon.Operator = ConditionOperator.Equal;
-            nameConditon.AttributeName = ADNDynAccount.Property.name;
+            nameConditon.AttributeName = TELVELORDynAccount.Property.name;
             nameConditon.Values = new object[] { searchedCompany };
 
             FilterExpression filter = new FilterExpression();
@@ -457,7 +457,7 @@ namespace ZenreNo.CRMWrapper
             req.ReturnDynamicEntities = true;
             req.Query = qe;
 
-            ADNDynAccount dyn = null;
+            TELVELORDynAccount dyn = null;
 
             try
             {
@@ -484,7 +484,7 @@ namespace ZenreNo.CRMWrapper
                 if (bu.BusinessEntities.Length > 0)
                 {
                     DynamicEntity de = (DynamicEntity)bu.BusinessEntities[0];
-                    dyn = new ADNDynAccount(wrapper3, new InternalDynamicEntity(de));
+                    dyn = new TELVELORDynAccount(wrapper3, new InternalDynamicEntity(de));
                     if (CRMTraceSwitch.Sw.TraceVerbose)
                     {
                         Trace.WriteLine(String.Format(
@@ -508,7 +508,7 @@ namespace ZenreNo.CRMWrapper
                         }
                         // The new account is built from the name alone. Its id comes back from
                         // adminCreate and is stored in EntityID.
-                        dyn = new ADNDynAccount(wrapper3, searchedCompany);
+                        dyn = new TELVELORDynAccount(wrapper3, searchedCompany);
                         Guid id = dyn.adminCreate();
                         dyn.EntityID = id;
                         // created is raised only after a successful create.
@@ -559,28 +559,28 @@ namespace ZenreNo.CRMWrapper
         /// <summary>
         /// Searches for contact by Full Name or Last Name
         /// </summary>
-        public override ADNDynContact FindContactByName(String fullName, Boolean CreateIfNotFound, out Boolean created)
+        public override TELVELORDynContact FindContactByName(String fullName, Boolean CreateIfNotFound, out Boolean created)
         {
             // created is false on every early or not-found path. Only a successful create sets it.
             created = false;
             if (String.IsNullOrEmpty(fullName))
                 return null;
 
-            ADNDynContact dyn = null;
+            TELVELORDynContact dyn = null;
 
             ColumnSet cols = new ColumnSet();
             // Both name parts and the full name are fetched along with the id, so the found
             // contact can be traced and compared by name without a second call.
-            cols.Attributes = new string[] { ADNDynContact.Property.fullname, ADNDynContact.Property.firstname, ADNDynContact.Property.lastname, ADNDynContact.Property.contactid };
+            cols.Attributes = new string[] { TELVELORDynContact.Property.fullname, TELVELORDynContact.Property.firstname, TELVELORDynContact.Property.lastname, TELVELORDynContact.Property.contactid };
 
             ConditionExpression fullnameConditon = new ConditionExpression();
             fullnameConditon.Operator = ConditionOperator.Equal;
-            fullnameConditon.AttributeName = ADNDynContact.Property.fullname;
+            fullnameConditon.AttributeName = TELVELORDynContact.Property.fullname;
             fullnameConditon.Values = new object[] { fullName };
 
             ConditionExpression lastnameConditon = new ConditionExpression();
             lastnameConditon.Operator = ConditionOperator.Equal;
-            lastnameConditon.AttributeName = ADNDynContact.Property.lastname;
+            lastnameConditon.AttributeName = TELVELORDynContact.Property.lastname;
             // The same input is compared to the last name as well. A caller who passes only a
             // surname still finds the contact.
             lastnameConditon.Values = new object[] { fullName };
@@ -627,7 +627,7 @@ namespace ZenreNo.CRMWrapper
                 if (bu.BusinessEntities.Length > 0)
                 {
                     DynamicEntity de = (DynamicEntity)bu.BusinessEntities[0];
-                    dyn = new ADNDynContact(wrapper3, new InternalDynamicEntity(de));
+                    dyn = new TELVELORDynContact(wrapper3, new InternalDynamicEntity(de));
                     if (CRMTraceSwitch.Sw.TraceVerbose)
                     {
                         Trace.WriteLine(String.Format(
@@ -650,7 +650,7 @@ namespace ZenreNo.CRMWrapper
                         }
                         // The new contact is built from string.Empty and the whole input string.
                         // The input is not split into a first and last name.
-                        dyn = new ADNDynContact(wrapper3, string.Empty, fullName);
+                        dyn = new TELVELORDynContact(wrapper3, string.Empty, fullName);
                         Guid id = dyn.adminCreate();
                         dyn.EntityID = id;
                         created = true;

@@ -318,7 +318,7 @@ namespace ZenreNo.CRMWrapper
             return new InternalDynamicEntityArray(dynEnts);
         }
 
-        public override InternalDynamicEntityArray MakeDynamicArray(List<ADNDynActivityParty> Lst)
+        public override InternalDynamicEntityArray MakeDynamicArray(List<TELVELORDynActivityParty> Lst)
         {
             CRM3Server.DynamicEntity[] dynEnts = new CRM3Server.DynamicEntity[Lst.Count];
 
@@ -374,14 +374,14 @@ namespace ZenreNo.CRMWrapper
         /// Wraps every party record as an activity party entity, with no server calls; the cast
         /// throws if the factory returns another type.
         /// </summary>
-        public override List<ADNDynActivityParty> ExtractFromActivityParty(InternalDynamicEntityArray partyAr)
+        public override List<TELVELORDynActivityParty> ExtractFromActivityParty(InternalDynamicEntityArray partyAr)
         {
             CRM3Server.DynamicEntity[] dynParties = (CRM3Server.DynamicEntity[])partyAr.Content;
 
-            List<ADNDynActivityParty> parties = new List<ADNDynActivityParty>();
+            List<TELVELORDynActivityParty> parties = new List<TELVELORDynActivityParty>();
             for (int i = 0; i < dynParties.Length; i++)
             {
-                ADNDynActivityParty party = (ADNDynActivityParty)DynEntity.CreateFromDynamicEntity(wrapper3,
+                TELVELORDynActivityParty party = (TELVELORDynActivityParty)DynEntity.CreateFromDynamicEntity(wrapper3,
                     new InternalDynamicEntity(dynParties[i]), null);
                 parties.Add(party);
             }

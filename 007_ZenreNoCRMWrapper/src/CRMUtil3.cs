@@ -158,7 +158,7 @@ namespace ZenreNo.CRMWrapper
             return FindSystemUserByNameRaw(searchedCompany, CreateIfNotFound, ref Created);
         }
 
-        public override ADNDynAccount FindAccountByName(string searchedCompany, bool CreateIfNotFound, ref bool Created)
+        public override TELVELORDynAccount FindAccountByName(string searchedCompany, bool CreateIfNotFound, ref bool Created)
         {
             return FindAccountByNameRaw(searchedCompany, CreateIfNotFound, ref Created);
         }
@@ -619,7 +619,7 @@ namespace ZenreNo.CRMWrapper
         /// <summary>
         /// Same pattern as SetLeadState, for accounts.
         /// </summary>
-        public override void SetAccountState(ADNDynAccount dyn, ADNDynAccount.AccountState state, int status, bool isAdmin)
+        public override void SetAccountState(TELVELORDynAccount dyn, TELVELORDynAccount.AccountState state, int status, bool isAdmin)
         {
 			if (CRMTraceSwitch.Sw.TraceVerbose)
 				Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, 

@@ -270,7 +270,7 @@ namespace ZenreNo.CRMWrapper
         /// Finds the work-in-progress queue whose primary user is the given system user. The lookup
         /// always runs with admin rights, whatever rights the caller has.
         /// </summary>
-        public override TELVELORDynQueue GetWipQueue(Guid systmuserid)
+        public override ADNDynQueue GetWipQueue(Guid systmuserid)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
@@ -278,7 +278,7 @@ namespace ZenreNo.CRMWrapper
                     String.Format(CultureInfo.InvariantCulture, "[V]CRMUtil4 GetWipQueue BEG systmuserid: {0}", systmuserid),
                     CRMTraceSwitch.Sw.Info);
             }
-            TELVELORDynQueue queue = null;
+            ADNDynQueue queue = null;
             try
             {
                 // Create query
@@ -299,7 +299,7 @@ namespace ZenreNo.CRMWrapper
 
                 // Only the first matching queue is used. If no queue is found, indexing
                 // BusinessEntities throws; that error is traced and rethrown.
-                queue = new TELVELORDynQueue(
+                queue = new ADNDynQueue(
                     (CRMWrapperBase)this.wrapper4,
                     new InternalDynamicEntity(coll.BusinessEntities[0]));
             }
@@ -326,7 +326,7 @@ namespace ZenreNo.CRMWrapper
         /// Routes an activity from its owner's WIP queue to dynQ. The target type is chosen by the
         /// activity's schema name.
         /// </summary>
-        public override void Route(TELVELORDynActivity dynCase, TELVELORDynQueue dynQ, RouteType type, bool isAdmin)
+        public override void Route(ADNDynActivity dynCase, ADNDynQueue dynQ, RouteType type, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
@@ -387,7 +387,7 @@ namespace ZenreNo.CRMWrapper
 
                 // The source queue is looked up by the activity owner rather than by the caller.
                 // That lookup runs with admin rights even when isAdmin is false.
-                TELVELORDynQueue wipqueue = GetWipQueue(dynCase.ownerid);
+                ADNDynQueue wipqueue = GetWipQueue(dynCase.ownerid);
                 rqst.SourceQueueId = wipqueue.queueid;
 
                 CRM4Server.RouteResponse rsp = null;
@@ -419,7 +419,7 @@ namespace ZenreNo.CRMWrapper
         /// Routes a case by the same steps as Route: the target is the incident, the source is the
         /// owner's WIP queue, and the destination is dynQ.
         /// </summary>
-        public override void RouteIncident(TELVELORDynIncident dynCase, TELVELORDynQueue dynQ, RouteType type, bool isAdmin)
+        public override void RouteIncident(TELVELORDynIncident dynCase, ADNDynQueue dynQ, RouteType type, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
@@ -439,7 +439,7 @@ namespace ZenreNo.CRMWrapper
                 rqst.Target = inc;
 
                 // If this lookup fails, the route request is never sent.
-                TELVELORDynQueue wipqueue = GetWipQueue(dynCase.ownerid);
+                ADNDynQueue wipqueue = GetWipQueue(dynCase.ownerid);
                 rqst.SourceQueueId = wipqueue.queueid;
 
                 CRM4Server.RouteResponse rsp = null;
@@ -758,7 +758,7 @@ namespace ZenreNo.CRMWrapper
         /// Links a sales literature record to a product through the TargetRelated class for this
         /// relationship. Only the two ids are sent.
         /// </summary>
-        public override void SetRelated(TELVELORDynSalesLiterature lit, TELVELORDynProduct prod, bool isAdmin)
+        public override void SetRelated(ADNDynSalesLiterature lit, TELVELORDynProduct prod, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {

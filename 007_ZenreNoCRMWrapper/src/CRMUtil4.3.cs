@@ -135,7 +135,7 @@ result), CRMTraceSwitch.Sw.Info);
         /// Returns null on any failure. Callers must null-check the result, because the exception
         /// is swallowed after tracing.
         /// </summary>
-        public override TELVELORDynInvoice ConvertOrderToInvoice(System.Guid salesorderid, InternalColumnSet cols)
+        public override ADNDynInvoice ConvertOrderToInvoice(System.Guid salesorderid, InternalColumnSet cols)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
@@ -144,7 +144,7 @@ result), CRMTraceSwitch.Sw.Info);
 salesorderid, 
 cols), CRMTraceSwitch.Sw.Info);
             }
-            TELVELORDynInvoice result = null;
+            ADNDynInvoice result = null;
             try
             {
                 ConvertSalesOrderToInvoiceRequest req = new ConvertSalesOrderToInvoiceRequest();
@@ -168,7 +168,7 @@ cols), CRMTraceSwitch.Sw.Info);
                 req.ReturnDynamicEntities = true;
 
                 ConvertSalesOrderToInvoiceResponse response = (ConvertSalesOrderToInvoiceResponse)wrapper4.adminExecuteRaw(req);
-                result = new TELVELORDynInvoice();
+                result = new ADNDynInvoice();
                 result.InitTemplate(wrapper4, new InternalDynamicEntity(response.BusinessEntity), null, cols);
             }
             catch (CRMWrapperException wx)
@@ -246,7 +246,7 @@ result), CRMTraceSwitch.Sw.Info);
         /// Unlike the order methods, failures here are rethrown after tracing. A caller gets either
         /// the returned Id or an exception, never a default Guid from a caught error.
         /// </summary>
-        public override System.Guid AddMemberList(TELVELORDynList list, TELVELORDynCustomer cust, bool isAdmin)
+        public override System.Guid AddMemberList(ADNDynList list, TELVELORDynCustomer cust, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
@@ -308,7 +308,7 @@ isAdmin), CRMTraceSwitch.Sw.Info);
         /// <summary>
         /// Failures are rethrown after tracing, the same as AddMemberList.
         /// </summary>
-        public override System.Guid AddCampaignActivityItem(TELVELORDynCampaignActivity dynAct, DynEntity dynItem, bool isAdmin)
+        public override System.Guid AddCampaignActivityItem(ADNDynCampaignActivity dynAct, DynEntity dynItem, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
@@ -366,7 +366,7 @@ isAdmin), CRMTraceSwitch.Sw.Info);
             }
         }
 
-        public override TELVELORDynSystemUser FindSystemUserByDomainName(string domainName, bool All)
+        public override ADNDynSystemUser FindSystemUserByDomainName(string domainName, bool All)
         {
             // A null or empty login returns null without calling the server. Callers therefore see
             // the same null for "no input" and for "not found".
@@ -408,7 +408,7 @@ isAdmin), CRMTraceSwitch.Sw.Info);
             req.ReturnDynamicEntities = true;
             req.Query = query;
 
-            TELVELORDynSystemUser su = null;
+            ADNDynSystemUser su = null;
             try
             {
                 if (CRMTraceSwitch.Sw.TraceVerbose)
@@ -432,7 +432,7 @@ isAdmin), CRMTraceSwitch.Sw.Info);
                     // Only the first match is used. Nothing in the query sets an order, so if
                     // duplicate domain names exist, which user is returned is up to the server.
                     DynamicEntity dyn = (DynamicEntity)bu.BusinessEntities[0];
-                    su = new TELVELORDynSystemUser(wrapper4, new InternalDynamicEntity(dyn));
+                    su = new ADNDynSystemUser(wrapper4, new InternalDynamicEntity(dyn));
                     if (CRMTraceSwitch.Sw.TraceVerbose)
                     {
                         System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, 
@@ -470,7 +470,7 @@ isAdmin), CRMTraceSwitch.Sw.Info);
         /// created is reset first. It becomes true only after adminCreate has returned an id, so an
         /// exception during creation leaves it false.
         /// </summary>
-        public override TELVELORDynSystemUser FindSystemUserByFirstLastName(string firstName, string lastName, bool CreateIfNotFound, ref bool created)
+        public override ADNDynSystemUser FindSystemUserByFirstLastName(string firstName, string lastName, bool CreateIfNotFound, ref bool created)
         {
             created = false;
             if (string.IsNullOrEmpty(firstName) && string.IsNullOrEmpty(lastName))
@@ -508,7 +508,7 @@ isAdmin), CRMTraceSwitch.Sw.Info);
             req.ReturnDynamicEntities = true;
             req.Query = query;
 
-            TELVELORDynSystemUser su = null;
+            ADNDynSystemUser su = null;
             try
             {
                 if (CRMTraceSwitch.Sw.TraceVerbose)
@@ -530,7 +530,7 @@ isAdmin), CRMTraceSwitch.Sw.Info);
                 if (bu.BusinessEntities.Length > 0)
                 {
                     DynamicEntity dyn = (DynamicEntity)bu.BusinessEntities[0];
-                    su = new TELVELORDynSystemUser(wrapper4, new InternalDynamicEntity(dyn));
+                    su = new ADNDynSystemUser(wrapper4, new InternalDynamicEntity(dyn));
                     if (CRMTraceSwitch.Sw.TraceVerbose)
                     {
                         System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, 
@@ -555,7 +555,7 @@ firstName, lastName), CRMTraceSwitch.Sw.Info);
                         // by full name only matches a user created here if FindSystemUserByNameRaw
                         // is given that same string.
                         string fName = this.wrapper4.MakeFullName(firstName, lastName, string.Empty); 
-                        su = new TELVELORDynSystemUser(wrapper4, fName);
+                        su = new ADNDynSystemUser(wrapper4, fName);
                         su.firstname = firstName;
                         su.lastname = lastName;
                         // The id returned by the server is copied back, because the new wrapper
@@ -603,7 +603,7 @@ firstName, lastName), CRMTraceSwitch.Sw.Info);
         /// An empty or null fullName returns null without querying or creating anything, and
         /// created stays false.
         /// </summary>
-        public TELVELORDynSystemUser FindSystemUserByNameRaw(string fullName, bool CreateIfNotFound, ref bool created)
+        public ADNDynSystemUser FindSystemUserByNameRaw(string fullName, bool CreateIfNotFound, ref bool created)
         {
             created = false;
             if (string.IsNullOrEmpty(fullName))
@@ -630,7 +630,7 @@ firstName, lastName), CRMTraceSwitch.Sw.Info);
             req.ReturnDynamicEntities = true;
             req.Query = query;
 
-            TELVELORDynSystemUser su = null;
+            ADNDynSystemUser su = null;
             try
             {
                 if (CRMTraceSwitch.Sw.TraceVerbose)
@@ -654,7 +654,7 @@ firstName, lastName), CRMTraceSwitch.Sw.Info);
                     // Only the first match is used, and fullname is not ordered here, so
                     // duplicates return whichever user the server lists first.
                     ZenreNo.CRMWrapper.CRM4Server.DynamicEntity dyn = (ZenreNo.CRMWrapper.CRM4Server.DynamicEntity)bu.BusinessEntities[0];
-                    su = new TELVELORDynSystemUser(wrapper4, new InternalDynamicEntity(dyn));
+                    su = new ADNDynSystemUser(wrapper4, new InternalDynamicEntity(dyn));
                     if (CRMTraceSwitch.Sw.TraceVerbose)
                     {
                         System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, 
@@ -673,7 +673,7 @@ firstName, lastName), CRMTraceSwitch.Sw.Info);
 
                         // Only the full name is set on the new user. Unlike the first/last-name
                         // variant, firstname and lastname are left unset.
-                        su = new TELVELORDynSystemUser(wrapper4, fullName);
+                        su = new ADNDynSystemUser(wrapper4, fullName);
                         Guid suid = su.adminCreate();
                         su.systemuserid = suid;
                         created = true;

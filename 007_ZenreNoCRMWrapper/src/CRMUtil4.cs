@@ -126,28 +126,28 @@ namespace ZenreNo.CRMWrapper
             return CloseQuoteRaw(EntName, eId, eStatus, subj);
         }
 
-        public override bool FulfillOrder(TELVELORDynSalesOrder o, int eStatus, string comment)
+        public override bool FulfillOrder(ADNDynSalesOrder o, int eStatus, string comment)
         {
             // Only the id and the order number of o are passed on; other fields of the order are
             // not used.
             return FulfillOrder(o.salesorderid, o.ordernumber, eStatus, comment);
         }
 
-        public override bool CancelOrder(TELVELORDynSalesOrder o, int eStatus, string comment)
+        public override bool CancelOrder(ADNDynSalesOrder o, int eStatus, string comment)
         {
             return CancelOrder(o.salesorderid, o.ordernumber, eStatus, comment);
         }
 
-        public override TELVELORDynInvoice ConvertOrderToInvoice(TELVELORDynSalesOrder o, InternalColumnSet cols)
+        public override ADNDynInvoice ConvertOrderToInvoice(ADNDynSalesOrder o, InternalColumnSet cols)
         {
             // Only the order id is used; cols picks which invoice columns come back.
             return ConvertOrderToInvoice(o.salesorderid, cols);
         }
         
-        public override TELVELORDynSystemUser FindSystemUserByName(string searchedCompany, bool CreateIfNotFound, ref bool Created)
+        public override ADNDynSystemUser FindSystemUserByName(string searchedCompany, bool CreateIfNotFound, ref bool Created)
         {
             bool created = Created;
-            TELVELORDynSystemUser acc = FindSystemUserByNameRaw(searchedCompany, CreateIfNotFound, ref created);
+            ADNDynSystemUser acc = FindSystemUserByNameRaw(searchedCompany, CreateIfNotFound, ref created);
             Created = created;
             return acc;
         }
@@ -642,7 +642,7 @@ namespace ZenreNo.CRMWrapper
         /// Sets a lead's state and status with a single request; isAdmin picks the admin or the
         /// user context.
         /// </summary>
-        public override void SetLeadState(TELVELORDynLead dyn, TELVELORDynLead.LeadState state, int status, bool isAdmin)
+        public override void SetLeadState(ADNDynLead dyn, ADNDynLead.LeadState state, int status, bool isAdmin)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
                 Trace.WriteLine(String.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMUtil4 SetLeadState BEG fullname: {0}, state: {1}, status: {2}, isAdmin: {3}.", dyn.fullname, state, status, isAdmin), CRMTraceSwitch.Sw.Info);

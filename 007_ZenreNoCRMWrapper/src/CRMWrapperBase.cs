@@ -154,7 +154,7 @@ namespace ZenreNo.CRMWrapper {
         /// <summary>
         /// lecture d'un parametre de web.config
         /// </summary>
-        public abstract ADNAuthenticationType AuthenticationType { get; set; }
+        public abstract TELVELORAuthenticationType AuthenticationType { get; set; }
         /// <summary>
         /// lecture d'un parametre de web.config
         /// </summary>
@@ -546,7 +546,7 @@ namespace ZenreNo.CRMWrapper {
         /// <summary>
         /// Cree une activity party
         /// </summary>
-        public abstract InternalActivityParty CreateActivityParty(ADNDynActivityParty edyn);
+        public abstract InternalActivityParty CreateActivityParty(TELVELORDynActivityParty edyn);
     #endregion
 
     #region Add properties
@@ -703,7 +703,7 @@ namespace ZenreNo.CRMWrapper {
             string wCRMPrivAccount,
             string wCRMPrivPassword,
             string wCRMPrivDomain,
-            ADNAuthenticationType authTp
+            TELVELORAuthenticationType authTp
         ) {
             // This constructor sets the authentication type but neither ServiceUrl nor
             // MetaDataServiceUrl. A derived class using it has to supply both itself.

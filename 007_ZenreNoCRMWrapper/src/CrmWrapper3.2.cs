@@ -122,7 +122,7 @@ namespace ZenreNo.CRMWrapper
 
                 switch (AuthenticationType)
                 {
-                    case ADNAuthenticationType.AD:
+                    case TELVELORAuthenticationType.AD:
 
                         // The argument order is (user, password, domain), which differs from this
                         // method's (domain, login, pwd) parameter order.
@@ -143,9 +143,9 @@ namespace ZenreNo.CRMWrapper
                         break;
                     // Online and SPLA fall through with isOK still false. Logins under those modes
                     // are always rejected here.
-                    case ADNAuthenticationType.Online:
+                    case TELVELORAuthenticationType.Online:
                         break;
-                    case ADNAuthenticationType.SPLA:
+                    case TELVELORAuthenticationType.SPLA:
                         break;
                 }
 

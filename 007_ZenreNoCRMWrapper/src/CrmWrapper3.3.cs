@@ -695,9 +695,9 @@ namespace ZenreNo.CRMWrapper
         /// Looks the user up through Util.FindSystemUserByDomainName and returns null when no match
         /// is found.
         /// </summary>
-        public override TELVELORDynSystemUser GetUserByDomainName2(string name)
+        public override ADNDynSystemUser GetUserByDomainName2(string name)
         {
-	        TELVELORDynSystemUser user = null;
+	        ADNDynSystemUser user = null;
 			try
 			{
                 user = Util.FindSystemUserByDomainName(name, true);

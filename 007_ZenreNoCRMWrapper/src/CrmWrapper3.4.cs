@@ -77,16 +77,16 @@ namespace ZenreNo.CRMWrapper
         /// Builds the wrapper's own user type and fills it through its admin retrieve. It uses the
         /// same error wrapping as GetUserById.
         /// </summary>
-        public override TELVELORDynSystemUser GetUserById2(Guid uId)
+        public override ADNDynSystemUser GetUserById2(Guid uId)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
                 Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMWrapper3 GetUserById2 BEG UserId : {0}", uId), CRMTraceSwitch.Sw.Info);
             }
-            TELVELORDynSystemUser u = null;
+            ADNDynSystemUser u = null;
             try
             {
-                u = new TELVELORDynSystemUser(this, uId);
+                u = new ADNDynSystemUser(this, uId);
                 u.adminRetrieve();
                 if (CRMTraceSwitch.Sw.TraceVerbose)
                 {

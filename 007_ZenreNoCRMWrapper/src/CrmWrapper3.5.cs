@@ -144,18 +144,18 @@ public partial class CrmWrapper3:CRMWrapperBase
     /// Lists all business units whose isdisabled flag is not true, keyed and ordered by business
     /// unit id, and cached per organization and CRM version. An empty list is not cached.
     /// </summary>
-    public override SortedDictionary<Guid, TELVELORDynBusinessUnit> GetAllBusinessUnits()
+    public override SortedDictionary<Guid, ADNDynBusinessUnit> GetAllBusinessUnits()
     {
         string ckey = string.Format("GetAllBusinessUnits_{0}_{1}", OrganizationName, CrmVersion);
         if (Settings.Cache.CurrentCache.Exists(ckey))
         {
             return
-                (SortedDictionary<Guid, TELVELORDynBusinessUnit>)
+                (SortedDictionary<Guid, ADNDynBusinessUnit>)
                 Settings.Cache.CurrentCache.Get(ckey);
         }
         BusinessEntity[] bArray = null;
-        SortedDictionary<Guid, TELVELORDynBusinessUnit> _AliasBusinessUnits =
-            new SortedDictionary<Guid, TELVELORDynBusinessUnit>();
+        SortedDictionary<Guid, ADNDynBusinessUnit> _AliasBusinessUnits =
+            new SortedDictionary<Guid, ADNDynBusinessUnit>();
 
         try
         {
@@ -193,7 +193,7 @@ public partial class CrmWrapper3:CRMWrapperBase
             {
                 DynamicEntity bUnit = (DynamicEntity)bArray[i];
                 InternalDynamicEntity _bUnitInternal = new InternalDynamicEntity(bUnit);
-                TELVELORDynBusinessUnit _bunit = new TELVELORDynBusinessUnit(this, _bUnitInternal);
+                ADNDynBusinessUnit _bunit = new ADNDynBusinessUnit(this, _bUnitInternal);
                 // The unit with no parent becomes _InnerBusinessUnit. This assignment happens only
                 // on a server call, never on a cache hit, so _InnerBusinessUnit stays as it was
                 // when the list comes from cache.
@@ -235,14 +235,14 @@ public partial class CrmWrapper3:CRMWrapperBase
     /// Returns null when the id is not among the enabled business units, including ids of disabled
     /// units.
     /// </summary>
-    public override TELVELORDynBusinessUnit GetBusinessUnit(Guid businessunitid)
+    public override ADNDynBusinessUnit GetBusinessUnit(Guid businessunitid)
     {
         if (CRMTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(
             string.Format(System.Globalization.CultureInfo.InvariantCulture, 
             "[V]CRMWrapper3 GetBusinessUnit businessunitid: {0}", 
             businessunitid), CRMTraceSwitch.Sw.Info);
 
-        SortedDictionary<Guid, TELVELORDynBusinessUnit> _AliasBusinessUnits = GetAllBusinessUnits();
+        SortedDictionary<Guid, ADNDynBusinessUnit> _AliasBusinessUnits = GetAllBusinessUnits();
 
         if (_AliasBusinessUnits.ContainsKey(businessunitid)) return _AliasBusinessUnits[businessunitid];
 
@@ -263,7 +263,7 @@ public partial class CrmWrapper3:CRMWrapperBase
     {
         if (CRMTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMWrapper3 GetBusinessUnitName businessunitid: {0}", businessunitid), CRMTraceSwitch.Sw.Info);
 
-        SortedDictionary<Guid, TELVELORDynBusinessUnit> _AliasBusinessUnits = GetAllBusinessUnits();
+        SortedDictionary<Guid, ADNDynBusinessUnit> _AliasBusinessUnits = GetAllBusinessUnits();
 
         if (_AliasBusinessUnits.ContainsKey(businessunitid)) return _AliasBusinessUnits[businessunitid].name;
 

@@ -728,11 +728,11 @@ namespace ZenreNo.CRMWrapper
 		}
 
 
-		public override InternalActivityParty CreateActivityParty(ADNDynActivityParty edyn)
+		public override InternalActivityParty CreateActivityParty(TELVELORDynActivityParty edyn)
 		{
 			return new InternalActivityParty(CreateActivityPartyRaw(edyn));
 		}
-		public activityparty CreateActivityPartyRaw(ADNDynActivityParty edyn)
+		public activityparty CreateActivityPartyRaw(TELVELORDynActivityParty edyn)
 		{
 			activityparty c = new activityparty();
 			// partyid is always set from partyType and partyid. The optional fields are copied

@@ -166,9 +166,9 @@ namespace ZenreNo.CRMWrapper
             }
         }
 
-        protected ADNAuthenticationType _AuthenticationType;
+        protected TELVELORAuthenticationType _AuthenticationType;
 
-        public override ADNAuthenticationType AuthenticationType
+        public override TELVELORAuthenticationType AuthenticationType
         {
             get { return _AuthenticationType; }
             set { _AuthenticationType = value; }
@@ -596,7 +596,7 @@ namespace ZenreNo.CRMWrapper
                                     SecurityTraceSwitch.Sw.Info : AuthenticationTrace.Sw.Info);
                             }
 
-                            ((SELTATIXPrincipal)HttpContext.Current.User).ZenreNoIdentity.SetCrmId(uid, (int)ADNAuthenticationType.Windows);
+                            ((SELTATIXPrincipal)HttpContext.Current.User).ZenreNoIdentity.SetCrmId(uid, (int)TELVELORAuthenticationType.Windows);
                         }
                         catch (SoapException ex)
                         {

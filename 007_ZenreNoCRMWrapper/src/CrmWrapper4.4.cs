@@ -178,7 +178,7 @@ namespace ZenreNo.CRMWrapper
         /// <exception cref="SoapException"/>
         /// <exception cref="CRMWrapperException"/>
         /// <exception cref="Exception"/>
-        public override SortedDictionary<Guid, TELVELORDynBusinessUnit> GetAllBusinessUnits()
+        public override SortedDictionary<Guid, ADNDynBusinessUnit> GetAllBusinessUnits()
         {
             // The key combines organization and version. Spaces and commas become underscores, so
             // "My Org" and version "4,0" give "GetAllBusinessUnits_My_Org_4_0".
@@ -191,12 +191,12 @@ namespace ZenreNo.CRMWrapper
                 if (CRMTraceSwitch.Sw.TraceVerbose)
                     Trace.WriteLine("[V]CRMWrapper4 GetAllBusinessUnits found in cache.",
                         CRMTraceSwitch.Sw.Info);
-                return (SortedDictionary<Guid, TELVELORDynBusinessUnit>)
+                return (SortedDictionary<Guid, ADNDynBusinessUnit>)
                     Cache.CurrentCache.Get(key);
             }
 
             BusinessEntity[] entCol = null;
-            SortedDictionary<Guid, TELVELORDynBusinessUnit> ret = new SortedDictionary<Guid, TELVELORDynBusinessUnit>();
+            SortedDictionary<Guid, ADNDynBusinessUnit> ret = new SortedDictionary<Guid, ADNDynBusinessUnit>();
             try
             {
 
@@ -236,7 +236,7 @@ namespace ZenreNo.CRMWrapper
                 {
                     DynamicEntity rset = (DynamicEntity)entCol[i];
                     InternalDynamicEntity ident = new InternalDynamicEntity(rset);
-                    TELVELORDynBusinessUnit f = new TELVELORDynBusinessUnit(this, ident, null, null);
+                    ADNDynBusinessUnit f = new ADNDynBusinessUnit(this, ident, null, null);
                     if (CRMTraceSwitch.Sw.TraceVerbose)
                         Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]CRMWrapper4 GetAllBusinessUnits Adding: {0}, parent: {1}",
                             f.name, f.parentbusinessunitid == Guid.Empty ? String.Empty : f.parentbusinessunitName), CRMTraceSwitch.Sw.Info);
@@ -285,12 +285,12 @@ namespace ZenreNo.CRMWrapper
         /// <exception cref="SoapException"/>
         /// <exception cref="CRMWrapperException"/>
         /// <exception cref="Exception"/>
-        public override TELVELORDynBusinessUnit GetBusinessUnit(Guid businessunitid)
+        public override ADNDynBusinessUnit GetBusinessUnit(Guid businessunitid)
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
                 Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]CRMWrapper4 GetBusinessUnit businessunitid: {0}",
                     businessunitid), CRMTraceSwitch.Sw.Info);
-            SortedDictionary<Guid, TELVELORDynBusinessUnit> coll = GetAllBusinessUnits();
+            SortedDictionary<Guid, ADNDynBusinessUnit> coll = GetAllBusinessUnits();
             // A disabled unit id, or one not found, returns null.
             if (coll.ContainsKey(businessunitid))
                 return coll[businessunitid];
@@ -314,7 +314,7 @@ namespace ZenreNo.CRMWrapper
             if (CRMTraceSwitch.Sw.TraceVerbose)
                 Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]CRMWrapper4 GetBusinessUnitName businessunitid: {0}",
                     businessunitid), CRMTraceSwitch.Sw.Info);
-            SortedDictionary<Guid, TELVELORDynBusinessUnit> coll = GetAllBusinessUnits();
+            SortedDictionary<Guid, ADNDynBusinessUnit> coll = GetAllBusinessUnits();
             // This returns String.Empty for a disabled unit id or one not found. The role
             // formatters use that empty value to skip a role.
             if (coll.ContainsKey(businessunitid))

@@ -203,7 +203,7 @@ namespace ZenreNo.CRMWrapper {
 			}
 		}
 
-		public override ADNAuthenticationType AuthenticationType {
+		public override TELVELORAuthenticationType AuthenticationType {
 			// The type comes from the runtime class of the provider. Any provider that is neither
 			// AD nor SPLA is reported as Online.
 			get {
@@ -211,25 +211,25 @@ namespace ZenreNo.CRMWrapper {
 					throw new Exception("Authentication Provider not set");
 				}
 				if (this._AuthenticationProvider is ZenreNo.CRMWrapper.Authentication.AD) {
-					return ADNAuthenticationType.AD;
+					return TELVELORAuthenticationType.AD;
 				}
 				if (this._AuthenticationProvider is ZenreNo.CRMWrapper.Authentication.SPLA) {
-					return ADNAuthenticationType.SPLA;
+					return TELVELORAuthenticationType.SPLA;
 				}
-				return ADNAuthenticationType.Online;
+				return TELVELORAuthenticationType.Online;
 			}
 			// The provider is chosen only once. When a provider already exists, later assignments
 			// are ignored, even when they name a different type.
 			set {
 				if (this._AuthenticationProvider == null) {
 					switch (value) {
-						case ADNAuthenticationType.AD:
+						case TELVELORAuthenticationType.AD:
 							this._AuthenticationProvider = new ZenreNo.CRMWrapper.Authentication.AD(this);
 							break;
-						case ADNAuthenticationType.SPLA:
+						case TELVELORAuthenticationType.SPLA:
 							this._AuthenticationProvider = new ZenreNo.CRMWrapper.Authentication.SPLA(this);
 							break;
-						case ADNAuthenticationType.Online:
+						case TELVELORAuthenticationType.Online:
 							_AuthenticationProvider = new ZenreNo.CRMWrapper.Authentication.Online(this); 
 							break;
 					}
@@ -530,7 +530,7 @@ namespace ZenreNo.CRMWrapper {
 		/// Constructor
 		/// </summary>
 		public CrmWrapper4(string organization, string wdiscoServerName,
-			 int wport, ADNAuthenticationType authTp,
+			 int wport, TELVELORAuthenticationType authTp,
 			 string CRMServiceAccount, string CRMServicePassword, string CRMServiceDomain,
 			 string CRMDefaultAccount, string CRMDefaultAccountPwd, string CRMDefaultAccountDn,
 			 string CRMPrivAccount, string CRMPrivPassword, string CRMPrivDomain, bool UsePreAuthenticate)

@@ -179,11 +179,11 @@ namespace ZenreNo.CRMWrapper
 		/// virtual property ADNTypeCode
 		/// </summary>
 		/// <value></value>
-		public virtual ADNTypeCodes ADNTypeCode
+		public virtual TELVELORTypeCodes ADNTypeCode
 		{
 			get 
 			{
-				return ADNTypeCodes.unknown;
+				return TELVELORTypeCodes.unknown;
 			}
 		}
 		/// <summary>
@@ -1929,22 +1929,22 @@ namespace ZenreNo.CRMWrapper
       switch(SchemaName)
       {
       case "account":
-        dyn=Wrapper.Util.FindEntityByQuery<ADNDynAccount>(SchemaName,qe,fn,ref count,onlyOne,Results);
+        dyn=Wrapper.Util.FindEntityByQuery<TELVELORDynAccount>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       case "contact":
-        dyn=Wrapper.Util.FindEntityByQuery<ADNDynContact>(SchemaName,qe,fn,ref count,onlyOne,Results);
+        dyn=Wrapper.Util.FindEntityByQuery<TELVELORDynContact>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       case "lead":
         dyn=Wrapper.Util.FindEntityByQuery<ADNDynLead>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       case "incident":
-        dyn=Wrapper.Util.FindEntityByQuery<ADNDynIncident>(SchemaName,qe,fn,ref count,onlyOne,Results);
+        dyn=Wrapper.Util.FindEntityByQuery<TELVELORDynIncident>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       case "systemuser":
         dyn=Wrapper.Util.FindEntityByQuery<ADNDynSystemUser>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       case "product":
-        dyn=Wrapper.Util.FindEntityByQuery<ADNDynProduct>(SchemaName,qe,fn,ref count,onlyOne,Results);
+        dyn=Wrapper.Util.FindEntityByQuery<TELVELORDynProduct>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       case "discount":
         dyn=Wrapper.Util.FindEntityByQuery<ADNDynDiscount>(SchemaName,qe,fn,ref count,onlyOne,Results);
@@ -1989,16 +1989,16 @@ namespace ZenreNo.CRMWrapper
         dyn=Wrapper.Util.FindEntityByQuery<ADNDynEmail>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       case "letter":
-        dyn=Wrapper.Util.FindEntityByQuery<ADNDynLetter>(SchemaName,qe,fn,ref count,onlyOne,Results);
+        dyn=Wrapper.Util.FindEntityByQuery<TELVELORDynLetter>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       case "opportunity":
         dyn=Wrapper.Util.FindEntityByQuery<ADNDynOpportunity>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       case "customerrelationship":
-        dyn=Wrapper.Util.FindEntityByQuery<ADNDynCustomerRelationShip>(SchemaName,qe,fn,ref count,onlyOne,Results);
+        dyn=Wrapper.Util.FindEntityByQuery<TELVELORDynCustomerRelationShip>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       case "contract":
-        dyn=Wrapper.Util.FindEntityByQuery<ADNDynContract>(SchemaName,qe,fn,ref count,onlyOne,Results);
+        dyn=Wrapper.Util.FindEntityByQuery<TELVELORDynContract>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       case "subject":
         dyn=Wrapper.Util.FindEntityByQuery<ADNDynSubject>(SchemaName,qe,fn,ref count,onlyOne,Results);
@@ -2022,7 +2022,7 @@ namespace ZenreNo.CRMWrapper
         dyn=Wrapper.Util.FindEntityByQuery<ADNDynList>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       case "listmember":
-        dyn=Wrapper.Util.FindEntityByQuery<ADNDynListMember>(SchemaName,qe,fn,ref count,onlyOne,Results);
+        dyn=Wrapper.Util.FindEntityByQuery<TELVELORDynListMember>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       case "annotation":
         dyn=Wrapper.Util.FindEntityByQuery<ADNDynAnnotation>(SchemaName,qe,fn,ref count,onlyOne,Results);
@@ -2040,13 +2040,13 @@ namespace ZenreNo.CRMWrapper
         dyn=Wrapper.Util.FindEntityByQuery<ADNDynAnnouncement>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       case "calendar":
-        dyn=Wrapper.Util.FindEntityByQuery<ADNDynCalendar>(SchemaName,qe,fn,ref count,onlyOne,Results);
+        dyn=Wrapper.Util.FindEntityByQuery<TELVELORDynCalendar>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       case "queue":
         dyn=Wrapper.Util.FindEntityByQuery<ADNDynQueue>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       case "queueitem":
-        dyn=Wrapper.Util.FindEntityByQuery<ADNDynQueueItem>(SchemaName,qe,fn,ref count,onlyOne,Results);
+        dyn=Wrapper.Util.FindEntityByQuery<TELVELORDynQueueItem>(SchemaName,qe,fn,ref count,onlyOne,Results);
         break;
       // Schemas that are neither registered nor listed here come back as plain DynEntity
       // instances.
@@ -3838,7 +3838,7 @@ namespace ZenreNo.CRMWrapper
 				case "account":
 					// val3 is passed on to the account and system user constructors as a string. A
 					// non-string value makes this cast throw.
-					ADNDynAccount ac=new ADNDynAccount(Wrapper, (string)val3);
+					TELVELORDynAccount ac=new TELVELORDynAccount(Wrapper, (string)val3);
 					ac.EntityID=Val;
 					if(ac.adminRetrieve() && ac!=null)
 					{
@@ -3851,7 +3851,7 @@ namespace ZenreNo.CRMWrapper
 					}
 					break;
 				case "contact":
-					ADNDynContact ct=new ADNDynContact(Wrapper, string.Empty, string.Empty);
+					TELVELORDynContact ct=new TELVELORDynContact(Wrapper, string.Empty, string.Empty);
 					ct.EntityID=Val;
 					if(ct.adminRetrieve() && ct!=null)
 					{
@@ -3943,7 +3943,7 @@ namespace ZenreNo.CRMWrapper
 			switch(otp)
 			{
 			case "account":
-				ADNDynAccount ac=new ADNDynAccount(Wrapper, (string)val3);
+				TELVELORDynAccount ac=new TELVELORDynAccount(Wrapper, (string)val3);
 				ac.EntityID=Val;
 				ac.adminRetrieve();
 				if(ac!=null)
@@ -3957,7 +3957,7 @@ namespace ZenreNo.CRMWrapper
 				}
 				break;
 			case "contact":
-				ADNDynContact ct=new ADNDynContact(Wrapper, string.Empty, string.Empty);
+				TELVELORDynContact ct=new TELVELORDynContact(Wrapper, string.Empty, string.Empty);
 				ct.EntityID=Val;
 				ct.adminRetrieve();
 				if(ct!=null)

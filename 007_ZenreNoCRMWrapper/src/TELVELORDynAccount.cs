@@ -22,7 +22,7 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public override string SchemaName { get { if (string.IsNullOrEmpty(_SchemaName)) _SchemaName = "account"; return _SchemaName; } set { } }
 
-        public override TELVELORTypeCodes TELVELORTypeCode { get { return TELVELORTypeCodes.Account; } }
+        public override TELVELORTypeCodes ADNTypeCode { get { return TELVELORTypeCodes.Account; } }
 
         /// <summary>
         /// Setting is ignored; a zero code falls back to 1 and is cached, so a code already stored

@@ -488,7 +488,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dynQ">Coda di tipo TELVELORDynQueue su cui far operare lo smistamento</param>
 		/// <param name="type">tipologia di RouteType da eseguire. <seealso cref="RouteType"/></param>
 		/// <param name="isAdmin">Se true il check di accesso alle code avviene con privilegi elevati</param>
-        public void Route(TELVELORDynQueue dynQ, RouteType type, bool isAdmin)
+        public void Route(ADNDynQueue dynQ, RouteType type, bool isAdmin)
         {
 			// All routing work is handed to the wrapper's Util with this incident, the queue, the
 			// route type and the admin flag unchanged.
@@ -535,7 +535,7 @@ namespace ZenreNo.CRMWrapper
 					break;
 					
 				case "lead":
-					TELVELORDynLead DLead = new TELVELORDynLead(this.wrapper, customerid);
+					ADNDynLead DLead = new ADNDynLead(this.wrapper, customerid);
 					DLead.adminRetrieve();
 					if (DLead != null)
 					{

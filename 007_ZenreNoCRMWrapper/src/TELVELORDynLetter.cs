@@ -9,7 +9,7 @@ namespace ZenreNo.CRMWrapper {
 	/// Letter activity. Sender, recipient, cc and bcc parties are gathered in the four lists and
 	/// copied into array properties only when the record is created.
 	/// </summary>
-	public class TELVELORDynLetter :TELVELORDynActivity {
+	public class TELVELORDynLetter :ADNDynActivity {
 			static TELVELORDynLetter() {
 				new Ftor();
 			}

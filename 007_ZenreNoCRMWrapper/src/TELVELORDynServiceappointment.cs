@@ -12,7 +12,7 @@ namespace ZenreNo.CRMWrapper
 	/// <summary>
 	///TELVELORDynServiceappointment
 	/// </summary>
-	public class TELVELORDynServiceappointment	:	TELVELORDynActivity
+	public class TELVELORDynServiceappointment	:	ADNDynActivity
 	{
 		#region class DFactor
 		/// <summary>
