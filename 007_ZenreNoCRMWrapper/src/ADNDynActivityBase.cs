@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using Microsoft.Crm.Sdk.Query;
 
 namespace ZenreNo.CRMWrapper
 {

@@ -1,7 +1,5 @@
 using System;
 using System.ComponentModel;
-using Microsoft.Crm.Sdk;
-using Microsoft.Crm.Sdk.Query;
 
 namespace ZenreNo.CRMWrapper
 {

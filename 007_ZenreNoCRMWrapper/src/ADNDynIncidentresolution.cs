@@ -1,8 +1,6 @@
 using System;
 using System.Web.Services.Protocols;
 using System.ComponentModel;
-using SELTATIX.SDKProxy;
-using SELTATIX.HelperLib;
 namespace ZenreNo.CRMWrapper
 {
     public class ADNDynIncidentresolution : DynEntity

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System;
 using System.ComponentModel;
-using Microsoft.Crm.Sdk;
 using System.Diagnostics;
-using Microsoft.Crm.Sdk.Query;
 
 namespace ZenreNo.CRMWrapper
 {

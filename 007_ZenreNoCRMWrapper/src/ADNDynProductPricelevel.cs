@@ -10,11 +10,8 @@ using System.Web.Services;
 using System.Globalization;
 
 #region Using CRM 4.0 services
-using ZenreNo.CRMWrapper.CrmSdk;			   // CRM Service utility
-using ZenreNo.CRMWrapper.DynamicsCrmSdk;   // CRM Early-Bound Entities
 #endregion
 
-using SELTATIX.Security;
 using ZenreNo.CRMWrapper;
 
 namespace ZenreNo.CRMWrapper

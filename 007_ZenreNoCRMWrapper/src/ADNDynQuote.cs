@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Crm;
 using ZenreNo.CRMWrapper;
 
 namespace ZenreNo.CRMWrapper

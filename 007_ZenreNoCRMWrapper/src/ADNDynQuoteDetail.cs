@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 using System.Diagnostics;
-using Crm;
 using ZenreNo.CRMWrapper;
 
 namespace ZenreNo.CRMWrapper

@@ -8,13 +8,9 @@ using System.Web;
 using System.Web.Services;
 
 #region Using CRM 4.0 services
-using ZenreNo.CRMWrapper.CrmSdk;			   // CRM Service utility
-using ZenreNo.CRMWrapper.DynamicsCrmSdk;   // CRM Early-Bound Entities
 #endregion
 
-using SELTATIX.Settings;                       // Service layer to XRM env
 
-using SELTATIX.Security;
 using ZenreNo.CRMWrapper;
 
 namespace ZenreNo.CRMWrapper

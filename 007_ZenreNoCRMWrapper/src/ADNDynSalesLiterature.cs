@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Diagnostics;
-using Microsoft.Crm.Sdk.Query;
 
 
 namespace ZenreNo.CRMWrapper

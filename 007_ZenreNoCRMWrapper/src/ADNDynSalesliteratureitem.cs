@@ -9,9 +9,7 @@ namespace ZenreNo.CRMWrapper
     using System.Data;
     using System.Data.SqlClient;
 
-    using SELTATIX.Security;
 
-    using SELTATIX.Settings;
 
     using System.Diagnostics;
     using System.Globalization;

@@ -1,5 +1,4 @@
 using System;
-using Microsoft.Crm.Sdk.Query;
 using System.ComponentModel;
 namespace ZenreNo.CRMWrapper {
 #pragma warning disable 618 // Check obsolete item usage

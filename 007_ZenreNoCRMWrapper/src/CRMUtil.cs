@@ -7,14 +7,9 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Collections;
 using System.Web.Services.Protocols;
-using Microsoft.Crm.Sdk;
 using System.Diagnostics;
 using ZenreNo.CRMWrapper.Design;
-using SELTATIX.Settings;
-using SELTATIX.Security;
-using ZenreNo.CRMProxy;
 using System.ComponentModel;
-using ZenreNo.CRMWrapper.Query;
 using System.Xml.Serialization;
 
 namespace ZenreNo.CRMWrapper {

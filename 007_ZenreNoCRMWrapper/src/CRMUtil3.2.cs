@@ -14,7 +14,6 @@ using System.ComponentModel;
 
 
 
-using SELTATIX.Security;
 using ZenreNo.CRMWrapper.CRM3Server;
 using CRMMETA=ZenreNo.CRMWrapper.CRM3Meta;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SELTATIX.Security;
 using System.Security.Principal;
-using SELTATIX.Settings;
 using System.Diagnostics;
 using System.Globalization;
 

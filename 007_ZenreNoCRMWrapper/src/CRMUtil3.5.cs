@@ -16,7 +16,7 @@ namespace ZenreNo.CRMWrapper
         /// When none matches and CreateIfNotFound is set, it creates one holding only that field.
         /// created is true only when this call created the record.
         /// </summary>
-        public override ZenreNo.CRMWrapper.DynEntity FindEntityByStringField(String SchemaName, String PrimaryFieldName, String strVal, Boolean CreateIfNotFound, out Boolean created)
+        public override ZenreNo.CRMWrapper.DynEntity FindEntityByStringField(String SchemaName, String PrimaryFieldName, String strVal, Boolean CreateIfNotFound, ref Boolean created)
         {
             // created is assigned before the empty check, so callers get false on every path that
             // returns normally.
@@ -158,7 +158,7 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public override T FindEntityByStringField<T>(String SchemaName, String searchFieldName, String searchFieldValue,
             ZenreNo.CRMWrapper.ResetWrapperHandler fn,
-            out Int32 count,
+            ref Int32 count,
             bool onlyOne,
             List<ZenreNo.CRMWrapper.DynEntity> Results)
         {
@@ -299,7 +299,7 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public override T FindEntityByQuery<T>(String SchemaName, InternalQueryExpression qe,
             ZenreNo.CRMWrapper.ResetWrapperHandler fn,
-            out Int32 count,
+            ref Int32 count,
             bool onlyOne,
             List<ZenreNo.CRMWrapper.DynEntity> Results)
         {
@@ -559,7 +559,7 @@ namespace ZenreNo.CRMWrapper
         /// <summary>
         /// Searches for contact by Full Name or Last Name
         /// </summary>
-        public override TELVELORDynContact FindContactByName(String fullName, Boolean CreateIfNotFound, out Boolean created)
+        public override TELVELORDynContact FindContactByName(String fullName, Boolean CreateIfNotFound, ref Boolean created)
         {
             // created is false on every early or not-found path. Only a successful create sets it.
             created = false;

@@ -15,19 +15,14 @@ namespace ZenreNo.CRMWrapper {
     /// RetrieveMultipleRequest with ReturnDynamicEntities set, so each result can be cast to
     /// DynamicEntity. All failures are traced and then rethrown unchanged.
     /// </summary>
-    public class CRMUtil3 : CRMUtil {
+    public partial class CRMUtil3 : CRMUtil {
 
-        /// <summary>
-        /// Assumes the inherited wrapper is always a CrmWrapper3. Any other wrapper type fails with
-        /// an InvalidCastException on first use.
-        /// </summary>
-        private CrmWrapper3 wrapper3 {get {return (CrmWrapper3) this.wrapper;}}
 
         /// <summary>
         /// Looks up a contact by exact first and last name and can create it when no match exists.
         /// created is true only when a new record was made here.
         /// </summary>
-        public override TELVELORDynContact FindContactByName(string firstName, string lastName, bool CreateIfNotFound, out bool created){
+        public override TELVELORDynContact FindContactByName(string firstName, string lastName, bool CreateIfNotFound, ref bool created){
             created=false;
             // Returns null without a server call only when both names are missing. If just one is
             // missing, the query still runs with that empty or null value as an equality
@@ -130,7 +125,7 @@ namespace ZenreNo.CRMWrapper {
 
             // AllColumns is used because the entity type is only known at run time, and the
             // primary field and key are read generically from the returned record.
-            ColumnSet cs = new AllColumns();
+            ColumnSetBase cs = new AllColumns();
 
             FilterExpression fe = new FilterExpression();
             fe.FilterOperator = LogicalOperator.And;
@@ -210,7 +205,7 @@ namespace ZenreNo.CRMWrapper {
         /// share the same text, the first one wins and later ones are dropped, so the count can be
         /// lower than the number of rows returned.
         /// </summary>
-        public override SortedList<string, T> FindEntitiesByQuery<T>(InternalQueryExpression qe, ResetWrapperHandler fn, out Guid selectedEntity){
+        public override SortedList<string, T> FindEntitiesByQuery<T>(InternalQueryExpression qe, ResetWrapperHandler fn, ref Guid selectedEntity){
             if (CRMTraceSwitch.Sw.TraceVerbose) {
                 Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]CRMUtil3 FindEntitiesByQuery<T> BEG entityName: {0}.", qe.EntityName), CRMTraceSwitch.Sw.Info);
             }
@@ -288,7 +283,7 @@ namespace ZenreNo.CRMWrapper {
         /// Returns one page of results keyed by primary key Guid. Because of the Guid key,
         /// iteration order is Guid order, not server order.
         /// </summary>
-        public override SortedList<Guid,T>  QueryAsSortedList<T>(InternalQueryExpression qe, ResetWrapperHandler fn, bool isAdmin, ref string pagingCookie, out bool moreRecords){
+        public override SortedList<Guid,T>  QueryAsSortedList<T>(InternalQueryExpression qe, ResetWrapperHandler fn, bool isAdmin, ref string pagingCookie, ref bool moreRecords){
             if (CRMTraceSwitch.Sw.TraceVerbose) {
                 Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]CRMUtil3 QueryAsSortedList<T> BEG entityName: {0}.", qe.EntityName), CRMTraceSwitch.Sw.Info);
             }

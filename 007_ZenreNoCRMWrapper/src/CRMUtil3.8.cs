@@ -549,45 +549,45 @@ namespace ZenreNo.CRMWrapper {
          CRM3Meta.AttributeType tp = (CRM3Meta.AttributeType)tpi;
          switch (tp) {
             case CRM3Meta.AttributeType.Boolean:
-               return (int)AttributeType.Boolean;
+               return (int)AttributeInternalType.Boolean;
             case CRM3Meta.AttributeType.Customer:
-               return (int)AttributeType.Customer;
+               return (int)AttributeInternalType.Customer;
             case CRM3Meta.AttributeType.DateTime:
-               return (int)AttributeType.DateTime;
+               return (int)AttributeInternalType.DateTime;
             case CRM3Meta.AttributeType.Decimal:
-               return (int)AttributeType.Decimal;
+               return (int)AttributeInternalType.Decimal;
             case CRM3Meta.AttributeType.Float:
-               return (int)AttributeType.Float;
+               return (int)AttributeInternalType.Float;
             case CRM3Meta.AttributeType.Integer:
-               return (int)AttributeType.Integer;
+               return (int)AttributeInternalType.Integer;
             case CRM3Meta.AttributeType.Internal:
-               return (int)AttributeType.Internal;
+               return (int)AttributeInternalType.Internal;
             case CRM3Meta.AttributeType.Lookup:
-               return (int)AttributeType.Lookup;
+               return (int)AttributeInternalType.Lookup;
             case CRM3Meta.AttributeType.Memo:
-               return (int)AttributeType.Memo;
+               return (int)AttributeInternalType.Memo;
             case CRM3Meta.AttributeType.Money:
-               return (int)AttributeType.Money;
+               return (int)AttributeInternalType.Money;
             case CRM3Meta.AttributeType.Owner:
-               return (int)AttributeType.Owner;
+               return (int)AttributeInternalType.Owner;
             case CRM3Meta.AttributeType.PartyList:
-               return (int)AttributeType.PartyList;
+               return (int)AttributeInternalType.PartyList;
             case CRM3Meta.AttributeType.Picklist:
-               return (int)AttributeType.Picklist;
+               return (int)AttributeInternalType.Picklist;
             case CRM3Meta.AttributeType.PrimaryKey:
-               return (int)AttributeType.PrimaryKey;
+               return (int)AttributeInternalType.PrimaryKey;
             case CRM3Meta.AttributeType.State:
-               return (int)AttributeType.State;
+               return (int)AttributeInternalType.State;
             case CRM3Meta.AttributeType.Status:
-               return (int)AttributeType.Status;
+               return (int)AttributeInternalType.Status;
             case CRM3Meta.AttributeType.String:
-               return (int)AttributeType.String;
+               return (int)AttributeInternalType.String;
             case CRM3Meta.AttributeType.UniqueIdentifier:
-               return (int)AttributeType.UniqueIdentifier;
+               return (int)AttributeInternalType.UniqueIdentifier;
             case CRM3Meta.AttributeType.Virtual:
-               return (int)AttributeType.Virtual;
+               return (int)AttributeInternalType.Virtual;
             case CRM3Meta.AttributeType.CalendarRules:
-               return (int)AttributeType.CalendarRules;
+               return (int)AttributeInternalType.CalendarRules;
             default:
                string errmsg = string.Format("[E]CRMUtil3 ConvertAttributeType2Internal unknown attribute = {0}", tp);
                if (CRMQueryTraceSwitch.Sw.TraceError) {

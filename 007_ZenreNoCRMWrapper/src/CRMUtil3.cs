@@ -160,7 +160,7 @@ namespace ZenreNo.CRMWrapper
 
         public override TELVELORDynAccount FindAccountByName(string searchedCompany, bool CreateIfNotFound, ref bool Created)
         {
-            return FindAccountByNameRaw(searchedCompany, CreateIfNotFound, ref Created);
+            return FindAccountByNameRaw(searchedCompany, CreateIfNotFound, out Created);
         }
 
 		/// <summary>
@@ -170,7 +170,7 @@ namespace ZenreNo.CRMWrapper
 		public override ArrayList PotentialOwners(ref Guid firstOwner, bool onlyFirst)
         {
             firstOwner = Guid.Empty;
-            return PotentialOwnersRaw(ref firstOwner, onlyFirst);
+            return PotentialOwnersRaw(out firstOwner, onlyFirst);
         }
 		#endregion interface
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Web.Security;
 using System.Globalization;
-using TELVELORDynBulkoperation;
+using static ZenreNo.CRMWrapper.TELVELORDynBulkoperation;
 
 namespace ZenreNo.CRMWrapper
 {

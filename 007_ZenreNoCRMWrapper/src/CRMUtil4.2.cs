@@ -5,12 +5,10 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Web.Services.Protocols;
 
-using Microsoft.Crm.Sdk;
 
 using ZenreNo.CRMWrapper.CRM4Server;
 using ZenreNo.CRMWrapper.CRM4Meta;
 
-using ExecuteResponse = ZenreNo.CRMWrapper.CRM4Server.ExecuteResponse;
 
 namespace ZenreNo.CRMWrapper
 {

@@ -1,7 +1,6 @@
 using System;
 
 using ZenreNo;
-using ZenreNo.Nky;
 
 using ZenreNo.CRMWrapper.CRM4Server;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using MapCRM = ZenreNo.CRMWrapper.CRM4Meta;
 using EntCRM = ZenreNo.CRMWrapper.CRM4Server;
-using OrgCRM = ZenreNo.CRMWrapper.CRM4Organization;
 using System.Diagnostics;
 using System.Globalization;
 using System.ComponentModel;

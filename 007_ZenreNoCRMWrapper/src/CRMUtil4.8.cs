@@ -14,7 +14,7 @@ namespace ZenreNo.CRMWrapper
     /// <summary>
     /// classe contenant les methodes dependant de la version CRM
     /// </summary>
-    public class CRMUtil4 : CRMUtil
+    public partial class CRMUtil4 : CRMUtil
     {
         /// <summary>
         /// Matching against SchemaName is exact and case-sensitive; null is returned when no

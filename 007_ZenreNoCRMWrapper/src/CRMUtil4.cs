@@ -7,7 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using CrmSdk.CRM4;
-using SELTATIX.Security.SecurityService;
 
 using ZenreNo.CRMWrapper.Design;
 using ZenreNo.CRMWrapper.CRM4Meta;

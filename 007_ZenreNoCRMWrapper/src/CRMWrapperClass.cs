@@ -5,11 +5,10 @@ using System.Globalization;
 using System.Web.Services.Protocols;
 using System.Security.Principal;
 using System.Diagnostics;
-using Microsoft.Crm.Sdk;
 
 
 
-using wis=Microsoft.Crm.Sdk;
+using wis=ZenreNo.CRMWrapper;
 namespace ZenreNo.CRMWrapper {
 public class TELVELORDynProduct : DynEntity {
     /// <summary>

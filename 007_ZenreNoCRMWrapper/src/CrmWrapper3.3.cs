@@ -10,20 +10,10 @@ using System.Linq;
 
 using System.Web.Services.Protocols;
 
-using SELTATIX.Settings;
-using SELTATIX.Security;
-using TELVELORConfig = ZenreNo.Configuration.Configuration;
 
-using CRM3MetadataWebService = ZenreNo.CRMWrapper.CRM3Meta.CrmMetadataService;
-using CRM3MetadataWebService2 = ZenreNo.CRMWrapper.CRM3Meta2.CrmMetadataService2;
 
-using ADNdyn = ZenreNo.CRMWrapper.CRM3Server.TELVELOR_DynamicWebService;
-using MSdyn = ZenreNo.CRMWrapper.CRM3Server.DynamicWebService;
-using Crm3WebService=ZenreNo.CRMWrapper.CRM3Server.CrmService;
 
 using crmUtil = ZenreNo.CRMWrapper.CRMUtil;
-using Sx = ZenreNo.CRMWrapper.CRM3Server.SoapException;
-using Ax = ZenreNo.CRMWrapper.CRMMetadataWebServiceHelper.MetaCustomHeader;
 
 namespace ZenreNo.CRMWrapper
 {

@@ -7,7 +7,6 @@ namespace ZenreNo.CRMWrapper
     using ZenreNo.Settings;
     using ZenreNo.CRMWrapper.CRM3Meta;
     using ZenreNo.CRMWrapper.CRM3Server;
-    using SELTATIXSecurity;
     using System.Diagnostics;
     using System.Web.Services.Protocols;
     using System.Linq;

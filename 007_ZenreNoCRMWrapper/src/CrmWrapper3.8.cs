@@ -7,12 +7,9 @@ using Enstl = System.Text.ASCIIEncoding;
 using System.Xml.Serialization;
 using System.IO;
 using System.Xml;
-using SELTATIX.Security;
 using System.Web.Services.Protocols;
 using SELTATIX;
 using System.Diagnostics;
-using SELTATIX.Settings;
-using CrmError = ZenreNo.CRMWrapper.CRM3Server.Error;
 
 namespace ZenreNo.CRMWrapper
 {
@@ -258,7 +255,7 @@ namespace ZenreNo.CRMWrapper
 				request.TargetEntityName = targetEntity;
 				// Only fields valid for create are mapped, so the returned entity can be passed
 				// straight to CreateRaw.
-				request.TargetFieldType = TargetFieldType.ValidForCreate;
+				request.TargetFieldType = CRM3Server.TargetFieldType.ValidForCreate;
 				request.EntityMoniker = new Moniker();
 				request.EntityMoniker.Id = dyn.PrimaryKeyGuidValue;
 				request.EntityMoniker.Name = dyn.SchemaName;

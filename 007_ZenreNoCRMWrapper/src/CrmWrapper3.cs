@@ -596,7 +596,7 @@ namespace ZenreNo.CRMWrapper
                                     SecurityTraceSwitch.Sw.Info : AuthenticationTrace.Sw.Info);
                             }
 
-                            ((SELTATIXPrincipal)HttpContext.Current.User).ZenreNoIdentity.SetCrmId(uid, (int)TELVELORAuthenticationType.Windows);
+                            ((SELTATIXPrincipal)HttpContext.Current.User).ZenreNoIdentity.SetCrmId(uid, (int)TELVELORTypeCodes.SystemUser);
                         }
                         catch (SoapException ex)
                         {

@@ -12,7 +12,6 @@ namespace ZenreNo.CRMWrapper
     using System.Xml.Serialization;
     using System.Runtime.Serialization.Formatters;
 
-    using Microsoft.Crm;
 
     using CRM4Types = ZenreNo.CRMWrapper.CRM4Server;
 

@@ -808,10 +808,10 @@ namespace ZenreNo.CRMWrapper {
 			return response;
 		}
 
-		public Response userExecuteRaw(Request r) {
-			Response response = null;
+		public CRM4Server.Response userExecuteRaw(CRM4Server.Request r) {
+			CRM4Server.Response response = null;
 			try {
-				response = (Response)userService4.ExecuteRaw(r);
+				response = (CRM4Server.Response)userService4.ExecuteRaw(r);
 			} catch (SoapException sex) {
 				string msg = string.Format("[E]CRMWrapper4 userExecuteRaw sex: {0}-{1}",
 					 sex, sex.Detail.InnerText);

@@ -5,7 +5,6 @@ using System.Xml.XPath;
 using System.Threading;
 using System.Globalization;
 using System.Diagnostics;
-using SysTrace;
 
 namespace ZenreNo.CRMWrapper
 {

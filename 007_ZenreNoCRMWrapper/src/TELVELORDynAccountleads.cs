@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Web.Services.Protocols;
-using Ws = Microsoft.Crm.Sdk.Query;
 
 namespace ZenreNo.CRMWrapper
 {

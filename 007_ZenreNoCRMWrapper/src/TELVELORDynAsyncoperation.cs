@@ -1,11 +1,8 @@
 using System;
-using Microsoft.Crm.Sdk; 
 using System.Data;
 using System.ComponentModel;
 using Microsoft.Win32;
 using System.Web;
-using SELTATIX.Settings; 
-using SELTATIX.Security;
 
 
 namespace ZenreNo.CRMWrapper

@@ -2,9 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 using System.Web;
-using SeltaTix.Wrapper.Interface;
 using System.Diagnostics;
-using Microsoft.Crm.Sdk;
 
 
 namespace ZenreNo.CRMWrapper

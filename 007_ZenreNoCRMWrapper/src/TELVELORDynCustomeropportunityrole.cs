@@ -4,7 +4,6 @@ using System.Security;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
 using System.Web;
-using SeltaTixSettings = ZenreNo.CRMWrapper.Properties.Settings;
 
 namespace ZenreNo.CRMWrapper
 {

@@ -3,8 +3,6 @@ using System.Xml.Serialization;
 using System.ComponentModel;
 
 using ZenreNo.CRMWrapper;
-using ZenreNo.CRMWrapper.UI;
-using ZenreNo.CRMWrapper.Granular;
 
 namespace ZenreNo.CRMWrapper
 {

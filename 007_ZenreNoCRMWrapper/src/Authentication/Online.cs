@@ -76,7 +76,7 @@ namespace ZenreNo.CRMWrapper.Authentication
 
         public override String UrlDisco
         {
-            get { return String.Format("https://{0}/MSCRMServices/2007/Passport/CrmCrmDisco.asmx", CRMOnlineHostname); }
+            get { return String.Format("https://{0}/MSCRMServices/2007/Passport/CrmDiscoveryService.asmx", CRMOnlineHostname); }
         }
 
         /// <summary>
