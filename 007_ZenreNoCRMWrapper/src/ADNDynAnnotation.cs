@@ -376,7 +376,7 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public override string MakeOpenUrlFmt()
         {
-            int ojTypeCod = CRMUtil.typeCode("salesliteratureitem");
+            int ojTypeCod = (int)CRMUtil.typeCode("annotation");
             
             string urlFmt = String.Format(@"{0}/Activities/Attachment/download.aspx?AttachmentType=5&AttachmentId={{{{{{0}}}}}}",
                 wrapper.DownloadServerUrl);

@@ -303,11 +303,11 @@ namespace ZenreNo.CRMWrapper
         {
             get
             {
-                return this.StringPropertyValue("trackingtoken ");
+                return this.StringPropertyValue("trackingtoken");
             }
             set
             {
-                this.AddStringProperty("trackingtoken ", value);
+                this.AddStringProperty("trackingtoken", value);
             }
         }
 

@@ -114,6 +114,12 @@ namespace ZenreNo.CRMWrapper
 
         }
 
+        public ADNDynSalesDetailBase(CRMWrapperBase w, string entName, InternalDynamicEntity e)
+            : base(w, entName, e) { }
+
+        public ADNDynSalesDetailBase(ResetWrapperHandler fn, string entName, InternalDynamicEntity e)
+            : base(fn, entName, e) { }
+
 
         /// <summary>
         /// Number of the line item in the record for quotes. Type: Integer MinValue: 0 MaxValue: 2147483647 Nullable: True

@@ -219,11 +219,12 @@ namespace ZenreNo.CRMWrapper
             uomName = name;
             baseId = uomid;
             // Ends only when a retrieved unit is the schedule base or has no baseuom. Each pass
-            // builds and retrieves, through wrapper, the unit named by this instance's baseuom,
+            // builds and retrieves, through wrapper, the unit named by the previous unit's baseuom,
             // which costs one round trip per pass.
+            ADNDynUom ucurrent = this;
             while (!findBase && tryIndirect != false)
             {
-                ADNDynUom uindirect = new ADNDynUom(wrapper,baseuom);
+                ADNDynUom uindirect = new ADNDynUom(wrapper,ucurrent.baseuom);
                 uindirect.Retrieve(); 
                 findBase = uindirect.isschedulebaseuom;
                 tryIndirect = uindirect.ContainsKey("baseuom");
@@ -234,6 +235,7 @@ namespace ZenreNo.CRMWrapper
                 quant *= uindirect.quantity;
                 uomName = uindirect.name;
                 baseId = uindirect.uomid;
+                ucurrent = uindirect;
             }
             return quant;
         }    

@@ -149,7 +149,7 @@ namespace ZenreNo.CRMWrapper
           {
             return _entityList[_index];
           }
-          catch (IndexOutOfRangeException)
+          catch (ArgumentOutOfRangeException)
           {
             throw new InvalidOperationException();
           }

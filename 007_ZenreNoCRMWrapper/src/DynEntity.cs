@@ -691,7 +691,7 @@ namespace ZenreNo.CRMWrapper
       get 
       {
         // check the overridden value
-        if(this.ContainsKey("overriddencreatedon"))  
+        if(this.ContainsKey("importsequencenumber"))  
         {
           return this.NumberPropertyValue("importsequencenumber");
         }
@@ -1745,6 +1745,16 @@ namespace ZenreNo.CRMWrapper
         "[V]DynEntity Ctor END.",
 		    CRMDynTraceSwitch.Sw.Info);
     }
+    /// <summary>
+    /// Ctor from crm wrapper, entity name and CrmDynamicEntity, with no descriptors and all its columns
+    /// </summary>
+    public DynEntity(CRMWrapperBase w, string entName, InternalDynamicEntity dEntity)
+      : this(w, entName, dEntity, null, null) { }
+    /// <summary>
+    /// Ctor from wrapper handler, entity name and CrmDynamicEntity, with no descriptors and all its columns
+    /// </summary>
+    public DynEntity(ResetWrapperHandler fn, string entName, InternalDynamicEntity dEntity)
+      : this(fn, entName, dEntity, null, null) { }
     ///////////////////////////////////////////
     //  Templates Ctor and Init
     /// <summary>
@@ -3204,7 +3214,7 @@ namespace ZenreNo.CRMWrapper
     /// <returns></returns>
 		public Object CalendarRulesPropertyValue(string key)
 		{
-			return wrapper.LookupPropertyValue(key,dicProperty);
+			return wrapper.CalendarRulesPropertyValue(key,dicProperty);
 		}
     /// <summary>
     /// CalendarRulesPropertyLength

@@ -85,7 +85,8 @@ namespace ZenreNo.CRMWrapper
                                                                             new object[]{
                                                                             w,
                                                                             bu,
-                                                                            _columnDescriptors});
+                                                                            _columnDescriptors,
+                                                                            null});
                     // Metadata is attached after construction, before the descriptors are read, so
                     // they can reflect the entity's attributes.
                     e.EntityMData = TConfig.entityMetaData;
@@ -228,7 +229,7 @@ namespace ZenreNo.CRMWrapper
                     {
                         return _entityList[_index];
                     }
-                    catch (IndexOutOfRangeException)
+                    catch (ArgumentOutOfRangeException)
                     {
                         throw new InvalidOperationException();
                     }

@@ -651,7 +651,7 @@ namespace ZenreNo.CRMWrapper
             }
             set
             {
-                this.AddLookupProperty("systemuser", "primaryuserid", value);
+                this.AddLookupProperty("primaryuserid", "systemuser", value);
             }
         }
         public string primaryuserName

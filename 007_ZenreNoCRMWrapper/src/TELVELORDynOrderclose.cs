@@ -203,7 +203,7 @@ namespace ZenreNo.CRMWrapper
 			get { return LookupPropertyValue("salesorderid"); }
 			// Both arguments are "salesorderid", while the other lookups here pass the target
 			// entity name.
-			set { AddLookupProperty("salesorderid", "salesorderid", value); }
+			set { AddLookupProperty("salesorderid", "salesorder", value); }
 		}
 
 		/// <summary>

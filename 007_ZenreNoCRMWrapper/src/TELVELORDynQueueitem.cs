@@ -118,7 +118,7 @@ namespace ZenreNo.CRMWrapper
 		{
 			get { return LookupPropertyValue("queueid"); }
 			// The lookup is always added with "queue" as its target type.
-			set { AddLookupProperty("queue", "queueid", value); }
+			set { AddLookupProperty("queueid", "queue", value); }
 		}
 		
 		/// <summary>
@@ -146,9 +146,8 @@ namespace ZenreNo.CRMWrapper
 		public Guid objectid
 		{
 			get { return LookupPropertyValue("objectid"); }
-			// objectid is also stored with "queue" as its lookup type, whatever the object
-			// actually is.
-			set { AddLookupProperty("queue", "objectid", value); }
+			// objectid is stored with objecttypecode as its lookup type, so set that first.
+			set { AddLookupProperty("objectid", objecttypecode, value); }
 		}
 		
 		public string objectName
