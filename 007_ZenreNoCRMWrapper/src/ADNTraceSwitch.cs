@@ -57,6 +57,10 @@ namespace ZenreNo.CRMWrapper
   {
     public static ADNTraceSwitchW Sw = new ADNTraceSwitchW("CRMMetaTrace","Trace Switch for CRM Queries");
   }
+  public class DynCampaignTrace
+  {
+    public static ADNTraceSwitchW Sw = new ADNTraceSwitchW("DynCampaignTrace", "Trace Switch for Campaigns");
+  }
   public class InstallTraceSwitchW
   {
     public static ADNTraceSwitchW Sw = new ADNTraceSwitchW("InstallTrace", "Trace Switch for Install");

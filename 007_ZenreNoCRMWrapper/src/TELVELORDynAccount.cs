@@ -497,5 +497,14 @@ namespace ZenreNo.CRMWrapper
                 return new TELVELORDynAccount(w, PrimaryKeyValue);
             }
         }
+
+        /// <summary>
+        /// Attribute names of account, for queries.
+        /// </summary>
+        public static class Property
+        {
+            public const string accountid = CrmStr.accountid;
+            public const string name = CrmStr.name;
+        }
     }
 }

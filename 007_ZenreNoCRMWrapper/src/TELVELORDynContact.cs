@@ -783,5 +783,16 @@ namespace ZenreNo.CRMWrapper
             return result;
         }
         #endregion
+
+        /// <summary>
+        /// Attribute names of contact, for queries.
+        /// </summary>
+        public static class Property
+        {
+            public const string contactid = CrmStr.contactid;
+            public const string firstname = CrmStr.firstname;
+            public const string lastname = CrmStr.lastname;
+            public const string fullname = CrmStr.fullname;
+        }
     }
 }
