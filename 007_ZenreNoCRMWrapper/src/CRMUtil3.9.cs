@@ -70,10 +70,11 @@ namespace ZenreNo.CRMWrapper
                 Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMUtil3 UpdateSchemaPrefix BEG newPrefix: {0}", newPrefix), CRMTraceSwitch.Sw.Info);
             try
             {
-                // The update sends a new organization object that carries only the id of the
-                // current organization.
+                // The update sends a new organization object that carries the id of the current
+                // organization and the new prefix.
                 organization target = new organization();
                 target.organizationid = wrapper3.CurrentOrganization.organizationid;
+                target.schemanameprefix = newPrefix;
                 wrapper3.Update(target, true);
                 // The local prefix is assigned only after the server update returns. If Update
                 // throws, the catch rethrows and SchemaNamePrefix keeps its old value.
@@ -450,7 +451,7 @@ namespace ZenreNo.CRMWrapper
                 Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
                         "[V]CRMUtil3 BuildSavedQueryTable BEG targetEntity: '{0}'.", targetEntity), CRMQueryTraceSwitch.Sw.Info);
             // get from cached result.
-            string cacheKey = "CRMUtil3BuildQueryTable" + targetEntity;
+            string cacheKey = "CRMUtil3BuildSavedQueryTable" + targetEntity;
             if (Cache.CurrentCache.Exists(cacheKey))
             {
                 return (DataTable)Cache.CurrentCache.Get(cacheKey);
