@@ -251,7 +251,7 @@ namespace ZenreNo.CRMWrapper
             }
             set
             {
-                AddLookupProperty("activityid", EntityName.activity.ToString(), value);
+                AddLookupProperty("activityid", CrmStr.activity, value);
             }
         }
         /// <summary>
@@ -312,7 +312,7 @@ namespace ZenreNo.CRMWrapper
             }
             set
             {
-                AddLookupProperty("owningbusinessunit", EntityName.businessunit.ToString(), value);
+                AddLookupProperty("owningbusinessunit", CrmStr.businessunit, value);
             }
         }
         /// <summary>
@@ -332,7 +332,7 @@ namespace ZenreNo.CRMWrapper
             }
             set
             {
-                AddLookupProperty("owninguser", EntityName.systemuser.ToString(), value);
+                AddLookupProperty("owninguser", CrmStr.systemuser, value);
             }
         }
         /// <summary>
@@ -380,7 +380,7 @@ namespace ZenreNo.CRMWrapper
             try
             {
                 InternalQueryExpression query = new InternalQueryExpression();
-                query.EntityName = EntityName.activitymimeattachment.ToString();
+                query.EntityName = CrmStr.activitymimeattachment;
                 InternalColumnSet cl = new InternalColumnSet();
                 InternalFilterExpression filter = new InternalFilterExpression();
                 InternalConditionExpression conditionPrimaryName = new InternalConditionExpression();
@@ -399,7 +399,7 @@ namespace ZenreNo.CRMWrapper
                 filter.Conditions = new InternalConditionExpression[] { conditionPrimaryName };
                 query.ColumnSet = cl;
                 query.Criteria = filter;
-                GenericDynQueryMultiple<ADNDynActivitymimeattachment> queryToBase = new GenericDynQueryMultiple<ADNDynActivitymimeattachment>(wrapper, fn, EntityName.activitymimeattachment.ToString());
+                GenericDynQueryMultiple<ADNDynActivitymimeattachment> queryToBase = new GenericDynQueryMultiple<ADNDynActivitymimeattachment>(wrapper, fn, CrmStr.activitymimeattachment);
                 bList = queryToBase.retrieveDatatable(query);
             }
             catch (Exception ex)
@@ -444,7 +444,7 @@ namespace ZenreNo.CRMWrapper
             try
             {
                 InternalQueryExpression query = new InternalQueryExpression();
-                query.EntityName = EntityName.activitymimeattachment.ToString();
+                query.EntityName = CrmStr.activitymimeattachment;
                 InternalFilterExpression filter = new InternalFilterExpression();
                 InternalConditionExpression conditionPrimaryName = new InternalConditionExpression();
 
@@ -454,7 +454,7 @@ namespace ZenreNo.CRMWrapper
                 filter.Conditions = new InternalConditionExpression[] { conditionPrimaryName };
                 query.ColumnSet = new InternalAllColumns();
                 query.Criteria = filter;
-                GenericDynQueryMultiple<ADNDynActivitymimeattachment> queryToBase = new GenericDynQueryMultiple<ADNDynActivitymimeattachment>(wrapper, fn, EntityName.activitymimeattachment.ToString());
+                GenericDynQueryMultiple<ADNDynActivitymimeattachment> queryToBase = new GenericDynQueryMultiple<ADNDynActivitymimeattachment>(wrapper, fn, CrmStr.activitymimeattachment);
                 b = queryToBase.retrieveSortedList(query);
             }
             catch (Exception ex)

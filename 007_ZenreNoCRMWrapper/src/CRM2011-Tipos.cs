@@ -7,6 +7,19 @@ namespace ZenreNo.CRMWrapper
 {
 	#region Enums
 
+	/// <summary>Full name formats, numbered as the organization's fullnameconventioncode.</summary>
+	public enum SELTATIXFullNameDisplay
+	{
+		LastNameCommaFirstName = 0,
+		FirstName = 1,
+		LastNameCommaFirstNameCommaMiddleInitial = 2,
+		FirstNameCommaMiddleInitialCommaLastName = 3,
+		LastNameCommaFirstNameCommaMiddleName = 4,
+		FirstNameCommaMiddleNameCommaLastName = 5,
+		LastNameFirstName = 6,
+		LastNameTogetherFirstName = 7,
+	}
+
 	/// <summary>Authentication mode used to connect to the CRM server.</summary>
 	public enum TELVELORAuthenticationType
 	{

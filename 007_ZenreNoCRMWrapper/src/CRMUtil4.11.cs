@@ -121,9 +121,7 @@ namespace ZenreNo.CRMWrapper
                 case InternalAttributeFields.AggregateOf: return att.AggregateOf ?? string.Empty;
                 case InternalAttributeFields.CalculationOf: return att.CalculationOf ?? string.Empty;
                 case InternalAttributeFields.EntityLogicalName: return att.EntityLogicalName ?? string.Empty;
-                case InternalAttributeFields.MetadataId: return att.MetadataId == null ? string.Empty : att.MetadataId.Value.ToString();
                 case InternalAttributeFields.SchemaName: return att.SchemaName ?? string.Empty;
-                case InternalAttributeFields.YomiOf: return att.YomiOf ?? string.Empty;
             }
             throw NotAField("ExtractAttributeFieldAsString", fieldName);
         }

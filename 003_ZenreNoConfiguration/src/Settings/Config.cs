@@ -80,5 +80,6 @@ namespace ZenreNo.Settings
         public static Unit SettingsGroupingTabHeight { get { return GetUnit("SettingsGroupingTabHeight", "30px"); } }
         public static Unit SettingsGroupingTabVertWidth { get { return GetUnit("SettingsGroupingTabVertWidth", "150px"); } }
         public static Unit SettingsGroupingTabVertHeight { get { return GetUnit("SettingsGroupingTabVertHeight", "400px"); } }
+        public static bool CRMUsePreAuthenticate { get { return GetBool("CRMUsePreAuthenticate", false); } }
     }
 }

@@ -475,7 +475,7 @@ namespace ZenreNo.CRMWrapper.CRM3Server {
     public class SendTemplateRequest : Request {
         public Guid TemplateId;
         public Moniker Sender;
-        public int RecipientType;
+        public string RecipientType;
         [XmlArrayItem("guid", Namespace="http://microsoft.com/wsdl/types/")] public Guid[] RecipientIds;
         public string RegardingType;
         public Guid RegardingId;
