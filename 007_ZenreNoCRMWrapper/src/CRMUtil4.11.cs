@@ -96,7 +96,7 @@ namespace ZenreNo.CRMWrapper
         public override string ExtractAttributeDisplayName(string entityName, string attName)
         {
             CRM4Meta.AttributeMetadata att = (CRM4Meta.AttributeMetadata)ExtractAttribute(entityName, attName, false, true).Content;
-            return StringFromLocLabel(att.DisplayName, -1) ?? string.Empty;
+            return att.DisplayName == null ? string.Empty : StringFromLocLabel(att.DisplayName, -1);
         }
 
         public override string ExtractAttributeFieldAsString(InternalAttributeMetadata attributeMeta, InternalAttributeFields fieldName)
@@ -107,10 +107,10 @@ namespace ZenreNo.CRMWrapper
                 case InternalAttributeFields.IsCustomField: return att.IsCustomField.Value.ToString();
                 case InternalAttributeFields.AttributeOf: return att.AttributeOf ?? string.Empty;
                 case InternalAttributeFields.DefaultValue: return att.DefaultValue == null ? string.Empty : att.DefaultValue.ToString();
-                case InternalAttributeFields.Description: return StringFromLocLabel(att.Description, -1) ?? string.Empty;
+                case InternalAttributeFields.Description: return att.Description == null ? string.Empty : StringFromLocLabel(att.Description, -1);
                 case InternalAttributeFields.Name:
                 case InternalAttributeFields.LogicalName: return att.LogicalName ?? string.Empty;
-                case InternalAttributeFields.DisplayName: return StringFromLocLabel(att.DisplayName, -1) ?? string.Empty;
+                case InternalAttributeFields.DisplayName: return att.DisplayName == null ? string.Empty : StringFromLocLabel(att.DisplayName, -1);
                 case InternalAttributeFields.RequiredLevel: return att.RequiredLevel.Value.ToString();
                 case InternalAttributeFields.DisplayMask: return att.DisplayMask.Value.ToString();
                 case InternalAttributeFields.Type:
