@@ -12,7 +12,6 @@ using System.Web.UI.WebControls;
 
 using ZenreNo.Core;
 using ZenreNo.Diagnostics;
-using ZenreNo.Drawing.Text;
 using ZenreNo.UI;
 using ZenreNo.UI.WebControls;
 using ZenreNo.Settings;
@@ -151,7 +150,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 
                 if (CrmImageTrace.Sw.TraceVerbose)
                 {
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                         "[V]CRMImageBookItem StdArgString GET: {0}",
                         ret), CrmImageTrace.Sw.Info);
                 }
@@ -192,7 +191,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 
                     if (ModuleTraceSwitch.Sw.TraceVerbose)
                     {
-                        Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                        System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                             "[V]CRMImage layoutModule: {0}"
                             , _layoutThumbnailModule), ModuleTraceSwitch.Sw.Info);
                     }
@@ -213,9 +212,9 @@ namespace ZenreNo.CRMImage.UI.WebControls
 
             if (CrmImageTrace.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem CRMImageBookItem_Load IsPostBack: {0}, IsInAsyncPostBack: {1}, PageNumber: {2}.",
-                    IsPostBack, ((TELVELORPage)this.Page).IsInAsyncPostBack,
+                    IsPostBack, ((ADNPage)this.Page).IsInAsyncPostBack,
                     pgPictures == null ? 0 : pgPictures.PageNumber), CrmImageTrace.Sw.Info);
             }
 
@@ -241,7 +240,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 
             if (ModuleTraceSwitch.Sw.TraceVerbose)
             {
-                Trace.WriteLine(
+                System.Diagnostics.Trace.WriteLine(
                     String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem CRMImageBookItem_Load DLItems null: {0}, type: {1}",
                     DLItems == null, GetType()), ModuleTraceSwitch.Sw.Info);
@@ -249,15 +248,15 @@ namespace ZenreNo.CRMImage.UI.WebControls
 
             if (DLItems != null)
             {
-                ((TELVELORPage)Page).AddAjaxSetting(DLItems, ((TELVELORPage)Page).LoadedModules[ModuleID]);
+                ((ADNPage)Page).AddAjaxSetting(DLItems, ((ADNPage)Page).LoadedModules[ModuleID]);
 
                 if (pgPictures != null)
                 {
-                    ((TELVELORPage)Page).AddAjaxSetting(pgPictures, ((TELVELORPage)Page).LoadedModules[ModuleID]);
+                    ((ADNPage)Page).AddAjaxSetting(pgPictures, ((ADNPage)Page).LoadedModules[ModuleID]);
 
                     if (RadToolTipManager1 != null)
                     {
-                        ((TELVELORPage)Page).AddAjaxSetting(pgPictures, RadToolTipManager1);
+                        ((ADNPage)Page).AddAjaxSetting(pgPictures, RadToolTipManager1);
                     }
 
                     // The pager's page number may have just been set from the query string above.
@@ -277,14 +276,14 @@ namespace ZenreNo.CRMImage.UI.WebControls
         {
             if (CrmImageTrace.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem BindData BEG Page: {0}, RepeatColumns: {1}.",
                     wpage, RepeatColumns), CrmImageTrace.Sw.Info);
             }
 
             if (pgPictures != null && CrmImageTrace.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                   "[V]CRMImageBookItem BindData RecordsPerPage: {0}, pgPictures.RecordsPerPage: {1}.",
                   RecordsPerPage, pgPictures.RecordsPerPage), CrmImageTrace.Sw.Info);
             }
@@ -327,7 +326,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
             {
 
                 if (CrmImageTrace.Sw.TraceError)
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                         "[E]CRMImageBook BindData ex :{0}", ex), CrmImageTrace.Sw.Info);
                 throw;
 
@@ -344,7 +343,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
             }
             if (CrmImageTrace.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem BindData END rowCount: {0}.",
                     rowCount), CrmImageTrace.Sw.Info);
             }
@@ -359,7 +358,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
         {
             if (ModuleTraceSwitch.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem DLItems_ItemCommand CommandEventArgs CommandName: {0}, CommandArgument: {1}",
                     e.CommandName, e.CommandArgument), ModuleTraceSwitch.Sw.Info);
             }
@@ -399,7 +398,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
           
             if (CrmImageTrace.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem AddToolTipImage BEG ImgItem.ID: {0}, ClientID: {1}.",
                     ImgItem.ID, ImgItem.ClientID), CrmImageTrace.Sw.Info);
             }
@@ -407,7 +406,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
             Image img = (Image)ImgItem.FindControl("CrmImg");
             if (CrmImageTrace.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem AddToolTipImage img found: {0}, RadToolTipManager: {1}.",
                     !Object.Equals(img, null), !Object.Equals(RadToolTipManager1, null)), CrmImageTrace.Sw.Info);
             }
@@ -418,7 +417,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
                 string url = ImgItem.imageModifiedSrc;
                 if (CrmImageTrace.Sw.TraceVerbose)
                 {
-                    Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                    System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                         "[V]CRMImageBookItem AddToolTipImage img.ClientID: {0}, url: {1}.",
                         img.ClientID, url), CrmImageTrace.Sw.Info);
                 }
@@ -435,7 +434,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
             {
                 string title = LocalizeHelper.Localize("CONFIRM_DELETE", "Confirm Delete");
                 string button1Text = LocalizeHelper.Localize("DELETE", "Delete");
-                ((TELVELORPage)Page).setClientConfirmAttributes(btn, title, button1Text);
+                ((ADNPage)Page).setClientConfirmAttributes(btn, title, button1Text);
 
                 RadToolTip rtt = new RadToolTip();
                 rtt.ID = String.Format("tt_{0}", btn.ID);
@@ -454,10 +453,10 @@ namespace ZenreNo.CRMImage.UI.WebControls
 
                 rtt.Text = String.Format("Delete {0}", ImgItem.imageCaption);
 
-                ((TELVELORPage)Page).AddAjaxSetting(btn, ((TELVELORPage)Page).LoadedModules[ModuleID]);
+                ((ADNPage)Page).AddAjaxSetting(btn, ((ADNPage)Page).LoadedModules[ModuleID]);
                 if (RadToolTipManager1 != null)
                 {
-                    ((TELVELORPage)Page).AddAjaxSetting(btn, RadToolTipManager1);
+                    ((ADNPage)Page).AddAjaxSetting(btn, RadToolTipManager1);
                 }
             }
 
@@ -568,7 +567,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 
                     if (ModuleTraceSwitch.Sw.TraceVerbose)
                     {
-                        Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                        System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                             "[V]CrmImageBookItem DLItems_ItemDataBound LoadControl: '{0}'."
                             , layoutThumbnailModule), ModuleTraceSwitch.Sw.Info);
                     }
@@ -615,7 +614,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
                     }
                     if (ModuleTraceSwitch.Sw.TraceError)
                     {
-                        Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                        System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                             "[V]CrmImageBookItem DLItems_ItemDataBound Metadata Version: {0}.",
                             Metadata.Version), ModuleTraceSwitch.Sw.Info);
                     }
@@ -656,7 +655,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
                 {
                     if (ModuleTraceSwitch.Sw.TraceError)
                     {
-                        Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                        System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                             "[E]CRMImageBookItem DLItems_ItemDataBound ex: {0}",
                             ex), ModuleTraceSwitch.Sw.Info);
                     }
@@ -671,7 +670,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
         {
             if (CrmImageTrace.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                     "[V]CRMImageBookItem Page_Changed PageNumber: {0}.",
                     pgPictures.PageNumber), CrmImageTrace.Sw.Info);
             }
