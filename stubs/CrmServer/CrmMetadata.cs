@@ -26,6 +26,9 @@ namespace CrmServer
             "template:2010:title queue:2020:name activitypointer:4200:subject appointment:4201:subject email:4202:subject " +
             "fax:4204:subject letter:4207:subject phonecall:4210:subject task:4212:subject list:4300:listname " +
             "campaign:4400:name campaignactivity:4402:subject transactioncurrency:9105:currencyname";
+        // Standard attributes a new record may carry besides its key, primary field and system fields.
+        const string Fields = "account:emailaddress1:String contact:firstname:String contact:lastname:String contact:emailaddress1:String " +
+            "contact:parentcustomerid:Customer lead:firstname:String lead:lastname:String lead:emailaddress1:String";
         const string Types = "StringProperty:String:String CrmNumberProperty:Integer:Integer CrmBooleanProperty:Boolean:Boolean " +
             "CrmDateTimeProperty:DateTime:DateTime CrmDecimalProperty:Decimal:Decimal CrmFloatProperty:Float:Float " +
             "CrmMoneyProperty:Money:Money LookupProperty:Lookup:Lookup CustomerProperty:Customer:Lookup OwnerProperty:Owner:Lookup " +
@@ -45,7 +48,7 @@ namespace CrmServer
         {
             return El("AttributeMetadata", new object[] { new XAttribute(Xsi + "type", meta + "AttributeMetadata"), El("AttributeType", type),
                 Label("DisplayName", name), El("EntityLogicalName", entity), El("IsCustomField", false), El("LogicalName", name),
-                El("RequiredLevel", "None"), El("SchemaName", name), El("ValidForCreate", true), El("ValidForRead", true), El("ValidForUpdate", true) });
+                El("RequiredLevel", "None"), El("DisplayMask", "ValidForAdvancedFind ValidForForm ValidForGrid"), El("SchemaName", name), El("ValidForCreate", true), El("ValidForRead", true), El("ValidForUpdate", true) });
         }
         static XElement Head(string name, int code, string key, string field, bool custom, string schema)
         {
@@ -71,6 +74,8 @@ namespace CrmServer
             if (std == null) throw new CrmFault(CrmFault.NotFound, "Could not find entity " + name);
             e = New(name, int.Parse(std[1]), std[2], false, name);
             e.Attrs.Insert(1, Attr(name, std[2], "String", "String"));
+            foreach (var f in Fields.Split(' ').Select(x => x.Split(':')).Where(x => x[0] == name))
+                e.Attrs.Add(Attr(name, f[1], f[2], f[2] == "Customer" ? "Lookup" : f[2]));
             return e;
         }
 
