@@ -964,6 +964,22 @@ BEGIN
   ORDER BY p.ProfileName;
 END//
 
+-- ===== Members (008 ZenreNoMembershipProvider) =====
+
+CREATE PROCEDURE adn_GetZenreNoMember(IN PortalID INT, IN CrmCustomerId CHAR(36))
+  SELECT m.Password, m.PasswordQuestion, m.PasswordAnswer, m.LastLoginDate FROM ZenreNoMembers m
+  WHERE m.PortalID = PortalID AND m.CrmCustomerId = CrmCustomerId//
+
+-- A null keeps the stored value.
+CREATE PROCEDURE adn_UpdateZenreNoMember(IN PortalID INT, IN CrmCustomerId CHAR(36), IN Password VARCHAR(64),
+  IN PasswordQuestion VARCHAR(256), IN PasswordAnswer VARCHAR(64), IN LastLoginDate DATETIME)
+  INSERT INTO ZenreNoMembers (PortalID, CrmCustomerId, Password, PasswordQuestion, PasswordAnswer, LastLoginDate)
+  VALUES (PortalID, CrmCustomerId, Password, PasswordQuestion, PasswordAnswer, LastLoginDate)
+  ON DUPLICATE KEY UPDATE ZenreNoMembers.Password = COALESCE(VALUES(Password), ZenreNoMembers.Password),
+    ZenreNoMembers.PasswordQuestion = COALESCE(VALUES(PasswordQuestion), ZenreNoMembers.PasswordQuestion),
+    ZenreNoMembers.PasswordAnswer = COALESCE(VALUES(PasswordAnswer), ZenreNoMembers.PasswordAnswer),
+    ZenreNoMembers.LastLoginDate = COALESCE(VALUES(LastLoginDate), ZenreNoMembers.LastLoginDate)//
+
 -- ===== Packages (004 PackageInstall, through DatabaseDB) =====
 
 CREATE PROCEDURE adn_GetCurrentPackage(IN PackageName VARCHAR(50))

@@ -309,6 +309,17 @@ CREATE TABLE ZenreNoProfiles (
   PRIMARY KEY (PortalID, CrmCustomerId)
 );
 
+-- The credentials of the portal's members (008 ZenreNoMembershipProvider); the rest is their CRM contact.
+CREATE TABLE ZenreNoMembers (
+  PortalID         INT NOT NULL,
+  CrmCustomerId    CHAR(36) NOT NULL,
+  Password         VARCHAR(64) NULL,
+  PasswordQuestion VARCHAR(256) NULL,
+  PasswordAnswer   VARCHAR(64) NULL,
+  LastLoginDate    DATETIME NULL,
+  PRIMARY KEY (PortalID, CrmCustomerId)
+);
+
 CREATE TABLE Packages (
   PackageName VARCHAR(50) NOT NULL,
   `Release`   INT NOT NULL,

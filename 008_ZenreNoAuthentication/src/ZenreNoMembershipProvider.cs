@@ -1,18 +1,20 @@
 using System;
 using System.Collections.Specialized;
-using System.Globalization;
+using System.Data;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.Security;
 
 using ZenreNo.Configuration;
 using ZenreNo.CRMWrapper;
 using ZenreNo.Security;
+using ZenreNo.Settings;
 
 namespace ZenreNo.Authentication
 {
     /// <summary>
     /// Membership provider whose members are CRM contacts, found by full name (or last name) through the
-    /// portal's wrapper. Config: applicationName, autoCreateParentAccount ("true": a member's company becomes a
+    /// portal's wrapper; their passwords (hashed), questions and answers (hashed) are kept in the portal's database. Config: applicationName, autoCreateParentAccount ("true": a member's company becomes a
     /// parent account created for it).
     /// </summary>
     public class ZenreNoMembershipProvider : MembershipProvider
@@ -36,6 +38,40 @@ namespace ZenreNo.Authentication
             return FormsAuthentication.HashPasswordForStoringInConfigFile(text, "sha1");
         }
 
+        static SqlCommand MemberCommand(string procedure, Guid crmCustomerId)
+        {
+            SqlCommand cmd = new SqlCommand(procedure, Config.DefSqlConnection);
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Parameters.Add("@PortalID", SqlDbType.Int).Value = ((PortalSettings)HttpContext.Current.Items["PortalSettings"]).PortalID;
+            cmd.Parameters.Add("@CrmCustomerId", SqlDbType.UniqueIdentifier).Value = crmCustomerId;
+            return cmd;
+        }
+
+        /// <summary>The member's password hash, question, answer hash and last login; nulls when not stored.</summary>
+        static object[] GetMember(Guid crmCustomerId)
+        {
+            object[] row = new object[4];
+            SqlCommand cmd = MemberCommand("dbo.adn_GetZenreNoMember", crmCustomerId);
+            cmd.Connection.Open();
+            using (SqlDataReader reader = cmd.ExecuteReader(CommandBehavior.CloseConnection))
+                if (reader.Read())
+                    reader.GetValues(row);
+            return row;
+        }
+
+        /// <summary>Stores the values given (password and answer hashed); a null keeps the stored one.</summary>
+        internal static void UpdateMember(Guid crmCustomerId, string password, string question, string answer, DateTime? lastLogin)
+        {
+            SqlCommand cmd = MemberCommand("dbo.adn_UpdateZenreNoMember", crmCustomerId);
+            cmd.Parameters.Add("@Password", SqlDbType.NVarChar, 64).Value = password == null ? (object)DBNull.Value : Hash(password);
+            cmd.Parameters.Add("@PasswordQuestion", SqlDbType.NVarChar, 256).Value = (object)question ?? DBNull.Value;
+            cmd.Parameters.Add("@PasswordAnswer", SqlDbType.NVarChar, 64).Value = answer == null ? (object)DBNull.Value : Hash(answer);
+            cmd.Parameters.Add("@LastLoginDate", SqlDbType.DateTime).Value = (object)lastLogin ?? DBNull.Value;
+            cmd.Connection.Open();
+            try { cmd.ExecuteNonQuery(); }
+            finally { cmd.Connection.Close(); }
+        }
+
         /// <summary>The member's contact with all its attributes, or null.</summary>
         static TELVELORDynContact FindContact(string username)
         {
@@ -48,22 +84,16 @@ namespace ZenreNo.Authentication
 
         /// <summary>
         /// True when the contact exists, its stored password hash matches and, with failIfNotApproved, it is active.
-        /// updateLastLogin records the login date on the contact.
+        /// updateLastLogin records the login date.
         /// </summary>
         public bool CheckPassword(string username, string password, bool updateLastLogin, bool failIfNotApproved)
         {
             TELVELORDynContact contact = FindContact(username);
-            if (contact == null || String.IsNullOrEmpty(password)
-                || (failIfNotApproved && contact.statecode != "Active")
-                || contact.StringPropertyValue(ZenreNoMembershipUser.PasswordAttribute) != Hash(password))
+            if (contact == null || String.IsNullOrEmpty(password) || (failIfNotApproved && contact.statecode != "Active")
+                || GetMember(contact.contactid)[0] as string != Hash(password))
                 return false;
             if (updateLastLogin)
-            {
-                TELVELORDynContact login = new TELVELORDynContact(contact.wrapper, contact.contactid);
-                login.EntityID = contact.contactid;
-                login.AddDateTimeProperty("adn_lastlogindate", DateTime.UtcNow, false);
-                login.adminUpdate();
-            }
+                UpdateMember(contact.contactid, null, null, null, DateTime.UtcNow);
             return true;
         }
 
@@ -79,11 +109,11 @@ namespace ZenreNo.Authentication
                 return null;
             PortalSettings ps = (PortalSettings)HttpContext.Current.Items["PortalSettings"];
             DateTime created = contact.createdonUTCDate;
-            DateTime lastLogin = contact.ContainsKey("adn_lastlogindate") ? DateTime.Parse(contact.DateTimePropertyValue("adn_lastlogindate"), CultureInfo.InvariantCulture) : created;
+            object[] member = GetMember(contact.contactid);
             CrmCustomerId customer = new CrmCustomerId(2, contact.contactid);
             ZenreNoMembershipUser user = new ZenreNoMembershipUser(Name, username, contact.contactid, customer, contact.StringPropertyValue("emailaddress1"),
-                contact.StringPropertyValue(ZenreNoMembershipUser.QuestionAttribute), String.Format("{0};{1}", customer.typeCode, customer.CrmId),
-                contact.statecode == "Active", false, created, lastLogin, DateTime.UtcNow, created, new DateTime(1754, 1, 1),
+                member[1] as string, String.Format("{0};{1}", customer.typeCode, customer.CrmId),
+                contact.statecode == "Active", false, created, member[3] as DateTime? ?? created, DateTime.UtcNow, created, new DateTime(1754, 1, 1),
                 ps.PortalID, ps.BaseAlias, PortalSecurity.Wrapper.userId, String.Empty, String.Empty, String.Empty, false);
             user.ReadCrmData(contact);
             return user;

@@ -10,11 +10,10 @@ namespace ZenreNo.Authentication
     /// <summary>
     /// A portal member backed by a CRM contact: the profile fields are the contact's attributes (Bill* the
     /// address1_*, Ship* the address2_*), Company and SIC its parent account's name and sic. The password
-    /// question, the answer and the password (both hashed) are kept on the contact as well.
+    /// question, the answer and the password are kept by the provider in the portal database.
     /// </summary>
     public class ZenreNoMembershipUser : MembershipUser
     {
-        internal const string QuestionAttribute = "adn_passwordquestion", AnswerAttribute = "adn_passwordanswer", PasswordAttribute = "adn_password";
         internal static readonly string[] CrmAttributes = { "emailaddress1", "firstname", "nickname",
             "address1_line1", "address1_line2", "address1_line3", "address1_postalcode", "address1_city", "address1_country", "address1_county", "address1_telephone1", "address1_fax",
             "address2_line1", "address2_line2", "address2_line3", "address2_postalcode", "address2_city", "address2_country", "address2_county", "address2_telephone1", "address2_fax" };
@@ -96,7 +95,7 @@ namespace ZenreNo.Authentication
         }
 
         /// <summary>
-        /// Writes the profile fields, and the new question, answer and password when set, to the contact. With a
+        /// Writes the profile fields to the contact, and the new question, answer and password when set. With a
         /// company name, the parent account is updated, or created when the provider auto-creates parent accounts.
         /// </summary>
         public void UpdateCrmData()
@@ -106,12 +105,6 @@ namespace ZenreNo.Authentication
             contact.EntityID = CustomerId.CrmId;
             foreach (KeyValuePair<string, string> att in _CrmData)
                 contact.AddStringProperty(att.Key, att.Value ?? string.Empty);
-            if (!String.IsNullOrEmpty(_NewQuestion))
-                contact.AddStringProperty(QuestionAttribute, _NewQuestion);
-            if (!String.IsNullOrEmpty(_NewAnswer))
-                contact.AddStringProperty(AnswerAttribute, ZenreNoMembershipProvider.Hash(_NewAnswer));
-            if (!String.IsNullOrEmpty(_NewPwd))
-                contact.AddStringProperty(PasswordAttribute, ZenreNoMembershipProvider.Hash(_NewPwd));
             ZenreNoMembershipProvider provider = Membership.Providers[ProviderName] as ZenreNoMembershipProvider;
             if (!String.IsNullOrEmpty(Company) && (_ParentAccountId != Guid.Empty || (provider != null && provider.AutoCreateParentAccount)))
             {
@@ -129,8 +122,12 @@ namespace ZenreNo.Authentication
                 }
             }
             contact.adminUpdate();
+            if (!String.IsNullOrEmpty(_NewPwd) || !String.IsNullOrEmpty(_NewQuestion) || !String.IsNullOrEmpty(_NewAnswer))
+                ZenreNoMembershipProvider.UpdateMember(CustomerId.CrmId, NullIfEmpty(_NewPwd), NullIfEmpty(_NewQuestion), NullIfEmpty(_NewAnswer), null);
             _NewQuestion = _NewAnswer = _NewPwd = null;
         }
+
+        static string NullIfEmpty(string s) { return String.IsNullOrEmpty(s) ? null : s; }
 
         public ADNDynSystemUser GetImpersonateUser(CRMWrapperBase wWrapper)
         {
