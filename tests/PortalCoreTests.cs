@@ -4,8 +4,14 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Web;
+using System.Collections.Specialized;
+using System.Security.Principal;
 using System.Web.Hosting;
+using System.Web.UI.WebControls;
 using Xunit;
+using ZenreNo.Configuration;
+using ZenreNo.Configuration.Settings;
+using ZenreNo.Core.Providers;
 using ZenreNo.Country;
 
 namespace ZenreNo.Tests
@@ -75,6 +81,71 @@ namespace ZenreNo.Tests
 
     public class PortalCoreTests
     {
+        /// <summary>In the site's domain: an anonymous request for page pageID of portal "localhost".</summary>
+        static void Begin(int pageID)
+        {
+            HttpContext.Current.User = new GenericPrincipal(new GenericIdentity(""), new string[0]);
+            HttpContext.Current.Items["PortalSettings"] = new PortalSettings(pageID, "localhost");
+        }
+
+        [Fact]
+        public void SiteMapProviderBuildsNodesFromThePortalPages()
+        {
+            Assert.Equal("1 /1/Default.aspx [X /X/Default.aspx []]|X /X/Default.aspx []", PortalSite.Get().Call(SiteMap));
+        }
+
+        static string SiteMap()
+        {
+            int child = new PagesDB().AddPage(0, 1, "About", "", 1, 3, 0, 0, 0, 0, 0, "All Users;");
+            int hidden = new PagesDB().AddPage(0, 1, "Staff", "", 2, 3, 0, 0, 0, 0, 0, "Admins;");
+            try
+            {
+                Begin(0);
+                Func<SiteMapNodeCollection, string> list = null;
+                list = nodes => string.Join(",", nodes.Cast<SiteMapNode>().Select(n => n.Key + " " + n.Url + " [" + list(n.ChildNodes) + "]"));
+                Func<string, string, string> tree = (bind, parent) =>
+                {
+                    var p = new PageSiteMapProvider();
+                    p.Initialize("pages", new NameValueCollection { { "UseTabNameInUrl", "false" }, { "Bind", bind }, { "ParentPageID", parent } });
+                    return list(p.RootNode.ChildNodes);
+                };
+                // the pages under a given parent (ParentPageID was not used before)
+                return (tree("BindOptionTop", "-1") + "|" + tree("BindOptionDefinedParent", "1")).Replace(child.ToString(), "X");
+            }
+            finally
+            {
+                new PagesDB().DeletePage(child);
+                new PagesDB().DeletePage(hidden);
+            }
+        }
+
+        [Fact]
+        public void ModuleSettingsReadThroughSettingsTableAndSavedBack()
+        {
+            Assert.Equal("relative|my-class|my-class", PortalSite.Get().Call(ModuleSettingsRoundTrip));
+        }
+
+        static ModuleSettingsDictionary LoadModule1()
+        {
+            var d = new ModuleSettingsDictionary();
+            new PortalModuleControlSI(d, null);
+            return d.LoadModuleSettings(1);
+        }
+
+        static string ModuleSettingsRoundTrip()
+        {
+            Begin(1);
+            ModuleSettingsDictionary d = LoadModule1();
+            var table = new SettingsTable { DataSource = d };
+            table.DataBind();
+            ((TextBox)d["MODULESETTINGS_CSSCLASS"].EditControl).Text = "my-class";
+            table.UpdateControl += (s, e) => new ModulesDB().UpdateModuleSetting(1, e.CurrentItem.Key, e.CurrentItem.Value, (int)e.CurrentItem.Group);
+            table.UpdateControls();
+            string saved = LoadModule1()["MODULESETTINGS_CSSCLASS"].Value;
+            new ModulesDB().UpdateModuleSetting(1, "MODULESETTINGS_CSSCLASS", "", (int)SettingItemGroup.ADVANCED_LAYOUT_SETTINGS);
+            return d["MODULESETTINGS_CSSPOSITION"].Value + "|" + d["MODULESETTINGS_CSSCLASS"].Value + "|" + saved;
+        }
+
         [Fact]
         public void CssHandlerCombinesThemeAndCompresses()
         {

@@ -536,7 +536,7 @@ namespace ZenreNo.Configuration
         }
         /// <summary>
         /// Loads the module's control from its DesktopSrc and fills that control's
-        /// CustomizedUserSettings with the current identity's saved values.
+        /// CustomizedUserSettings with the values saved for userID.
         /// </summary>
         public static ModuleSettingsDictionary GetModuleUserSettings(int moduleID, Guid userID, Page page)
         {
@@ -594,7 +594,7 @@ namespace ZenreNo.Configuration
             }
 
             // Nothing here is cached; each call reads the user's rows again.
-            return portalModule.CustomizedUserSettings.LoadModuleUserSettings(moduleID, PortalSettings.CurrentIdentity.CrmId);
+            return portalModule.CustomizedUserSettings.LoadModuleUserSettings(moduleID, userID);
 
         }
 

@@ -40,7 +40,7 @@ namespace ZenreNo.Configuration
         /// </summary>
         public override void AddUpper(string key, SettingItem value)
         {
-            if(value.Type == SettingsType.Undefined)
+            if(value.Type == SettingsType.None)
                 value.Type = SettingsType.Page;
             // Keys are stored upper-cased, so lookups must use the upper-case form.
             this.Add(key.ToUpper(), value);
@@ -48,7 +48,7 @@ namespace ZenreNo.Configuration
 
         public override void AddSetting(SettingItem value)
         {
-            if (value.Type == SettingsType.Undefined)
+            if (value.Type == SettingsType.None)
                 value.Type = SettingsType.Page;
             // Stored under the item's own key as given, with no case change.
             this.Add(value.Key, value);

@@ -76,7 +76,7 @@ namespace ZenreNo.Configuration {
         [XmlAttribute("PageOrder")]
         public int PageOrder;
         [XmlAttribute("Flags")]
-        public ADNPageFlags Flags;
+        public TELVELORPageFlags Flags;
         /// <summary>
         /// Holds number of enabled modules on the page.
         /// A page without modules can't be displayed in menus.
@@ -237,7 +237,7 @@ namespace ZenreNo.Configuration {
             get {
                 // Only the HideMenu bit matters here; the page is a menu item whenever that bit is
                 // clear, whatever other flags are set.
-                return ((Flags & ADNPageFlags.HideMenu) != ADNPageFlags.HideMenu);
+                return ((Flags & TELVELORPageFlags.NotOkForMenu) != TELVELORPageFlags.NotOkForMenu);
             }
         }
 
@@ -246,7 +246,7 @@ namespace ZenreNo.Configuration {
         /// </summary>
         public bool FormsOnly {
             get {
-                return ((Flags & ADNPageFlags.FormsOnly) == ADNPageFlags.FormsOnly);
+                return ((Flags & TELVELORPageFlags.OnlyFormsAuthentication) == TELVELORPageFlags.OnlyFormsAuthentication);
             }
         }
 
@@ -256,7 +256,7 @@ namespace ZenreNo.Configuration {
         /// </summary>
         public bool AuthenticatedOnly {
             get {
-                return ((Flags & ADNPageFlags.AuthenticatedOnly) == ADNPageFlags.AuthenticatedOnly);
+                return ((Flags & TELVELORPageFlags.OnlyAuthenticated) == TELVELORPageFlags.OnlyAuthenticated);
             }
         }
 
@@ -265,13 +265,13 @@ namespace ZenreNo.Configuration {
         /// </summary>
         public bool LoginPage {
             get {
-                return ((Flags & ADNPageFlags.LoginPage) == ADNPageFlags.LoginPage);
+                return ((Flags & TELVELORPageFlags.IsLoginPage) == TELVELORPageFlags.IsLoginPage);
             }
         }
 
         public bool RegisterPage {
             get {
-                return ((Flags & ADNPageFlags.RegisterPage) == ADNPageFlags.RegisterPage);
+                return ((Flags & TELVELORPageFlags.IsRegisterPage) == TELVELORPageFlags.IsRegisterPage);
             }
         }
 

@@ -7,7 +7,6 @@ using System.Globalization;
 using ZenreNo.UI.DataTypes;
 using ZenreNo.Diagnostics;
 using static ZenreNo.Settings.Cache;
-using ZenreNo.Db;
 using ZenreNo.Security;
 
 namespace ZenreNo.Configuration
@@ -74,10 +73,10 @@ namespace ZenreNo.Configuration
 					"[V]PortalSettingsDictionary GetPortalCustomSettings BEG portalID: {0}.",
 					portalID), SettingsTraceSwitch.Sw.Info);
 			}
-			string key = Key.PortalSettings;
+			string key = Key.PortalSettings(portalID);
 
 			List<SettingItem> lstAppl = CreateDependencyList();
-			if (Settings.Cache.CurrentCache.Exists(key))
+			if (ZenreNo.Settings.Cache.CurrentCache.Exists(key))
 			{
 				if (SettingsTraceSwitch.Sw.TraceVerbose)
 				{
@@ -87,7 +86,7 @@ namespace ZenreNo.Configuration
 						portalID, lstAppl.Count), SettingsTraceSwitch.Sw.Info);
 				}
 				PortalSettingsDictionary existingSttngs = 
-					(PortalSettingsDictionary)Settings.Cache.CurrentCache.Get(key); 
+					(PortalSettingsDictionary)ZenreNo.Settings.Cache.CurrentCache.Get(key); 
 				// Equals is not overridden here, so this is a reference check: the cached object
 				// is this same instance.
 				if (existingSttngs.Equals(this))
@@ -193,13 +192,13 @@ namespace ZenreNo.Configuration
 				// base-settings cache entry is removed.
 				CacheDependency cDep = new CacheDependency(
 					new string[]{PortalSettings.webConfigPath}, 
-					new string[]{Key.PortalBaseSettings});
+					new string[]{Key.PortalBaseSettings(portalID)});
 				using (cDep)
 				{
 					// The entry is cached before the database values are applied; it is the same
 					// instance, so it still sees them.
-					Settings.Cache.CurrentCache.InsertLong(
-									Key.PortalSettings,
+					ZenreNo.Settings.Cache.CurrentCache.InsertLong(
+									Key.PortalSettings(portalID),
 									this,
 									cDep);
 				}

@@ -290,7 +290,7 @@ namespace ZenreNo.Configuration
 				myConnection.Open(); 
 				myCommand.ExecuteNonQuery();
 				// The output value is available only after ExecuteNonQuery has run.
-				res = (string)parameterSettingValue.Value;
+				res = parameterSettingValue.Value == DBNull.Value ? string.Empty : (string)parameterSettingValue.Value;
 			}
 			catch (Exception ex)
 			{
@@ -344,7 +344,7 @@ namespace ZenreNo.Configuration
             {
                 myConnection.Open();
                 myCommand.ExecuteNonQuery();
-                res = (string)parameterSettingValue.Value;
+                res = parameterSettingValue.Value == DBNull.Value ? string.Empty : (string)parameterSettingValue.Value;
             }
             catch (Exception ex)
             {

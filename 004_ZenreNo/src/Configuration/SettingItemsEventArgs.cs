@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using ZenreNo.UI.DataTypes;
 using ZenreNo.Diagnostics;
 using static ZenreNo.Settings.Cache;
-using ZenreNo.Db;
 using ZenreNo.Security;
 
 namespace ZenreNo.Configuration

@@ -12,7 +12,6 @@ using Telerik.Web.UI;
 using ZenreNo.UI;
 using ZenreNo.UI.WebControls;
 using ZenreNo.UI.DataTypes;
-using ZenreNo.UI.Resources;
 using ZenreNo.Settings;
 using ZenreNo.Helpers;
 
@@ -49,7 +48,7 @@ namespace ZenreNo.Configuration
 
         private List<Control> TarGetToolTips = new List<Control>();
 
-        private TELVELORPage _SettingsParentPage;
+        private ADNPage _SettingsParentPage;
 
         private bool _UseAjax = true;
 
@@ -184,15 +183,15 @@ namespace ZenreNo.Configuration
             }
         }
 
-        private TELVELORPage SettingsParentPage
+        private ADNPage SettingsParentPage
         {
             get
             {
 
-                if (_SettingsParentPage == null && Page is ZenreNo.UI.TELVELORPage)
+                if (_SettingsParentPage == null && Page is ZenreNo.UI.ADNPage)
                 {
 
-                    _SettingsParentPage = (TELVELORPage)Page;
+                    _SettingsParentPage = (ADNPage)Page;
                 }
                 return _SettingsParentPage;
 

@@ -66,4 +66,14 @@ namespace ZenreNo.Design
 			}
 		}
 	}
+
+	/// <summary>The page layouts (DefaultModulesPage.ascx of each layout folder).</summary>
+	public static class PagesLayoutManager
+	{
+		/// <summary>"&lt;app&gt;/Design/DesktopLayouts", the folder of the shared layouts.</summary>
+		public static string GlobalLayoutsWebPath
+		{
+			get { return Settings.Path.WebPathCombine(Settings.Path.ApplicationRoot, "/Design/DesktopLayouts"); }
+		}
+	}
 }

@@ -14,7 +14,6 @@ namespace ZenreNo.Helpers
     using ZenreNo.Country;
     using ZenreNo.CRMWrapper;
     using ZenreNo.Design;
-    using ZenreNo.Security.PortalSecurity.Wrapper;
     using ZenreNo.Diagnostics;
     using ZenreNo.Settings;
 
@@ -443,7 +442,7 @@ namespace ZenreNo.Helpers
                     int count = 0;
                     // The visitor counts every business entity and reports the content type of the
                     // first one only; returning true continues the walk.
-                    Util.ExecForEachBusinessEntity(array,
+                    ZenreNo.Security.PortalSecurity.Wrapper.Util.ExecForEachBusinessEntity(array,
                         delegate(InternalBusinessEntity be)
                         {
                             if (count == 0)

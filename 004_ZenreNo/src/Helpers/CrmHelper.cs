@@ -170,7 +170,7 @@ namespace ZenreNo.Helpers
             InternalConditionExpression ice = new InternalConditionExpression();
             ice.AttributeName = "statecode";
             ice.Operator = InternalConditionOperator.Equal;
-            ice.Values = new object[] { (int)accountState.Active };
+            ice.Values = new object[] { (int)ZenreNo.CRMWrapper.CRM4Server.AccountState.Active };
             retArrayList = Wrapper.Util.PotentialEntities("account", ice, ref firstOwner, false);
             if (retArrayList.Count > 0)
             {
@@ -194,7 +194,7 @@ namespace ZenreNo.Helpers
           InternalConditionExpression ice = new InternalConditionExpression();
           ice.AttributeName = "statecode";
           ice.Operator = InternalConditionOperator.Equal;
-          ice.Values = new object[] { (int)accountState.Active };
+          ice.Values = new object[] { (int)ZenreNo.CRMWrapper.CRM4Server.AccountState.Active };
           retArrayList = Wrapper.Util.PotentialEntities("account", ice, ref firstOwner, true);
 
           if (CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CrmHelper BuildAccountList0 END count: {0}, firstOwner: {1}.", retArrayList.Count, firstOwner), CRMTraceSwitch.Sw.Info);
@@ -300,11 +300,11 @@ namespace ZenreNo.Helpers
       /// so "usd" will not match "USD". Values are visited in key order, so the first match wins.
       /// Returns null and writes an error trace when nothing matches.
       /// </summary>
-      public static TELVELORDynTransactionCurrency GetTransactionCurrencyBy3letters(string CSymbol)
+      public static ADNDynTransactionCurrency GetTransactionCurrencyBy3letters(string CSymbol)
       {
           Guid SelectedGuid = Guid.Empty;
-          SortedList<string, TELVELORDynTransactionCurrency> retSortedList = GetTransactionCurrencies0(ref SelectedGuid);
-          foreach (TELVELORDynTransactionCurrency item in retSortedList.Values)
+          SortedList<string, ADNDynTransactionCurrency> retSortedList = GetTransactionCurrencies0(ref SelectedGuid);
+          foreach (ADNDynTransactionCurrency item in retSortedList.Values)
           {
               if (item.isocurrencycode == CSymbol)
               {
@@ -325,7 +325,7 @@ namespace ZenreNo.Helpers
       {
           if (CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine("[V]CrmHelper GetTransactionCurrencies BEG.", CRMTraceSwitch.Sw.Info);
           Guid SelectedGuid = Guid.Empty;
-          SortedList<string, TELVELORDynTransactionCurrency> retSortedList = GetTransactionCurrencies0(ref SelectedGuid);
+          SortedList<string, ADNDynTransactionCurrency> retSortedList = GetTransactionCurrencies0(ref SelectedGuid);
           if (CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CrmHelper GetTransactionCurrencies found Count: {0}", retSortedList.Count), CRMTraceSwitch.Sw.Info);
 
           string selVal = sender.Val;
@@ -356,14 +356,14 @@ namespace ZenreNo.Helpers
       /// is non-empty. This applies on both the cache path and the query path, so the value set by
       /// FindEntitiesByQuery does not survive.
       /// </summary>
-      public static SortedList<string, TELVELORDynTransactionCurrency> GetTransactionCurrencies0(ref Guid SelectedGuid)
+      public static SortedList<string, ADNDynTransactionCurrency> GetTransactionCurrencies0(ref Guid SelectedGuid)
       {
           if (CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine("[V]CrmHelper TELVELORDynTransactionCurrency0 BEG.", CRMTraceSwitch.Sw.Info);
-          SortedList<string, TELVELORDynTransactionCurrency> retSortedList = null;
+          SortedList<string, ADNDynTransactionCurrency> retSortedList = null;
 
           if (Cache.CurrentCache.Exists("TransactionCurrencyKey"))
           {
-              retSortedList = (SortedList<string, TELVELORDynTransactionCurrency>)Cache.CurrentCache.Get("TransactionCurrencyKey");
+              retSortedList = (SortedList<string, ADNDynTransactionCurrency>)Cache.CurrentCache.Get("TransactionCurrencyKey");
               if (CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CrmHelper GetTransactionCurrencies0 found in cache Count: {0}", retSortedList.Count), CRMTraceSwitch.Sw.Info);
           }
           else
@@ -380,7 +380,7 @@ namespace ZenreNo.Helpers
               InternalConditionExpression condition = new InternalConditionExpression();
               condition.AttributeName = "statecode";
               condition.Operator = InternalConditionOperator.Equal;
-              condition.Values = new object[] { (int)transactioncurrencyState.Active };
+              condition.Values = new object[] { (int)ZenreNo.CRMWrapper.CRM4Server.TransactionCurrencyState.Active };
               filter.FilterOperator = InternalLogicalOperator.And;
               filter.Conditions = new InternalConditionExpression[] { condition };
               iqe.Criteria = filter;
@@ -388,7 +388,7 @@ namespace ZenreNo.Helpers
               // Nothing is cached on failure.
               try
               {
-                  retSortedList = Wrapper.Util.FindEntitiesByQuery<TELVELORDynTransactionCurrency>(iqe, new ResetWrapperHandler(ResetWrapper), ref SelectedGuid);
+                  retSortedList = Wrapper.Util.FindEntitiesByQuery<ADNDynTransactionCurrency>(iqe, new ResetWrapperHandler(ResetWrapper), ref SelectedGuid);
                   if (retSortedList.Count > 0)
                   {
                       Cache.CurrentCache.Insert("TransactionCurrencyKey", retSortedList);
@@ -419,7 +419,7 @@ namespace ZenreNo.Helpers
       {
           if (CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine("[V]CrmHelper GetPriceLists BEG.", CRMTraceSwitch.Sw.Info);
           Guid SelectedGuid = Guid.Empty;
-          SortedList<string, TELVELORDynPricelevel> retSortedList = GetPriceLists0(ref SelectedGuid);
+          SortedList<string, ADNDynPricelevel> retSortedList = GetPriceLists0(ref SelectedGuid);
           if (CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CrmHelper GetPriceLists found Count: {0}", retSortedList.Count), CRMTraceSwitch.Sw.Info);
 
           string selVal = sender.Val;
@@ -441,11 +441,11 @@ namespace ZenreNo.Helpers
       {
           if (CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine("[V]CrmHelper GetPriceLists1 BEG.", CRMTraceSwitch.Sw.Info);
           Guid SelectedGuid = Guid.Empty;
-          SortedList<string, TELVELORDynPricelevel> retSortedList = GetPriceLists0(ref SelectedGuid);
+          SortedList<string, ADNDynPricelevel> retSortedList = GetPriceLists0(ref SelectedGuid);
           
           // Copy the list so the placeholder never enters the cached list.
-          SortedList<string, TELVELORDynPricelevel> retSortedList1 = new SortedList<string, TELVELORDynPricelevel>(retSortedList);
-          TELVELORDynPricelevel nulldyn = new TELVELORDynPricelevel(new ResetWrapperHandler(ResetWrapper), Guid.Empty);
+          SortedList<string, ADNDynPricelevel> retSortedList1 = new SortedList<string, ADNDynPricelevel>(retSortedList);
+          ADNDynPricelevel nulldyn = new ADNDynPricelevel(new ResetWrapperHandler(ResetWrapper), Guid.Empty);
           nulldyn.name = "No selection";
           nulldyn.description = "No selection";
           nulldyn.pricelevelid = Guid.Empty;
@@ -478,14 +478,14 @@ namespace ZenreNo.Helpers
       /// Price lists valid now and active, cached under a single key. Validity is judged at query
       /// time, so the cached entry keeps lists that expire after they were cached.
       /// </summary>
-      public static SortedList<string, TELVELORDynPricelevel> GetPriceLists0(ref Guid SelectedGuid)
+      public static SortedList<string, ADNDynPricelevel> GetPriceLists0(ref Guid SelectedGuid)
       {
           if (CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine("[V]CrmHelper GetPriceLists0 BEG.", CRMTraceSwitch.Sw.Info);
-          SortedList<string, TELVELORDynPricelevel> retSortedList = null;
+          SortedList<string, ADNDynPricelevel> retSortedList = null;
 
           if (Cache.CurrentCache.Exists("PriceListKey"))
           {
-              retSortedList = (SortedList<string, TELVELORDynPricelevel>)Cache.CurrentCache.Get("PriceListKey"); 
+              retSortedList = (SortedList<string, ADNDynPricelevel>)Cache.CurrentCache.Get("PriceListKey"); 
               if (CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CrmHelper GetPriceLists0 found in cache Count: {0}", retSortedList.Count), CRMTraceSwitch.Sw.Info);
           }
           else
@@ -514,14 +514,14 @@ namespace ZenreNo.Helpers
               InternalConditionExpression condition3 = new InternalConditionExpression();
               condition3.AttributeName = "statecode";
               condition3.Operator = InternalConditionOperator.Equal;
-              condition3.Values = new object[] { (int)pricelevelState.Active };
+              condition3.Values = new object[] { (int)ZenreNo.CRMWrapper.CRM4Server.PriceLevelState.Active };
 
               filter.FilterOperator = InternalLogicalOperator.And;
               filter.Conditions = new InternalConditionExpression[] { condition1, condition2, condition3 };
               iqe.Criteria = filter;
               try
               {
-                  retSortedList = Wrapper.Util.FindEntitiesByQuery<TELVELORDynPricelevel>(iqe, new ResetWrapperHandler(ResetWrapper), ref SelectedGuid);
+                  retSortedList = Wrapper.Util.FindEntitiesByQuery<ADNDynPricelevel>(iqe, new ResetWrapperHandler(ResetWrapper), ref SelectedGuid);
                   if (retSortedList.Count > 0)
                   {
                       Cache.CurrentCache.Insert("PriceListKey", retSortedList);
@@ -542,17 +542,17 @@ namespace ZenreNo.Helpers
           return retSortedList;
       }
 
-      public static SortedList<string, TELVELORDynPricelevel> GetPriceListsByCurrency(Guid CurrencyId, ref Guid SelectedGuid)
+      public static SortedList<string, ADNDynPricelevel> GetPriceListsByCurrency(Guid CurrencyId, ref Guid SelectedGuid)
       {
           if (CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CrmHelper GetPriceListsByCurrency BEG CurrencyId: {0}.", CurrencyId), CRMTraceSwitch.Sw.Info);
           // One cache entry per currency id, so lists for different currencies never share an
           // entry.
           string CacheKey = string.Format("PriceListByCurrencyKey_{0}", CurrencyId);
-          SortedList<string, TELVELORDynPricelevel> retSortedList = null;
+          SortedList<string, ADNDynPricelevel> retSortedList = null;
 
           if (Cache.CurrentCache.Exists(CacheKey))
           {
-              retSortedList = (SortedList<string, TELVELORDynPricelevel>)Cache.CurrentCache.Get(CacheKey);
+              retSortedList = (SortedList<string, ADNDynPricelevel>)Cache.CurrentCache.Get(CacheKey);
               if (CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CrmHelper GetPriceListsByCurrency found in cache Count: {0}", retSortedList.Count), CRMTraceSwitch.Sw.Info);
           }
           else
@@ -583,7 +583,7 @@ namespace ZenreNo.Helpers
               InternalConditionExpression condition4 = new InternalConditionExpression();
               condition4.AttributeName = "statecode";
               condition4.Operator = InternalConditionOperator.Equal;
-              condition4.Values = new object[] { (int)pricelevelState.Active };
+              condition4.Values = new object[] { (int)ZenreNo.CRMWrapper.CRM4Server.PriceLevelState.Active };
 
               filter.FilterOperator = InternalLogicalOperator.And;
               // Condition order does not change the result, because the filter is a plain AND.
@@ -591,7 +591,7 @@ namespace ZenreNo.Helpers
               iqe.Criteria = filter;
               try
               {
-                  retSortedList = Wrapper.Util.FindEntitiesByQuery<TELVELORDynPricelevel>(iqe, new ResetWrapperHandler(ResetWrapper), ref SelectedGuid);
+                  retSortedList = Wrapper.Util.FindEntitiesByQuery<ADNDynPricelevel>(iqe, new ResetWrapperHandler(ResetWrapper), ref SelectedGuid);
                   if (retSortedList.Count > 0)
                   {
                       Cache.CurrentCache.Insert(CacheKey, retSortedList);

@@ -91,10 +91,8 @@ namespace ZenreNo.Helpers
                     fn(progressStr, sub_percent_complete);
                 }
 
-                // Replace returns a new string and its result is not assigned on the next line, so
-                // desktopSource keeps the path from the group file.
                 string modulesPath = Config.ModulesPath.Replace("~/", string.Empty);
-                desktopSource.Replace("PageModules", modulesPath);
+                desktopSource = desktopSource.Replace("PageModules", modulesPath);
 
 
                 string usage = dr["Usage"].ToString();

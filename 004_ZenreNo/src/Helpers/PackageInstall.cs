@@ -248,7 +248,7 @@ namespace ZenreNo.Helpers {
                 XmlDocument myDoc = new XmlDocument();
                 myDoc.XmlResolver = null;
                 ArrayList localizationTable = new ArrayList();
-                string packageDir = Path.GetDirectoryName(packageFilePath);
+                string packageDir = System.IO.Path.GetDirectoryName(packageFilePath);
 
                 myDoc.Load(packageFilePath);
 
@@ -377,7 +377,7 @@ namespace ZenreNo.Helpers {
                             // Script names are relative to the package file's directory. A rooted
                             // name replaces that directory, because Path.Combine returns the
                             // second path when it is rooted.
-                            string currentScriptName = Path.Combine(packageDir, scriptName);
+                            string currentScriptName = System.IO.Path.Combine(packageDir, scriptName);
 
                             if (InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]PackageInstall InstallPackage applying currentScriptName: {0}", currentScriptName), InstallTraceSwitch.Sw.Info);
 
@@ -412,7 +412,7 @@ namespace ZenreNo.Helpers {
                             string desktopSource = modInstaller.SelectSingleNode("DesktopSource/text()").Value;
                             string usage = modInstaller.SelectSingleNode("Usage/text()").Value;
 
-                            desktopSource.Replace("PageModules", baseDir);
+                            desktopSource = desktopSource.Replace("PageModules", baseDir);
 
                             if (InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]PackageInstall InstallPackage module friendlyName: {0}, desktopSource: {1}", friendlyName, desktopSource), InstallTraceSwitch.Sw.Info);
 
@@ -458,7 +458,7 @@ namespace ZenreNo.Helpers {
                             }
 
                             string scriptName = script.InnerText;
-                            string currentScriptName = Path.Combine(packageDir, scriptName);
+                            string currentScriptName = System.IO.Path.Combine(packageDir, scriptName);
 
                             if (InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]PackageInstall InstallPackage applying Post currentScriptName: {0}", currentScriptName), InstallTraceSwitch.Sw.Info);
                             DBHelper scriptExecuter = new DBHelper();

@@ -299,7 +299,7 @@ namespace ZenreNo.Settings
 			try
 			{
 				myConnection.Open();
-				reader = myCommand.ExecuteReader();
+				reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection);
 			}
 			catch (Exception ex)
 			{

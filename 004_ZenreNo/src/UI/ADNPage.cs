@@ -1555,7 +1555,7 @@ namespace ZenreNo.UI
                 if (count > 10) {
                     string[] urlArray = urlStk.ToArray();
                     urlStk.Clear();
-                    for (int i = 0; i < 5; i++) {
+                    for (int i = 4; i >= 0; i--) {
                         urlStk.Push(urlArray[i]);
                     }
                 }
@@ -1612,7 +1612,7 @@ namespace ZenreNo.UI
                 curUrlReferrer.IndexOf(Config.ModulePropertyPage, StringComparison.InvariantCultureIgnoreCase) != -1 ||
                 curUrlReferrer.IndexOf(Config.PortalLogonDirectory + "/", StringComparison.InvariantCultureIgnoreCase) != -1 ||
                 curUrlReferrer.IndexOf(Config.ModuleCustomPropertyPage,StringComparison.InvariantCultureIgnoreCase) != -1 ||
-                curUrlReferrer.IndexOf(portalSettings.DefaultEditProfilePageUrl,StringComparison.InvariantCultureIgnoreCase) != -1
+                (portalSettings.DefaultEditProfilePageUrl.Length != 0 && curUrlReferrer.IndexOf(portalSettings.DefaultEditProfilePageUrl,StringComparison.InvariantCultureIgnoreCase) != -1)
                 ) {
                 if (PageTraceSwitch.Sw.TraceVerbose) {
                     System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, 
@@ -2755,7 +2755,7 @@ namespace ZenreNo.UI
                 this.ViewState["QueryDate"] = value;
                 // The cookie keeps the date for two hours and carries only the date part, in short
                 // date format.
-                HttpCookie cookie = new HttpCookie("QueryDateModule", value.ToShortDateString());
+                HttpCookie cookie = new HttpCookie("QueryDateModule", value.ToString("d", CultureInfo.InvariantCulture));
                 cookie.Expires = DateTime.Now.Add(new TimeSpan(0, 2, 0, 0));
                 Response.AppendCookie(cookie);
                 OnQueryDateChanged(e);

@@ -72,7 +72,7 @@ namespace ZenreNo.UI
 						{
 							if(PageTraceSwitch.Sw.TraceError)
 							{
-								Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[E]CRMPage ItemCrmID Parse failed for ItemCrmID: '{0}', ex : {1}", id, ex), PageTraceSwitch.Sw.Info);
+								System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[E]CRMPage ItemCrmID Parse failed for ItemCrmID: '{0}', ex : {1}", id, ex), PageTraceSwitch.Sw.Info);
 							}
 							throw;
 						}
@@ -381,7 +381,7 @@ namespace ZenreNo.UI
 		public override void RaisePostBackEvent(string eventArgument)
 		{
 			if (PageTraceSwitch.Sw.TraceVerbose)
-				Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMPage RaisePostBackEvent BEG eventArgument: {0}", eventArgument), PageTraceSwitch.Sw.Info);
+				System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMPage RaisePostBackEvent BEG eventArgument: {0}", eventArgument), PageTraceSwitch.Sw.Info);
 
 			// The base handler runs before any module is saved.
 			base.RaisePostBackEvent(eventArgument);
@@ -399,14 +399,14 @@ namespace ZenreNo.UI
 					// list are not saved, while modules already saved stay saved.
 					int moduleIndex = int.Parse(ind);
 					if (PageTraceSwitch.Sw.TraceVerbose)
-						Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMPage RaisePostBackEvent trying mid: {0}", moduleIndex), PageTraceSwitch.Sw.Info);
+						System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMPage RaisePostBackEvent trying mid: {0}", moduleIndex), PageTraceSwitch.Sw.Info);
 
 					// Ids of modules not loaded on this request are skipped quietly and are not
 					// counted.
 					if (LoadedModules.ContainsKey(moduleIndex))
 					{
 						if (PageTraceSwitch.Sw.TraceVerbose)
-							Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMPage RaisePostBackEvent updating mid: {0}", moduleIndex), PageTraceSwitch.Sw.Info);
+							System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMPage RaisePostBackEvent updating mid: {0}", moduleIndex), PageTraceSwitch.Sw.Info);
 
 						PortalModuleControl module = LoadedModules[moduleIndex];
 						module.OnADNUpdateModule(EventArgs.Empty);
@@ -417,14 +417,14 @@ namespace ZenreNo.UI
 				catch(Exception e)
 				{
 					if (PageTraceSwitch.Sw.TraceError)
-						Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[E]CRMPage RaisePostBackEvent ex : {0}", e), PageTraceSwitch.Sw.Info);
+						System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[E]CRMPage RaisePostBackEvent ex : {0}", e), PageTraceSwitch.Sw.Info);
 
 					throw;
 				}
 			}
 
 			if (PageTraceSwitch.Sw.TraceVerbose)
-				Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMPage RaisePostBackEvent END count: {0}", cptModuleUpdated), PageTraceSwitch.Sw.Info);
+				System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMPage RaisePostBackEvent END count: {0}", cptModuleUpdated), PageTraceSwitch.Sw.Info);
 		}
 
 		/// <summary>
@@ -434,7 +434,7 @@ namespace ZenreNo.UI
 		protected virtual string GetPostBackArgument()
 		{
 			if (PageTraceSwitch.Sw.TraceVerbose)
-				Trace.WriteLine("[V]CRMPage GetPostBackArgument BEG.", PageTraceSwitch.Sw.Info);
+				System.Diagnostics.Trace.WriteLine("[V]CRMPage GetPostBackArgument BEG.", PageTraceSwitch.Sw.Info);
 
 			StringBuilder str = new StringBuilder();
 
@@ -449,7 +449,7 @@ namespace ZenreNo.UI
 			name = Server.HtmlEncode(name);
 
 			if (PageTraceSwitch.Sw.TraceVerbose)
-				Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMPage GetPostBackArgument END Argument: {0}", name), PageTraceSwitch.Sw.Info);
+				System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMPage GetPostBackArgument END Argument: {0}", name), PageTraceSwitch.Sw.Info);
 
 			return name;
 		}
@@ -461,19 +461,19 @@ namespace ZenreNo.UI
 		private void RegisterSaveFromCrmIFrame()
 		{
 			if (PageTraceSwitch.Sw.TraceVerbose)
-				Trace.WriteLine("[V]CRMPage RegisterSaveFromCrmIFrame BEG.", PageTraceSwitch.Sw.Info);
+				System.Diagnostics.Trace.WriteLine("[V]CRMPage RegisterSaveFromCrmIFrame BEG.", PageTraceSwitch.Sw.Info);
 
 			Type t = this.GetType();
 			string name = "function SaveCRMIframe(){" + GetPostbackEventReference(GetPostBackArgument()) +";}";
 
 			if(PageTraceSwitch.Sw.TraceVerbose)
-				Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMPage RegisterSaveFromCrmIFrame script: {0}", name), PageTraceSwitch.Sw.Info);
+				System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMPage RegisterSaveFromCrmIFrame script: {0}", name), PageTraceSwitch.Sw.Info);
 
 			// Register the client script block.
 			RegisterADNClientScriptBlock(t, "SaveCRMiFrame", name, true);
 
 			if (PageTraceSwitch.Sw.TraceVerbose)
-				Trace.WriteLine("[V]CRMPage RegisterSaveFromCrmIFrame END.", PageTraceSwitch.Sw.Info);
+				System.Diagnostics.Trace.WriteLine("[V]CRMPage RegisterSaveFromCrmIFrame END.", PageTraceSwitch.Sw.Info);
 		}
 		#endregion
 
@@ -490,7 +490,7 @@ namespace ZenreNo.UI
 					string baseTheme = base.Theme;
 					string crmTheme = portalSettings.DefaultCrmTheme;
 					if(PageTraceSwitch.Sw.TraceVerbose)
-						Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMPage Theme GET setting base theme: {0}, CRM theme: {1}", baseTheme, crmTheme), PageTraceSwitch.Sw.Info);
+						System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMPage Theme GET setting base theme: {0}, CRM theme: {1}", baseTheme, crmTheme), PageTraceSwitch.Sw.Info);
 
 					if( string.IsNullOrEmpty(baseTheme) || !baseTheme.Equals(crmTheme) )
 					{
@@ -500,7 +500,7 @@ namespace ZenreNo.UI
 							// take the plain path.
 							base.Theme=crmTheme;
 							if(PageTraceSwitch.Sw.TraceVerbose)
-								Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMPage Theme GET setting theme: {0}", crmTheme), PageTraceSwitch.Sw.Info);
+								System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMPage Theme GET setting theme: {0}", crmTheme), PageTraceSwitch.Sw.Info);
 
 							return crmTheme;
 						}

@@ -31,7 +31,7 @@ namespace ZenreNo.UI
 		}
 		protected override void OnInit(EventArgs e)
 		{
-			if (PageTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]StaticStdAuxPage OnInit BEG IsPostBack: {0}, QueryString: '{1}'", IsPostBack, Request.Url.Query), PageTraceSwitch.Sw.Info);
+			if (PageTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]StaticStdAuxPage OnInit BEG IsPostBack: {0}, QueryString: '{1}'", IsPostBack, Request.Url.Query), PageTraceSwitch.Sw.Info);
 				if (!FindPageIdInQueryString())
 				{
 					string host = Request.Url.Host;
@@ -51,7 +51,7 @@ namespace ZenreNo.UI
 						qs += "&" + Request.Url.Query.Substring(1);	//togliamo il ? iniziale!
 
 					string strUrl = new Uri(hostUrl, path + qs).ToString();
-					if (PageTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]StaticStdAuxPage OnInit missing PageId redirecting to: '{0}'", strUrl), PageTraceSwitch.Sw.Info);
+					if (PageTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]StaticStdAuxPage OnInit missing PageId redirecting to: '{0}'", strUrl), PageTraceSwitch.Sw.Info);
 					Redirect(strUrl, true);
 					// Returning skips base.OnInit, so the base page initialises only once the id
 					// is present.
@@ -60,7 +60,7 @@ namespace ZenreNo.UI
 
 			base.OnInit(e);
 		
-			if (PageTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]StaticStdAuxPage OnInit END Request.IsAuthenticated: {0}", Request.IsAuthenticated), PageTraceSwitch.Sw.Info);
+			if (PageTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]StaticStdAuxPage OnInit END Request.IsAuthenticated: {0}", Request.IsAuthenticated), PageTraceSwitch.Sw.Info);
 		}
 	}
 }

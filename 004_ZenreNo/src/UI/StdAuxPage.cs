@@ -12,7 +12,6 @@ using System.Web.Configuration;
 using ZenreNo.Configuration;
 using ZenreNo.UI.WebControls;
 using ZenreNo.UI.DataTypes;
-using ZenreNo.ModuleBase;
 using ZenreNo.Core;
 using ZenreNo.Settings;
 using ZenreNo.Helpers;
@@ -164,7 +163,7 @@ namespace ZenreNo.UI
             }
         }
 
-        private void StdAuxPage_SignalDemo(object sender, ADNPageEventArgs e)
+        private void StdAuxPage_SignalDemo(object sender, TELVELORPageEventArgs e)
         {
             if (SignalDemoLbl == null)
                 return;
@@ -714,17 +713,17 @@ namespace ZenreNo.UI
 
 		private void SaveAndCloseBtn_Click(object sender, EventArgs e)
 		{
-			SaveAndCloseClick(sender, new ADNPageEventArgs(ADNPageEventArgs.PgEventType.SaveAndClose, e));
+			SaveAndCloseClick(sender, new TELVELORPageEventArgs(TELVELORPageEventArgs.PgEventType.SaveAndClose, e));
 		}
 		private void SaveAndCloseImgBtn_Click(object sender, ImageClickEventArgs e)
 		{
-			SaveAndCloseClick(sender, new ADNPageEventArgs(ADNPageEventArgs.PgEventType.SaveAndClose, e));
+			SaveAndCloseClick(sender, new TELVELORPageEventArgs(TELVELORPageEventArgs.PgEventType.SaveAndClose, e));
 		}
 		/// <summary>
 		/// Validation must pass before the update runs. A redirect follows only when the handlers
 		/// neither cancelled nor turned off RedirectOnSuccess.
 		/// </summary>
-		private void SaveAndCloseClick(object sender, ADNPageEventArgs e)
+		private void SaveAndCloseClick(object sender, TELVELORPageEventArgs e)
 		{
 			Validate();
 			if(PageTraceSwitch.Sw.TraceVerbose)
@@ -751,7 +750,7 @@ namespace ZenreNo.UI
 
 		private void adminPropertiesBtn_Click(object sender, EventArgs e)
 		{
-			adminPropertiesClick(sender, new ADNPageEventArgs(ADNPageEventArgs.PgEventType.AdminProp, e));
+			adminPropertiesClick(sender, new TELVELORPageEventArgs(TELVELORPageEventArgs.PgEventType.AdminProp, e));
 		}
 		private void adminPropertiesImgBtn_Click(object sender, ImageClickEventArgs e)
 		{
@@ -759,14 +758,14 @@ namespace ZenreNo.UI
 				Trace2.WriteLine( String.Format("[V]StdAuxPage adminPropertiesImgBtn_Click BEG sender: {0}",
 				sender),
 				PageTraceSwitch.Sw.Info);
-            adminPropertiesClick(sender, new ADNPageEventArgs(ADNPageEventArgs.PgEventType.AdminProp, e));
+            adminPropertiesClick(sender, new TELVELORPageEventArgs(TELVELORPageEventArgs.PgEventType.AdminProp, e));
 			if(PageTraceSwitch.Sw.TraceVerbose)
 				Trace2.WriteLine("[V]StdAuxPage adminPropertiesImgBtn_Click END.", PageTraceSwitch.Sw.Info);
 		}
 		/// <summary>
 		/// The properties action is refused when page validation fails.
 		/// </summary>
-		private void adminPropertiesClick(object sender, ADNPageEventArgs e)
+		private void adminPropertiesClick(object sender, TELVELORPageEventArgs e)
 		{
 			Validate();
 			if(PageTraceSwitch.Sw.TraceVerbose)
@@ -781,13 +780,13 @@ namespace ZenreNo.UI
 
 		protected void CancelBtn_Click(object sender, EventArgs e)
 		{
-			CancelBtnClick(sender, new ADNPageEventArgs(ADNPageEventArgs.PgEventType.Cancel, e));
+			CancelBtnClick(sender, new TELVELORPageEventArgs(TELVELORPageEventArgs.PgEventType.Cancel, e));
 		}
 		protected void CancelImgBtn_Click(object sender, ImageClickEventArgs e)
 		{
-			CancelBtnClick(sender, new ADNPageEventArgs(ADNPageEventArgs.PgEventType.Cancel, e));
+			CancelBtnClick(sender, new TELVELORPageEventArgs(TELVELORPageEventArgs.PgEventType.Cancel, e));
 		}
-		protected void CancelBtnClick(object sender, ADNPageEventArgs e)
+		protected void CancelBtnClick(object sender, TELVELORPageEventArgs e)
 		{
 			if(PageTraceSwitch.Sw.TraceVerbose)
 				Trace2.WriteLine("[V]StdAuxPage CancelBtn_Click.",
@@ -797,13 +796,13 @@ namespace ZenreNo.UI
 
 		protected void UpdateBtn_Click(object sender, EventArgs e)
 		{
-			UpdateBtnClick(sender, new ADNPageEventArgs(ADNPageEventArgs.PgEventType.Update, e));
+			UpdateBtnClick(sender, new TELVELORPageEventArgs(TELVELORPageEventArgs.PgEventType.Update, e));
 		}
 		protected void UpdateImgBtn_Click(object sender, ImageClickEventArgs e)
 		{
-			UpdateBtnClick(sender, new ADNPageEventArgs(ADNPageEventArgs.PgEventType.Update, e));
+			UpdateBtnClick(sender, new TELVELORPageEventArgs(TELVELORPageEventArgs.PgEventType.Update, e));
 		}
-		protected void UpdateBtnClick(object sender, ADNPageEventArgs e)
+		protected void UpdateBtnClick(object sender, TELVELORPageEventArgs e)
 		{
 			Validate();
 			if(PageTraceSwitch.Sw.TraceVerbose)
@@ -816,7 +815,7 @@ namespace ZenreNo.UI
 
 		protected void DeleteBtn_Click(object sender, EventArgs e)
 		{
-			DeleteBtnClick(sender, new ADNPageEventArgs(ADNPageEventArgs.PgEventType.Delete, e));
+			DeleteBtnClick(sender, new TELVELORPageEventArgs(TELVELORPageEventArgs.PgEventType.Delete, e));
 		}
 		protected void DeleteImgBtn_Click(object sender, ImageClickEventArgs e)
 		{
@@ -829,18 +828,18 @@ namespace ZenreNo.UI
 				PageTraceSwitch.Sw.Info);
 			// A delete request is always raised with the Delete event type, whatever arguments
 			// arrive here.
-			OnDelete(new ADNPageEventArgs(ADNPageEventArgs.PgEventType.Delete, e));
+			OnDelete(new TELVELORPageEventArgs(TELVELORPageEventArgs.PgEventType.Delete, e));
 		}
 
 		protected void CustomBtn_Click(object sender, EventArgs e)
 		{
-			CustomBtnClick(sender, new ADNPageEventArgs(ADNPageEventArgs.PgEventType.Custom, e));
+			CustomBtnClick(sender, new TELVELORPageEventArgs(TELVELORPageEventArgs.PgEventType.Custom, e));
 		}
 		protected void CustomImgBtn_Click(object sender, ImageClickEventArgs e)
 		{
-			CustomBtnClick(sender, new ADNPageEventArgs(ADNPageEventArgs.PgEventType.Custom, e));
+			CustomBtnClick(sender, new TELVELORPageEventArgs(TELVELORPageEventArgs.PgEventType.Custom, e));
 		}
-		protected void CustomBtnClick(object sender, ADNPageEventArgs e)
+		protected void CustomBtnClick(object sender, TELVELORPageEventArgs e)
 		{
 			if(PageTraceSwitch.Sw.TraceVerbose)
 				Trace2.WriteLine("[V]StdAuxPage CustomBtnClick.",
@@ -853,7 +852,7 @@ namespace ZenreNo.UI
 		#region module events ans create/view/update/delete methods
 
 		public event PageEventHandler SignalDemo;
-		protected virtual void OnSignalDemo(ADNPageEventArgs e)
+		protected virtual void OnSignalDemo(TELVELORPageEventArgs e)
 		{
 			if(PageTraceSwitch.Sw.TraceVerbose)
 				Trace2.WriteLine(String.Format("[V]StdAuxPage OnSignalDemo BEG SignalDemo!=null: {0}.",
@@ -864,7 +863,7 @@ namespace ZenreNo.UI
 		}
 
 		public event PageEventHandler Add;
-		protected virtual void OnAdd(ADNPageEventArgs e)
+		protected virtual void OnAdd(TELVELORPageEventArgs e)
 		{
 			if(PageTraceSwitch.Sw.TraceVerbose)
 				Trace2.WriteLine(String.Format("[V]StdAuxPage OnAdd Title : {0}",
@@ -900,7 +899,7 @@ namespace ZenreNo.UI
 		}
 
 		public event PageEventHandler Update;
-		protected virtual void OnUpdate(ADNPageEventArgs e)
+		protected virtual void OnUpdate(TELVELORPageEventArgs e)
 		{
 			if(PageTraceSwitch.Sw.TraceVerbose)
 				Trace2.WriteLine(String.Format("[V]StdAuxPage OnUpdate Title : {0}, RequestEntityTypename: {1}, EntityName: {2}.",
@@ -970,7 +969,7 @@ namespace ZenreNo.UI
 		}
 
 		public event PageEventHandler AdminProperties;
-		protected virtual void OnAdminProperties(ADNPageEventArgs e)
+		protected virtual void OnAdminProperties(TELVELORPageEventArgs e)
 		{
 			if(PageTraceSwitch.Sw.TraceVerbose)
 				Trace2.WriteLine(String.Format("[V]StdAuxPage OnAdminProperties Title : {0}",
@@ -1032,7 +1031,7 @@ namespace ZenreNo.UI
 		}
 
 		public event PageEventHandler Delete;
-		protected virtual void OnDelete(ADNPageEventArgs e)
+		protected virtual void OnDelete(TELVELORPageEventArgs e)
 		{
 			if(PageTraceSwitch.Sw.TraceVerbose)
 				Trace2.WriteLine(String.Format("[V]StdAuxPage OnDelete Type : {0}, IsUnderCRM: {1}, isDemo: {2}.",
@@ -1136,7 +1135,7 @@ namespace ZenreNo.UI
 		}
 
 		public event PageEventHandler CustomAction;
-		protected virtual void OnCustomAction(ADNPageEventArgs e)
+		protected virtual void OnCustomAction(TELVELORPageEventArgs e)
 		{
 			if(PageTraceSwitch.Sw.TraceVerbose)
 				Trace2.WriteLine(String.Format("[V]StdAuxPage OnCustomAction Title : {0}",

@@ -118,7 +118,7 @@ namespace ZenreNo.Configuration.Settings
                     // When TabLayout is null, Flags keeps its default.
                     if (result["TabLayout"] != DBNull.Value)
                     {
-                        p.Flags = (ADNPageFlags)result["TabLayout"];
+                        p.Flags = (TELVELORPageFlags)result["TabLayout"];
                     }
                     p.AuthorizedRoles = (string)result["AuthorizedRoles"];
 
@@ -295,6 +295,8 @@ namespace ZenreNo.Configuration.Settings
                                 Trace.WriteLine(message, NavTraceSwitch.Sw.Info);
                             throw new Exception(message);
                         }
+                        if (this.CurrentParentPageID == -1)
+                            this.CurrentParentPageID = this.ParentPageID;
                         break;
 
                     default:

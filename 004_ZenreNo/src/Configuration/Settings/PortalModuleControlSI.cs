@@ -391,10 +391,9 @@ namespace ZenreNo.Configuration.Settings
                 // Culture names become upper case with dashes swapped for underscores, for example
                 // "fr-FR" gives key part "FR_FR".
                 string key = culture.Name.ToUpper().Replace('-', '_');
-                // The invariant culture gets no title item. The containment check is made on the
-                // bare culture key rather than on the full title key, so it only skips a culture
-                // when such a key already exists in the dictionary.
-                if (culture != CultureInfo.InvariantCulture && !bSettings.ContainsUpperKey(key))
+                // The invariant culture gets no title item, nor does a culture whose title item is
+                // already in the dictionary.
+                if (culture != CultureInfo.InvariantCulture && !bSettings.ContainsUpperKey("MODULESETTINGS_TITLE_" + key))
                 {
                     SettingItem si2 = new SettingItem("MODULESETTINGS_TITLE_" + key, new StringDataType());
                     si2.Order = titleStart;

@@ -299,7 +299,7 @@ namespace ZenreNo.Core.Providers
                 {
                     Bind = BindOption.BindOptionChildren;
                 }
-                else if (cf.ToLower() == "bindoptionsibling")
+                else if (cf.ToLower() == "bindoptionsiblings")
                 {
                     Bind = BindOption.BindOptionSiblings;
                 }
@@ -1065,6 +1065,10 @@ namespace ZenreNo.Core.Providers
                                 System.Diagnostics.Trace.WriteLine(message, NavTraceSwitch.Sw.Info);
                             }
                             throw new Exception(message);
+                        }
+                        if (CurrentParentPageID == -1)
+                        {
+                            CurrentParentPageID = ParentPageID;
                         }
                         break;
 

@@ -338,7 +338,7 @@ namespace ZenreNo.Core.Providers
                 {
                     Bind = BindOption.BindOptionChildren;
                 }
-                else if (bind == "bindoptionsibling")
+                else if (bind == "bindoptionsiblings")
                 {
                     Bind = BindOption.BindOptionSiblings;
                 }

@@ -4,8 +4,6 @@ using System.Globalization;
 using System.Web;
 using System.Web.UI.WebControls;
 using ZenreNo.Diagnostics;
-using ZenreNo.Localization;
-using ZenreNo.Localization.UI;
 using ZenreNo.UI.Design.WebControls;
 using Telerik.Web.UI;
 

@@ -272,7 +272,7 @@ namespace ZenreNo.UI.DataTypes
             switch (_entityName)
               {
                  case EntityName.systemuser:
-                  ent = DynEntity.GetFromCache<TELVELORDynSystemUser>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynSystemUser>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.account:
                   ent = DynEntity.GetFromCache<TELVELORDynAccount>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
@@ -281,91 +281,91 @@ namespace ZenreNo.UI.DataTypes
                   ent = DynEntity.GetFromCache<TELVELORDynContact>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.lead:
-                  ent = DynEntity.GetFromCache<TELVELORDynLead>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynLead>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.product:
                   ent = DynEntity.GetFromCache<TELVELORDynProduct>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.salesorder:
-                  ent = DynEntity.GetFromCache<TELVELORDynSalesOrder>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynSalesOrder>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.quote:
-                  ent = DynEntity.GetFromCache<TELVELORDynQuote>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynQuote>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.invoice:
-                  ent = DynEntity.GetFromCache<TELVELORDynInvoice>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynInvoice>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.opportunity:
-                  ent = DynEntity.GetFromCache<TELVELORDynOpportunity>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynOpportunity>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.activity:
-                  ent = DynEntity.GetFromCache<TELVELORDynActivity>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynActivity>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.incident:
                   ent = DynEntity.GetFromCache<TELVELORDynIncident>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.task:
-                  ent = DynEntity.GetFromCache<TELVELORDynActivityTask>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynActivityTask>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.phonecall:
-                  ent = DynEntity.GetFromCache<TELVELORDynPhoneCall>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynPhoneCall>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.email:
-                  ent = DynEntity.GetFromCache<TELVELORDynEmail>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynEmail>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.letter:
                   ent = DynEntity.GetFromCache<TELVELORDynLetter>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.appointment:
-                  ent = DynEntity.GetFromCache<TELVELORDynAppointment>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynAppointment>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.discounttype:
-                  ent = DynEntity.GetFromCache<TELVELORDynDiscountType>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynDiscountType>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.list:
-                  ent = DynEntity.GetFromCache<TELVELORDynList>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynList>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.kbarticle:
-                  ent = DynEntity.GetFromCache<TELVELORDynKbArticle>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynKbArticle>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.contract:
                   ent = DynEntity.GetFromCache<TELVELORDynContract>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.pricelevel:
-                  ent = DynEntity.GetFromCache<TELVELORDynPricelevel>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynPricelevel>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.territory:
-                  ent = DynEntity.GetFromCache<TELVELORDynTerritory>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynTerritory>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.transactioncurrency:
-                  ent = DynEntity.GetFromCache<TELVELORDynTransactionCurrency>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynTransactionCurrency>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.uom:
-                  ent = DynEntity.GetFromCache<TELVELORDynUom>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynUom>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.uomschedule:
-                  ent = DynEntity.GetFromCache<TELVELORDynUomSchedule>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynUomSchedule>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.annotation:
-                  ent = DynEntity.GetFromCache<TELVELORDynAnnotation>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynAnnotation>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.campaignresponse:
-                  ent = DynEntity.GetFromCache<TELVELORDynCampaignResponse>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynCampaignResponse>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.campaignactivity:
-                  ent = DynEntity.GetFromCache<TELVELORDynCampaignActivity>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynCampaignActivity>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.businessunit:
-                  ent = DynEntity.GetFromCache<TELVELORDynBusinessUnit>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynBusinessUnit>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.campaign:
-                  ent = DynEntity.GetFromCache<TELVELORDynCampaign>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynCampaign>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.serviceappointment:
                   ent = DynEntity.GetFromCache<TELVELORDynServiceappointment>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.queue:
-                  ent = DynEntity.GetFromCache<TELVELORDynQueue>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
+                  ent = DynEntity.GetFromCache<ADNDynQueue>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);
                   break;
                 case EntityName.savedquery:
                   ent = DynEntity.GetFromCache<TELVELORDynSavedquery>(_entityName, this.Wrapper , new ResetWrapperHandler(this.ResetWrapper), custId);

@@ -8,13 +8,9 @@ using System.Web.UI.WebControls;
 using System.Web.UI;
 using System.Xml.Serialization;
 
-using ZenreNo.CrmMetadata;
 
 using ZenreNo.Settings;
-using ZenreNo.Crm;
 using ZenreNo.Security;
-using ZenreNo.Consts;
-using ZenreNo.Crm.CrmWrapper;
 
 
 using ZenreNo.Diagnostics;

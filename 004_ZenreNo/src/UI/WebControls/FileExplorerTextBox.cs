@@ -613,7 +613,7 @@ namespace ZenreNo.UI.WebControls
 
 			string ClientScriptStr = sb.ToString();
 
-			((TELVELORPage)this.Page).RegisterTELVELORClientScriptBlock(this.GetType(), "OpenFileExplorer" + this.ClientID, ClientScriptStr, true);
+			((ADNPage)this.Page).RegisterADNClientScriptBlock(this.GetType(), "OpenFileExplorer" + this.ClientID, ClientScriptStr, true);
 
 			// Returning false stops the button from posting the page back.
 			BrowseBtn.OnClientClick = string.Format("OpenFileExplorerDialog_{0}(); return false;", this.ClientID);
@@ -626,7 +626,7 @@ namespace ZenreNo.UI.WebControls
 				+ "if(textbox.set_value) textbox.set_value(fileSelected); else textbox.value= fileSelected;\n"
 				+ "}\n";
 
-			((TELVELORPage)this.Page).RegisterTELVELORClientScriptBlock(this.GetType(), "FileExplorer", ClientScriptStr, true);
+			((ADNPage)this.Page).RegisterADNClientScriptBlock(this.GetType(), "FileExplorer", ClientScriptStr, true);
 
 			if (WebControlsTraceSwitch.Sw.TraceVerbose)
 				Trace.WriteLine("[V]FileExplorerTextBox OnPreRender END.", WebControlsTraceSwitch.Sw.Info);

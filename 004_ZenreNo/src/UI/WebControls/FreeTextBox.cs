@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using FreeTextBoxControls;
-using ZenreNo.Consts;
 using ZenreNo.Configuration;
 
 namespace ZenreNo.UI.WebControls

@@ -1115,10 +1115,10 @@ namespace ZenreNo.UI.WebControls {
 						WebControlsTraceSwitch.Sw.Info);
 			}
 
-			// The status script needs the hosting page to be a TELVELORPage. It is skipped in the
+			// The status script needs the hosting page to be a ADNPage. It is skipped in the
 			// designer.
 			if (TrackClientMouse && !DesignMode) {
-				((TELVELORPage)this.Page).RegisterStatusScript();
+				((ADNPage)this.Page).RegisterStatusScript();
 			}
 			base.OnPreRender(e);
 			if (WebControlsTraceSwitch.Sw.TraceVerbose) {

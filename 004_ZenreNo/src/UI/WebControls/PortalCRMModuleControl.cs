@@ -121,12 +121,12 @@ namespace ZenreNo.UI.WebControls
 		{
 			// Logs and reads picklist values; retVal.Count is read in the trace, so a null list
 			// from the wrapper would throw here when verbose tracing is on.
-			if(ModuleTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl GetPickListArray BEG picklistName: {0}, entityName: {1}"
+			if(ModuleTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl GetPickListArray BEG picklistName: {0}, entityName: {1}"
 				, picklistName
 				, entityName)
 				, ModuleTraceSwitch.Sw.Info);
 			ArrayList retVal = Wrapper.Util.ListFromPickList(picklistName, entityName);
-			if(ModuleTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl GetPickListArray END Count: {0}"
+			if(ModuleTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl GetPickListArray END Count: {0}"
 				, retVal.Count)
 				, ModuleTraceSwitch.Sw.Info);
 			return retVal;
@@ -135,7 +135,7 @@ namespace ZenreNo.UI.WebControls
 		public string NewEntitySubArea(string id, string wentity, bool AvailableOffline, string Client)
 		{
 			string retVal = CrmUtil4SiteMap.NewEntitySubArea(id, wentity, AvailableOffline, Client);
-			if(InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl NewEntitySubArea: {0}"
+			if(InstallTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl NewEntitySubArea: {0}"
 				, retVal)
 				, InstallTraceSwitch.Sw.Info);
 			return retVal;
@@ -144,7 +144,7 @@ namespace ZenreNo.UI.WebControls
 		public string NewEntitySubAreaWithReadPrivileges(string id, string wentity, bool AvailableOffline, List<string> ReadPrivileges, string Client)
 		{
 			string retVal = CrmUtil4SiteMap.NewEntitySubAreaWithReadPrivileges(id, wentity, AvailableOffline, ReadPrivileges, Client);
-			if(InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl NewEntitySubAreaWithReadPrivileges: {0}"
+			if(InstallTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl NewEntitySubAreaWithReadPrivileges: {0}"
 				, retVal)
 				, InstallTraceSwitch.Sw.Info);
 			return retVal;
@@ -156,7 +156,7 @@ namespace ZenreNo.UI.WebControls
 		/// </summary>
 		protected string GetMetadata(object MetadataXml, string key)
 		{
-			if(ModuleTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl GetMetadata BEG key: {0}."
+			if(ModuleTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl GetMetadata BEG key: {0}."
 				, key)
 				, ModuleTraceSwitch.Sw.Info);
 
@@ -170,7 +170,7 @@ namespace ZenreNo.UI.WebControls
 			}
 			catch(Exception ex)
 			{
-				if(ModuleTraceSwitch.Sw.TraceError) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[E]PortalCRMModuleControl GetMetadata ex: {0}."
+				if(ModuleTraceSwitch.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[E]PortalCRMModuleControl GetMetadata ex: {0}."
 					, ex)
 					, ModuleTraceSwitch.Sw.Info);
 				// Parse failures are logged and rethrown unchanged, so callers still see the
@@ -182,13 +182,13 @@ namespace ZenreNo.UI.WebControls
 			XmlNode node = MetadataDoc.SelectSingleNode("/Metadata/@" + key);
 			if(node == null)
 			{
-				if(ModuleTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl GetMetadata key: {0} NOT FOUND."
+				if(ModuleTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl GetMetadata key: {0} NOT FOUND."
 					, key)
 					, ModuleTraceSwitch.Sw.Info);
 				return null;
 			}
 
-			if(ModuleTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl GetMetadata value: {0}."
+			if(ModuleTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl GetMetadata value: {0}."
 				, node.Value)
 				, ModuleTraceSwitch.Sw.Info);
 			return node.Value;
@@ -202,7 +202,7 @@ namespace ZenreNo.UI.WebControls
 		{
 			XmlNodeList nodeList= Metadata.GetElementsByTagName("Metadata");
 
-			if(ModuleTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl GetMetadata from XmlDocument BEG key: {0}, count: {1}."
+			if(ModuleTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl GetMetadata from XmlDocument BEG key: {0}, count: {1}."
 				, key
 				, nodeList.Count)
 				, ModuleTraceSwitch.Sw.Info);
@@ -215,12 +215,12 @@ namespace ZenreNo.UI.WebControls
 			XmlAttribute xmlAtt = node.Attributes[key];
 			if(xmlAtt == null)
 			{
-				if(ModuleTraceSwitch.Sw.TraceVerbose) Trace.WriteLine("[V]PortalCRMModuleControl GetMetadata XmlAttribute NOT FOUND."
+				if(ModuleTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine("[V]PortalCRMModuleControl GetMetadata XmlAttribute NOT FOUND."
 					, ModuleTraceSwitch.Sw.Info);
 				return null;
 			}
 
-			if(ModuleTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl GetMetadata END key: {0}, Value: {1}."
+			if(ModuleTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl GetMetadata END key: {0}, Value: {1}."
 				, key
 				, xmlAtt.Value)
 				, ModuleTraceSwitch.Sw.Info);
@@ -458,7 +458,7 @@ namespace ZenreNo.UI.WebControls
 
 		public override void InitPortalModuleControl(Configuration.ModuleSettingsDictionary bSettings)
 		{
-			if(ModuleTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalModuleControl InitPortalModuleControl BEG."), ModuleTraceSwitch.Sw.Info);
+			if(ModuleTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalModuleControl InitPortalModuleControl BEG."), ModuleTraceSwitch.Sw.Info);
 			// Installs the CRM-specific initializer in place of the base one.
 			PortalModuleInitializer = new PortalCRMModuleControlSI(bSettings, this);
 		}
@@ -496,7 +496,7 @@ namespace ZenreNo.UI.WebControls
 			{
 				SortedList<string, string> relCustEnt = RelatedCustomEntities;
 				var cdb = new Configuration.CrmDB();
-				if(InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl UnInstallCrm Count: {0}"
+				if(InstallTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl UnInstallCrm Count: {0}"
 					, relCustEnt.Count)
 					, InstallTraceSwitch.Sw.Info);
 				foreach(string schemaName in relCustEnt.Keys)
@@ -508,14 +508,14 @@ namespace ZenreNo.UI.WebControls
 					{
 						Configuration.DBCrmEntity cre = cdb.GetCrmEntityBySchemaNameObj(schemaName, schemaVersion);
 						cdb.DeleteModuleEntity(cre.EntityId, GuidID);
-						if(InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl UnInstallCrm removed custom entity: {0}, version: {1}"
+						if(InstallTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl UnInstallCrm removed custom entity: {0}, version: {1}"
 							, schemaName
 							, schemaVersion)
 							, InstallTraceSwitch.Sw.Info);
 					}
 				}
 			}
-			if(InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine("[V]PortalCRMModuleControl UnInstallCrm END."
+			if(InstallTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine("[V]PortalCRMModuleControl UnInstallCrm END."
 	, InstallTraceSwitch.Sw.Info);
 		}
 
@@ -525,7 +525,7 @@ namespace ZenreNo.UI.WebControls
 		/// </summary>
 		public virtual void InstallCrm(IDictionary stateSaver, bool upgrade)
 		{
-			if(InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl InstallCrm BEG Module : {0}, Guid: {1}"
+			if(InstallTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl InstallCrm BEG Module : {0}, Guid: {1}"
 				, this.GetType().Name
 				, GuidID)
 				, InstallTraceSwitch.Sw.Info);
@@ -534,7 +534,7 @@ namespace ZenreNo.UI.WebControls
 			{
 				SortedList<string, string> relCustEnt = RelatedCustomEntities;
 				var cdb = new Configuration.CrmDB();
-				if(InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl InstallCrm custom Count: {0}"
+				if(InstallTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl InstallCrm custom Count: {0}"
 					, relCustEnt.Count)
 					, InstallTraceSwitch.Sw.Info);
 				foreach(string schemaName in relCustEnt.Keys)
@@ -546,7 +546,7 @@ namespace ZenreNo.UI.WebControls
 					{
 						Configuration.DBCrmEntity cre = cdb.GetCrmEntityBySchemaNameObj(schemaName, schemaVersion);
 						cdb.AddModuleEntity(cre.EntityId, GuidID);
-						if(InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl InstallCrm added custom entity: {0}, version: {1}"
+						if(InstallTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl InstallCrm added custom entity: {0}, version: {1}"
 							, schemaName
 							, schemaVersion)
 							, InstallTraceSwitch.Sw.Info);
@@ -554,7 +554,7 @@ namespace ZenreNo.UI.WebControls
 				}
 			}
 
-			if(InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine("[V]PortalCRMModuleControl InstallCrm END."
+			if(InstallTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine("[V]PortalCRMModuleControl InstallCrm END."
 				, InstallTraceSwitch.Sw.Info);
 		}
 
@@ -564,7 +564,7 @@ namespace ZenreNo.UI.WebControls
 		/// </summary>
 		public override void Install(IDictionary stateSaver, bool backupCustomizations, bool publish)
 		{
-			if(InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl Install BEG Module : {0}, Guid: {1}"
+			if(InstallTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl Install BEG Module : {0}, Guid: {1}"
 				, this.GetType().Name
 				, GuidID)
 				, InstallTraceSwitch.Sw.Info);
@@ -574,7 +574,7 @@ namespace ZenreNo.UI.WebControls
 			{
 				InstallCrm(stateSaver, false);
 			}
-			if(InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl Install END Installed Module : {0}, Guid: {1}"
+			if(InstallTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl Install END Installed Module : {0}, Guid: {1}"
 				, this.GetType().Name
 				, GuidID)
 				, InstallTraceSwitch.Sw.Info);
@@ -584,7 +584,7 @@ namespace ZenreNo.UI.WebControls
 		/// </summary>
 		public override void ReInstall(IDictionary stateSaver, bool backupCustomizations, bool publish)
 		{
-			if(InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl Install BEG Module : {0}, Guid: {1}"
+			if(InstallTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl Install BEG Module : {0}, Guid: {1}"
 				, this.GetType().Name
 				, GuidID)
 				, InstallTraceSwitch.Sw.Info);
@@ -594,7 +594,7 @@ namespace ZenreNo.UI.WebControls
 			{
 				InstallCrm(stateSaver, true);
 			}
-			if(InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl Install END Installed Module : {0}, Guid: {1}"
+			if(InstallTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl Install END Installed Module : {0}, Guid: {1}"
 				, this.GetType().Name
 				, GuidID)
 				, InstallTraceSwitch.Sw.Info);
@@ -606,7 +606,7 @@ namespace ZenreNo.UI.WebControls
 		/// </summary>
 		public override void Uninstall(IDictionary stateSaver, bool backupCustomizations, bool publish)
 		{
-			if(InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl Uninstall Uninstalling Module : {0}, Guid: {1}"
+			if(InstallTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl Uninstall Uninstalling Module : {0}, Guid: {1}"
 				, this.GetType().Name
 				, GuidID)
 				, InstallTraceSwitch.Sw.Info);
@@ -616,7 +616,7 @@ namespace ZenreNo.UI.WebControls
 			{
 				UnInstallCrm(stateSaver, backupCustomizations, publish);
 			}
-			if(InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl Uninstalled Module : {0}, Guid: {1}"
+			if(InstallTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl Uninstalled Module : {0}, Guid: {1}"
 				, this.GetType().Name
 				, GuidID)
 				, InstallTraceSwitch.Sw.Info);
@@ -662,7 +662,7 @@ namespace ZenreNo.UI.WebControls
 						retVal = base.CanAdd;
 					}
 				}
-				if(ModuleTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl CanAdd ModuleId: {0}, CanAdd: {1}"
+				if(ModuleTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl CanAdd ModuleId: {0}, CanAdd: {1}"
 					, this.ModuleID
 					, retVal)
 					, ModuleTraceSwitch.Sw.Info);
@@ -672,10 +672,10 @@ namespace ZenreNo.UI.WebControls
 
 		protected override void OnLoad(EventArgs e)
 		{
-			if(ModuleTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl OnLoad BEG ModuleID: {0}"
+			if(ModuleTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl OnLoad BEG ModuleID: {0}"
 				, ModuleID), ModuleTraceSwitch.Sw.Info);
 			base.OnLoad(e);
-			if(ModuleTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl OnLoad END ModuleID: {0}"
+			if(ModuleTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]PortalCRMModuleControl OnLoad END ModuleID: {0}"
 				, ModuleID), ModuleTraceSwitch.Sw.Info);
 		}
 	}

@@ -16,8 +16,6 @@ using ZenreNo.Configuration.Settings;
 using ZenreNo.Security;
 using ZenreNo.Helpers;
 
-using CTIException = ZenreNo.Diagnostics.CTIException;
-using CTIExceptionType = ZenreNo.Diagnostics.CTIExceptionType;
 
 namespace ZenreNo.UI.WebControls
 {
@@ -539,11 +537,11 @@ namespace ZenreNo.UI.WebControls
                 Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]RadPanelMenuNavigation OnPreRender BEG IsPostBack: {0}, Visible: {1}", this.Page.IsPostBack, this.Visible), Diagnostics.WebControlsTraceSwitch.Sw.Info);
 
             }
-            // The cast assumes the host page is a TELVELORPage. Any other page type throws an
+            // The cast assumes the host page is a ADNPage. Any other page type throws an
             // InvalidCastException here unless TrackClientMouse is set to false.
             if (TrackClientMouse && !DesignMode)
             {
-                ((TELVELORPage)Page).RegisterStatusScript();
+                ((ADNPage)Page).RegisterStatusScript();
             }
 
             base.OnPreRender(e);

@@ -641,7 +641,7 @@ namespace ZenreNo.UI.WebControls
             // No script is registered in the designer or when TrackClientMouse is off.
             if (TrackClientMouse && !DesignMode)
             {
-                ((TELVELORPage)Page).RegisterStatusScript();
+                ((ADNPage)Page).RegisterStatusScript();
             }
             base.OnPreRender(e);
 
@@ -760,10 +760,10 @@ namespace ZenreNo.UI.WebControls
 
 			string str = LocalizeHelper.Localize("DISPLAY_DEMO", "Demo");
 			// The demo info of the page replaces the default "Demo" text only when LicenseInfo is
-			// set and the page is a TELVELORPage.
-			if (LicenseInfo && Page is TELVELORPage)
+			// set and the page is a ADNPage.
+			if (LicenseInfo && Page is ADNPage)
 			{
-				str = ((TELVELORPage)Page).DemoInfo;
+				str = ((ADNPage)Page).DemoInfo;
 			}
 			string s = TextFormat;
 
@@ -788,10 +788,10 @@ namespace ZenreNo.UI.WebControls
 		/// </summary>
 		protected override void OnInit(EventArgs e)
 		{
-			TELVELORPage mPg = Page as TELVELORPage;
+			ADNPage mPg = Page as ADNPage;
 
 			if (Diagnostics.WebControlsTraceSwitch.Sw.TraceVerbose)
-				Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]DemoMark OnInit BEG TELVELORPage: {0}.", mPg != null), Diagnostics.WebControlsTraceSwitch.Sw.Info);
+				Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]DemoMark OnInit BEG ADNPage: {0}.", mPg != null), Diagnostics.WebControlsTraceSwitch.Sw.Info);
 
 			// The control is visible only when the page belongs to a demo portal.
 			if (mPg != null && mPg.IsDemo == true)

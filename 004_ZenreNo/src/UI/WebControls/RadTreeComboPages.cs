@@ -25,7 +25,7 @@ namespace ZenreNo.UI.WebControls
     {
         private bool _IncludeDefaultWelcome;
         private bool _SelectFirst = true;
-        private ADNPageFlags _ExcludeFlags;
+        private TELVELORPageFlags _ExcludeFlags;
         private bool _IncludeAdmin = true;
         private string _SkipList = String.Empty;
         private string _UnSelectables = String.Empty;
@@ -68,7 +68,7 @@ namespace ZenreNo.UI.WebControls
         /// <summary>
         /// Page flags of the pages to be excluded from the tree.
         /// </summary>
-        public ADNPageFlags ExcludeFlags
+        public TELVELORPageFlags ExcludeFlags
         {
             get { return _ExcludeFlags; }
             set { _ExcludeFlags = value; }
@@ -557,11 +557,11 @@ namespace ZenreNo.UI.WebControls
                     dr = pagesDB.GetAllPortalPages(PortalID);
                     while (dr.Read())
                     {
-                        ADNPageFlags tabLayout = 0;
+                        TELVELORPageFlags tabLayout = 0;
                         // A NULL layout counts as no flags, so such pages are never excluded.
                         if (dr["TabLayout"] != DBNull.Value)
                         {
-                            tabLayout = (ADNPageFlags)dr["TabLayout"];
+                            tabLayout = (TELVELORPageFlags)dr["TabLayout"];
                         }
                         // A page is kept when no exclude flags are set, when the page has no
                         // flags, or when the two flag sets share no bit. For example, ExcludeFlags

@@ -6,9 +6,9 @@ namespace ZenreNo.UI.WebControls
 	/// <summary>
 	/// Holds the trace switch used for the SelListBox control's diagnostic output.
 	/// </summary>
-	public class SelListBoxTrace : TELVELORTraceSwitch
+	public class SelListBoxTrace : ADNTraceSwitch
 	{
-		 public static TELVELORTraceSwitch Sw = new TELVELORTraceSwitch(
+		 public static ADNTraceSwitch Sw = new ADNTraceSwitch(
 	 "SelListBoxTrace", "Trace Switch for SelListBox"); 
 	}
 }

@@ -371,8 +371,8 @@ namespace ZenreNo.UI.WebControls
 			Type t=this.GetType();
 			string next_script_name=ZenreNo.Settings.Path.ToAbsolute(Config.PortalScriptsPath + "/SelTree.js");
 
-			((TELVELORPage) this.Page).RegisterTELVELORClientScriptBlock( t, script_name, MakeScript(script_name),true);
-			((TELVELORPage) this.Page).RegisterTELVELORClientScriptInclude("SelTree",next_script_name);
+			((ADNPage) this.Page).RegisterADNClientScriptBlock( t, script_name, MakeScript(script_name),true);
+			((ADNPage) this.Page).RegisterADNClientScriptInclude("SelTree",next_script_name);
 			
 			// Runs after postback events and drops, so the moves from the stored list happen just
 			// before rendering.
