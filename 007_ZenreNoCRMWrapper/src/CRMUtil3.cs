@@ -158,9 +158,9 @@ namespace ZenreNo.CRMWrapper
             return FindSystemUserByNameRaw(searchedCompany, CreateIfNotFound, ref Created);
         }
 
-        public override ADNDynAccount FindAccountByName(string searchedCompany, bool CreateIfNotFound, ref bool Created)
+        public override TELVELORDynAccount FindAccountByName(string searchedCompany, bool CreateIfNotFound, ref bool Created)
         {
-            return FindAccountByNameRaw(searchedCompany, CreateIfNotFound, ref Created);
+            return FindAccountByNameRaw(searchedCompany, CreateIfNotFound, out Created);
         }
 
 		/// <summary>
@@ -170,7 +170,7 @@ namespace ZenreNo.CRMWrapper
 		public override ArrayList PotentialOwners(ref Guid firstOwner, bool onlyFirst)
         {
             firstOwner = Guid.Empty;
-            return PotentialOwnersRaw(ref firstOwner, onlyFirst);
+            return PotentialOwnersRaw(out firstOwner, onlyFirst);
         }
 		#endregion interface
 
@@ -619,7 +619,7 @@ namespace ZenreNo.CRMWrapper
         /// <summary>
         /// Same pattern as SetLeadState, for accounts.
         /// </summary>
-        public override void SetAccountState(ADNDynAccount dyn, ADNDynAccount.AccountState state, int status, bool isAdmin)
+        public override void SetAccountState(TELVELORDynAccount dyn, TELVELORDynAccount.AccountState state, int status, bool isAdmin)
         {
 			if (CRMTraceSwitch.Sw.TraceVerbose)
 				Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, 

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Web.Services.Protocols;
 
-using Microsoft.Crm.Sdk;
 
 using ZenreNo.CRMWrapper.CRM4Server;
 using ZenreNo.CRMWrapper.CRM4Meta;

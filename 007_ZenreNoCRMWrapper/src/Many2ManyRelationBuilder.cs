@@ -5,7 +5,6 @@ using System.Xml.XPath;
 using System.Threading;
 using System.Globalization;
 using System.Diagnostics;
-using SysTrace;
 
 namespace ZenreNo.CRMWrapper
 {
@@ -652,7 +651,7 @@ namespace ZenreNo.CRMWrapper
             }
             set
             {
-                this.AddLookupProperty("systemuser", "primaryuserid", value);
+                this.AddLookupProperty("primaryuserid", "systemuser", value);
             }
         }
         public string primaryuserName

@@ -2,9 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 using System.Web;
-using SeltaTix.Wrapper.Interface;
 using System.Diagnostics;
-using Microsoft.Crm.Sdk;
 
 
 namespace ZenreNo.CRMWrapper
@@ -785,5 +783,16 @@ namespace ZenreNo.CRMWrapper
             return result;
         }
         #endregion
+
+        /// <summary>
+        /// Attribute names of contact, for queries.
+        /// </summary>
+        public static class Property
+        {
+            public const string contactid = CrmStr.contactid;
+            public const string firstname = CrmStr.firstname;
+            public const string lastname = CrmStr.lastname;
+            public const string fullname = CrmStr.fullname;
+        }
     }
 }
