@@ -11,6 +11,30 @@ namespace ZenreNo.Tests
     {
         static readonly string Site = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("PORT") ?? "8080") + "/";
 
+        static HttpWebResponse Get(string path, string host = null)
+        {
+            var req = (HttpWebRequest)WebRequest.Create(Site + path);
+            if (host != null) req.Host = host;
+            req.AllowAutoRedirect = false;
+            try { return (HttpWebResponse)req.GetResponse(); }
+            catch (WebException e) { return (HttpWebResponse)e.Response; }
+        }
+
+        // No licence key is installed: the portal's page loads the seeded portal, then its licence check
+        // fails and the portal answers with SELTATIXNoLicense's redirect.
+        [Fact]
+        public void PortalPageReachesTheLicenceCheckAndRedirects()
+        {
+            foreach (string path in new[] { "", "Home/1/default.aspx" }) // root; friendly URL rewritten to Default.aspx?pageid=1
+                using (var r = Get(path))
+                {
+                    Assert.Equal(HttpStatusCode.Found, r.StatusCode);
+                    Assert.Equal("/app_support/SmartError.aspx", r.Headers["Location"]);
+                }
+            using (var r = Get("", "nosuch.example")) // no portal under that alias: the page is never reached
+                Assert.Equal(HttpStatusCode.InternalServerError, r.StatusCode);
+        }
+
         [Fact]
         public void ThemeCssIsServedCombinedAndCompressed()
         {

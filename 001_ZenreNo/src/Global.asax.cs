@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.Diagnostics;
 using System.Web;
 using ZenreNo.Configuration;
+using ZenreNo.Core;
 using ZenreNo.Settings;
 
 namespace ZenreNo.Site
@@ -14,6 +15,17 @@ namespace ZenreNo.Site
     /// </summary>
     public class Global : HttpApplication
     {
+        /// <summary>
+        /// The pages and services of the request get the settings of the portal its host names and
+        /// of the page it asks for (pageid, set by the rewrite module for friendly URLs).
+        /// </summary>
+        protected void Application_BeginRequest(object sender, EventArgs e)
+        {
+            string ext = System.IO.Path.GetExtension(Request.FilePath).ToLowerInvariant();
+            if (ext == ".aspx" || ext == ".asmx")
+                Context.Items["PortalSettings"] = new PortalSettings(Portal.PageID, Request.Url.Host);
+        }
+
         /// <summary>The request's shared connection (DBDataStore) is closed with the request.</summary>
         protected void Application_EndRequest(object sender, EventArgs e)
         {
