@@ -31,8 +31,9 @@ namespace ZenreNo.Tests
         {
             Root = Path.Combine(Path.GetTempPath(), "zenreno-site-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(Root, "bin"));
-            // the database that start.sh loads, through the SQL Server stand-in (DatabaseTests)
-            File.WriteAllText(Path.Combine(Root, "web.config"), "<configuration><appSettings><add key=\"ConnectionString\" "
+            // the database that start.sh loads, through the SQL Server stand-in (DatabaseTests); forms members (AuthenticationTests)
+            File.WriteAllText(Path.Combine(Root, "web.config"), "<configuration><system.web><authentication mode=\"Forms\"/><membership defaultProvider=\"ZenreNo\"><providers>"
+                + "<add name=\"ZenreNo\" type=\"ZenreNo.Authentication.ZenreNoMembershipProvider, ZenreNoAuthentication\"/></providers></membership></system.web><appSettings><add key=\"ConnectionString\" "
                 + "value=\"Data Source=127.0.0.1,1433;Initial Catalog=zenreno;User ID=sa;Password=standin\"/></appSettings></configuration>");
             foreach (string f in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
                 File.Copy(f, Path.Combine(Root, "bin", Path.GetFileName(f)));

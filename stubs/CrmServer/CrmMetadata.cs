@@ -26,11 +26,11 @@ namespace CrmServer
             "template:2010:title queue:2020:name activitypointer:4200:subject appointment:4201:subject email:4202:subject " +
             "fax:4204:subject letter:4207:subject phonecall:4210:subject task:4212:subject list:4300:listname " +
             "campaign:4400:name campaignactivity:4402:subject transactioncurrency:9105:currencyname";
-        // More standard attributes of some of them (name:AttributeType:metadata type), those the portal's members use.
+        // More standard attributes of some of them (name, or name:AttributeType:metadata type), those the portal uses.
         const string Address = "line1 line2 line3 postalcode city country county telephone1 fax";
         static readonly Dictionary<string, string> StandardAttributes = new Dictionary<string, string> {
             { "contact", "firstname lastname nickname emailaddress1 parentcustomerid:Customer:Lookup " + String.Join(" ", Address.Split(' ').SelectMany(x => new[] { "address1_" + x, "address2_" + x })) },
-            { "account", "sic emailaddress1" } };
+            { "account", "sic emailaddress1" }, { "lead", "firstname lastname emailaddress1" } };
         const string Types = "StringProperty:String:String CrmNumberProperty:Integer:Integer CrmBooleanProperty:Boolean:Boolean " +
             "CrmDateTimeProperty:DateTime:DateTime CrmDecimalProperty:Decimal:Decimal CrmFloatProperty:Float:Float " +
             "CrmMoneyProperty:Money:Money LookupProperty:Lookup:Lookup CustomerProperty:Customer:Lookup OwnerProperty:Owner:Lookup " +

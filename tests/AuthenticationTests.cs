@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Specialized;
+using System.Configuration;
+using System.Security.Principal;
+using System.Web;
+using System.Web.Profile;
+using Xunit;
+using ZenreNo.Authentication;
+using ZenreNo.Configuration;
+using ZenreNo.CRMWrapper;
+using ZenreNo.Security;
+
+namespace ZenreNo.Tests
+{
+    // Profile and membership of portal 0's users, in the test site's domain: their contacts in the CRM stand-in,
+    // profile activity and credentials in the database (start.sh).
+    public class AuthenticationTests
+    {
+        static string NewContact(string city)
+        {
+            HttpContext.Current.Items["PortalSettings"] = new PortalSettings(0);
+            string name = "Member " + Guid.NewGuid().ToString("N");
+            var c = new TELVELORDynContact(PortalSecurity.Wrapper, "Anna", name);
+            c.AddStringProperty("address1_city", city);
+            c.adminCreate();
+            return name;
+        }
+
+        [Fact]
+        public void ProfilePropertySavedIsReadBackAndFound()
+        {
+            Assert.Equal("anna@example.org France 1 True", PortalSite.Get().Call(() =>
+            {
+                string name = NewContact("Paris");
+                var p = new ZenreNoProfileProvider();
+                p.Initialize(null, new NameValueCollection());
+                var ctx = new SettingsContext { { "UserName", name }, { "IsAuthenticated", true } };
+                var props = new SettingsPropertyCollection();
+                var values = new SettingsPropertyValueCollection();
+                foreach (string prop in new[] { "EMail", "BillingCountry" })
+                {
+                    props.Add(new SettingsProperty(prop) { PropertyType = typeof(string) });
+                    values.Add(new SettingsPropertyValue(props[prop]) { PropertyValue = prop == "EMail" ? "anna@example.org" : "France" });
+                }
+                p.SetPropertyValues(ctx, values);
+                SettingsPropertyValueCollection read = p.GetPropertyValues(ctx, props);
+                int total;
+                ProfileInfoCollection found = p.FindProfilesByUserName(ProfileAuthenticationOption.Authenticated, name.Substring(0, 20) + "%", 0, 10, out total);
+                return read["EMail"].PropertyValue + " " + read["BillingCountry"].PropertyValue + " " + total + " " + (found[name] != null);
+            }));
+        }
+
+        [Fact]
+        public void CurrentUsersContactIsReadAndItsUpdateWrittenBack()
+        {
+            Assert.Equal("False Anna Paris | Lyon True False", PortalSite.Get().Call(() =>
+            {
+                string name = NewContact("Paris");
+                HttpContext.Current.User = new GenericPrincipal(new GenericIdentity(name), new string[0]);
+                var user = new ZenreNoUser();
+                string before = user.IsAnonymous + " " + user.UserFirstName + " " + user.BillCity;
+                user.BillCity = "Lyon";
+                user.NewPwd = "secret";
+                user.Update();
+                var again = new ZenreNoUser();
+                return before + " | " + again.BillCity + " " + again.CheckPassword("secret") + " " + again.CheckPassword("wrong");
+            }));
+        }
+    }
+}
