@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.Web;
+using ZenreNo.Authentication;
 using ZenreNo.Configuration;
 using ZenreNo.Core;
 using ZenreNo.Settings;
@@ -24,6 +25,13 @@ namespace ZenreNo.Site
             string ext = System.IO.Path.GetExtension(Request.FilePath).ToLowerInvariant();
             if (ext == ".aspx" || ext == ".asmx")
                 Context.Items["PortalSettings"] = new PortalSettings(Portal.PageID, Request.Url.Host);
+        }
+
+        /// <summary>Once the request is authenticated, its portal user (ZenreNoUser) becomes the current user.</summary>
+        protected void Application_PostAuthenticateRequest(object sender, EventArgs e)
+        {
+            if (Context.Items["PortalSettings"] != null)
+                new ZenreNoUser().SetCurrent();
         }
 
         /// <summary>The request's shared connection (DBDataStore) is closed with the request.</summary>
