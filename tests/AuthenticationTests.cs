@@ -29,7 +29,7 @@ namespace ZenreNo.Tests
         [Fact]
         public void ProfilePropertySavedIsReadBackAndFound()
         {
-            Assert.Equal("anna@example.org France 1 True", PortalSite.Get().Call(() =>
+            Assert.Equal("anna@example.org France 1 True 0", PortalSite.Get().Call(() =>
             {
                 string name = NewContact("Paris");
                 var p = new ZenreNoProfileProvider();
@@ -46,7 +46,9 @@ namespace ZenreNo.Tests
                 SettingsPropertyValueCollection read = p.GetPropertyValues(ctx, props);
                 int total;
                 ProfileInfoCollection found = p.FindProfilesByUserName(ProfileAuthenticationOption.Authenticated, name.Substring(0, 20) + "%", 0, 10, out total);
-                return read["EMail"].PropertyValue + " " + read["BillingCountry"].PropertyValue + " " + total + " " + (found[name] != null);
+                // pages count from 0: the one match is on page 0, page 1 is empty
+                ProfileInfoCollection page1 = p.FindProfilesByUserName(ProfileAuthenticationOption.Authenticated, name, 1, 1, out total);
+                return read["EMail"].PropertyValue + " " + read["BillingCountry"].PropertyValue + " " + total + " " + (found[name] != null) + " " + page1.Count;
             }));
         }
 
