@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Data.SqlClient;
 using System.Diagnostics;
+using System.Reflection;
 using System.Web;
 using ZenreNo.Authentication;
 using ZenreNo.Configuration;
@@ -16,6 +17,19 @@ namespace ZenreNo.Site
     /// </summary>
     public class Global : HttpApplication
     {
+        /// <summary>
+        /// Each subsystem of the InitSubSystem section is started: its init class is created from
+        /// its assembly in bin.
+        /// </summary>
+        protected void Application_Start(object sender, EventArgs e)
+        {
+            InitSubSystem iss = InitSubSystem.GetConfig();
+            if (iss == null)
+                return;
+            foreach (InitData d in iss.InitClasses)
+                Activator.CreateInstance(Assembly.Load(System.IO.Path.GetFileNameWithoutExtension(d.LoadAssembly)).GetType(d.InitClass, true));
+        }
+
         /// <summary>
         /// The pages and services of the request get the settings of the portal its host names and
         /// of the page it asks for (pageid, set by the rewrite module for friendly URLs).

@@ -12,7 +12,7 @@ namespace ZenreNo.Configuration
   /// Configuration section named "InitSubSystem" holding one InitData entry per product, keyed by
   /// product name, read back through GetConfig.
   /// </summary>
-  internal class InitSubSystem : ConfigurationSection
+  public class InitSubSystem : ConfigurationSection
   {
     /// <summary>
     /// Adds or updates the entry for productName in the root web.config and saves it; an existing
