@@ -9,9 +9,7 @@ namespace ZenreNo.CRMWrapper
     using System.Data;
     using System.Data.SqlClient;
 
-    using SELTATIX.Security;
 
-    using SELTATIX.Settings;
 
     using System.Diagnostics;
     using System.Globalization;
@@ -75,11 +73,11 @@ namespace ZenreNo.CRMWrapper
         /// <summary>
         /// 'EntityTypeCode'.
         /// </summary>
-        public override ADNTypeCodes ADNTypeCode
+        public override TELVELORTypeCodes ADNTypeCode
         {
             get
             {
-                return ADNTypeCodes.SalesLiteratureItem;
+                return TELVELORTypeCodes.SalesLiteratureItem;
             }
         }
 

@@ -10,20 +10,10 @@ using System.Linq;
 
 using System.Web.Services.Protocols;
 
-using SELTATIX.Settings;
-using SELTATIX.Security;
-using TELVELORConfig = ZenreNo.Configuration.Configuration;
 
-using CRM3MetadataWebService = ZenreNo.CRMWrapper.CRM3Meta.CrmMetadataService;
-using CRM3MetadataWebService2 = ZenreNo.CRMWrapper.CRM3Meta2.CrmMetadataService2;
 
-using ADNdyn = ZenreNo.CRMWrapper.CRM3Server.TELVELOR_DynamicWebService;
-using MSdyn = ZenreNo.CRMWrapper.CRM3Server.DynamicWebService;
-using Crm3WebService=ZenreNo.CRMWrapper.CRM3Server.CrmService;
 
 using crmUtil = ZenreNo.CRMWrapper.CRMUtil;
-using Sx = ZenreNo.CRMWrapper.CRM3Server.SoapException;
-using Ax = ZenreNo.CRMWrapper.CRMMetadataWebServiceHelper.MetaCustomHeader;
 
 namespace ZenreNo.CRMWrapper
 {
@@ -695,9 +685,9 @@ namespace ZenreNo.CRMWrapper
         /// Looks the user up through Util.FindSystemUserByDomainName and returns null when no match
         /// is found.
         /// </summary>
-        public override TELVELORDynSystemUser GetUserByDomainName2(string name)
+        public override ADNDynSystemUser GetUserByDomainName2(string name)
         {
-	        TELVELORDynSystemUser user = null;
+	        ADNDynSystemUser user = null;
 			try
 			{
                 user = Util.FindSystemUserByDomainName(name, true);
