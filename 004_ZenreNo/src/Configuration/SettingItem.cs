@@ -81,6 +81,8 @@ namespace ZenreNo.Configuration
 	/// <summary>What owns a module's settings (the module control).</summary>
 	public interface ISettingsOwner
 	{
+		/// <summary>The resource group of the owner's own settings (their ExtendedGroupName).</summary>
+		string ExtendedResourcesGroup { get; }
 	}
 
 	/// <summary>Adds the default settings of a kind of module to its dictionary.</summary>
@@ -312,6 +314,15 @@ namespace ZenreNo.Configuration
 		public override string ToString()
 		{
 			return Value;
+		}
+
+		/// <summary>The value as a full path, as its data type builds it (a folder under the portal, ...).</summary>
+		public string FullPath { get { return _dataType.FullPath; } }
+
+		/// <summary>The value as a size ("200", "200px", "50%").</summary>
+		public System.Web.UI.WebControls.Unit ToUnit()
+		{
+			return System.Web.UI.WebControls.Unit.Parse(Value, CultureInfo.InvariantCulture);
 		}
 
 		private void DataType_DataTypeEvent(object sender, DataTypeEventArgs e)

@@ -4,6 +4,7 @@ using System.Collections;
 using System.IO;
 using ZenreNo.Configuration;
 using ZenreNo.Configuration.Settings;
+using ZenreNo.UI.WebControls;
 using ZenreNo.Diagnostics;
 using ZenreNo.UI.DataTypes;
 using ZenreNo.Helpers;

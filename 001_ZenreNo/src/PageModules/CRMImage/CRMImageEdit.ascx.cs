@@ -15,7 +15,6 @@ namespace ZenreNo.PageModules.CRMImage
     using Microsoft.SqlServer.Server;
     using ZenreNo.CRMWrapper;
     using Telerik.Web.UI;
-    using ZenreNo.CRMWrapper.SQL;
     using ZenreNo.CRMWrapper.CRMImage;
     using ZenreNo.Configuration;
     using ZenreNo.Helpers;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Diagnostics;
 using System.Web;
 using ZenreNo.Configuration.Settings;
+using ZenreNo.UI.WebControls;
 using ZenreNo.UI.DataTypes;
 using ZenreNo.Helpers;
 using System.Drawing;

@@ -107,6 +107,14 @@ namespace ZenreNo.UI.DataTypes
 			get { return InnerDataSource; }
 			set { InnerDataSource = value; }
 		}
+
+		/// <summary>A list from a table: its entries bind by "Key" and "Value".</summary>
+		public CustomListDataType(Hashtable list, string dataTextField, string dataValueField)
+		{
+			InnerDataSource = list;
+			DataTextField = dataTextField;
+			DataValueField = dataValueField;
+		}
 	}
 
 	/// <summary>Several choices among the items of a list, kept ';'-joined.</summary>

@@ -180,6 +180,12 @@ namespace ZenreNo.UI.WebControls
 		/// <summary>Run by the page when it loads the module, before the page's own PreInit ends.</summary>
 		public virtual void Page_PreInit(object sender, EventArgs e)
 		{
+			if (!string.IsNullOrEmpty(AddUrl) && AddButton == null && CanAdd)
+			{
+				string query = "mid=" + ModuleID + (Request.QueryString.Count > 0 ? "&" + Request.QueryString : string.Empty);
+				AddButton = new System.Web.UI.WebControls.HyperLink { Text = LocalizeHelper.Localize(AddText, AddText), NavigateUrl = global::ZenreNo.Core.HttpUrlBuilder.BuildUrl(AddUrl, query) };
+				Controls.AddAt(0, AddButton);
+			}
 		}
 
 		public virtual void OnADNUpdateModule(EventArgs e)
@@ -206,6 +212,83 @@ namespace ZenreNo.UI.WebControls
 		public virtual void PostInstall(IDictionary stateSaver, bool install, bool backupCustomizations, bool publish) { }
 		public virtual void Commit(IDictionary stateSaver) { }
 		public virtual void Rollback(IDictionary stateSaver) { }
+
+		/// <summary>The resource group of the module's own settings; a kind of module names its own.</summary>
+		public virtual string ExtendedResourcesGroup
+		{
+			get { return string.Empty; }
+		}
+
+		/// <summary>The kind of module (definition id) whose settings this one may take; none by default.</summary>
+		public virtual Guid ModuleSettingsFilterGuid
+		{
+			get { return Guid.Empty; }
+		}
+
+		// The roles written for the pages and modules a module creates.
+		public string DBAllUser = ZenreNo.Settings.Config.InternallAllUsersRole;
+		public string DBAllUser2 = ZenreNo.Settings.Config.InternallAllUsersRole + ";";
+		public string DBAdmin2 = ZenreNo.Settings.Config.InternalAdminRole + ";";
+
+		/// <summary>The portal page holding the module.</summary>
+		public ADNPage ADNPage
+		{
+			get { return Page as ADNPage; }
+		}
+
+		public bool IsInAsyncPostBack
+		{
+			get { return ADNPage != null && ADNPage.IsInAsyncPostBack; }
+		}
+
+		/// <summary>The module whose settings this one takes (0: its own).</summary>
+		public int ModuleSettingsID
+		{
+			get { return _moduleConfiguration == null ? 0 : _moduleConfiguration.ModuleSettingsID; }
+		}
+
+		public bool UseSettingsFromAnotherModule
+		{
+			get { return ModuleSettingsID != 0; }
+		}
+
+		public bool IsEditable
+		{
+			get { return !ReadOnly && _moduleConfiguration != null && PortalSecurity.IsUserInRoles(_moduleConfiguration.AuthorizedEditRoles); }
+		}
+
+		public bool IsDeletable
+		{
+			get { return !ReadOnly && _moduleConfiguration != null && PortalSecurity.IsUserInRoles(_moduleConfiguration.AuthorizedDeleteRoles); }
+		}
+
+		/// <summary>The validation group of the module's update button ("updateBtn"), which raises ADNUpdateModule.</summary>
+		public string ValidationGroup
+		{
+			get { return (string)ViewState["ValidationGroup"] ?? string.Empty; }
+			set { ViewState["ValidationGroup"] = value; }
+		}
+
+		/// <summary>The text (resource key) and page of the module's Add link, set before Page_PreInit builds it.</summary>
+		public string AddText { get; set; }
+		public string AddUrl { get; set; }
+		/// <summary>The Add link, first in the module, when the user may add (built by Page_PreInit); it opens AddUrl for this module with the page's query.</summary>
+		public Control AddButton { get; private set; }
+
+		protected override void OnInit(EventArgs e)
+		{
+			base.OnInit(e);
+			System.Web.UI.WebControls.IButtonControl update = FindControl("updateBtn") as System.Web.UI.WebControls.IButtonControl;
+			if (update != null)
+			{
+				update.ValidationGroup = ValidationGroup;
+				update.Click += delegate { OnADNUpdateModule(EventArgs.Empty); };
+			}
+		}
+
+		// The dock layout of a module's docks: the stand-in's docks keep no positions to restore or store.
+		protected void DockWindowLayout_LoadDockLayout(object sender, Telerik.Web.UI.DockLayoutEventArgs e) { }
+		protected void DockWindowLayout_SaveDockLayout(object sender, Telerik.Web.UI.DockLayoutEventArgs e) { }
 	}
 
 	/// <summary>A module with settings of its own per user (CustomizedUserSettings, declared by the module).</summary>
