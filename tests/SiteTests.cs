@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Data;
+using System.Data.SqlClient;
 using System.Net;
 using Xunit;
 
@@ -49,6 +51,38 @@ namespace ZenreNo.Tests
                 Assert.Contains(".SettingsTableRow", text);  // App_Themes/Default/Controls/Settings.css
             }
             Assert.Equal("", new WebClient().DownloadString(Site + "adncss.axd?t=../bin")); // nothing outside App_Themes
+        }
+   
+        // The image module's tooltip service: a picture stored by CRM id comes back as an <img> under the portal's
+        // album (the ALBUMPATH setting that the image module's init class, started from InitSubSystem, adds).
+        [Fact]
+        public void ImageServiceAnswersJsonWithThePictureUnderTheAlbum()
+        {
+            Guid crmId = Guid.NewGuid();
+            using (var cn = new SqlConnection("Data Source=127.0.0.1,1433;Initial Catalog=zenreno;User ID=sa;Password=anything"))
+            using (var add = new SqlCommand("dbo.adn_AddCRMImage", cn) { CommandType = CommandType.StoredProcedure })
+            {
+                cn.Open();
+                var id = add.Parameters.Add("@ImageId", SqlDbType.Int);
+                id.Direction = ParameterDirection.Output;
+                add.Parameters.AddWithValue("@imageLibId", 1);
+                add.Parameters.AddWithValue("@CrmImageId", crmId);
+                add.Parameters.AddWithValue("@Category", 0);
+                add.Parameters.AddWithValue("@MetadataXml", "<Metadata MV=\"2\"><ModifiedFilename Value=\"big.jpg\"/></Metadata>");
+                add.ExecuteNonQuery();
+                try
+                {
+                    var wc = new WebClient();
+                    wc.Headers["Content-Type"] = "application/json; charset=utf-8";
+                    Assert.Contains("src=\\\"/_localhost/Album/big.jpg\\\"", wc.UploadString(Site + "CRMImage/Service.asmx/GetDBFullSizeImage", "{\"context\":{\"Value\":\"" + crmId + "\"}}"));
+                }
+                finally
+                {
+                    var del = new SqlCommand("dbo.adn_DeleteCRMImage", cn) { CommandType = CommandType.StoredProcedure };
+                    del.Parameters.AddWithValue("@ImageId", id.Value);
+                    del.ExecuteNonQuery();
+                }
+            }
         }
     }
 }
