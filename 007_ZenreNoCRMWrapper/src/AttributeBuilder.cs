@@ -421,7 +421,7 @@ namespace ZenreNo.CRMWrapper {
         /// <summary>
         /// Strips spaces, adds the fixed prefix where missing and returns a one-line summary. useBr
         /// picks an HTML break over Environment.NewLine as the line end. Example: SchemaName
-        /// "Credit Limit" becomes "telvelor_CreditLimit".
+        /// "Credit Limit" becomes "adn_CreditLimit".
         /// </summary>
         public virtual string Prepare(CRMWrapperBase wrapper4, bool useBr) {
             if(CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose) {
@@ -436,7 +436,7 @@ namespace ZenreNo.CRMWrapper {
             }
             StringBuilder sbReturn = new StringBuilder();
             try {
-                string newPrefix = "telvelor";
+                string newPrefix = "adn";
 
                 string oldPrefix = wrapper4.SchemaNamePrefix;
                 if(CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose) {
@@ -493,7 +493,7 @@ namespace ZenreNo.CRMWrapper {
         /// </summary>
         public virtual void Build(CRMWrapperBase wrapper4, bool publish) {
             try {
-                string newPrefix = "telvelor";
+                string newPrefix = "adn";
                 string oldPrefix = wrapper4.SchemaNamePrefix;
                 if(CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose) {
                     string msg = string.Format(CultureInfo.InvariantCulture,

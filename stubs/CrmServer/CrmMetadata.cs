@@ -119,6 +119,9 @@ namespace CrmServer
         {
             string name = Val(a, "LogicalName");
             if (e.Attrs.Any(x => Val(x, "LogicalName") == name)) throw new CrmFault(CrmFault.Invalid, "An attribute " + name + " already exists");
+            // as the server fills them in for a created attribute
+            foreach (string f in new[] { "IsCustomField", "ValidForCreate", "ValidForRead", "ValidForUpdate" })
+                if (Child(a, f) == null) a.Add(El(f, true));
             e.Attrs.Add(a);
             stamp++;
             return name;
