@@ -10,7 +10,7 @@ export MONO_IOMAP=all
 dotnet build "$root/ZenreNo.sln" -nologo -v q
 # MariaDB, with the portal's database zenreno (Database/load.sh reloads it when its scripts changed).
 mysqladmin ping >/dev/null 2>&1 || /etc/init.d/mariadb start >/dev/null
-"$root/Database/load.sh"
+CRM_PORT=$port "$root/Database/load.sh"
 # The SQL Server stand-in (stubs/SqlServer) on 127.0.0.1:1433, handing each call on to MariaDB.
 [ -f "$run/sqlserver.pid" ] && kill "$(cat "$run/sqlserver.pid")" 2>/dev/null || true
 nohup mono "$root/stubs/SqlServer/bin/Debug/net48/SqlServerStandIn.exe" 1433 > "$run/sqlserver.log" 2>&1 &
