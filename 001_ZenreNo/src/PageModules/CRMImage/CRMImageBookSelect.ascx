@@ -10,9 +10,7 @@
 </telerik:RadScriptBlock>
 <asp:Literal ID="Litereal1" runat="server" Text="Choose the pictures, then add them" />
 <asp:Image ID="imgTop" runat="server" Visible="false" />
-<telerik:RadGrid ID="ImageSelectGrid" runat="server">
-    <MasterTableView DataKeyNames="ImageId" />
-</telerik:RadGrid>
+<telerik:RadGrid ID="ImageSelectGrid" runat="server" MasterTableView-DataKeyNames="ImageId" />
 <input type="button" value="Add" onclick="addSelectedImages()" />
 <asp:Image ID="GridBottom" runat="server" Visible="false" />
 <telerik:RadGrid ID="DetailsGrid" runat="server" OnItemUpdated="DetailsGrid_ItemUpdated" />
