@@ -276,6 +276,7 @@ namespace ZenreNo.PageModules.CRMAddImage {
             fmt = LocalizeHelper.Localize("ResourcesIMGMAN", "ResourcesIMG", "CRMADDIMAGE_SUMMARYFMT4", "Section : {0}{1}");
             sb.AppendFormat(fmt, RadComboSection.Text, "<br />");
             fmt = LocalizeHelper.Localize("ResourcesIMGMAN", "ResourcesIMG", "CRMADDIMAGE_SUMMARYFMT6", "Click on Update Button to proceed.");
+            sb.Append(fmt);
             Literal l = new Literal();
             l.Text = sb.ToString();
             PnSummary.Controls.Add(l);

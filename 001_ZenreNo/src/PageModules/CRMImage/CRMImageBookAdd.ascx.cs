@@ -196,7 +196,7 @@ namespace ZenreNo.PageModules.CRMImage
                                 RadEditorSD.Content, RadEditorLD.Content, name, categoryID, KeyWords.Text, false,
                                 selFlip.SelectedItem.Value, selRotate.SelectedItem.Value,
                                 thumbnailResize, originalResize, backgroundId, false);
-                            ImageDB.AddCRMImageBook(RequestEntityTypename, EntityID, ItemID, displayOrder++, MetadataXml, RadEditorSD.Content);
+                            ImageDB.AddCRMImageBook(RequestEntityTypename, EntityID, ImageDBID, displayOrder++, MetadataXml, RadEditorSD.Content);
                             if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]CRMImageBookAdd CRMImageBookAdd_Update added RequestEntityTypename: {0}, EntityID: {1}, displayOrder: {2}, EntID: {3}", RequestEntityTypename, EntityID, displayOrder, crmID), CrmImageTrace.Sw.Info);
                         }
                         catch (Exception ex)
