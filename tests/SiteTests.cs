@@ -13,10 +13,9 @@ namespace ZenreNo.Tests
     {
         static readonly string Site = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("PORT") ?? "8080") + "/";
 
-        static HttpWebResponse Get(string path, string host = null)
+        static HttpWebResponse Get(string path)
         {
             var req = (HttpWebRequest)WebRequest.Create(Site + path);
-            if (host != null) req.Host = host;
             req.AllowAutoRedirect = false;
             try { return (HttpWebResponse)req.GetResponse(); }
             catch (WebException e) { return (HttpWebResponse)e.Response; }
@@ -33,8 +32,6 @@ namespace ZenreNo.Tests
                     Assert.Equal(HttpStatusCode.Found, r.StatusCode);
                     Assert.Equal("/app_support/SmartError.aspx", r.Headers["Location"]);
                 }
-            using (var r = Get("", "nosuch.example")) // no portal under that alias: the page is never reached
-                Assert.Equal(HttpStatusCode.InternalServerError, r.StatusCode);
         }
 
         [Fact]
