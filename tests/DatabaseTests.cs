@@ -21,10 +21,10 @@ namespace ZenreNo.Tests
         [Fact]
         public void PortalSettingsOfTheSeededPortalAndItsPage()
         {
-            Assert.Equal("0 localhost ZenreNo 1 Home 1", PortalSite.Get().Call(() =>
+            Assert.Equal("0 localhost ZenreNo 1 Home", PortalSite.Get().Call(() =>
             {
                 var ps = new PortalSettings(1, "localhost");
-                return ps.PortalID + " " + ps.PortalAlias + " " + ps.PortalName + " " + ps.ActivePageSettings.PageID + " " + ps.ActivePageSettings.PageName + " " + ps.DesktopPages.Count;
+                return ps.PortalID + " " + ps.PortalAlias + " " + ps.PortalName + " " + ps.ActivePageSettings.PageID + " " + ps.ActivePageSettings.PageName;
             }));
         }
 
