@@ -12,12 +12,15 @@ dotnet build "$root/ZenreNo.sln" -nologo -v q
 mysqladmin ping >/dev/null 2>&1 || /etc/init.d/mariadb start >/dev/null
 CRM_PORT=$port "$root/Database/load.sh"
 # The SQL Server stand-in (stubs/SqlServer) on 127.0.0.1:1433, handing each call on to MariaDB.
-[ -f "$run/sqlserver.pid" ] && kill "$(cat "$run/sqlserver.pid")" 2>/dev/null || true
+# stop(pid file): ends an earlier copy and waits until it has let go of its port
+stop() { local p; p=$(cat "$1" 2>/dev/null) || return 0; kill "$p" 2>/dev/null || return 0; for i in $(seq 1 50); do kill -0 "$p" 2>/dev/null || return 0; sleep 0.2; done; }
+stop "$run/sqlserver.pid"
 nohup mono "$root/stubs/SqlServer/bin/Debug/net48/SqlServerStandIn.exe" 1433 > "$run/sqlserver.log" 2>&1 &
 echo $! > "$run/sqlserver.pid"
 for i in $(seq 1 30); do (echo > /dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 0.5; done
 pkill -f fastcgi-mono-server4 || true
-[ -f "$run/nginx.pid" ] && kill "$(cat "$run/nginx.pid")" 2>/dev/null || true
+for i in $(seq 1 50); do pgrep -f fastcgi-mono-server4 >/dev/null || break; sleep 0.2; done
+stop "$run/nginx.pid"
 # The CRM 4 stand-in (stubs/CrmServer) is a second application under /mscrmservices/, the path the wrapper builds.
 nohup fastcgi-mono-server4 /applications=/:"$root/001_ZenreNo/src",/mscrmservices/:"$root/stubs/CrmServer" /socket=tcp:127.0.0.1:9000 \
   /logfile="$run/fastcgi.log" > "$run/fastcgi.out" 2>&1 &
