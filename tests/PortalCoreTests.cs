@@ -14,6 +14,9 @@ using ZenreNo.Configuration.Settings;
 using ZenreNo.Core.Providers;
 using ZenreNo.Country;
 
+// Mono creates application domains racily (AppDomain.DefaultDomain): the test classes that host a site run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ZenreNo.Tests
 {
     /// <summary>An ASP.NET host over a temp site folder, shared by the tests that need a request.</summary>
