@@ -151,6 +151,25 @@ namespace ZenreNo.Tests
         }
 
         [Fact]
+        public void PanesPutThePageModulesInTheirPanes()
+        {
+            PortalSite.Write("panes/M.ascx", "<%@ Control Inherits=\"ZenreNo.UI.WebControls.PortalModuleControl\" %>");
+            Assert.Equal("M_Image_1|True|True", PortalSite.Get().Call(Panes));
+        }
+
+        static string Panes()
+        {
+            Begin(1);
+            var page = new ZenreNo.UI.ADNPage();
+            // the seeded module 1 (contentpane), pointed at a control this site holds
+            page.portalSettings.ActivePageSettings.Modules.Single(m => m.ModuleID == 1).DesktopSrc = "panes/M.ascx";
+            var panes = new ZenreNo.UI.WebControls.ZenreNoPanesBase();
+            panes.InitPanes(page);
+            var ctl = panes.ContentPane.Controls[0].Controls[0];
+            return ctl.ID + "|" + (page.GlobalPane == panes) + "|" + (page.GetPane("contentpane").Controls[0] == ctl);
+        }
+
+        [Fact]
         public void CssHandlerCombinesThemeAndCompresses()
         {
             PortalSite.Write("css/base.css", "base{}");

@@ -56,7 +56,7 @@ namespace ZenreNo.UI.WebControls
 	}
 
 	/// <summary>The three panes of a page layout (left, content, right), each a panel holding a place holder.</summary>
-	public class ZenreNoPanesBase : WebControl, INamingContainer
+	public class ZenreNoPanesBase : WebControl, INamingContainer, IZenreNoPane
 	{
 		public bool UsePanels = true;
 		public readonly Panel LeftPane = NewPane("leftpane");
@@ -76,6 +76,17 @@ namespace ZenreNo.UI.WebControls
 			Controls.Add(LeftPane);
 			Controls.Add(ContentPane);
 			Controls.Add(RightPane);
+		}
+
+		/// <summary>Becomes the page's GlobalPane and puts each module of the active page, that the user may see, in its pane.</summary>
+		public void InitPanes(Page page)
+		{
+			ZenreNo.UI.ADNPage p = (ZenreNo.UI.ADNPage)page;
+			p.GlobalPane = this;
+			EnsureChildControls();
+			foreach (ModuleConfiguration m in p.portalSettings.ActivePageSettings.Modules)
+				if (ZenreNo.Security.PortalSecurity.IsUserInRoles(m.AuthorizedViewRoles))
+					p.GetPane(m.PaneName).Controls.Add(p.LoadPortalModule(ZenreNo.Settings.Path.ApplicationRoot + "/" + m.DesktopSrc, p.portalSettings.PortalID, m, false));
 		}
 	}
 

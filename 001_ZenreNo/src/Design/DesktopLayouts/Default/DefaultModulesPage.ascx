@@ -1,5 +1,4 @@
 <%@ Control Language="C#" %>
-<%-- The default page layout: the active page's modules go into its panes (PaneName). --%>
-<div id="leftpane"><asp:PlaceHolder ID="leftpane" runat="server" /></div>
-<div id="contentpane"><asp:PlaceHolder ID="contentpane" runat="server" /></div>
-<div id="rightpane"><asp:PlaceHolder ID="rightpane" runat="server" /></div>
+<%@ Register TagPrefix="zn" Namespace="ZenreNo.UI.WebControls" Assembly="ZenreNo" %>
+<%-- The default page layout: the panes control puts the active page's modules into its panes (PaneName). --%>
+<zn:ZenreNoPanesBase runat="server" />
