@@ -1,4 +1,5 @@
 <%@ Page Language="C#" Inherits="ZenreNo.UI.DefaultCRMPage" %>
+<%@ Register TagPrefix="telerik" Namespace="Telerik.Web.UI" Assembly="Telerik.Web.UI" %>
 <%-- The portal's page: the active page's layout (Design/DesktopLayouts/<layout>/DefaultModulesPage.ascx) goes into LayoutHolder. --%>
 <script runat="server">
     protected override void Add2PlaceHolder(Control c)
@@ -13,6 +14,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <telerik:RadScriptManager ID="ADNScriptManager" runat="server" />
         <asp:PlaceHolder ID="LayoutHolder" runat="server" />
     </form>
 </body>

@@ -1,6 +1,7 @@
 <%@ Control Language="C#" Inherits="ZenreNo.PageModules.CRMImage.CRMImage" %>
 <%@ Register TagPrefix="telerik" Namespace="Telerik.Web.UI" Assembly="Telerik.Web.UI" %>
 <%@ Register TagPrefix="adn" Namespace="ZenreNo.UI.WebControls" Assembly="ZenreNo" %>
+<%@ Register TagPrefix="adn" Namespace="ZenreNo.UI.WebControls" Assembly="ZenreNo.CRMImage" %>
 <telerik:RadFormDecorator ID="FormDecorator1" runat="server" />
 <asp:ScriptManagerProxy ID="SCMPCRMImage" runat="server" />
 <telerik:RadToolTipManager ID="RadToolTipManager1" runat="server" />

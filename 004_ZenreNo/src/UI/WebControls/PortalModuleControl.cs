@@ -43,6 +43,13 @@ namespace ZenreNo.UI.WebControls
 		/// <summary>Raised when the page asks its modules to save (the CRM form's save).</summary>
 		public event PortalModuleEventHandler ADNUpdateModule;
 
+		/// <summary>Declares the module's default settings when it is made: the CRM modules read _baseSettings from their Page_PreInit on.</summary>
+		public PortalModuleControl()
+		{
+			_baseSettings = new ModuleSettingsDictionary();
+			InitPortalModuleControl(_baseSettings);
+		}
+
 		/// <summary>The module as placed on its page; setting it forgets the settings read for another one.</summary>
 		public ModuleConfiguration ModuleBaseConfiguration
 		{
