@@ -92,12 +92,6 @@ namespace ZenreNo.UI.WebControls
 
 	public class LangChooserEventArgs : EventArgs
 	{
-		public CultureInfo NewLanguage;
-
-		public LangChooserEventArgs(CultureInfo newLanguage)
-		{
-			NewLanguage = newLanguage;
-		}
 	}
 
 	public delegate void LangChooserEventHandler(object sender, LangChooserEventArgs e);
@@ -137,7 +131,7 @@ namespace ZenreNo.UI.WebControls
 			System.Threading.Thread.CurrentThread.CurrentUICulture = c;
 			Page.Response.Cookies.Add(new HttpCookie(LanguageCookie, c.Name));
 			if (ChangeLanguageNoRedirect != null)
-				ChangeLanguageNoRedirect(this, new LangChooserEventArgs(c));
+				ChangeLanguageNoRedirect(this, new LangChooserEventArgs());
 		}
 	}
 
