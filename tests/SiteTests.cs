@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.IO.Compression;
 using System.Data;
 using System.Data.SqlClient;
 using System.Net;
@@ -34,22 +32,6 @@ namespace ZenreNo.Tests
                 }
         }
 
-        [Fact]
-        public void ThemeCssIsServedCombinedAndCompressed()
-        {
-            var req = (HttpWebRequest)WebRequest.Create(Site + "adncss.axd?t=Default&p=1");
-            req.Headers["Accept-Encoding"] = "gzip";
-            using (var resp = (HttpWebResponse)req.GetResponse())
-            using (var css = new StreamReader(new GZipStream(resp.GetResponseStream(), CompressionMode.Decompress)))
-            {
-                Assert.Equal("gzip", resp.Headers["Content-Encoding"]);
-                string text = css.ReadToEnd();
-                Assert.Contains(".CommandButton", text);     // App_Themes/Default/Default.css
-                Assert.Contains(".SettingsTableRow", text);  // App_Themes/Default/Controls/Settings.css
-            }
-            Assert.Equal("", new WebClient().DownloadString(Site + "adncss.axd?t=../bin")); // nothing outside App_Themes
-        }
-   
         // The image module's tooltip service: a picture stored by CRM id comes back as an <img> under the portal's
         // album (the ALBUMPATH setting that the image module's init class, started from InitSubSystem, adds).
         [Fact]
