@@ -1,7 +1,7 @@
 // Stand-in for Telerik.Web.UI's RadGrid (not served by NuGet): a table with one column per field of the
 // data, bound from DataSource or, when that is empty, from NeedDataSource (on load, so rows exist when
 // postback events come). A row click posts back as the "RowClick" command; rows listed in EditIndexes
-// get an edit form whose Update/Cancel buttons raise ItemCommand, UpdateCommand and ItemUpdated.
+// get an edit form whose Update/Cancel buttons raise ItemCommand and ItemUpdated.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -109,9 +109,7 @@ namespace Telerik.Web.UI
 
         public event GridNeedDataSourceEventHandler NeedDataSource;
         public event GridItemEventHandler ItemCreated;
-        public event GridItemEventHandler ItemDataBound;
         public event GridCommandEventHandler ItemCommand;
-        public event GridCommandEventHandler UpdateCommand;
         public event GridUpdatedEventHandler ItemUpdated;
 
         public void Rebind() { DataBind(); }
@@ -130,7 +128,6 @@ namespace Telerik.Web.UI
             if (DataSource == null)
                 return;
             PropertyDescriptorCollection fields = null;
-            var created = new List<GridItem>();
             foreach (object row in DataFieldReader.Rows(DataSource))
             {
                 if (fields == null)
@@ -154,22 +151,18 @@ namespace Telerik.Web.UI
                     item.Attributes["onclick"] = PostBackScript("RowClick|" + item.ItemIndex);
                 Items.Add(item);
                 Controls.Add(item);
-                Created(item, created);
+                Created(item);
                 if (EditIndexes.Contains(item.ItemIndex))
                 {
                     item.EditFormItem = EditForm(item, fields, row);
                     Controls.Add(item.EditFormItem);
-                    Created(item.EditFormItem, created);
+                    Created(item.EditFormItem);
                 }
             }
-            if (ItemDataBound != null)
-                foreach (GridItem item in created)
-                    ItemDataBound(this, new GridItemEventArgs(item));
         }
 
-        private void Created(GridItem item, List<GridItem> created)
+        private void Created(GridItem item)
         {
-            created.Add(item);
             if (ItemCreated != null)
                 ItemCreated(this, new GridItemEventArgs(item));
         }
@@ -251,8 +244,6 @@ namespace Telerik.Web.UI
                 ItemCommand(this, e);
             if (name == "Update")
             {
-                if (UpdateCommand != null)
-                    UpdateCommand(this, e);
                 var updated = new GridUpdatedEventArgs(item);
                 if (ItemUpdated != null)
                     ItemUpdated(this, updated);
