@@ -76,15 +76,15 @@ namespace ZenreNo.Configuration
 				throw new UnknownPortalAliasException("Unknown portal alias: " + portalAlias);
 			PortalID = (int)p["@PortalID"].Value;
 			PortalAlias = portalAlias;
-			PortalName = Str(p["@PortalName"].Value);
-			BaseAlias = Str(p["@BaseAlias"].Value);
-			PortalPath = Str(p["@PortalPath"].Value);
+			PortalName = DBCrmEntity.Str(p["@PortalName"].Value);
+			BaseAlias = DBCrmEntity.Str(p["@BaseAlias"].Value);
+			PortalPath = DBCrmEntity.Str(p["@PortalPath"].Value);
 			ActivePageSettings = new PageSettings();
 			ActivePageSettings.PageID = (int)p["@TabID"].Value;
 			ActivePageSettings.ParentPageID = p["@ParentTabID"].Value == DBNull.Value ? 0 : (int)p["@ParentTabID"].Value;
-			ActivePageSettings.PageName = Str(p["@TabName"].Value);
-			ActivePageSettings.PageKeyPhrase = Str(p["@PageKeyPhrase"].Value);
-			ActivePageSettings.AuthorizedRoles = Str(p["@AuthRoles"].Value);
+			ActivePageSettings.PageName = DBCrmEntity.Str(p["@TabName"].Value);
+			ActivePageSettings.PageKeyPhrase = DBCrmEntity.Str(p["@PageKeyPhrase"].Value);
+			ActivePageSettings.AuthorizedRoles = DBCrmEntity.Str(p["@AuthRoles"].Value);
 			ActivePageSettings.Modules = modules;
 			DesktopPages.ResetLayouts(CurrentLayout);
 		}
@@ -100,11 +100,6 @@ namespace ZenreNo.Configuration
 			PortalPath = portal.PortalPath;
 			PortalContentLanguage = PortalUILanguage = Thread.CurrentThread.CurrentUICulture;
 			PortalDataFormattingCulture = Thread.CurrentThread.CurrentCulture;
-		}
-
-		private static string Str(object o)
-		{
-			return o == DBNull.Value ? string.Empty : (string)o;
 		}
 
 		/// <summary>"en-US=English;fr-FR" gives en-US and fr-FR.</summary>
