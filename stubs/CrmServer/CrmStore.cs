@@ -313,13 +313,6 @@ namespace CrmServer
             return r => Of(entity).Any(o => r.Text(from) != null && Comparer.Instance.Compare(r.Text(from), o.Text(to)) == 0 && crit(o) && nested.All(n => n(o)));
         }
 
-        static readonly Dictionary<string, string> FetchOps = new Dictionary<string, string> {
-            { "eq", "Equal" }, { "ne", "NotEqual" }, { "neq", "NotEqual" }, { "gt", "GreaterThan" }, { "lt", "LessThan" },
-            { "ge", "GreaterEqual" }, { "le", "LessEqual" }, { "like", "Like" }, { "not-like", "NotLike" }, { "in", "In" },
-            { "not-in", "NotIn" }, { "between", "Between" }, { "not-between", "NotBetween" }, { "null", "Null" },
-            { "not-null", "NotNull" }, { "eq-userid", "EqualUserId" }, { "ne-userid", "NotEqualUserId" },
-            { "eq-businessid", "EqualBusinessId" }, { "ne-businessid", "NotEqualBusinessId" } };
-
         static bool Test(Rec r, string attr, string op, List<string> values, Guid user)
         {
             string v = r.Text(attr);
@@ -372,56 +365,16 @@ namespace CrmServer
             }
         }
 
-        // Fetch XML: <entity> with attributes (or all-attributes), filters, link-entities, orders, count/page and the
-        // aggregate count; answers <resultset><result>...</result></resultset>.
+        // Fetch XML, as the wrapper sends it: the aggregate count of the <entity>'s records meeting its filter's
+        // conditions; answers <resultset><result><alias>count</alias></result></resultset>.
         static XElement Fetch(XElement fetch, Guid user)
         {
             var ent = fetch.Element("entity");
-            string entity = (string)ent.Attribute("name");
-            var where = FetchWhere(ent, user);
-            var found = Of(entity).Where(where);
-            foreach (var o in ent.Elements("order").Reverse())
-            {
-                string attr = (string)o.Attribute("attribute");
-                found = (string)o.Attribute("descending") == "true" ? found.OrderByDescending(r => r.Text(attr), Comparer.Instance) : found.OrderBy(r => r.Text(attr), Comparer.Instance);
-            }
-            var list = found.ToList();
-            var attrs = ent.Elements("attribute").ToList();
-            if ((string)fetch.Attribute("aggregate") == "true")
-                return new XElement("resultset", new XElement("result", attrs.Select(a =>
-                    new XElement((string)a.Attribute("alias") ?? (string)a.Attribute("name"), list.Count(r => (string)a.Attribute("aggregate") != "countcolumn" || r.Text((string)a.Attribute("name")) != null)))));
-            int count = (int?)fetch.Attribute("count") ?? 0, page = Math.Max(1, (int?)fetch.Attribute("page") ?? 1);
-            bool more = count > 0 && list.Count > count * page;
-            if (count > 0) list = list.Skip(count * (page - 1)).Take(count).ToList();
-            bool all = ent.Element("all-attributes") != null || attrs.Count == 0;
-            return new XElement("resultset", new XAttribute("morerecords", more ? "1" : "0"), list.Select(r => new XElement("result",
-                r.Props.Where(p => all || attrs.Any(a => (string)a.Attribute("name") == p.Key))
-                    .Select(p => new XElement(p.Key, p.Value.Value.Attributes().Where(a => !a.IsNamespaceDeclaration), p.Value.Value.Nodes())))));
-        }
-
-        static Func<Rec, bool> FetchWhere(XElement ent, Guid user)
-        {
-            var tests = ent.Elements("filter").Select(f => FetchFilter(f, user)).ToList();
-            foreach (var l in ent.Elements("link-entity").Where(l => (string)l.Attribute("link-type") != "outer"))
-            {
-                string name = (string)l.Attribute("name"), from = (string)l.Attribute("from"), to = (string)l.Attribute("to");
-                var inner = FetchWhere(l, user);
-                tests.Add(r => r.Text(to) != null && Of(name).Any(o => Comparer.Instance.Compare(o.Text(from), r.Text(to)) == 0 && inner(o)));
-            }
-            return r => tests.All(t => t(r));
-        }
-
-        static Func<Rec, bool> FetchFilter(XElement f, Guid user)
-        {
-            var parts = f.Elements("condition").Select(c =>
-            {
-                string attr = (string)c.Attribute("attribute"), op;
-                if (!FetchOps.TryGetValue((string)c.Attribute("operator"), out op)) op = (string)c.Attribute("operator");
-                var values = c.Attribute("value") != null ? new List<string> { (string)c.Attribute("value") } : c.Elements("value").Select(v => v.Value).ToList();
-                return (Func<Rec, bool>)(r => Test(r, attr, op, values, user));
-            }).Concat(f.Elements("filter").Select(s => FetchFilter(s, user))).ToList();
-            if ((string)f.Attribute("type") == "or") return r => parts.Count == 0 || parts.Any(p => p(r));
-            return r => parts.All(p => p(r));
+            var conds = ent.Elements("filter").Elements("condition").Select(c => new { Attr = (string)c.Attribute("attribute"),
+                Op = (string)c.Attribute("operator") == "eq" ? "Equal" : (string)c.Attribute("operator"), Value = (string)c.Attribute("value") }).ToList();
+            int count = Of((string)ent.Attribute("name")).Count(r => conds.All(c => Test(r, c.Attr, c.Op, new List<string> { c.Value }, user)));
+            return new XElement("resultset", new XElement("result",
+                ent.Elements("attribute").Select(a => new XElement((string)a.Attribute("alias") ?? (string)a.Attribute("name"), count))));
         }
     }
 }
