@@ -128,10 +128,10 @@ namespace CrmServer
                 case "Retrieve":
                     result = Entity(Ws + "RetrieveResult", Get(Val(call, "entityName"), Guid.Parse(Val(call, "id"))), Child(call, "columnSet"), false);
                     break;
-                case "RetrieveMultiple": result = Collection(Ws + "RetrieveMultipleResult", Child(call, "query"), false, user); break;
+                case "RetrieveMultiple": result = Collection(Ws + "RetrieveMultipleResult", Child(call, "query"), false); break;
                 case "Update": Update(Child(call, "entity"), user); result = null; break;
                 case "Delete": Recs.Remove(Get(Val(call, "entityName"), Guid.Parse(Val(call, "id")))); result = null; break;
-                case "Fetch": result = Fetch(XElement.Parse(Val(call, "fetchXml")), user).ToString(SaveOptions.DisableFormatting); break;
+                case "Fetch": result = Fetch(XElement.Parse(Val(call, "fetchXml"))).ToString(SaveOptions.DisableFormatting); break;
                 case "Execute": return Execute(Child(call, "Request"), user);
                 default: throw new CrmFault(CrmFault.Invalid, "The stand-in's CrmService has no method " + op);
             }
@@ -160,11 +160,11 @@ namespace CrmServer
                     string entity = Val(target, "EntityName") ?? TypeOf(target).Substring("TargetRetrieve".Length).ToLowerInvariant();
                     return Response(Ws, type, Entity(Ws + "BusinessEntity", Get(entity, Guid.Parse(Val(target, "EntityId"))), Child(req, "ColumnSet"), dyn));
                 case "RetrieveMultipleRequest":
-                    return Response(Ws, type, Collection(Ws + "BusinessEntityCollection", Child(req, "Query"), dyn, user));
+                    return Response(Ws, type, Collection(Ws + "BusinessEntityCollection", Child(req, "Query"), dyn));
                 case "RollupRequest":
                     // Records of the query's entity that point at the target record through any of their lookups.
                     string id = Val(target, "EntityId");
-                    return Response(Ws, type, Collection(Ws + "BusinessEntityCollection", Child(target, "Query"), dyn, user,
+                    return Response(Ws, type, Collection(Ws + "BusinessEntityCollection", Child(target, "Query"), dyn,
                         r => r.Props.Values.Any(p => p.Type != "KeyProperty" && string.Equals(p.Value.Value, id, StringComparison.OrdinalIgnoreCase))));
                 case "CompoundCreateRequest":
                     Guid parent = Create(Child(target, "Entity"), user);
@@ -254,7 +254,7 @@ namespace CrmServer
         }
 
         // QueryExpression or QueryByAttribute → BusinessEntityCollection, ordered and paged.
-        static XElement Collection(XName name, XElement q, bool dynamic, Guid user, Func<Rec, bool> also = null)
+        static XElement Collection(XName name, XElement q, bool dynamic, Func<Rec, bool> also = null)
         {
             string entity = Val(q, "EntityName");
             Func<Rec, bool> where;
@@ -262,12 +262,12 @@ namespace CrmServer
             {
                 var names = Child(q, "Attributes").Elements().Select(a => a.Value).ToList();
                 var values = Child(q, "Values").Elements().Select(a => a.Value).ToList();
-                where = r => names.Select((n, i) => Test(r, n, "Equal", new List<string> { values[i] }, user)).All(b => b);
+                where = r => names.Select((n, i) => Test(r, n, "Equal", new List<string> { values[i] })).All(b => b);
             }
             else
             {
-                var crit = Filter(Child(q, "Criteria"), user);
-                var links = (Child(q, "LinkEntities") ?? new XElement("x")).Elements().Select(l => Link(l, user)).ToList();
+                var crit = Filter(Child(q, "Criteria"));
+                var links = (Child(q, "LinkEntities") ?? new XElement("x")).Elements().Select(l => Link(l)).ToList();
                 where = r => crit(r) && links.All(l => l(r));
             }
             var found = Of(entity).Where(r => where(r) && (also == null || also(r)));
@@ -290,59 +290,42 @@ namespace CrmServer
                 new XElement(Ws + "BusinessEntities", list.Select(r => Entity(Ws + "BusinessEntity", r, Child(q, "ColumnSet"), dynamic))));
         }
 
-        static Func<Rec, bool> Filter(XElement f, Guid user)
+        static Func<Rec, bool> Filter(XElement f)
         {
             if (f == null) return r => true;
             var conds = (Child(f, "Conditions") ?? new XElement("x")).Elements().Select(c =>
             {
                 string attr = Val(c, "AttributeName"), op = Val(c, "Operator");
                 var values = (Child(c, "Values") ?? new XElement("x")).Elements().Select(v => v.Value).ToList();
-                return (Func<Rec, bool>)(r => Test(r, attr, op, values, user));
-            }).Concat((Child(f, "Filters") ?? new XElement("x")).Elements().Select(s => Filter(s, user))).ToList();
+                return (Func<Rec, bool>)(r => Test(r, attr, op, values));
+            }).Concat((Child(f, "Filters") ?? new XElement("x")).Elements().Select(s => Filter(s))).ToList();
             if (Val(f, "FilterOperator") == "Or") return r => conds.Count == 0 || conds.Any(c => c(r));
             return r => conds.All(c => c(r));
         }
 
         // An inner join keeps the records that have a linked record meeting the link's criteria; outer joins keep all.
-        static Func<Rec, bool> Link(XElement l, Guid user)
+        static Func<Rec, bool> Link(XElement l)
         {
             if (Val(l, "JoinOperator") == "LeftOuter") return r => true;
             string from = Val(l, "LinkFromAttributeName"), to = Val(l, "LinkToAttributeName"), entity = Val(l, "LinkToEntityName");
-            var crit = Filter(Child(l, "LinkCriteria"), user);
-            var nested = (Child(l, "LinkEntities") ?? new XElement("x")).Elements().Select(n => Link(n, user)).ToList();
+            var crit = Filter(Child(l, "LinkCriteria"));
+            var nested = (Child(l, "LinkEntities") ?? new XElement("x")).Elements().Select(n => Link(n)).ToList();
             return r => Of(entity).Any(o => r.Text(from) != null && Comparer.Instance.Compare(r.Text(from), o.Text(to)) == 0 && crit(o) && nested.All(n => n(o)));
         }
 
-        static bool Test(Rec r, string attr, string op, List<string> values, Guid user)
+        // The condition operators the wrapper sends.
+        static bool Test(Rec r, string attr, string op, List<string> values)
         {
             string v = r.Text(attr);
-            Func<int, int> cmp = i => Comparer.Instance.Compare(v, values[i]);
-            switch (op)
-            {
-                case "Null": return v == null;
-                case "NotNull": return v != null;
-                case "EqualUserId": return v != null && Comparer.Instance.Compare(v, user.ToString()) == 0;
-                case "NotEqualUserId": return v != null && Comparer.Instance.Compare(v, user.ToString()) != 0;
-                case "EqualBusinessId": return v != null && Comparer.Instance.Compare(v, unitId.ToString()) == 0;
-                case "NotEqualBusinessId": return v != null && Comparer.Instance.Compare(v, unitId.ToString()) != 0;
-            }
+            if (op == "NotNull") return v != null;
             if (v == null) return false;
             switch (op)
             {
-                case "Equal": return cmp(0) == 0;
-                case "NotEqual": return cmp(0) != 0;
-                case "GreaterThan": return cmp(0) > 0;
-                case "LessThan": return cmp(0) < 0;
-                case "GreaterEqual": return cmp(0) >= 0;
-                case "LessEqual": return cmp(0) <= 0;
-                case "In": return values.Select((x, i) => cmp(i)).Contains(0);
-                case "NotIn": return !values.Select((x, i) => cmp(i)).Contains(0);
-                case "Between": return cmp(0) >= 0 && cmp(1) <= 0;
-                case "NotBetween": return cmp(0) < 0 || cmp(1) > 0;
+                case "Equal": return Comparer.Instance.Compare(v, values[0]) == 0;
+                case "NotEqual": return Comparer.Instance.Compare(v, values[0]) != 0;
                 case "Like":
-                case "NotLike":
                     string re = "^" + Regex.Escape(values[0]).Replace("%", ".*").Replace("_", ".") + "$";
-                    return Regex.IsMatch(v, re, RegexOptions.IgnoreCase | RegexOptions.Singleline) == (op == "Like");
+                    return Regex.IsMatch(v, re, RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 default: throw new CrmFault(CrmFault.Invalid, "The stand-in does not evaluate the condition operator " + op);
             }
         }
@@ -367,12 +350,12 @@ namespace CrmServer
 
         // Fetch XML, as the wrapper sends it: the aggregate count of the <entity>'s records meeting its filter's
         // conditions; answers <resultset><result><alias>count</alias></result></resultset>.
-        static XElement Fetch(XElement fetch, Guid user)
+        static XElement Fetch(XElement fetch)
         {
             var ent = fetch.Element("entity");
             var conds = ent.Elements("filter").Elements("condition").Select(c => new { Attr = (string)c.Attribute("attribute"),
                 Op = (string)c.Attribute("operator") == "eq" ? "Equal" : (string)c.Attribute("operator"), Value = (string)c.Attribute("value") }).ToList();
-            int count = Of((string)ent.Attribute("name")).Count(r => conds.All(c => Test(r, c.Attr, c.Op, new List<string> { c.Value }, user)));
+            int count = Of((string)ent.Attribute("name")).Count(r => conds.All(c => Test(r, c.Attr, c.Op, new List<string> { c.Value })));
             return new XElement("resultset", new XElement("result",
                 ent.Elements("attribute").Select(a => new XElement((string)a.Attribute("alias") ?? (string)a.Attribute("name"), count))));
         }
