@@ -32,6 +32,15 @@ namespace ZenreNo.Tests
                 }
         }
 
+        // The site's web.config serves the CSS handler at adncss.axd over the Default theme's files.
+        [Fact]
+        public void ThemeCssIsServedByTheSite()
+        {
+            string text = new WebClient().DownloadString(Site + "adncss.axd?t=Default");
+            Assert.Contains(".CommandButton", text);     // App_Themes/Default/Default.css
+            Assert.Contains(".SettingsTableRow", text);  // App_Themes/Default/Controls/Settings.css
+        }
+
         // The image module's tooltip service: a picture stored by CRM id comes back as an <img> under the portal's
         // album (the ALBUMPATH setting that the image module's init class, started from InitSubSystem, adds).
         [Fact]
