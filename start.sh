@@ -18,12 +18,12 @@ stop "$run/sqlserver.pid"
 nohup mono "$root/stubs/SqlServer/bin/Debug/net48/SqlServerStandIn.exe" 1433 > "$run/sqlserver.log" 2>&1 &
 echo $! > "$run/sqlserver.pid"
 for i in $(seq 1 30); do (echo > /dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 0.5; done
-pkill -f fastcgi-mono-server4 || true
-for i in $(seq 1 50); do pgrep -f fastcgi-mono-server4 >/dev/null || break; sleep 0.2; done
+stop "$run/fastcgi.pid"
 stop "$run/nginx.pid"
 # The CRM 4 stand-in (stubs/CrmServer) is a second application under /mscrmservices/, the path the wrapper builds.
 nohup fastcgi-mono-server4 /applications=/:"$root/001_ZenreNo/src",/mscrmservices/:"$root/stubs/CrmServer" /socket=tcp:127.0.0.1:9000 \
   /logfile="$run/fastcgi.log" > "$run/fastcgi.out" 2>&1 &
+echo $! > "$run/fastcgi.pid"
 sed -e "s|@PORT@|$port|g" -e "s|@RUN@|$run|g" "$root/nginx.conf" > "$run/nginx.conf"
 nginx -c "$run/nginx.conf"
 for i in $(seq 1 60); do curl -sf -o /dev/null "http://127.0.0.1:$port/" && break; sleep 1; done
