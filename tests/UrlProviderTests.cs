@@ -2,7 +2,11 @@ using System;
 using System.Configuration;
 using System.Globalization;
 using System.IO;
+using System.Web;
 using System.Web.Configuration;
+using System.Web.Hosting;
+using SELTATIX.RulesEngine.Core;
+using ZenreNo.Core;
 using ZenreNo.Configuration.Provider;
 using ZenreNo.Web;
 using Xunit;
@@ -42,6 +46,32 @@ namespace ZenreNo.Tests
             Assert.IsType<Builder>(p);
             Assert.Equal("Url Builder Provider", p.Description);
             Assert.Throws<ArgumentException>(() => providers.Add(new System.Web.XmlSiteMapProvider()));
+        }
+
+        /// <summary>A host with the site's own web.config (001_ZenreNo/src): its urlBuilder section and its rewrite rules.</summary>
+        public class SiteHost : MarshalByRefObject
+        {
+            public string Link(int pageID)
+            {
+                HttpContext.Current = new HttpContext(new SimpleWorkerRequest("default.aspx", "", TextWriter.Null));
+                string url = HttpUrlBuilder.BuildUrl(pageID), back = url;
+                new Engine(null).Execute(ref back);
+                return url + " " + back;
+            }
+        }
+
+        // The site's links: HttpUrlBuilder through the provider its web.config names gives page 1's friendly URL,
+        // which the site's rewrite rule sends back to Default.aspx with its pageid.
+        [Fact]
+        public void SiteBuildsAPageLinkThatItsRewriteRuleSendsBack()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "site" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "bin"));
+            foreach (string f in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
+                File.Copy(f, Path.Combine(dir, "bin", Path.GetFileName(f)));
+            File.Copy(Path.Combine(PortalSite.Site, "web.config"), Path.Combine(dir, "web.config"));
+            try { Assert.Equal("/1/Default.aspx /Default.aspx?pageid=1", ((SiteHost)ApplicationHost.CreateApplicationHost(typeof(SiteHost), "/", dir)).Link(1)); }
+            finally { Directory.Delete(dir, true); }
         }
     }
 }
