@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Web;
 using Xunit;
 using ZenreNo.Configuration;
@@ -35,6 +36,64 @@ namespace ZenreNo.Tests
             return w;
         });
 
+        static CRMImageInit _init;
+
+        /// <summary>In the site's domain: the image module's init class started once, as the site's start does.</summary>
+        static void Init()
+        {
+            _init = _init ?? new CRMImageInit();
+        }
+
+        /// <summary>A page of the portal in this request without its life cycle, which begins with the licence check.</summary>
+        static T InRequest<T>(T page) where T : System.Web.UI.Page
+        {
+            foreach (string f in new[] { "_context", "_request" })
+                typeof(System.Web.UI.Page).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .SetValue(page, f == "_context" ? (object)HttpContext.Current : HttpContext.Current.Request);
+            return page;
+        }
+
+        /// <summary>Runs a step of a control's life cycle with its children (System.Web's InitRecursive, LoadRecursive).</summary>
+        static void Step(System.Web.UI.Control c, string step, params object[] args)
+        {
+            typeof(System.Web.UI.Control).GetMethod(step, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, args);
+        }
+
+        // The gallery (the site's CRMImage.ascx, module 1 of page 1) loaded on its page on its first load: its category
+        // combo holds adn_image's categories from CRM and its list the pictures of its library.
+        [Fact]
+        public void GalleryModuleListsItsLibrarysPicturesAndCategories()
+        {
+            Assert.Equal("All categories,None,Nature,Technology,Business,Familly | Sea,Sky", PortalSite.Get().Call(() =>
+            { try {
+                Init();
+                HttpContext.Current.Items["PortalSettings"] = new PortalSettings(1, "localhost");
+                HttpContext.Current.Items["PortalSecurityWrapper"] = W.Value;
+                HttpContext.Current.User = new SELTATIXPrincipal(new ZenreNoIdentity("", ""), new string[0]);
+                int lib = new Random().Next(1000, int.MaxValue);
+                foreach (string caption in new[] { "Sea", "Sky" })
+                {
+                    var meta = new ZenreNo.CRMImage.UI.ImageMetaData();
+                    meta.SetMetadata("Caption", caption);
+                    new CRMImageDB().AddCRMImage(Guid.NewGuid(), lib, caption, 2, meta.OuterXml, "", "", "admin", DateTime.Now, null, null);
+                }
+                var page = InRequest(new ZenreNo.UI.ADNPage());
+                new ZenreNo.UI.WebControls.ZenreNoPanesBase().InitPanes(page);
+                var sm = new System.Web.UI.ScriptManager(); // as the site's master page holds one
+                page.Controls.Add(sm);
+                Step(sm, "InitRecursive", page);
+                var module = (ZenreNo.PageModules.CRMImage.CRMImage)page.LoadedModules.Values.Single(m => m.ModuleID == 1);
+                module.Settings["IMAGE_IMAGELIBID"].Value = lib.ToString();
+                Step(module, "InitRecursive", module.NamingContainer);
+                Step(module, "LoadRecursive");
+                var combo = (Telerik.Web.UI.RadComboBox)module.FindControl("RadComboCat");
+                var list = (System.Web.UI.WebControls.DataList)module.FindControl("dlPictures");
+                return string.Join(",", combo.Items.Cast<Telerik.Web.UI.RadComboBoxItem>().Select(i => i.Text)) + " | "
+                    + string.Join(",", list.Items.Cast<System.Web.UI.Control>().Select(i => ((CRMImageItem)i.Controls[i.Controls.Count - 1]).imageCaption));
+            } catch (Exception ex) { return ex.ToString(); }
+            }));
+        }
+
         [Fact]
         public void TooltipServiceGivesTheImageOfAnUrlAndRefusesAnEmptyOne()
         {
@@ -53,7 +112,7 @@ namespace ZenreNo.Tests
         {
             Assert.Equal("True True True 3 True", PortalSite.Get().Call(() =>
             { try {
-                new CRMImageInit();
+                Init();
                 HttpContext.Current.Items["PortalSettings"] = new PortalSettings(0);
                 HttpContext.Current.User = new SELTATIXPrincipal(new ZenreNoIdentity("admin", ""), new string[0]);
                 string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
@@ -61,11 +120,7 @@ namespace ZenreNo.Tests
                     bmp.Save(file);
                 var img = new ADNDynImage(W.Value, "Sunset") { adn_category = 3, adn_imagelib = 0 };
                 Guid crmId = img.adminCreate();
-                // the page in this request without its life cycle, which begins with the licence check
-                var page = new CRMImageEdit();
-                foreach (string f in new[] { "_context", "_request" })
-                    typeof(System.Web.UI.Page).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                        .SetValue(page, f == "_context" ? (object)HttpContext.Current : HttpContext.Current.Request);
+                var page = InRequest(new CRMImageEdit());
                 page.SaveImage(crmId, new FileInfo(file), 10, 10, 0, 0, "Short", "Long", "Sunset", 3, "sky", false,
                     "FlipNone", "Rotate90", PicResizeOption.Max, PicResizeOption.KeepSize, Guid.NewGuid(), false);
                 img.adn_externalid = page.ImageDBID;

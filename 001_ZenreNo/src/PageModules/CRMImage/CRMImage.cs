@@ -90,7 +90,7 @@ namespace ZenreNo.PageModules.CRMImage
             {
                 SortedList<string, string> customEntities = new SortedList<string, string>();
                 // This declares the CRM custom entity and version that the module depends on.
-                customEntities.Add("telvelor_image",                 "1.0");
+                customEntities.Add("adn_image",                 "1.0");
                 return customEntities;
             }
         }
@@ -274,7 +274,7 @@ namespace ZenreNo.PageModules.CRMImage
         {
             if (CrmImageTrace.Sw.TraceVerbose)
                 System.Diagnostics.Trace.WriteLine("[V]CRMImage FillCatCombo BEG.", CrmImageTrace.Sw.Info);
-            ArrayList categories = GetPickListArray("telvelor_category", "telvelor_image");
+            ArrayList categories = GetPickListArray("adn_category", "adn_image");
             // The value -1 stands for no category filter. It matches the default of CatFilter.
             CrmListInt AllCategory = new CrmListInt("All categories", -1);
             categories.Insert(0, AllCategory);
