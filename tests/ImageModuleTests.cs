@@ -94,6 +94,32 @@ namespace ZenreNo.Tests
             }));
         }
 
+        // The CRM form wizard (the site's CRMAddImage.ascx) on its first load on a page: its module combo lists "No Module"
+        // then the portal's galleries (the seeded one first; others may follow), its entity combo the CRM entities.
+        [Fact]
+        public void FormWizardListsTheGalleriesAndEntities()
+        {
+            Assert.Equal("No Module=0,Home/Images=1 True", PortalSite.Get().Call(() =>
+            { try {
+                HttpContext.Current.Items["PortalSettings"] = new PortalSettings(1, "localhost");
+                HttpContext.Current.Items["PortalSecurityWrapper"] = W.Value;
+                HttpContext.Current.User = new SELTATIXPrincipal(new ZenreNoIdentity("admin", ""), new string[0]);
+                var page = InRequest(new ZenreNo.UI.ADNPage());
+                var sm = new System.Web.UI.ScriptManager(); // as the site's master page holds one
+                page.Controls.Add(sm);
+                Step(sm, "InitRecursive", page);
+                var module = page.LoadPortalModule("PageModules/CRMAddImage/CRMAddImage.ascx", 0, null, false);
+                page.Controls.Add(module);
+                Step(module, "InitRecursive", page);
+                Step(module, "LoadRecursive");
+                var modules = (Telerik.Web.UI.RadComboBox)module.FindControl("ComboModules");
+                var entities = (Telerik.Web.UI.RadComboBox)module.FindControl("RadComboEntities");
+                return string.Join(",", modules.Items.Cast<Telerik.Web.UI.RadComboBoxItem>().Take(2).Select(i => i.Text + "=" + i.Value))
+                    + " " + entities.Items.Cast<Telerik.Web.UI.RadComboBoxItem>().Any(i => i.Value == "adn_image");
+            } catch (Exception ex) { return ex.ToString(); }
+            }));
+        }
+
         [Fact]
         public void TooltipServiceGivesTheImageOfAnUrlAndRefusesAnEmptyOne()
         {

@@ -151,8 +151,8 @@ namespace ZenreNo.Configuration
 	/// <summary>A module of the portal as listed for choice (title and id).</summary>
 	public class ModuleItem
 	{
-		public int ID;
-		public string Title = string.Empty;
+		public int ID { get; set; }
+		public string Title { get; set; } = string.Empty;
 	}
 
 	/// <summary>
