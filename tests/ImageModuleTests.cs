@@ -47,9 +47,8 @@ namespace ZenreNo.Tests
         /// <summary>A page of the portal in this request without its life cycle, which begins with the licence check.</summary>
         static T InRequest<T>(T page) where T : System.Web.UI.Page
         {
-            foreach (string f in new[] { "_context", "_request" })
-                typeof(System.Web.UI.Page).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .SetValue(page, f == "_context" ? (object)HttpContext.Current : HttpContext.Current.Request);
+            foreach (var f in new Dictionary<string, object> { { "_context", HttpContext.Current }, { "_request", HttpContext.Current.Request }, { "_application", HttpContext.Current.Application } })
+                typeof(System.Web.UI.Page).GetField(f.Key, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(page, f.Value);
             return page;
         }
 
@@ -116,6 +115,37 @@ namespace ZenreNo.Tests
                 var entities = (Telerik.Web.UI.RadComboBox)module.FindControl("RadComboEntities");
                 return string.Join(",", modules.Items.Cast<Telerik.Web.UI.RadComboBoxItem>().Take(2).Select(i => i.Text + "=" + i.Value))
                     + " " + entities.Items.Cast<Telerik.Web.UI.RadComboBoxItem>().Any(i => i.Value == "adn_image");
+            } catch (Exception ex) { return ex.ToString(); }
+            }));
+        }
+
+        // A picture edited on the site's edit page (CRMImageEdit.aspx of the gallery, module 1), its first load then its update
+        // without a new file: the row keeps its keywords.
+        [Fact]
+        public void EditedPictureKeepsItsKeywords()
+        {
+            Assert.Equal("sky", PortalSite.Get().Call(() =>
+            { try {
+                Init();
+                Guid crmId = new ADNDynImage(W.Value, "Sea") { adn_category = 2 }.adminCreate();
+                var meta = new ZenreNo.CRMImage.UI.ImageMetaData();
+                meta.SetMetadata("EntityID", crmId.ToString());
+                int id = new CRMImageDB().AddCRMImage(crmId, 0, "Sea", 2, meta.OuterXml, "", "sky", "admin", DateTime.Now, null, null);
+                HttpContext.Current = new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("PageModules/CRMImage/CRMImageEdit.aspx", "mid=1&ImageDBID=" + id, TextWriter.Null));
+                HttpContext.Current.Items["PortalSettings"] = new PortalSettings(1, "localhost");
+                HttpContext.Current.Items["PortalSecurityWrapper"] = W.Value;
+                HttpContext.Current.User = new SELTATIXPrincipal(new ZenreNoIdentity("admin", ""), new string[0]);
+                // the page's controls (its markup in its master page), its handlers wired (its OnInit, which begins with the
+                // licence check, left out), its first load, then its update
+                var page = InRequest((CRMImageEdit)System.Web.Compilation.BuildManager.CreateInstanceFromVirtualPath("~/PageModules/CRMImage/CRMImageEdit.aspx", typeof(System.Web.UI.Page)));
+                Action<Type, string, object[]> call = (t, m, args) => t.GetMethod(m, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(page, args);
+                call(typeof(System.Web.UI.Page), "FrameworkInitialize", null);
+                call(typeof(System.Web.UI.Page), "ApplyMasterPage", null);
+                call(typeof(CRMImageEdit), "InitializeComponent", null);
+                call(typeof(ZenreNo.CRMImage.UI.AddEditImagePage), "OnLoad", new object[] { EventArgs.Empty });
+                call(typeof(CRMImageEdit), "CRMImageEdit_Update", new object[] { page, new ZenreNo.UI.TELVELORPageEventArgs(ZenreNo.UI.TELVELORPageEventArgs.PgEventType.Update, EventArgs.Empty) });
+                using (SqlDataReader r = new CRMImageDB().GetCRMImage(id))
+                    return r.Read() ? r["Keywords"].ToString() : "no row";
             } catch (Exception ex) { return ex.ToString(); }
             }));
         }

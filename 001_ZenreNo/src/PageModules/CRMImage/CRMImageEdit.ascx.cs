@@ -133,6 +133,7 @@ namespace ZenreNo.PageModules.CRMImage
                 IsModeCreate = ImageDBID == 0;
                 FillCatCombo(Metadata.GetIntMetadata("CatId"));
                 Caption.Text = GetMetadata("Caption");
+                KeyWords.Text = Keywords;
                 RadEditorSD.Content = GetMetadata("ShortDescription");
                 RadEditorLD.Content = GetMetadata("LongDescription");
                 Img2Edit.ImageUrl = AlbumPath + "/" + GetMetadata("ThumbnailFilename");

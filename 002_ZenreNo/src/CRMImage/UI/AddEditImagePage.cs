@@ -73,7 +73,7 @@ namespace ZenreNo.CRMImage.UI
             set { _ImageDBID = value; }
         }
 
-        /// <summary>On the first load of an existing picture, its metadata comes from its row.</summary>
+        /// <summary>On the first load of an existing picture, its metadata and keywords come from its row.</summary>
         protected override void OnLoad(EventArgs e)
         {
             if (!IsPostBack && ImageDBID > 0)
@@ -83,6 +83,7 @@ namespace ZenreNo.CRMImage.UI
                     if (dr.Read())
                     {
                         MetadataXml = (string)dr[ImStr.DBMetadataXml];
+                        Keywords = dr[ImStr.DBKeywords] as string;
                         _Metadata = null;
                     }
                 }
@@ -90,6 +91,7 @@ namespace ZenreNo.CRMImage.UI
             base.OnLoad(e);
         }
 
+        public string Keywords { get; set; }
         public string ThumbnailFilename { get; set; }
         public string ModifiedFilename { get; set; }
 
