@@ -59,7 +59,8 @@ namespace ZenreNo.Helpers
 
 		public void AddPackage(string packageName, int release, string version, DateTime releaseDate)
 		{
-			using (SqlConnection conn = newConnection)
+			SqlConnection conn = newConnection;
+			try
 			{
 				SqlCommand cmd = new SqlCommand("dbo.adn_AddPackage", conn);
 				cmd.CommandType = CommandType.StoredProcedure;
@@ -69,6 +70,11 @@ namespace ZenreNo.Helpers
 				cmd.Parameters.Add("@ReleaseDate", SqlDbType.DateTime).Value = releaseDate;
 				conn.Open();
 				cmd.ExecuteNonQuery();
+			}
+			finally
+			{
+				if (conn.State == ConnectionState.Open)
+					conn.Close();
 			}
 		}
 	}
@@ -89,7 +95,8 @@ namespace ZenreNo.Helpers
 		{
 			errors.Clear();
 			string[] batches = GoLine.Split(File.ReadAllText(scriptFile, Encoding.UTF8));
-			using (SqlConnection conn = newConnection)
+			SqlConnection conn = newConnection;
+			try
 			{
 				conn.Open();
 				SqlTransaction tr = inTransaction ? conn.BeginTransaction() : null;
@@ -113,6 +120,11 @@ namespace ZenreNo.Helpers
 				}
 				if (tr != null)
 					tr.Commit();
+			}
+			finally
+			{
+				if (conn.State == ConnectionState.Open)
+					conn.Close();
 			}
 		}
 	}
