@@ -53,7 +53,7 @@ namespace ZenreNo.Tests
         {
             Assert.Equal("True True True 3 True", PortalSite.Get().Call(() =>
             { try {
-                new CRMImageInit();
+                PortalSite.InitImageModule();
                 HttpContext.Current.Items["PortalSettings"] = new PortalSettings(0);
                 HttpContext.Current.User = new SELTATIXPrincipal(new ZenreNoIdentity("admin", ""), new string[0]);
                 string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");

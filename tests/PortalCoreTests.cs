@@ -7,12 +7,15 @@ using System.Web;
 using System.Collections.Specialized;
 using System.Security.Principal;
 using System.Web.Hosting;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Xunit;
 using ZenreNo.Configuration;
 using ZenreNo.Configuration.Settings;
 using ZenreNo.Core.Providers;
 using ZenreNo.Country;
+using ZenreNo.CRMImage;
 
 // Mono creates application domains racily (AppDomain.DefaultDomain): the test classes that host a site run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -51,6 +54,11 @@ namespace ZenreNo.Tests
         }
 
         public string GetRoot() { return HttpRuntime.AppDomainAppPath; }
+
+        static readonly Lazy<CRMImageInit> _imageInit = new Lazy<CRMImageInit>(() => new CRMImageInit());
+
+        /// <summary>In the site's domain: the image module's init, made once as Global.asax makes each init class at start.</summary>
+        public static void InitImageModule() { _ = _imageInit.Value; }
 
         /// <summary>Runs f in the site's domain, inside a request.</summary>
         public string Call(Func<string> f)
@@ -148,6 +156,39 @@ namespace ZenreNo.Tests
             string saved = LoadModule1()["MODULESETTINGS_CSSCLASS"].Value;
             new ModulesDB().UpdateModuleSetting(1, "MODULESETTINGS_CSSCLASS", "", (int)SettingItemGroup.ADVANCED_LAYOUT_SETTINGS);
             return d["MODULESETTINGS_CSSPOSITION"].Value + "|" + d["MODULESETTINGS_CSSCLASS"].Value + "|" + saved;
+        }
+
+        [Fact]
+        public void PortalSettingsWithTheImageModulesRenderInSettingsTableAndSavedBack()
+        {
+            Assert.Equal("True|Jpeg", PortalSite.Get().Call(() =>
+            { try {
+                PortalSite.InitImageModule();
+                Begin(1);
+                var page = new SettingsPage();
+                page.ProcessRequest(HttpContext.Current);
+                string saved = new PortalSettings(1, "localhost").CustomSettings["IMG_IMAGE_FORMAT"].Value;
+                new PortalsDB().UpdatePortalSetting(0, "IMG_IMAGE_FORMAT", "Png");
+                return page.Html.Contains("<option value=\"Jpeg\" selected=\"selected\">") + "|" + saved;
+            } catch (Exception ex) { return ex.ToString(); }
+            }));
+        }
+
+        /// <summary>A page of the portal's settings table: the image format chosen and saved on load, the table rendered to Html.</summary>
+        public class SettingsPage : Page
+        {
+            readonly SettingsTable table = new SettingsTable { TableType = SettingsTableType.Site };
+            public string Html;
+            protected override void OnInit(EventArgs e) { var form = new HtmlForm(); Controls.Add(form); form.Controls.Add(table); base.OnInit(e); }
+            protected override void OnLoad(EventArgs e)
+            {
+                base.OnLoad(e);
+                table.DataBind();
+                ((Telerik.Web.UI.RadComboBox)table.DataSource["IMG_IMAGE_FORMAT"].EditControl).SelectedValue = "Jpeg";
+                table.UpdateControl += (s, a) => { if (a.CurrentItem.Key == "IMG_IMAGE_FORMAT") new PortalsDB().UpdatePortalSetting(0, a.CurrentItem.Key, a.CurrentItem.Value); };
+                table.UpdateControls();
+            }
+            protected override void Render(HtmlTextWriter writer) { var s = new StringWriter(); base.Render(new HtmlTextWriter(s)); Html = s.ToString(); }
         }
 
         [Fact]

@@ -65,6 +65,8 @@ namespace Telerik.Web.UI
 
     public delegate void RadComboBoxSelectedIndexChangedEventHandler(object sender, RadComboBoxSelectedIndexChangedEventArgs e);
 
+    /// <summary>Validators (a required setting's) check the selected value.</summary>
+    [ValidationProperty("SelectedValue")]
     public class RadComboBox : RadWebControl, IPostBackDataHandler
     {
         private readonly RadComboBoxItemCollection _items;
