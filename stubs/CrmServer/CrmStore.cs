@@ -190,7 +190,7 @@ namespace CrmServer
                 case "RetrieveUserPrivilegesRequest":
                 case "RetrieveRolePrivilegesRoleRequest":
                     return Response(Ws, type, el("RolePrivileges", null));
-                default: throw new CrmFault(CrmFault.Invalid, "The stand-in's CrmService does not answer " + type);
+                default: return CrmCustomizations.Execute(req, type) ?? throw new CrmFault(CrmFault.Invalid, "The stand-in's CrmService does not answer " + type);
             }
         }
 
