@@ -97,8 +97,8 @@ namespace CrmServer
             };
             return new XElement("Entity", new XElement("FormXml", new XElement("forms", new XElement("entity", new XAttribute("name", entity),
                 new XElement("form", new XAttribute("id", "{" + IdOf("form:" + entity) + "}"), new XAttribute("type", "main"), new XElement("tabs",
-                    new XElement("tab", new XAttribute("id", "{" + IdOf("tab:" + entity) + "}"), new XAttribute("name", "general"), Labels("General"), new XElement("sections",
-                        new XElement("section", new XAttribute("id", "{" + IdOf("section:" + entity) + "}"), new XAttribute("name", "general"), Labels("General"), new XElement("rows",
+                    new XElement("tab", new XAttribute("id", "{" + IdOf("tab:" + entity) + "}"), new XAttribute("name", "general"), new XAttribute("IsUserDefined", "0"), Labels("General"), new XElement("sections",
+                        new XElement("section", new XAttribute("id", "{" + IdOf("section:" + entity) + "}"), new XAttribute("name", "general"), new XAttribute("IsUserDefined", "0"), Labels("General"), new XElement("rows",
                             cell(field, "{4273EDBD-AC1D-40d3-9FB2-095C621B552D}"), cell("ownerid", "{270BD3DB-D9AF-4782-9025-509E298DEC0A}")))))))))));
         }
     }
