@@ -1,4 +1,5 @@
--- One portal (id 0, alias localhost), its home page (1) with one image module (1), the image
+-- One portal (id 0, alias localhost), its home page (1) with one image module (1), the shared
+-- admin page 950 (owner -2) that the image module's CRM install puts its pages under, the image
 -- module definitions in the tree, and the CRM server record of the CRM stand-in.
 -- load.sh sets @crm_host and @crm_port (the stand-in's host and port).
 
@@ -7,7 +8,8 @@ INSERT INTO PortalAliases (PortalAlias, PortalID) VALUES ('localhost', 0), ('127
 INSERT INTO PortalSettings (PortalID, SettingName, SettingValue) VALUES (0, 'SITESETTINGS_LANGLIST', 'en-US');
 
 INSERT INTO Tabs (TabID, PortalID, ParentTabID, TabName, PageTitle, TabSkinID, TabOrder, AuthorizedRoles)
-VALUES (1, 0, 0, 'Home', 'Home', 'DefaultSkin', 1, 'All Users;');
+VALUES (1, 0, 0, 'Home', 'Home', 'DefaultSkin', 1, 'All Users;'),
+  (950, -2, 0, 'Admin', 'Admin', 'DefaultSkin', 950, 'Admins;');
 
 INSERT INTO GeneralModuleDefinitions (GeneralModDefID, FriendlyName, DesktopSrc, AssemblyName, ClassName, Category, Admin) VALUES
   ('d76d2022-5c9f-4923-b187-a65d9dc04a06', 'CRM Image', 'PageModules/CRMImage/CRMImage.ascx', 'ZenreNo.Site', 'ZenreNo.PageModules.CRMImage.CRMImage', 'Image', 0),

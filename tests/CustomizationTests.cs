@@ -45,7 +45,7 @@ namespace ZenreNo.Tests
 
         // Then the entity's UI: its form (the image iframe tab, the category field on the first tab) and its site map
         // entry under the portal's menu.
-        [Fact(Skip = "Database/seed.sql has no page 950, which ADNDynImage.InsertIFrame recovers and gives settings to (TabSettings foreign key)")]
+        [Fact]
         public void ImageEntityUIIsInstalledInItsFormAndSiteMap()
         {
             Assert.Equal("1 True True True True", PortalSite.Get().Call(() => Install(true)));
