@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Web;
 using Xunit;
 using ZenreNo.Configuration;
@@ -105,6 +106,32 @@ namespace ZenreNo.Tests
                 using (SqlDataReader r = db.GetCRMImageBookFullPaged(1, 10, "account", account))
                     pictures = r.Read() + " " + r["DisplayOrder"] + " " + r["RecordCount"] + " " + ((int)r["ImageId"] == id && (Guid)r["CrmImageId"] == crmId);
                 return books + " | " + pictures;
+            } catch (Exception ex) { return ex.ToString(); }
+            }));
+        }
+
+        // The image entity's created attributes among the entities' attributes, as the entity pages list them.
+        [Fact]
+        public void ImageAttributesAreListedWithTheEntities()
+        {
+            Assert.Equal("True", PortalSite.Get().Call(() =>
+            { try {
+                var ods = new EntitiesODS(W.Value);
+                var image = ods.GetAllEntities("typeCode", 0, 0).Rows.Cast<System.Data.DataRow>().First(r => (string)r["schemaName"] == "adn_image");
+                return ods.GetAttributes((int)image["typeCode"]).Cast<System.Data.DataRowView>().Any(r => r.Row.ItemArray.Contains("adn_thumbnail")).ToString();
+            } catch (Exception ex) { return ex.ToString(); }
+            }));
+        }
+
+        // A picture's record names the business unit that owns it, which the image lists show.
+        [Fact]
+        public void PictureRecordNamesItsBusinessUnit()
+        {
+            Assert.Equal("ZenreNo", PortalSite.Get().Call(() =>
+            { try {
+                var back = new ADNDynImage(W.Value, new ADNDynImage(W.Value, "Owned").adminCreate());
+                back.adminRetrieve();
+                return back.owningbusinessunitName;
             } catch (Exception ex) { return ex.ToString(); }
             }));
         }

@@ -13,6 +13,8 @@ namespace ZenreNo.Tests
         static readonly Lazy<CrmWrapper4> W = new Lazy<CrmWrapper4>(() => new CrmWrapper4("ZenreNo", "127.0.0.1",
             int.Parse(Environment.GetEnvironmentVariable("PORT") ?? "8080"), TELVELORAuthenticationType.AD,
             "crmservice", "pwd", "LOCAL", "crmservice", "pwd", "LOCAL", "", "", "", false));
+        // The same, with its user's services started as a page's request starts them (used inside PortalSite's requests).
+        static readonly Lazy<CrmWrapper4> U = new Lazy<CrmWrapper4>(() => { W.Value.Initialize(false); return W.Value; });
 
         [Fact]
         public void ConnectsAndFindsItsUser()
@@ -98,6 +100,81 @@ namespace ZenreNo.Tests
             Assert.Equal(3, util.ExtractRelationFieldAsInt(rel, InternalEntityRelationshipType.OneToMany, InternalRelationField.AssociatedMenuOrder));
             Assert.True(util.ExtractRelationFieldAsBool(rel, InternalEntityRelationshipType.OneToMany, InternalRelationField.IsCustomRelationship));
             Assert.Throws<Exception>(() => util.ExtractRelationFieldAsInt(rel, InternalEntityRelationshipType.OneToMany, InternalRelationField.Name));
+        }
+
+        // The standard entities' attributes the typed entities write are kept: an opportunity's customer and value.
+        [Fact]
+        public void OpportunityKeepsItsCustomerAndValue()
+        {
+            Guid account = new TELVELORDynAccount(W.Value, "Buyer").adminCreate();
+            Guid id = new ADNDynOpportunity(W.Value, "Deal") { customerid = account, estimatedvalue = 12.5m }.adminCreate();
+            var back = new ADNDynOpportunity(W.Value, id);
+            back.adminRetrieve();
+            Assert.Equal(account, back.customerid);
+            Assert.Equal(12.5m, back.estimatedvalue);
+        }
+
+        // A note with a file, as the attachment pages add one: listed among the attachments and downloaded back.
+        [Fact]
+        public void NoteAttachmentIsListedAndDownloaded()
+        {
+            Assert.Equal("True hello", PortalSite.Get().Call(() =>
+            { try {
+                Guid account = new TELVELORDynAccount(U.Value, "Docs").adminCreate();
+                var note = new ADNDynAnnotation(U.Value, "Contract") { objectid = account, filename = "a.txt", mimetype = "text/plain",
+                    notetext = "signed", documentbody = Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("hello")) };
+                note.annotationid = note.adminCreate();
+                var rows = ADNDynAnnotation.ReadForGrid(U.Value, null, false).Rows.Cast<DataRow>();
+                bool ok = false;
+                return rows.Any(r => (Guid)r["annotationid"] == note.annotationid) + " " + System.Text.Encoding.ASCII.GetString(note.DownloadAttachment(false, null, ref ok));
+            } catch (Exception ex) { return ex.ToString(); }
+            }));
+        }
+
+        [Fact]
+        public void ContactIsFoundByItsFullName()
+        {
+            string last = "L" + Guid.NewGuid().ToString("N");
+            new TELVELORDynContact(W.Value, "Ann", last).adminCreate();
+            bool created = false;
+            var found = TELVELORDynContact.FindContactByName(W.Value, "Ann " + last, false, ref created);
+            Assert.Equal("Ann " + last, found.fullname);
+        }
+
+        // The roles listed as "business unit.role", which needs the organisation's enabled business units.
+        [Fact]
+        public void RolesAreListedWithTheirBusinessUnit()
+        {
+            Assert.Contains("ZenreNo.System Administrator", W.Value.GetStrAllRoles());
+        }
+
+        // The service account holds its role's privileges over the standard entities and over those created.
+        [Fact]
+        public void AdministratorHasPermissions()
+        {
+            Assert.Equal("True True", PortalSite.Get().Call(() =>
+            { try {
+                return U.Value.HasPermissions("contact", SELTATIXRights.ReadAccess) + " " + U.Value.HasPermissions("contact", SELTATIXRights.AddAccess);
+            } catch (Exception ex) { return ex.ToString(); }
+            }));
+        }
+
+        // The price lists valid today, queried as CrmHelper queries them (begin on or before, end on or after now).
+        [Fact]
+        public void DatedQueryKeepsTheRecordsInItsRange()
+        {
+            Func<int, int, Guid> level = (from, to) => new ADNDynPricelevel(W.Value, "P" + Guid.NewGuid()) {
+                begindate = DateTime.Now.AddDays(from).ToString("s"), enddate = DateTime.Now.AddDays(to).ToString("s") }.adminCreate();
+            Guid current = level(-1, 0), past = level(-3, -2);
+            string now = DateTime.Now.ToString("s");
+            var q = new InternalQueryExpression { EntityName = "pricelevel", ColumnSet = new InternalColumnSet { Attributes = new[] { "name", "pricelevelid", "begindate", "enddate" } } };
+            q.Criteria = new InternalFilterExpression { Conditions = new[] {
+                new InternalConditionExpression { AttributeName = "begindate", Operator = InternalConditionOperator.OnOrBefore, Values = new object[] { now } },
+                new InternalConditionExpression { AttributeName = "enddate", Operator = InternalConditionOperator.OnOrAfter, Values = new object[] { now } } } };
+            Guid selected = Guid.Empty;
+            var ids = W.Value.Util.FindEntitiesByQuery<ADNDynPricelevel>(q, e => e.SetWrapper(W.Value), ref selected).Values.Select(p => p.pricelevelid).ToList();
+            Assert.Contains(current, ids);
+            Assert.DoesNotContain(past, ids);
         }
     }
 }

@@ -18,19 +18,24 @@ namespace CrmServer
             public List<XElement> Attrs = new List<XElement>(), OneToMany = new List<XElement>(), ManyToOne = new List<XElement>(), ManyToMany = new List<XElement>();
         }
 
-        const string Standard = "account:1:name contact:2:fullname opportunity:3:name lead:4:fullname annotation:5:subject " +
+        public const string Standard = "account:1:name contact:2:fullname opportunity:3:name lead:4:fullname annotation:5:subject " +
             "systemuser:8:fullname team:9:name businessunit:10:name incident:112:title kbarticle:127:title subject:129:title " +
             "activitymimeattachment:1001:filename contract:1010:title organization:1019:name pricelevel:1022:name " +
             "privilege:1023:name product:1024:name role:1036:name salesliterature:1038:name salesliteratureitem:1070:title " +
             "uom:1055:name uomschedule:1056:name discounttype:1080:name quote:1084:name salesorder:1088:name invoice:1090:name " +
             "template:2010:title queue:2020:name activitypointer:4200:subject appointment:4201:subject email:4202:subject " +
             "fax:4204:subject letter:4207:subject phonecall:4210:subject task:4212:subject list:4300:listname " +
-            "campaign:4400:name campaignactivity:4402:subject transactioncurrency:9105:currencyname";
+            "campaign:4400:name campaignactivity:4402:subject transactioncurrency:9105:currencyname territory:2013:name " +
+            "campaignresponse:4401:subject savedquery:1039:name queueitem:2029:title";
+        public const string PrivilegeTypes = "Create Read Write Delete Append AppendTo Assign Share";
         // More standard attributes of some of them (name, or name:AttributeType:metadata type), those the portal uses.
         const string Address = "line1 line2 line3 postalcode city country county telephone1 fax";
         static readonly Dictionary<string, string> StandardAttributes = new Dictionary<string, string> {
             { "contact", "firstname lastname nickname emailaddress1 parentcustomerid:Customer:Lookup " + String.Join(" ", Address.Split(' ').SelectMany(x => new[] { "address1_" + x, "address2_" + x })) },
-            { "account", "sic emailaddress1" }, { "lead", "firstname lastname emailaddress1" } };
+            { "account", "sic emailaddress1" }, { "lead", "firstname lastname emailaddress1 subject" },
+            { "opportunity", "customerid:Customer:Lookup estimatedvalue:Money:Money" }, { "invoice", "customerid:Customer:Lookup description:Memo:Memo" },
+            { "template", "templatetypecode" }, { "pricelevel", "begindate:DateTime:DateTime enddate:DateTime:DateTime" },
+            { "annotation", "notetext:Memo:Memo filename mimetype documentbody:Memo:Memo objectid:Lookup:Lookup" } };
         const string Types = "StringProperty:String:String CrmNumberProperty:Integer:Integer CrmBooleanProperty:Boolean:Boolean " +
             "CrmDateTimeProperty:DateTime:DateTime CrmDecimalProperty:Decimal:Decimal CrmFloatProperty:Float:Float " +
             "CrmMoneyProperty:Money:Money LookupProperty:Lookup:Lookup CustomerProperty:Customer:Lookup OwnerProperty:Owner:Lookup " +
@@ -62,7 +67,7 @@ namespace CrmServer
         {
             var e = new Ent { Head = Head(name, code, CrmStore.KeyOf(name), field, custom, schema) };
             e.Attrs.Add(Attr(name, CrmStore.KeyOf(name), "PrimaryKey", ""));
-            foreach (var a in new[] { "ownerid:Owner:Lookup", "createdon:DateTime:DateTime", "modifiedon:DateTime:DateTime", "statecode:State:State", "statuscode:Status:Status" }.Select(s => s.Split(':')))
+            foreach (var a in new[] { "ownerid:Owner:Lookup", "owningbusinessunit:Lookup:Lookup", "createdon:DateTime:DateTime", "modifiedon:DateTime:DateTime", "statecode:State:State", "statuscode:Status:Status" }.Select(s => s.Split(':')))
                 e.Attrs.Add(Attr(name, a[0], a[1], a[2]));
             Ents[name] = e;
             return e;
@@ -100,7 +105,7 @@ namespace CrmServer
             if (all || items.Contains("IncludeRelationships"))
                 md.Add(El("OneToManyRelationships", e.OneToMany), El("ManyToOneRelationships", e.ManyToOne), El("ManyToManyRelationships", e.ManyToMany));
             if (all || items.Contains("IncludePrivileges"))
-                md.Add(El("Privileges", "Create Read Write Delete Append AppendTo Assign Share".Split(' ').Select(p =>
+                md.Add(El("Privileges", PrivilegeTypes.Split(' ').Select(p =>
                     El("SecurityPrivilegeMetadata", new object[] { El("Name", "prv" + p + Val(e.Head, "SchemaName")), El("PrivilegeType", p) }))));
             return md;
         }
@@ -122,6 +127,9 @@ namespace CrmServer
             // as the server fills them in for a created attribute
             foreach (string f in new[] { "IsCustomField", "ValidForCreate", "ValidForRead", "ValidForUpdate" })
                 if (Child(a, f) == null) a.Add(El(f, true));
+            if (Child(a, "AttributeType") == null && TypeOf(a) != "AttributeMetadata") a.AddFirst(El("AttributeType", TypeOf(a).Replace("AttributeMetadata", "")));
+            if (Child(a, "RequiredLevel") == null) a.Add(El("RequiredLevel", "None"));
+            if (Child(a, "DisplayMask") == null) a.Add(El("DisplayMask", "ValidForAdvancedFind ValidForForm ValidForGrid"));
             e.Attrs.Add(a);
             stamp++;
             return name;
@@ -163,6 +171,7 @@ namespace CrmServer
                     foreach (var n in new[] { "Description", "DisplayCollectionName", "DisplayName", "OwnershipType" })
                         if (Child(head, n) != null) Child(e.Head, n).ReplaceWith(new XElement(Child(head, n)) { Name = Ws + n });
                     AddAttribute(e, primary);
+                    CrmStore.Grant(schema);
                     return Response(Ws, type, El("EntityId", CrmHandler.IdOf("entity:" + name)), El("AttributeId", CrmHandler.IdOf("attribute:" + name + "." + Val(primary, "LogicalName"))));
                 case "CreateAttributeRequest":
                     string owner = Val(req, "EntityName");

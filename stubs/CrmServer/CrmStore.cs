@@ -1,7 +1,7 @@
 // Stand-in for the Dynamics CRM 4.0 server: the CrmService. Keeps the records in memory (for the life of the
-// application), seeded with the organisation, its root business unit, currency, one role and one system user (the
-// current user), and answers Create, Retrieve, RetrieveMultiple (QueryExpression/QueryByAttribute), Update, Delete,
-// Fetch and the Execute requests the wrapper sends for those jobs.
+// application), seeded with the organisation, its root business unit, currency, one role (holding the privileges over
+// the entities) and one system user (the current user), and answers Create, Retrieve, RetrieveMultiple
+// (QueryExpression/QueryByAttribute), Update, Delete, Fetch and the Execute requests the wrapper sends for those jobs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -40,7 +40,7 @@ namespace CrmServer
     {
         static readonly List<Rec> Recs = new List<Rec>();
         static bool seeded;
-        static Guid userId, unitId;
+        static Guid userId, unitId, roleId;
 
         // Activities share the key activityid; every other entity's key is <entity>id.
         const string Activities = " activitypointer appointment email fax letter phonecall task serviceappointment campaignactivity campaignresponse ";
@@ -85,6 +85,7 @@ namespace CrmServer
             cur.Set("currencysymbol", "StringProperty", "$");
             var unit = Put("businessunit", org);
             unit.Set("name", "StringProperty", org);
+            unit.Set("isdisabled", "CrmBooleanProperty", false);
             unitId = unit.Id;
             var o = Put("organization", org);
             o.Set("name", "StringProperty", org);
@@ -101,6 +102,8 @@ namespace CrmServer
             var role = Put("role", "System Administrator");
             role.Set("name", "StringProperty", "System Administrator");
             role.Set("businessunitid", "LookupProperty", unitId, "businessunit");
+            roleId = role.Id;
+            foreach (var std in CrmMetadata.Standard.Split(' ')) Grant(std.Split(':')[0]);
             var user = Put("systemuser", UserName);
             userId = user.Id;
             user.Set("domainname", "StringProperty", UserName);
@@ -113,6 +116,21 @@ namespace CrmServer
             var link = Put("systemuserroles", UserName + "/System Administrator");
             link.Set("systemuserid", "UniqueIdentifierProperty", userId);
             link.Set("roleid", "UniqueIdentifierProperty", role.Id);
+        }
+
+        // The entity's privileges (as its metadata names them), given to the seeded System Administrator role, as the
+        // server does for the entities it ships and those created.
+        public static void Grant(string schema)
+        {
+            Seed();
+            foreach (var t in CrmMetadata.PrivilegeTypes.Split(' '))
+            {
+                var p = Put("privilege", "prv" + t + schema);
+                p.Set("name", "StringProperty", "prv" + t + schema);
+                var link = Put("roleprivileges", "System Administrator/" + p.Text("name"));
+                link.Set("roleid", "UniqueIdentifierProperty", roleId);
+                link.Set("privilegeid", "UniqueIdentifierProperty", p.Id);
+            }
         }
 
         // One SOAP call of the CrmService: Create, Retrieve, RetrieveMultiple, Update, Delete, Fetch or Execute.
@@ -189,7 +207,13 @@ namespace CrmServer
                     return Response(Ws, type, el("AccessRights", "ReadAccess WriteAccess AppendAccess AppendToAccess CreateAccess DeleteAccess ShareAccess AssignAccess"));
                 case "RetrieveUserPrivilegesRequest":
                 case "RetrieveRolePrivilegesRoleRequest":
-                    return Response(Ws, type, el("RolePrivileges", null));
+                    // The privileges linked to the role, or to the roles of the user, in the stored records.
+                    var roles = type == "RetrieveRolePrivilegesRoleRequest" ? new List<string> { Val(req, "RoleId") }
+                        : Of("systemuserroles").Where(l => Comparer.Instance.Compare(l.Text("systemuserid"), Val(req, "UserId")) == 0).Select(l => l.Text("roleid")).ToList();
+                    return Response(Ws, type, el("RolePrivileges", Of("roleprivileges").Where(l => roles.Any(r => Comparer.Instance.Compare(r, l.Text("roleid")) == 0))
+                        .Select(l => el("RolePrivilege", new[] { el("BusinessUnitId", Get("role", Guid.Parse(l.Text("roleid"))).Text("businessunitid")), el("PrivilegeId", l.Text("privilegeid")) }))));
+                case "RetrievePrivilegeSetRequest":
+                    return Response(Ws, type, Collection(Ws + "BusinessEntityCollection", el("Query", el("EntityName", "privilege")), dyn));
                 default: throw new CrmFault(CrmFault.Invalid, "The stand-in's CrmService does not answer " + type);
             }
         }
@@ -228,6 +252,14 @@ namespace CrmServer
             if (!rec.Props.ContainsKey("ownerid")) rec.Set("ownerid", "OwnerProperty", user, "systemuser");
             if (!rec.Props.ContainsKey("statecode")) rec.Set("statecode", "StateProperty", "Active");
             if (!rec.Props.ContainsKey("statuscode")) rec.Set("statuscode", "StatusProperty", 1);
+            if (!rec.Props.ContainsKey("owningbusinessunit"))
+            {
+                var by = Find(user);
+                var unit = Find(by != null && by.Text("businessunitid") != null ? Guid.Parse(by.Text("businessunitid")) : unitId);
+                rec.Set("owningbusinessunit", "LookupProperty", unit.Id, "businessunit");
+                rec.Props["owningbusinessunit"].Value.SetAttributeValue("name", unit.Text("name"));
+            }
+            Derive(rec);
             Recs.Add(rec);
             return rec.Id;
         }
@@ -240,6 +272,16 @@ namespace CrmServer
             foreach (var p in upd.Props.Where(p => p.Key != key)) rec.Props[p.Key] = p.Value;
             rec.Set("modifiedon", "CrmDateTimeProperty", DateTime.UtcNow.ToString("s"));
             rec.Set("modifiedby", "LookupProperty", user, "systemuser");
+            Derive(rec);
+        }
+
+        // Values the server works out from others: a person's full name, whether a note holds a file.
+        static void Derive(Rec rec)
+        {
+            if (rec.Entity == "contact" || rec.Entity == "lead")
+                rec.Set("fullname", "StringProperty", String.Join(" ", new[] { rec.Text("firstname"), rec.Text("lastname") }.Where(n => !String.IsNullOrEmpty(n))));
+            if (rec.Entity == "annotation")
+                rec.Set("isdocument", "CrmBooleanProperty", rec.Text("filename") != null || rec.Text("documentbody") != null);
         }
 
         // A record as DynamicEntity or as its typed entity, with the asked columns (and always its key).
@@ -323,6 +365,11 @@ namespace CrmServer
             {
                 case "Equal": return Comparer.Instance.Compare(v, values[0]) == 0;
                 case "NotEqual": return Comparer.Instance.Compare(v, values[0]) != 0;
+                case "OnOrAfter":
+                case "OnOrBefore":
+                    // by calendar day
+                    int day = DateTime.Parse(v, CultureInfo.InvariantCulture).Date.CompareTo(DateTime.Parse(values[0], CultureInfo.InvariantCulture).Date);
+                    return op == "OnOrAfter" ? day >= 0 : day <= 0;
                 case "Like":
                     string re = "^" + Regex.Escape(values[0]).Replace("%", ".*").Replace("_", ".") + "$";
                     return Regex.IsMatch(v, re, RegexOptions.IgnoreCase | RegexOptions.Singleline);
