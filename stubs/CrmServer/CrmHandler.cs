@@ -1,6 +1,7 @@
 // Stand-in for the Dynamics CRM 4.0 server: the HTTP side. Reads the SOAP 1.1 envelopes the wrapper's proxies send
-// to the discovery service, the CrmService and the MetadataService, hands them to CrmStore/CrmMetadata and writes
-// the answer (or a SOAP fault whose detail carries the CRM error code); also serves the attachment download page.
+// to the discovery service, the CrmService and the MetadataService, hands them to CrmStore/CrmMetadata (CRM 3's,
+// under 2006/, to Crm3Service) and writes the answer (or a SOAP fault whose detail carries the CRM error code); also
+// serves the attachment download page.
 using System;
 using System.Linq;
 using System.Security.Cryptography;
@@ -72,7 +73,9 @@ namespace CrmServer
                 Guid.TryParse(Val(token, "CallerId"), out caller);
                 lock (Lock)
                 {
-                    if (path.IndexOf("Disco", StringComparison.OrdinalIgnoreCase) >= 0)
+                    if (path.IndexOf("/2006/", StringComparison.Ordinal) >= 0)
+                        answer = Crm3Service.Call(path, call, Child(env, "Header"));
+                    else if (path.IndexOf("Disco", StringComparison.OrdinalIgnoreCase) >= 0)
                         answer = Discovery(ctx, call);
                     else if (path.IndexOf("MetadataService", StringComparison.OrdinalIgnoreCase) >= 0)
                         answer = CrmMetadata.Execute(call);
