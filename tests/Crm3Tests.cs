@@ -1,17 +1,19 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Web;
 using Xunit;
+using ZenreNo.Configuration;
 using ZenreNo.CRMWrapper;
+using ZenreNo.Security;
 
 namespace ZenreNo.Tests
 {
     public class Crm3Tests
     {
         // The CRM 3 wrapper on the CRM stand-in's 2006 CrmService (and, beside it, MetadataService), as its service account.
-        static readonly Lazy<CrmWrapper3> W = new Lazy<CrmWrapper3>(() => new CrmWrapper3("http://127.0.0.1:" +
-            (Environment.GetEnvironmentVariable("PORT") ?? "8080") + "/mscrmservices/2006/crmservice.asmx",
-            "crmservice", "pwd", "LOCAL", "crmservice", "pwd", "LOCAL", "", "", ""));
+        static string Url { get { return "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("PORT") ?? "8080") + "/mscrmservices/2006/crmservice.asmx"; } }
+        static readonly Lazy<CrmWrapper3> W = new Lazy<CrmWrapper3>(() => new CrmWrapper3(Url, "crmservice", "pwd", "LOCAL", "crmservice", "pwd", "LOCAL", "", "", ""));
 
         [Fact]
         public void ConnectsAndFindsItsUser()
@@ -52,6 +54,28 @@ namespace ZenreNo.Tests
             var config = new EntityConfig(W.Value, "account");
             Assert.Equal("name", W.Value.Util.ExtractPrimaryFieldName(config.entityMetaData));
             Assert.Equal((int)AttributeInternalType.String, config.AttFieldAsInt("name", InternalAttributeFields.Type));
+        }
+
+        // A portal whose CRM server record says version 3 (a record added for the test, on a portal of its own) gets a
+        // CrmWrapper3 on the record's Server3, initialized on the request: it has read the organisation.
+        [Fact]
+        public void PortalOnAVersion3ServerGetsACrmWrapper3()
+        {
+            Assert.Equal("CrmWrapper3 ZenreNo", PortalSite.Get().Call(() =>
+            {
+                var db = new CrmDB();
+                int id = db.AddCrmServer("CRM 3 stand-in", 3, false, "ZenreNo", 0, "", 0, Url, "crmservice", "pwd", "LOCAL", "", "", "",
+                    "crmservice", "pwd", "LOCAL", "System Administrator");
+                try
+                {
+                    db.AddPortalCrmServer(id, 1703, true);
+                    var ps = new PortalSettings(0);
+                    ps.PortalID = 1703;
+                    HttpContext.Current.Items["PortalSettings"] = ps;
+                    return PortalSecurity.Wrapper.GetType().Name + " " + PortalSecurity.Wrapper.OrganizationName;
+                }
+                finally { db.DeleteCrmServer(id); }
+            }));
         }
     }
 }

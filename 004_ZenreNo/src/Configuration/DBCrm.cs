@@ -52,6 +52,7 @@ namespace ZenreNo.Configuration
 		public string Organization = string.Empty;
 		public string DiscoServer = string.Empty;
 		public int DiscoServerPort;
+		public string Server3 = string.Empty;
 		public string ServiceAccount = string.Empty;
 		public string ServicePassword = string.Empty;
 		public string ServiceDomain = string.Empty;
@@ -74,6 +75,7 @@ namespace ZenreNo.Configuration
 			Organization = DBCrmEntity.Str(dr["Organization"]);
 			DiscoServer = DBCrmEntity.Str(dr["DiscoServer"]);
 			DiscoServerPort = (int)dr["DiscoServerPort"];
+			Server3 = DBCrmEntity.Str(dr["Server3"]);
 			ServiceAccount = DBCrmEntity.Str(dr["ServiceAccount"]);
 			ServicePassword = DBCrmEntity.Str(dr["ServicePassword"]);
 			ServiceDomain = DBCrmEntity.Str(dr["ServiceDomain"]);

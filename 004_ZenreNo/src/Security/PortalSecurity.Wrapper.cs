@@ -11,7 +11,8 @@ namespace ZenreNo.Security
 
 		/// <summary>
 		/// The CRM wrapper of the request's portal, built once per request on the portal's first
-		/// CRM server and initialized for the request's user.
+		/// CRM server (a CrmWrapper3 on its Server3 URL for a version 3 server, else a CrmWrapper4)
+		/// and initialized for the request's user.
 		/// </summary>
 		public static CRMWrapperBase Wrapper
 		{
@@ -24,9 +25,13 @@ namespace ZenreNo.Security
 					PortalSettings ps = (PortalSettings)ctx.Items["PortalSettings"];
 					CrmDB db = new CrmDB();
 					DBCrmServer srv = db.GetCrmServerObj(db.GetFirstCrmServerByPortal(ps.PortalID));
-					w = new CrmWrapper4(srv.Organization, srv.DiscoServer, srv.DiscoServerPort, (TELVELORAuthenticationType)srv.AuthenticationType,
-						srv.ServiceAccount, srv.ServicePassword, srv.ServiceDomain, srv.DefaultAccount, srv.DefaultPassword, srv.DefaultDomain,
-						srv.PrivAccount, srv.PrivPassword, srv.PrivDomain, srv.UsePreAuthenticate);
+					if (srv.CrmVersion == 3)
+						w = new CrmWrapper3(srv.Server3, srv.ServiceAccount, srv.ServicePassword, srv.ServiceDomain, srv.DefaultAccount, srv.DefaultPassword,
+							srv.DefaultDomain, srv.PrivAccount, srv.PrivPassword, srv.PrivDomain);
+					else
+						w = new CrmWrapper4(srv.Organization, srv.DiscoServer, srv.DiscoServerPort, (TELVELORAuthenticationType)srv.AuthenticationType,
+							srv.ServiceAccount, srv.ServicePassword, srv.ServiceDomain, srv.DefaultAccount, srv.DefaultPassword, srv.DefaultDomain,
+							srv.PrivAccount, srv.PrivPassword, srv.PrivDomain, srv.UsePreAuthenticate);
 					w.Initialize(srv.UsePreAuthenticate);
 					ctx.Items[WrapperKey] = w;
 				}
