@@ -36,14 +36,6 @@ namespace ZenreNo.Tests
             return w;
         });
 
-        static CRMImageInit _init;
-
-        /// <summary>In the site's domain: the image module's init class started once, as the site's start does.</summary>
-        static void Init()
-        {
-            _init = _init ?? new CRMImageInit();
-        }
-
         /// <summary>A page of the portal in this request without its life cycle, which begins with the licence check.</summary>
         static T InRequest<T>(T page) where T : System.Web.UI.Page
         {
@@ -65,7 +57,7 @@ namespace ZenreNo.Tests
         {
             Assert.Equal("All categories,None,Nature,Technology,Business,Familly | Sea,Sky", PortalSite.Get().Call(() =>
             { try {
-                Init();
+                PortalSite.InitImageModule();
                 HttpContext.Current.Items["PortalSettings"] = new PortalSettings(1, "localhost");
                 HttpContext.Current.Items["PortalSecurityWrapper"] = W.Value;
                 HttpContext.Current.User = new SELTATIXPrincipal(new ZenreNoIdentity("", ""), new string[0]);
@@ -126,7 +118,7 @@ namespace ZenreNo.Tests
         {
             Assert.Equal("sky", PortalSite.Get().Call(() =>
             { try {
-                Init();
+                PortalSite.InitImageModule();
                 Guid crmId = new ADNDynImage(W.Value, "Sea") { adn_category = 2 }.adminCreate();
                 var meta = new ZenreNo.CRMImage.UI.ImageMetaData();
                 meta.SetMetadata("EntityID", crmId.ToString());
@@ -168,7 +160,7 @@ namespace ZenreNo.Tests
         {
             Assert.Equal("True True True 3 True", PortalSite.Get().Call(() =>
             { try {
-                Init();
+                PortalSite.InitImageModule();
                 HttpContext.Current.Items["PortalSettings"] = new PortalSettings(0);
                 HttpContext.Current.User = new SELTATIXPrincipal(new ZenreNoIdentity("admin", ""), new string[0]);
                 string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
@@ -216,6 +208,32 @@ namespace ZenreNo.Tests
                 using (SqlDataReader r = db.GetCRMImageBookFullPaged(1, 10, "account", account))
                     pictures = r.Read() + " " + r["DisplayOrder"] + " " + r["RecordCount"] + " " + ((int)r["ImageId"] == id && (Guid)r["CrmImageId"] == crmId);
                 return books + " | " + pictures;
+            } catch (Exception ex) { return ex.ToString(); }
+            }));
+        }
+
+        // The image entity's created attributes among the entities' attributes, as the entity pages list them.
+        [Fact]
+        public void ImageAttributesAreListedWithTheEntities()
+        {
+            Assert.Equal("True", PortalSite.Get().Call(() =>
+            { try {
+                var ods = new EntitiesODS(W.Value);
+                var image = ods.GetAllEntities("typeCode", 0, 0).Rows.Cast<System.Data.DataRow>().First(r => (string)r["schemaName"] == "adn_image");
+                return ods.GetAttributes((int)image["typeCode"]).Cast<System.Data.DataRowView>().Any(r => r.Row.ItemArray.Contains("adn_thumbnail")).ToString();
+            } catch (Exception ex) { return ex.ToString(); }
+            }));
+        }
+
+        // A picture's record names the business unit that owns it, which the image lists show.
+        [Fact]
+        public void PictureRecordNamesItsBusinessUnit()
+        {
+            Assert.Equal("ZenreNo", PortalSite.Get().Call(() =>
+            { try {
+                var back = new ADNDynImage(W.Value, new ADNDynImage(W.Value, "Owned").adminCreate());
+                back.adminRetrieve();
+                return back.owningbusinessunitName;
             } catch (Exception ex) { return ex.ToString(); }
             }));
         }
