@@ -184,6 +184,11 @@ namespace ZenreNo.CRMImage
                 // A bare throw keeps the original stack trace for the caller.
                 throw;
             }
+            finally
+            {
+                if (dr != null)
+                    dr.Close();
+            }
 
             Image image = new Image();
             // The tooltip shows the image source that BindFromDB produced from the stored record,
