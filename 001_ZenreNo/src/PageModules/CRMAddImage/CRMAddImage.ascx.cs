@@ -171,9 +171,8 @@ namespace ZenreNo.PageModules.CRMAddImage {
                         // "General".
                         string s1 = nd.Text.Replace("Section '", string.Empty);
                         string t = s1.Trim('\'');
-                        // The item value is the id of the parent node ndu, not the id of the
-                        // section node.
-                        RadComboSection.Items.Add(new RadComboBoxItem(t, ndu.Id));
+                        // The item value is the id of the section node.
+                        RadComboSection.Items.Add(new RadComboBoxItem(t, nd.Id));
                     }
                 }
                 // When the wanted tab is found, its subtree is walked with add set to true.
