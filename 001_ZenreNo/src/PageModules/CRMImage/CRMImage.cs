@@ -829,9 +829,9 @@ namespace ZenreNo.PageModules.CRMImage
             // page, so the page number drops to 1.
             int oldPgNumber = pgPictures.PageNumber;
             pgPictures.RecordCount--;
-            // The test uses <=, so the page number also drops when the current page is still the
-            // last one after the delete.
-            if (pgPictures.PageCount <= oldPgNumber)
+            // The test uses <, so the page number drops only when the current page no longer
+            // exists after the delete.
+            if (pgPictures.PageCount < oldPgNumber)
             {
                 pgPictures.PageNumber--;
                 if (CrmImageTrace.Sw.TraceVerbose)
