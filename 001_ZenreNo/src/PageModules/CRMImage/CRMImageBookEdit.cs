@@ -318,11 +318,10 @@ namespace ZenreNo.PageModules.CRMImage
                 foreach (UploadedFile file in RadUpload1.UploadedFiles)
                 {
                     Guid fileId = Guid.NewGuid();
-                    // The caption is built from the current display order, and the post-increment
-                    // advances the counter for this file. For example, starting at 3, the first
-                    // caption uses 3 and the counter moves to 4 before it is written to the
-                    // database below.
-                    string caption = FormatName(displayOrder++, Caption.Text, BulkFormatN);
+                    // The caption is built from the current display order, which is also the
+                    // order written to the database below. For example, starting at 3, the first
+                    // caption uses 3 and the database entry stores 3.
+                    string caption = FormatName(displayOrder, Caption.Text, BulkFormatN);
                     if (CrmImageTrace.Sw.TraceVerbose) { System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
                                                      "[V]CRMImageBookEdit CRMImageBookEdit_Update ImageName: '{0}'", caption), CrmImageTrace.Sw.Info); }
                     // The file name combines the entity name with a fresh Guid, so uploads never
@@ -347,12 +346,13 @@ namespace ZenreNo.PageModules.CRMImage
                         }
                         catch (Exception ex)
                         {
-                            if (CrmImageTrace.Sw.TraceVerbose) { System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
+                            if (CrmImageTrace.Sw.TraceError) { System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
                                                             "[E]CRMImageBookEdit CRMImageBookEdit_Update Error adding in CRM ex: {0}", ex)); }
-                            // If the CRM record cannot be created, this file is skipped and the
-                            // loop goes on with the next upload. The file already saved to disk
-                            // stays there, and no book entry is written for it.
-                            continue;
+                            // If the CRM record cannot be created, the file already saved to disk
+                            // is removed and the error goes to the outer catch, which cancels the
+                            // update.
+                            File.Delete(physicalFilepath);
+                            throw;
                         }
                         try
                         {
@@ -425,8 +425,7 @@ namespace ZenreNo.PageModules.CRMImage
                     }
                     #endregion
                     // This counts the files that reached the database step, so only the first one
-                    // takes the update branch. A file skipped by the CRM-create 'continue' does
-                    // not advance it.
+                    // takes the update branch.
                     contImgs++;
                     // The order advances again after each stored file, so files from one upload
                     // get increasing display orders.

@@ -293,8 +293,9 @@ namespace ZenreNo.PageModules.CRMImage
                             }
                             catch (Exception exc)
                             {
-                                if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error adding in CRM ex: {0}", exc));
-                                continue;
+                                if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error adding in CRM ex: {0}", exc));
+                                File.Delete(phisicalPath);
+                                throw;
                             }
                         }
                         if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update RadEditorSD.Content:{0}", RadEditorSD.Content), CrmImageTrace.Sw.Info);
