@@ -265,7 +265,7 @@ namespace ZenreNo.PageModules.CRMImage
             item.ResourceFile = "ResourcesIMGMAN";
             item.ResourceItem = "ResourcesIMG";
             item.MinValue = 1;
-            item.MaxValue = 999;
+            item.MaxValue = 9999;
             item.EnglishName = "Images /Page";
             item.Description = "Number of Entity images per page";
             bSettings.AddSetting(item);
@@ -279,7 +279,7 @@ namespace ZenreNo.PageModules.CRMImage
             item.ResourceFile = "ResourcesIMGMAN";
             item.ResourceItem = "ResourcesIMG";
             item.MinValue = 1;
-            item.MaxValue = 999;
+            item.MaxValue = 9999;
             item.EnglishName = "Detail images/Page";
             item.Description = "Number of detail images par page";
             bSettings.AddSetting(item);
