@@ -697,7 +697,8 @@ namespace ZenreNo.CRMImage.UI
                 }
                 return null;
             }
-            string val = targetNode.Attributes["Value"].Value;
+            XmlAttribute attVal = targetNode.Attributes["Value"];
+            string val = attVal != null ? attVal.Value : null;
             if (ImageMetaDataTrace.Sw.TraceVerbose)
             {
                 System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]ImageMetaData GetMetadata END key: '{0}', subKey: '{1}', val: '{2}'.", key, subKey, val), ImageMetaDataTrace.Sw.Info);
