@@ -384,8 +384,8 @@ namespace ZenreNo.CRMImage.UI.WebControls
 					// getter then reads from the default empty ImageMetaData.
 					return; // not enough data
 				}
-				// A DBNull ShortDescription makes the cast to string throw, and the outer catch
-				// traces and rethrows it. Only MetadataXml is checked for DBNull above.
+				// A DBNull ShortDescription is stored as an empty string. Only MetadataXml is
+				// checked for DBNull above.
 				string s = (string)di["MetadataXml"];
 				if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
 					"[V]CRMImageItem BindFromDB metadata: {0}", 
@@ -414,7 +414,7 @@ namespace ZenreNo.CRMImage.UI.WebControls
 				AddMetadataElement("ItemID", imageItemID.ToString()); // temporary used.
 				AddMetadataElement("ImageDBID", di["ImageId"].ToString());
 				AddMetadataElement("ModuleID", ModuleID.ToString());
-				AddMetadataElement("ShortDescription", (string)di["ShortDescription"]);
+				AddMetadataElement("ShortDescription", di["ShortDescription"].ToString());
 				// Information from web.config
 				XmlElement x = AddMetadataElement("IsEditable", IsEditable.ToString());
 				if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture,
