@@ -166,6 +166,36 @@ namespace ZenreNo.Tests
             return d["MODULESETTINGS_CSSPOSITION"].Value + "|" + d["MODULESETTINGS_CSSCLASS"].Value + "|" + saved;
         }
 
+        // Two galleries that take their settings from each other: the merge follows the link once and ends.
+        [Fact]
+        public void ModulesLinkedToEachOtherMergeTheirSettings()
+        {
+            Assert.Equal("True", PortalSite.Get().Call(() =>
+            {
+                Begin(1);
+                var db = new ModulesDB();
+                int a = db.AddModule(1, 2, 0, "contentpane", "A", 1, 0, "Admins;", "All Users;", "Admins;", "Admins;", "Admins;", "Admins;", "Admins;", false, false);
+                int b = db.AddModule(1, 3, a, "contentpane", "B", 1, 0, "Admins;", "All Users;", "Admins;", "Admins;", "Admins;", "Admins;", "Admins;", false, false);
+                try
+                {
+                    db.UpdateModuleSettingsID(a, b);
+                    var ctx = HttpContext.Current;
+                    var merge = System.Threading.Tasks.Task.Run(() =>
+                    {
+                        HttpContext.Current = ctx;
+                        new ModuleSettingsDictionary().LoadAndMergeDic(new ModuleConfiguration(a), new ZenreNo.UI.ADNPage());
+                    });
+                    return merge.Wait(TimeSpan.FromSeconds(60)).ToString();
+                }
+                catch (Exception ex) { return ex.ToString(); }
+                finally
+                {
+                    db.DeleteModule(b, Guid.Empty);
+                    db.DeleteModule(a, Guid.Empty);
+                }
+            }));
+        }
+
         [Fact]
         public void PortalSettingsWithTheImageModulesRenderInSettingsTableAndSavedBack()
         {

@@ -182,9 +182,13 @@ namespace ZenreNo.Configuration
             // Follows the chain of linked settings modules, building one new ModuleConfiguration
             // per hop. It stops at a module with no link (ID 0) or one linked to itself; for
             // example 12 -> 40 -> 40 ends on 40.
-            while (moduleConf.ModuleSettingsID != 0 && moduleConf.ModuleID != moduleConf.ModuleSettingsID)
+            List<int> visitedIds = new List<int>();
+            visitedIds.Add(moduleConf.ModuleID);
+            while (moduleConf.ModuleSettingsID != 0 && moduleConf.ModuleID != moduleConf.ModuleSettingsID
+                   && !visitedIds.Contains(moduleConf.ModuleSettingsID))
             {
                 moduleConf = new ModuleConfiguration(moduleConf.ModuleSettingsID);
+                visitedIds.Add(moduleConf.ModuleID);
             }
 
 
