@@ -111,11 +111,12 @@ namespace ZenreNo.Configuration
 					// setting owned by this portal.
 					si.Type = SettingsType.Portal;
 					si.ParentDBId = portalID;
-					// The cached copy is keyed in upper case, so an item whose Key is not upper
-					// case is not matched.
-					if (existingSttngs.ContainsKey(si.Key))
+					// The cached copy is keyed in upper case, so the item key is upper-cased
+					// for the lookup.
+					string uKey = si.Key.ToUpper();
+					if (existingSttngs.ContainsKey(uKey))
 					{
-						si.SetValueFromDB(existingSttngs[si.Key].Value);
+						si.SetValueFromDB(existingSttngs[uKey].Value);
 						if (SettingsTraceSwitch.Sw.TraceVerbose)
 						{
 							Trace.WriteLine(
