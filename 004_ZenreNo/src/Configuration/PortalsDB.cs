@@ -12,11 +12,13 @@ namespace ZenreNo.Configuration
 	/// </summary>
 	public class PortalsDB : DBDataStore
 	{
+		private SqlConnection customTemplatesConnection;
+
 		/// <summary>
-		/// When a portal-templates connection string is configured, every read of this property
-		/// builds a new SqlConnection from it. Otherwise it returns the base class connection. Code
-		/// in this class that reads myConnection several times in one method therefore touches one
-		/// object in the default case and separate objects in the custom case.
+		/// When a portal-templates connection string is configured, the first read of this property
+		/// builds a SqlConnection from it and later reads return that same object. Otherwise it
+		/// returns the base class connection. Code in this class that reads myConnection several
+		/// times in one method therefore touches one object in either case.
 		/// </summary>
 		public override SqlConnection myConnection
 		{
@@ -29,7 +31,11 @@ namespace ZenreNo.Configuration
                 {
                     return base.myConnection;
                 }
-                return new SqlConnection(customConnection);
+                if (customTemplatesConnection == null)
+                {
+                    customTemplatesConnection = new SqlConnection(customConnection);
+                }
+                return customTemplatesConnection;
 			}
 		}
 
