@@ -220,10 +220,10 @@ namespace ZenreNo.Configuration.Settings
             // The key is built from the IDs as passed, before any -1 is resolved below. Example:
             // user 5, BindOptionTop and both IDs -1 give
             // "_AuthorizedPageStripDetail-5-BindOptionTop--1--1-" followed by port, content
-            // language and portal ID.
-            string CacheKey = string.Format("{0}-{1}-{2}-{3}-{4}-{5}-{6}-{7}", "_" + typeof(AuthorizedPageStripDetail).Name, PortalSecurity.Wrapper.userId,
+            // language, portal ID and active page ID.
+            string CacheKey = string.Format("{0}-{1}-{2}-{3}-{4}-{5}-{6}-{7}-{8}", "_" + typeof(AuthorizedPageStripDetail).Name, PortalSecurity.Wrapper.userId,
                 this.Bind.ToString(), this.CurrentParentPageID, this.ParentPageID,
-                Config.UrlPort, portalSettings.PortalContentLanguage, portalSettings.PortalID);
+                Config.UrlPort, portalSettings.PortalContentLanguage, portalSettings.PortalID, portalSettings.ActivePageSettings.PageID);
             if (NavTraceSwitch.Sw.TraceVerbose)
                 Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]AuthorizedPageStripDetail Ctor CKey: {0}",CacheKey), NavTraceSwitch.Sw.Info);
 
