@@ -34,8 +34,8 @@ namespace ZenreNo.Configuration
 
 		/// <summary>
 		/// Each item with dependents is inserted before the earliest of its dependents already
-		/// placed, or appended if none is placed yet; items without dependents go last, in
-		/// enumeration order.
+		/// placed, or appended if none is placed yet; when inserted, the items it depends on that
+		/// lie after it are moved before it. Items without dependents go last, in enumeration order.
 		/// </summary>
 		public List<SettingItem> CreateDependencyList()
 		{
@@ -65,6 +65,7 @@ namespace ZenreNo.Configuration
 					if (maxDependency < Int32.MaxValue)
 					{
 						lst.Insert(maxDependency, item);
+						MovePrerequisitesBefore(lst, item, new List<SettingItem>());
 					}
 					else
 					{
@@ -83,6 +84,27 @@ namespace ZenreNo.Configuration
 				}
 			}
 			return lst;
+		}
+		private static void MovePrerequisitesBefore(List<SettingItem> lst, SettingItem item, List<SettingItem> path)
+		{
+			for (int i = lst.Count - 1; i > lst.IndexOf(item); i--)
+			{
+				SettingItem pre = lst[i];
+				bool isPrerequisite = false;
+				foreach (SettingItem depItem in pre.DependentItems)
+				{
+					if (item.Equals(depItem)) isPrerequisite = true;
+				}
+				if (isPrerequisite && !path.Contains(pre))
+				{
+					lst.RemoveAt(i);
+					lst.Insert(lst.IndexOf(item), pre);
+					path.Add(item);
+					MovePrerequisitesBefore(lst, pre, path);
+					path.Remove(item);
+					i = lst.Count;
+				}
+			}
 		}
 		public virtual void AddUpper(string key, SettingItem value)
 		{
