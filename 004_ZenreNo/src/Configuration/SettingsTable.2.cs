@@ -1586,7 +1586,7 @@ namespace ZenreNo.Configuration
                         editControl , editControl.ID , editControl.EnableViewState), SettingsTableTrace.Sw.Info);
 
                 }
-                if (!editControl.EnableViewState && editControl is RadTreeComboPages || editControl is SelListBox)
+                if (editControl is RadTreeComboPages || editControl is SelListBox)
                 {
                     editControl.EnableViewState = true;
                 }
