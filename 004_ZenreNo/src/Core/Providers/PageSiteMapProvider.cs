@@ -84,7 +84,7 @@ namespace ZenreNo.Core.Providers
         {
             get
             {
-                if (_portalSettings == null)
+                if (HttpContext.Current != null)
                 {
                     _portalSettings = (PortalSettings)HttpContext.Current.Items["PortalSettings"];
                 }
@@ -615,7 +615,10 @@ namespace ZenreNo.Core.Providers
                 SiteMapNodeCollection filteredNodes = new SiteMapNodeCollection(nc.Count);
                 foreach (SiteMapNode childNode in nc)
                 {
-                    filteredNodes.Add(childNode);
+                    if (childNode.IsAccessibleToUser(context))
+                    {
+                        filteredNodes.Add(childNode);
+                    }
                 }
 
                 return SiteMapNodeCollection.ReadOnly(filteredNodes);

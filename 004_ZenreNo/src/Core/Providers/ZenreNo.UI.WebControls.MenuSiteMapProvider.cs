@@ -51,7 +51,7 @@ namespace ZenreNo.Core.Providers
         {
             get
             {
-                if (_portalSettings == null)
+                if (HttpContext.Current != null)
                 {
                     _portalSettings = (PortalSettings)HttpContext.Current.Items["PortalSettings"];
                 }
@@ -681,7 +681,10 @@ namespace ZenreNo.Core.Providers
                 SiteMapNodeCollection tempCollection = new SiteMapNodeCollection(collection.Count);
                 foreach (SiteMapNode subNode in collection)
                 {
-                    tempCollection.Add(subNode);
+                    if (subNode.IsAccessibleToUser(context))
+                    {
+                        tempCollection.Add(subNode);
+                    }
                 } // foreach
 
                 return System.Web.SiteMapNodeCollection.ReadOnly(tempCollection);
