@@ -270,6 +270,8 @@ namespace ZenreNo.Tests
         public void CountryListSortsAndFilters()
         {
             CountryInfo[] all = CountryInfo.GetCountries(CountryTypes.AllCountries, CountryFields.EnglishName);
+            // another caller's sort leaves this list as it is
+            CountryInfo.GetCountries(CountryTypes.AllCountries, CountryFields.Name);
             Assert.Contains(all, c => c.Name == "FR" && c.ThreeLetterISOCountryName == "FRA" && c.EnglishName == "France");
             Assert.True(all.Select(c => c.EnglishName).SequenceEqual(all.Select(c => c.EnglishName).OrderBy(n => n, StringComparer.CurrentCultureIgnoreCase)));
             // names, ISO3 codes and English names all match; an unknown one is skipped

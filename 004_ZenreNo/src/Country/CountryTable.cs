@@ -166,8 +166,9 @@ namespace ZenreNo.Country
                     result = _countryTable;
 					break;
 			}
-            // The cached table is sorted in place, so every caller of GetCountries shares and
-            // reorders the same array.
+            // A copy of the cached table is sorted, so each caller of GetCountries gets its own
+            // array and the shared table keeps its order.
+            result = (CountryInfo[])result.Clone();
             sortCountries(result, sortBY);
             return result;
 		}
