@@ -106,7 +106,7 @@ namespace ZenreNo.Design
                 for (int i = 0; i < strMasterPages.Length; i++)
                 {
                     string masterPageFile = strMasterPages[i];
-                    string lowerName = masterPageFile.ToLower();
+                    string lowerName = System.IO.Path.GetFileName(masterPageFile).ToLower();
                     // No help or error pages are allowed
                     if (lowerName.IndexOf("help") == -1 && lowerName.IndexOf("error") == -1)
                     {
@@ -166,7 +166,7 @@ namespace ZenreNo.Design
                 for (int i = 0; i <= (strMasterPages.GetUpperBound(0)); i++)
                 {
                     string masterPageFile = strMasterPages[i];
-                    string lowerName = masterPageFile.ToLower();
+                    string lowerName = System.IO.Path.GetFileName(masterPageFile).ToLower();
                     // No help or error pages are allowed
                     if (lowerName.IndexOf("help") == -1 && lowerName.IndexOf("error") == -1)
                     {
