@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Globalization;
+using System.Threading;
 using System.Web;
 
 using ZenreNo.Configuration;
@@ -154,8 +155,8 @@ namespace ZenreNo.Diagnostics
 			if (!packHeaders && identInfo)
 			{
 				// Indents the message under its header only when headers are not packed.
-				NeedIndent = true;
-				WriteIndent();
+				NeedIndent = false;
+				base.Write(new string(' ', IndentLevel * IndentSize));
 			}
 		}
 
@@ -223,7 +224,10 @@ namespace ZenreNo.Diagnostics
 			// Every flush checks the UTC day and moves to a new file once the day changes.
 			string _StartDate=DateTime.UtcNow.ToString("yy-MM-dd");
 			if(_StartDate!=StartDate)
-				ChangeStorage();
+			{
+				StartDate=_StartDate;
+				ThreadPool.QueueUserWorkItem(delegate { ChangeStorage(); });
+			}
 		}
 
 		public override void Close()
