@@ -54,6 +54,10 @@ namespace ZenreNo.Helpers
         /// dictionary.
         /// </summary>
         Dictionary<string, InstallPack> Installers = new Dictionary<string,InstallPack>();
+        /// <summary>
+        /// Keys whose dependencies are being placed by BuildInstallLst right now.
+        /// </summary>
+        List<string> BuildVisiting = new List<string>();
 
         public CrmInstaller(string packageName, CRMWrapperBase w, bool backupCustom,bool publishOnEnd, ProgressDelegate f, ProgressSetTotalSteps setTotSteps)
         {
@@ -195,7 +199,7 @@ namespace ZenreNo.Helpers
         /// </summary>
         void BuildInstallLst(List<string> InstallLst, string key)
         {
-            if (InstallLst.Contains(key))
+            if (InstallLst.Contains(key) || BuildVisiting.Contains(key))
                 return;
             DynEntity dynEnt = Installers[key].dynEnt;
             if (!dynEnt.DependsFromOtherEntities) // no dependencies, direct install
@@ -205,11 +209,13 @@ namespace ZenreNo.Helpers
             }
             // Only dependencies prepared in this run are followed. Others are taken as already
             // present on the server.
+            BuildVisiting.Add(key);
             foreach (string depEnt in dynEnt.DependsFrom.Values)
             {
                 if (!InstallLst.Contains(depEnt) && Installers.ContainsKey(depEnt))
                     BuildInstallLst(InstallLst, depEnt);
             }
+            BuildVisiting.Remove(key);
             // Added only after its dependencies have been placed, so it follows every one of them
             // in the list.
             InstallLst.Add(key);
@@ -572,11 +578,11 @@ namespace ZenreNo.Helpers
                     SetUpdateProgress(sectionMessage, 1);
                     string SqlAccessGroupName = newWrapper.SqlAccessGroupName;
                     string ReportingGroupName = newWrapper.ReportingGroupName;
-                    // Both CRM groups are given db_owner on the portal database. The reporting
-                    // group gets the same role as the SQL access group.
+                    // The SQL access group is given db_owner on the portal database. The reporting
+                    // group gets read access only.
                     CrmManDB.GrantAccess(SqlAccessGroupName, "db_owner");
                     tr.Trace("SqlAccessGroupName: {0}", SqlAccessGroupName);
-                    CrmManDB.GrantAccess(ReportingGroupName, "db_owner");
+                    CrmManDB.GrantAccess(ReportingGroupName, "db_datareader");
                     tr.Trace("ReportingGroupName: {0}", ReportingGroupName);
                 }
                 catch (CancelProgressException)
