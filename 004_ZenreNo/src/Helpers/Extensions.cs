@@ -9,9 +9,8 @@ namespace ZenreNo.Helpers
 	{
 		public static bool ContainsIgnoreCase(this string left, string right)
 		{
-			// right is read as a regular expression, so characters such as "." or "(" act as
-			// pattern syntax, and an invalid pattern throws ArgumentException.
-			Regex reg = new Regex(right, RegexOptions.IgnoreCase);
+			// right is escaped, so characters such as "." or "(" are matched as literal text.
+			Regex reg = new Regex(Regex.Escape(right), RegexOptions.IgnoreCase);
 			return reg.IsMatch(left);
 		}
 
