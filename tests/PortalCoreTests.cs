@@ -262,6 +262,11 @@ namespace ZenreNo.Tests
             Assert.Equal("gzip", enc);
             var unzipped = new StreamReader(new GZipStream(new MemoryStream(zipped), CompressionMode.Decompress)).ReadToEnd();
             Assert.Equal("b{}base{}a{}", unzipped);
+            // a folder with a dot in its name, two imports, a theme and a directory in one request
+            PortalSite.Write("css/more.css", "more{}");
+            PortalSite.Write("App_Themes/Green/v1.0/g.css", "@import url('/css/base.css');@import url('/css/more.css');g{}");
+            zipped = PortalSite.Get().Run(typeof(ZenreNo.HttpHandlers.CssHandler), "adncss.axd", "t=Green&d=~/App_Themes/Blue/sub&p=1", "gzip", out enc);
+            Assert.Equal("base{}more{}g{}b{}", new StreamReader(new GZipStream(new MemoryStream(zipped), CompressionMode.Decompress)).ReadToEnd());
             // a theme outside App_Themes gives nothing
             Assert.Empty(PortalSite.Get().Run(typeof(ZenreNo.HttpHandlers.CssHandler), "adncss.axd", "t=../css", null, out enc));
         }

@@ -51,6 +51,7 @@ namespace ZenreNo.HttpHandlers
             {
                 ProcessByDirectory(context, directory, output);
             }
+            output.Dispose();
 
             if (!String.IsNullOrEmpty(clientCache))
             {
@@ -170,8 +171,7 @@ namespace ZenreNo.HttpHandlers
                         string path = context.Server.MapPath(relativePath);
 
                         List<string> files = new List<string>();
-                        string file = Path.GetFileName(path);
-                        if (!file.Contains('.'))
+                        if (Directory.Exists(path))
                         {
                             // directory
                             files.AddRange(Directory.GetFiles(path, "*.css"));
@@ -208,7 +208,7 @@ namespace ZenreNo.HttpHandlers
             finally
             {
                 if (writer != null)
-                    writer.Dispose();
+                    writer.Flush();
             }
 
             if (HttpHandlerTrace.Sw.TraceVerbose)
@@ -234,12 +234,15 @@ namespace ZenreNo.HttpHandlers
                 return input;
 
             StringBuilder output = new StringBuilder();
-            string importUrl = match.Groups["url"].Value;
-            string path = context.Server.MapPath(importUrl);
-            if (HttpHandlerTrace.Sw.TraceVerbose)
-                Trace.WriteLine(String.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CompressionHandler Check4Import path: '{0}'", path), HttpHandlerTrace.Sw.Info);
-            string importCss = File.ReadAllText(path);
-            output.Append(importCss);
+            foreach (Match importMatch in regex.Matches(input))
+            {
+                string importUrl = importMatch.Groups["url"].Value;
+                string path = context.Server.MapPath(importUrl);
+                if (HttpHandlerTrace.Sw.TraceVerbose)
+                    Trace.WriteLine(String.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CompressionHandler Check4Import path: '{0}'", path), HttpHandlerTrace.Sw.Info);
+                string importCss = File.ReadAllText(path);
+                output.Append(importCss);
+            }
 
             input = regex.Replace(input, String.Empty);
             output.Append(input);
