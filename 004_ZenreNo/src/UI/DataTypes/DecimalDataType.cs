@@ -28,10 +28,10 @@ namespace ZenreNo.UI.DataTypes
             {
                 try
                 {
-                    // Parsed with the invariant culture and formatted with the current one. A bad
+                    // Parsed and formatted with the invariant culture. A bad
                     // value is rethrown, as in DoubleDataType, rather than swallowed as in the
                     // base class.
-                    innerValue = Decimal.Parse(value, CultureInfo.InvariantCulture).ToString();
+                    innerValue = Decimal.Parse(value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
                 }
                 catch (Exception ex)
                 {
