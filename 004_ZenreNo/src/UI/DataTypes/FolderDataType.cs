@@ -264,7 +264,12 @@ namespace ZenreNo.UI.DataTypes
                         try
                         {
 
-                            string combinedValue = Path.Combine(this._baseDirectory, newFolder);
+                            string combinedValue = Path.GetFullPath(Path.Combine(this._baseDirectory, newFolder));
+                            string baseFullPath = Path.GetFullPath(this._baseDirectory).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                            if (!combinedValue.StartsWith(baseFullPath, StringComparison.OrdinalIgnoreCase))
+                            {
+                                throw new ArgumentException("The folder must be located inside the base directory.", "EditControl");
+                            }
                             if (!Directory.Exists(combinedValue))
                             {
                                 if (DataTypeTraceSwitch.Sw.TraceVerbose)
