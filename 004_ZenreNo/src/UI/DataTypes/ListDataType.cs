@@ -113,6 +113,7 @@ namespace ZenreNo.UI.DataTypes
         /// <param name="type">an enumerator type</param>
         public ListDataType(Type type)
         {
+            InnerDataType = PropertiesDataType.List;
             // Each public field name of the type becomes one list value, in the order reflection
             // returns them.
             List<string> lst = new List<string>();
