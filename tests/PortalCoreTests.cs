@@ -272,6 +272,22 @@ namespace ZenreNo.Tests
         }
 
         [Fact]
+        public void NumericValuesKeepTheirPointUnderACommaCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var n = new ZenreNo.UI.DataTypes.NumericDataType { Val = "1.5" };
+                var d = new ZenreNo.UI.DataTypes.DecimalDataType { Val = "1.5" };
+                n.Val = n.Val;
+                d.Val = d.Val;
+                Assert.Equal("1.5|1.5", n.Val + "|" + d.Val);
+            }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        }
+
+        [Fact]
         public void CountryListSortsAndFilters()
         {
             CountryInfo[] all = CountryInfo.GetCountries(CountryTypes.AllCountries, CountryFields.EnglishName);

@@ -296,14 +296,14 @@ namespace ZenreNo.UI.DataTypes
             {
                 return innerValue;
             }
-            // Parses with the invariant culture but formats with the current culture, so "1.5"
-            // becomes "1,5" under a comma-decimal culture. An unparsable value is traced and
+            // Parses and formats with the invariant culture, so "1.5" stays "1.5" under a
+            // comma-decimal culture. An unparsable value is traced and
             // dropped, leaving the previous value in place.
             set
             {
                 try
                 {
-                    innerValue = double.Parse(value, CultureInfo.InvariantCulture).ToString();
+                    innerValue = double.Parse(value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
                 }
                 catch (Exception ex)
                 {
