@@ -99,12 +99,12 @@ namespace ZenreNo.UI
                 modulesTestPath = portalSettings.PortalLayoutPath + "DefaultModulesPage.ascx";
                 if (PageTraceSwitch.Sw.TraceVerbose)
                     System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]DefaultCRMPage LoadPage LoadControl : {0}.", modulesTestPath), PageTraceSwitch.Sw.Info);
-                // Only a FileNotFoundException from this block triggers the fallback; any other
+                // Only an HttpException from this block triggers the fallback; any other
                 // error, including one thrown inside InitLoadedCtl, goes straight to the caller.
                 Control layoutCtl = LoadControl(modulesTestPath);
                 InitLoadedCtl(layoutCtl, modulesTestPath);
             }
-            catch (System.IO.FileNotFoundException ex)
+            catch (HttpException ex)
             {
                 if (PageTraceSwitch.Sw.TraceError)
                 {
@@ -171,9 +171,8 @@ namespace ZenreNo.UI
                         Config.AuthenticationMode),
                         AuthenticationTrace.Sw.Info);
 
-                // A null identity is only safe on the Forms branch with a user name. The else
-                // branches below read members of currentIdentity, so a null identity there throws
-                // and is rethrown by the catch.
+                // A null identity is logged with empty values on the Forms branch and is not
+                // logged on the non-Forms branch.
                 ZenreNoIdentity currentIdentity =
                     (PortalSettings.IsCurrentUserNull) ?
                     null :
@@ -211,11 +210,13 @@ namespace ZenreNo.UI
                     {
                         // An identity with no name is logged as the impersonated CRM login, with
                         // the system user type code and the wrapper's user id.
-                        OnPageRequestEvent(currentIdentity.ProviderUserKey, currentIdentity.CrmImpersonateLogin, (int)CRMUtil.typeCode("systemuser"), Wrapper.userId, portalSettings.PortalID, PageID, currentIdentity.AuthenticationType, IsUnderCRM);
+                        OnPageRequestEvent((currentIdentity == null) ? Guid.Empty : currentIdentity.ProviderUserKey, (currentIdentity == null) ? String.Empty : currentIdentity.CrmImpersonateLogin, (int)CRMUtil.typeCode("systemuser"), Wrapper.userId, portalSettings.PortalID, PageID, (currentIdentity == null) ? String.Empty : currentIdentity.AuthenticationType, IsUnderCRM);
                     }
                 }
                 else
                 {
+                    if (currentIdentity == null)
+                        return;
                     if (AuthenticationTrace.Sw.TraceVerbose)
                         System.Diagnostics.Trace.WriteLine(
                             String.Format(CultureInfo.InvariantCulture, "[V]DefaultCRMPage Page_Load authentication Windows portalID: {0}, Name: {1}, CrmId: {2}", portalSettings.PortalID, currentIdentity.Name, currentIdentity.CrmId),
