@@ -285,6 +285,7 @@ namespace ZenreNo.UI.WebControls
             
             // The AJAX link from BoxCurrency to BoxPricing is registered only for visible controls
             // on an ADNPage.
+            EnsureChildControls();
             if (Page is ADNPage && Visible)
             {
                 ((ADNPage)Page).AddAjaxSetting(BoxCurrency, BoxPricing);
@@ -467,9 +468,9 @@ namespace ZenreNo.UI.WebControls
             BoxPricing.DataSource = PricelevelList.Values;
             BoxPricing.DataBind();
 
-            // SelectedItem is read after the rebind, so while child controls exist it reflects the
-            // selection left in the boxes, not only the stored ViewState.
-            var selItem = SelectedItem;
+            // The stored selection is read from ViewState, because the rebind has just reset the
+            // selection in BoxPricing.
+            var selItem = (string)ViewState["SelectedItem"] ?? string.Empty;
 
             if (WebControlsTraceSwitch.Sw.TraceVerbose)
                 Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CurrencyPricingChooser LoadPriceLevels SelectedItem: {0}.", selItem), WebControlsTraceSwitch.Sw.Info);
@@ -484,7 +485,7 @@ namespace ZenreNo.UI.WebControls
                     return;
                 }
 
-                var v = SelectedItem.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                var v = selItem.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
                 // The stored price level is restored only when it belongs to the currency being
                 // loaded. If the currency matches but the price level is no longer present,
