@@ -232,7 +232,7 @@ namespace ZenreNo.UI.WebControls
 						WebControlsTraceSwitch.Sw.Info);
 
 				// The value is always kept in Btn_Text, so a Text set before the children exist
-				// still reaches the box when PrepareControlHierarchy copies Btn_Text into it.
+				// still reaches the box when CreateControlHierarchy copies Btn_Text into it.
 				this.Btn_Text = value;
 
 				if (this.ChildControlsCreated && (this.Controls.Count > 2))
@@ -617,12 +617,13 @@ namespace ZenreNo.UI.WebControls
 
 			// Returning false stops the button from posting the page back.
 			BrowseBtn.OnClientClick = string.Format("OpenFileExplorerDialog_{0}(); return false;", this.ClientID);
+			BrowseBtn.Text = this.Value;
 
 			// This handler is shared by all instances and registered under one fixed key, so it is
 			// emitted once per page. set_value covers the RadTextBox client object. Otherwise the
 			// value field is set directly.
 			ClientScriptStr = "function OnFileSelected(wnd, fileSelected,tbId){\n"
-				+ "var textbox = $find(tbId);\n"
+				+ "var textbox = $find(tbId) || document.getElementById(tbId);\n"
 				+ "if(textbox.set_value) textbox.set_value(fileSelected); else textbox.value= fileSelected;\n"
 				+ "}\n";
 
@@ -681,7 +682,7 @@ namespace ZenreNo.UI.WebControls
 			if (Config.UseRadControlsForSettings)
 			{
 				RadTextBox tb = (RadTextBox)this.inputTb;
-				tb.Text = this.Btn_Text;
+				this.Btn_Text = tb.Text;
 				// The text box takes three quarters of the control width in the same unit, e.g.
 				// 200px gives 150px.
 				if (!this.Width.IsEmpty)
@@ -690,7 +691,7 @@ namespace ZenreNo.UI.WebControls
 			else
 			{
 				TextBox tb = (TextBox)this.inputTb;
-				tb.Text = this.Btn_Text;
+				this.Btn_Text = tb.Text;
 				if (!this.Width.IsEmpty)
 					tb.Width = new Unit(3.0 * this.Width.Value / 4.0, this.Width.Type);
 			}
@@ -752,11 +753,13 @@ namespace ZenreNo.UI.WebControls
 				{
 					inputTb = new RadTextBox();
 					((RadTextBox)inputTb).TextMode = InputMode.SingleLine;
+					((RadTextBox)inputTb).Text = this.Btn_Text;
 				}
 				else
 				{
 					inputTb = new TextBox();
 					((TextBox)inputTb).TextMode = TextBoxMode.SingleLine;
+					((TextBox)inputTb).Text = this.Btn_Text;
 				}
 				// Fixed IDs keep the ClientIDs stable across requests, which the client script and
 				// the senderTbId parameter rely on.
