@@ -333,6 +333,8 @@ namespace ZenreNo.UI.WebControls {
 				rpb.ClearSelectedItems();
 				rpb.Items.Clear();
 			}
+			PanelsList.Clear();
+			Rows.Clear();
 			InitData();
 			if (AutoBind) {
 				this.DataBind();
