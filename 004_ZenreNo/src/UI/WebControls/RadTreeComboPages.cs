@@ -550,6 +550,7 @@ namespace ZenreNo.UI.WebControls
                 RadTreeComboPages rtp = (RadTreeComboPages)ComboItem.ComboBoxParent;
                 // Auto-selecting the first page applies only when no value was supplied.
                 bool selectFirst = (rtp.SelectFirst) && (String.IsNullOrEmpty(selVal));
+                bool autoSelect = selectFirst;
                 bool doSelected = !string.IsNullOrEmpty(selVal);
                 System.Data.SqlClient.SqlDataReader dr = null;
                 try
@@ -669,6 +670,17 @@ namespace ZenreNo.UI.WebControls
                                 }
                             }
                         }
+                    }
+
+                    // When the automatically chosen page was removed above, the first remaining
+                    // root node takes its place, or the welcome entry if the tree is empty.
+                    if (autoSelect && rt.FindNodeByValue(ComboItem.Value) == null)
+                    {
+                        selectFirst = rt.Nodes.Count == 0;
+                        ComboItem.Text = selectFirst ? String.Empty : rt.Nodes[0].Text;
+                        ComboItem.Value = selectFirst ? String.Empty : rt.Nodes[0].Value;
+                        ComboItem.Selected = !selectFirst;
+                        if (!selectFirst) rt.Nodes[0].Selected = true;
                     }
 
                     // The welcome node is added after the admin and skip removals, so neither can
