@@ -186,9 +186,8 @@ namespace ZenreNo.UI.WebControls
 		/// </summary>
 		public string LabelText
 		{
-			// With nothing stored this returns "0.0", yet CreateChildControls never copies
-			// LabelText to the label, so the label shows this text only after the setter runs once
-			// the label exists.
+			// With nothing stored this returns "0.0"; CreateChildControls copies LabelText to the
+			// label when it builds it, and the setter updates an existing label.
 			get { return (ViewState["LabelText"] != null) ? (string)ViewState["LabelText"] : "0.0"; }
 			set { ViewState["LabelText"] = value;
 				if (RatingLabel != null)
@@ -422,6 +421,7 @@ namespace ZenreNo.UI.WebControls
 				// Fixed IDs keep the children's client IDs and view state stable across postbacks.
 				RatingLabel.ID = "RatingLabel";
 				RatingLabel.CssClass = LabelClass;
+				RatingLabel.Text = LabelText;
 				if (LabelFontSize != FontUnit.Empty)
 					RatingLabel.Font.Size = LabelFontSize;
 				if (LabelForeColor != System.Drawing.Color.Empty)
