@@ -271,6 +271,31 @@ namespace ZenreNo.Tests
             Assert.Empty(PortalSite.Get().Run(typeof(ZenreNo.HttpHandlers.CssHandler), "adncss.axd", "t=../css", null, out enc));
         }
 
+        class SelBox : ZenreNo.UI.WebControls.SelListBox
+        {
+            public void PreRender() { OnPreRender(EventArgs.Empty); }
+            public Telerik.Web.UI.RadListBox List(int i) { return (Telerik.Web.UI.RadListBox)Controls[i].Controls[0]; }
+            public string Values(int i) { return string.Join(",", List(i).Items.Select(n => n.Value)); }
+        }
+
+        [Fact]
+        public void SelListBoxReturnsItemsAndClearsTheSelection()
+        {
+            var box = new SelBox { DataSource = new[] { new ListItem("A", "a"), new ListItem("B", "b") }, DataTextField = "Text", DataValueField = "Value" };
+            box.SelectedValue = "a;";
+            box.DataBind();
+            box.PreRender();
+            // a new selection sends the chosen items back to the source list
+            box.SelectedValue = "b;";
+            box.PreRender();
+            string moved = box.Values(1) + "/" + box.Values(0);
+            // the user moves every item out of the selection
+            box.List(0).RaisePostBackEvent("ba");
+            string cleared = box.SelectedValue;
+            box.PreRender();
+            Assert.Equal("b/a|/|b,a", moved + "|" + cleared + "/" + box.Values(1) + "|" + box.Values(0));
+        }
+
         [Fact]
         public void NumericValuesKeepTheirPointUnderACommaCulture()
         {

@@ -17,6 +17,7 @@ namespace ZenreNo.UI.WebControls
     public class SelListBox : CompositeControl
     {
         private const String SelListBoxSelectedValueStr = "SelListBoxSelectedValue";
+        private bool _selectionPending;
         RadListBox LbSource;
         RadListBox LbDest;
 
@@ -94,6 +95,7 @@ namespace ZenreNo.UI.WebControls
             LbSource.DataSource = DataSource;
             LbSource.DataTextField = DataTextField;
             LbSource.DataValueField = DataValueField;
+            _selectionPending = true;
             LbDest.Items.Clear();
             this.DataBindChildren();
             if (SelListBoxTrace.Sw.TraceVerbose)
@@ -137,6 +139,11 @@ namespace ZenreNo.UI.WebControls
 
         private void SetSelection()
         {
+            if (!_selectionPending)
+            {
+                return;
+            }
+            _selectionPending = false;
             string s = string.Empty;
             Object selectedObj = ViewState[SelListBoxSelectedValueStr];
             if(selectedObj != null)
@@ -186,7 +193,7 @@ namespace ZenreNo.UI.WebControls
                     System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]SelListBox SelectedValue GET BEG ChildControlsCreated: {0}.", ChildControlsCreated), SelListBoxTrace.Sw.Info);
                 }
                 string res = string.Empty;
-                if (ChildControlsCreated && LbDest.Items.Count > 0)
+                if (ChildControlsCreated && !_selectionPending)
                 {
                     StringBuilder sb = new StringBuilder();
                     foreach (RadListBoxItem nd in LbDest.Items)
@@ -196,7 +203,7 @@ namespace ZenreNo.UI.WebControls
                     res = sb.ToString();
                     ViewState[SelListBoxSelectedValueStr] = res;
                 }
-                if (string.IsNullOrEmpty(res))
+                if (!ChildControlsCreated || _selectionPending)
                 {
                     Object selectedObj = ViewState[SelListBoxSelectedValueStr];
                     if (selectedObj != null)
@@ -217,9 +224,10 @@ namespace ZenreNo.UI.WebControls
                     System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]SelListBox SelectedValue SET ChildControlsCreated: {0}, value: '{1}'", ChildControlsCreated, value), SelListBoxTrace.Sw.Info);
                 }
                 ViewState[SelListBoxSelectedValueStr] = value;
+                _selectionPending = true;
                 if (ChildControlsCreated && LbDest.Items.Count > 0)
                 {
-                    LbDest.Items.Clear();
+                    LbDest.Transfer(new List<RadListBoxItem>(LbDest.Items), LbDest, LbSource);
                 }
             }
         }
