@@ -171,7 +171,7 @@ namespace ZenreNo.UI.WebControls
 		private void SetSelection() 
 		{
 			string sval=string.Empty;
-			object tv=ViewState["SelTreeSelectedValue"];
+			object tv=SelectedValue;
 			if(tv!=null)
 				sval=(string) tv;
 			
@@ -217,7 +217,7 @@ namespace ZenreNo.UI.WebControls
 				{
 					if(s==string.Empty)
 						continue;
-					if(s==ndTINode.Value)
+					if(s==ndTINode.Value || (ndTINode.Value==string.Empty && s==ndTINode.Text))
 					{
 						found=true;
 						ndist_ind++;
