@@ -266,7 +266,7 @@ namespace ZenreNo.CRMWrapper
             InternalConditionExpression internalConditionExpression = new InternalConditionExpression();
             internalConditionExpression.AttributeName = "activeuntil";
             internalConditionExpression.Operator = InternalConditionOperator.OnOrAfter;
-            internalConditionExpression.Values = new string[] { n.ToShortTimeString() };
+            internalConditionExpression.Values = new string[] { n.ToString("s") };
             // The filter holds this one condition only, so no other attribute narrows the result.
             internalFilterExpression.Conditions = new InternalConditionExpression[] {internalConditionExpression};
 
