@@ -79,9 +79,7 @@ namespace ZenreNo.CRMWrapper {
 			[CrmDyn("bulkdeleteoperation")]
 			public Guid asyncoperationid { 
 				get { return LookupPropertyValue("asyncoperationid"); }
-				// The lookup target type is passed as the literal text shown, so
-				// asyncoperationName reads whatever name the lookup holds.
-				set { AddLookupProperty("asyncoperationid","CrmStr.xxx",value);}
+				set { AddLookupProperty("asyncoperationid","asyncoperation",value);}
 			}
 			/// <summary>
 			/// Il name della lookup asyncoperationid
