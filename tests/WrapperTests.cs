@@ -118,7 +118,7 @@ namespace ZenreNo.Tests
         [Fact]
         public void NoteAttachmentIsListedAndDownloaded()
         {
-            Assert.Equal("True hello", PortalSite.Get().Call(() =>
+            Assert.Equal("True hello True", PortalSite.Get().Call(() =>
             { try {
                 Guid account = new TELVELORDynAccount(U.Value, "Docs").adminCreate();
                 var note = new ADNDynAnnotation(U.Value, "Contract") { objectid = account, filename = "a.txt", mimetype = "text/plain",
@@ -126,7 +126,7 @@ namespace ZenreNo.Tests
                 note.annotationid = note.adminCreate();
                 var rows = ADNDynAnnotation.ReadForGrid(U.Value, null, false).Rows.Cast<DataRow>();
                 bool ok = false;
-                return rows.Any(r => (Guid)r["annotationid"] == note.annotationid) + " " + System.Text.Encoding.ASCII.GetString(note.DownloadAttachment(false, null, ref ok));
+                return rows.Any(r => (Guid)r["annotationid"] == note.annotationid) + " " + System.Text.Encoding.ASCII.GetString(note.DownloadAttachment(false, null, ref ok)) + " " + ok;
             } catch (Exception ex) { return ex.ToString(); }
             }));
         }

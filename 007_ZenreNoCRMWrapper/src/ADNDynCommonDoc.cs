@@ -310,8 +310,8 @@ namespace ZenreNo.CRMWrapper
                 return;
             }
 
-            // The loop only ends once the file no longer exists, so a file that cannot be deleted
-            // keeps this method spinning here.
+            // The loop ends once the file no longer exists; a file that cannot be deleted is traced
+            // and the save is skipped.
             while (File.Exists(physicalPath))
             {
                 try
@@ -325,6 +325,7 @@ namespace ZenreNo.CRMWrapper
                         Trace.WriteLine(String.Format(CultureInfo.InvariantCulture,
                             "[E]ADNDynCommonDoc SaveFile Deleting: {0}, ex: {1}", physicalPath, ex),CRMDynTraceSwitch.Sw.Info);
                     }
+                    return;
                 }
             }
 
@@ -448,6 +449,7 @@ namespace ZenreNo.CRMWrapper
 
                     if (save)
                         SaveFile(PathToSave, filename, buffer);
+                    isOk = true;
                 }
             }
             catch (SoapException xEx)
