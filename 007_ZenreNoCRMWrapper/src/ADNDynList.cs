@@ -496,8 +496,8 @@ namespace ZenreNo.CRMWrapper
                 return _List;
             }
             int cnt = 0;
-            // The cache is set before the query, so if the query throws, the next call returns
-            // this empty or partly filled list instead of querying again.
+            // The cache is set before the query; if the query throws, it is cleared again so the
+            // next call queries again.
             _List = new List<TELVELORDynCustomer>();
             try
             {
@@ -582,6 +582,7 @@ namespace ZenreNo.CRMWrapper
                     Trace.WriteLine(msg,
                         CRMDynTraceSwitch.Sw.TraceError ? CRMDynTraceSwitch.Sw.Info : CRMDynTraceSwitch.Sw.Info);
                 }
+                _List = null;
                 // Rethrows after tracing so the caller still sees the failure.
                 throw e;
             }
