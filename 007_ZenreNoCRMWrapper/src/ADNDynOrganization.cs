@@ -111,7 +111,7 @@ public class ADNDynOrganization : DynEntity
     public Guid acknowledgementtemplateid
     {
         get { return LookupPropertyValue("acknowledgementtemplateid"); }
-        set { AddLookupProperty("acknowledgementtemplateid", "CrmStr.xxx", value); }
+        set { AddLookupProperty("acknowledgementtemplateid", "template", value); }
     }
     /// <summary>
     /// This is read-only and is taken from the lookup stored under acknowledgementtemplateid. It
@@ -185,7 +185,7 @@ public class ADNDynOrganization : DynEntity
     public Guid basecurrencyid
     {
         get { return LookupPropertyValue("basecurrencyid"); }
-        set { AddLookupProperty("basecurrencyid", "CrmStr.xxx", value); }
+        set { AddLookupProperty("basecurrencyid", "transactioncurrency", value); }
     }
     /// <summary>
     /// This is read-only and comes from the basecurrencyid lookup rather than from a field of its
