@@ -289,7 +289,7 @@ namespace ZenreNo.CRMWrapper {
         public System.Guid parentbusinessunitid
         {
             get { return KeyPropertyValue("parentbusinessunitid"); }
-            set { AddKeyProperty("parentbusinessunitid", value); }
+            set { AddLookupProperty("parentbusinessunitid", "businessunit", value); }
         }
         public string parentbusinessunitName
         { get { return LookupPropertyName("parentbusinessunitid"); } }
