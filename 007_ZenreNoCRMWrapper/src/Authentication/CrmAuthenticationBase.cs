@@ -626,9 +626,13 @@ namespace ZenreNo.CRMWrapper.Authentication
                 Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CrmAuthenticationBase InitAdminUser _adminUserId: {0}", adminUserId), CRMTraceSwitch.Sw.Info);
             }
             try {
-                // Uses the field directly so the lookup does not start the property's WhoAmI call
-                // again.
-                ADNDynSystemUser su = new ADNDynSystemUser(Wrapper, _adminUserId);
+                // Reads the property so the id is resolved when still Empty. That getter may load
+                // the admin user itself, and then it is returned as is.
+                Guid id = adminUserId;
+                if (_adminSysUser != null) {
+                    return _adminSysUser;
+                }
+                ADNDynSystemUser su = new ADNDynSystemUser(Wrapper, id);
                 if( su.adminRetrieve()) {
                     _adminSysUser = su;
                     if (CRMTraceSwitch.Sw.TraceVerbose) {
