@@ -240,7 +240,7 @@ namespace ZenreNo.CRMWrapper.Authentication
                     }
                 }
                 if (CRMTraceSwitch.Sw.TraceVerbose)
-                    Trace.WriteLine(String.Format("[V]Online userCrmTicket END ticket: '{0}'.", _userCrmTicket), CRMTraceSwitch.Sw.Info);
+                    Trace.WriteLine(String.Format("[V]Online userCrmTicket END ticket empty: {0}.", String.IsNullOrEmpty(_userCrmTicket)), CRMTraceSwitch.Sw.Info);
                 return _userCrmTicket;
             }
         }
@@ -269,9 +269,9 @@ namespace ZenreNo.CRMWrapper.Authentication
             {
                 wlidTicket = LiveIdTicketManager.RetrieveTicket(_devicePassword, partner, userName, pwd, policy, environment);
 
-                // At verbose level the full ticket is written to the trace.
+                // At verbose level only whether a ticket was returned is written to the trace.
                 if (CRMTraceSwitch.Sw.TraceVerbose)
-                { Trace.WriteLine(String.Format("[V]Online RetrieveWLIDTicket END wlidTicket: '{0}'.", wlidTicket), CRMTraceSwitch.Sw.Info); }
+                { Trace.WriteLine(String.Format("[V]Online RetrieveWLIDTicket END wlidTicket empty: {0}.", String.IsNullOrEmpty(wlidTicket)), CRMTraceSwitch.Sw.Info); }
             }
             catch (SoapException sex)
             {
@@ -296,7 +296,7 @@ namespace ZenreNo.CRMWrapper.Authentication
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]Online RetrieveCrmTicket BEG wlidTicket: '{0}'.", wlidTicket), CRMTraceSwitch.Sw.Info);
+                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]Online RetrieveCrmTicket BEG wlidTicket empty: {0}.", String.IsNullOrEmpty(wlidTicket)), CRMTraceSwitch.Sw.Info);
             }
             string CrmTicket = String.Empty;
             try
@@ -318,7 +318,7 @@ namespace ZenreNo.CRMWrapper.Authentication
             }
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]Online RetrieveCrmTicket END ticket: '{0}'.", CrmTicket), CRMTraceSwitch.Sw.Info);
+                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]Online RetrieveCrmTicket END ticket empty: {0}.", String.IsNullOrEmpty(CrmTicket)), CRMTraceSwitch.Sw.Info);
             }
             return CrmTicket;
         }
@@ -331,7 +331,7 @@ namespace ZenreNo.CRMWrapper.Authentication
         {
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]Online MakeToken BEG CrmTicket: '{0}'.", CrmTicket), CRMTraceSwitch.Sw.Info);
+                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]Online MakeToken BEG CrmTicket empty: {0}.", String.IsNullOrEmpty(CrmTicket)), CRMTraceSwitch.Sw.Info);
             }
             return new CrmAuthenticationToken() { AuthenticationType = 1, CrmTicket = CrmTicket, OrganizationName = this.OrganizationName };
         }
@@ -354,7 +354,7 @@ namespace ZenreNo.CRMWrapper.Authentication
 
             if (CRMTraceSwitch.Sw.TraceVerbose)
             {
-                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]Online FindOrganization adminWlidTicket: '{0}'.", wlidTicket), CRMTraceSwitch.Sw.Info);
+                Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]Online FindOrganization adminWlidTicket empty: {0}.", String.IsNullOrEmpty(wlidTicket)), CRMTraceSwitch.Sw.Info);
             }
 
             // The counter starts at 1 and the loop runs while it is below MaxRetries. With the
@@ -396,6 +396,22 @@ namespace ZenreNo.CRMWrapper.Authentication
                     // is rethrown straight away.
                     if (GetErrorCode(exsoap.Detail) == EXPIRED_AUTH_TICKET)
                     {
+                        _adminWlidTicket = string.Empty;
+                        _adminCrmTicket = string.Empty;
+                        ++intentos;
+                    }
+                    else
+                    {
+                        throw;
+                    }
+                }
+                catch (CRMWrapperException exwrp)
+                {
+                    SoapException exsoap = exwrp.InnerException as SoapException;
+                    if (exsoap != null && exsoap.Detail != null && GetErrorCode(exsoap.Detail) == EXPIRED_AUTH_TICKET)
+                    {
+                        _adminWlidTicket = string.Empty;
+                        _adminCrmTicket = string.Empty;
                         ++intentos;
                     }
                     else
