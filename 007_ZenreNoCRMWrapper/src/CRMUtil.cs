@@ -404,11 +404,17 @@ namespace ZenreNo.CRMWrapper {
             TELVELORTypeCodes result = TELVELORTypeCodes.unknown;
             try
             {
-                // Only NotSupportedException is caught. A name with no matching member is traced
+                // NotSupportedException and FormatException are caught. A name with no matching member is traced
                 // and yields TELVELORTypeCodes.unknown instead of throwing.
                 result = (TELVELORTypeCodes)TypeDescriptor.GetConverter(typeof(TELVELORTypeCodes)).ConvertFromString(lower);
             }
             catch (System.NotSupportedException)
+            {
+                string msg = string.Format("[E]CRMUtil typeCode Invalid typeName Val: {0} ", Val);
+                if (CRMTraceSwitch.Sw.TraceError) Trace.WriteLine(msg, CRMTraceSwitch.Sw.Info);
+                result = TELVELORTypeCodes.unknown;
+            }
+            catch (System.FormatException)
             {
                 string msg = string.Format("[E]CRMUtil typeCode Invalid typeName Val: {0} ", Val);
                 if (CRMTraceSwitch.Sw.TraceError) Trace.WriteLine(msg, CRMTraceSwitch.Sw.Info);
