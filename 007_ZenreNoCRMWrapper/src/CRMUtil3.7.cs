@@ -462,10 +462,9 @@ namespace ZenreNo.CRMWrapper
                     else if (prop is CRM3Server.PicklistProperty)
                     {
                         // Property names containing "typecode" are read as
-                        // EntityNameReferenceProperty even when the type test matched
-                        // PicklistProperty; if such a property is not of that type, the cast
-                        // throws and the catch below logs and rethrows.
-                        if (propName.IndexOf("typecode") > -1)
+                        // EntityNameReferenceProperty only when the property is of that type;
+                        // otherwise they are read as ordinary picklists.
+                        if (propName.IndexOf("typecode") > -1 && prop is CRM3Server.EntityNameReferenceProperty)
                         {
                             CRM3Server.EntityNameReference val = ((CRM3Server.EntityNameReferenceProperty)prop).Value;
                             propVal = val.Value;
