@@ -376,11 +376,10 @@ namespace ZenreNo.CRMWrapper {
          }
          CRM3Meta.EntityMetadata entityMetaData = (CRM3Meta.EntityMetadata)entityMeta.Content;
          int cnt = 0;
-         // This count walks ReferencesTo and matches on the referencing entity and attribute, so
-         // it can differ from the number of items GetAllMany2OneRelations returns, since that
-         // method walks ReferencesFrom.
-         for (int i = 0; i < entityMetaData.ReferencesTo.Length; i++) {
-            CRM3Meta.RelationshipMetadata relationShip = entityMetaData.ReferencesTo[i];
+         // This count walks ReferencesFrom and matches on the referencing entity and attribute,
+         // the same way GetAllMany2OneRelations does, so the two agree.
+         for (int i = 0; i < entityMetaData.ReferencesFrom.Length; i++) {
+            CRM3Meta.RelationshipMetadata relationShip = entityMetaData.ReferencesFrom[i];
             if (relationShip.ReferencingEntity == entity && relationShip.ReferencingAttribute == attribute) {
                cnt++;
             }
