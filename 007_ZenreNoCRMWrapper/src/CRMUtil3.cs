@@ -519,6 +519,7 @@ namespace ZenreNo.CRMWrapper
       }
       filter.Conditions = conditions;
       QueryExpression query = new QueryExpression();
+      query.ColumnSet = col;
       query.EntityName = entity;
       query.Criteria = filter;
       RetrieveMultipleRequest request = new RetrieveMultipleRequest();
