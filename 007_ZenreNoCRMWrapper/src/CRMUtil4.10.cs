@@ -67,7 +67,7 @@ namespace ZenreNo.CRMWrapper
                 }
                 SortedList<string, T> dynEntities = new SortedList<string, T>();
                 CRM4Server.BusinessEntityCollection coll = rsp.BusinessEntityCollection;
-                for (int i = 0; i < coll.BusinessEntities.Length; i++)
+                for (int i = 0; coll.BusinessEntities != null && i < coll.BusinessEntities.Length; i++)
                 {
                     CRM4Server.DynamicEntity dyn = (CRM4Server.DynamicEntity)coll.BusinessEntities[i];
                     // T is built through its parameterless constructor and then filled from the
