@@ -58,8 +58,8 @@ namespace ZenreNo.CRMWrapper
                         foreach (ConditionExpression ce in qe.Criteria.Conditions)
                         {
                             // Only the first value of each condition is traced; a condition with
-                            // an empty but non-null Values array throws here while tracing.
-                            Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMUtil4 FetchXmlToQueryExpressionRaw AttributeName: {0}, Operator: {1}, Values: {2}", ce.AttributeName, ce.Operator, ce.Values != null ? ce.Values[0] : "null"), CRMQueryTraceSwitch.Sw.Info);
+                            // no values is traced as null.
+                            Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMUtil4 FetchXmlToQueryExpressionRaw AttributeName: {0}, Operator: {1}, Values: {2}", ce.AttributeName, ce.Operator, ce.Values != null && ce.Values.Length > 0 ? ce.Values[0] : "null"), CRMQueryTraceSwitch.Sw.Info);
                         }
                         if (qe.Criteria.Filters != null)
                         {
@@ -70,7 +70,7 @@ namespace ZenreNo.CRMWrapper
                                 {
                                     foreach (ConditionExpression ce in fi.Conditions)
                                     {
-                                        Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMUtil4 FetchXmlToQueryExpressionRaw fi AttributeName: {0}, Operator: {1}, Values: {2}", ce.AttributeName, ce.Operator, ce.Values != null ? ce.Values[0] : "null"), CRMQueryTraceSwitch.Sw.Info);
+                                        Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMUtil4 FetchXmlToQueryExpressionRaw fi AttributeName: {0}, Operator: {1}, Values: {2}", ce.AttributeName, ce.Operator, ce.Values != null && ce.Values.Length > 0 ? ce.Values[0] : "null"), CRMQueryTraceSwitch.Sw.Info);
                                     }
                                 }
                             }
@@ -489,8 +489,8 @@ namespace ZenreNo.CRMWrapper
                 templRequest.MessageId = Guid.NewGuid().ToString();
                 templRequest.SubmittedBy = submittedBy;
                 templRequest.ReceivedOn = new CrmDateTime();
-                // The received time is the local server time, formatted with the current culture.
-                templRequest.ReceivedOn.Value = DateTime.Now.ToString();
+                // The received time is the local server time, in the invariant sortable format.
+                templRequest.ReceivedOn.Value = DateTime.Now.ToString("s", CultureInfo.InvariantCulture);
                 templRequest.Attachments = new BusinessEntityCollection();
                 templRequest.Attachments.EntityName = EntityName.activitymimeattachment.ToString();
                 // An empty attachment collection is sent instead of none, so incoming mail passed
