@@ -141,6 +141,16 @@ namespace ZenreNo.Tests
             Assert.Equal("Ann " + last, found.fullname);
         }
 
+        // The duplicate check finds the record whose name matches and gives its id.
+        [Fact]
+        public void DuplicateCheckFindsTheMatchingRecord()
+        {
+            string name = "D" + Guid.NewGuid().ToString("N");
+            Guid id = new TELVELORDynAccount(W.Value, name).adminCreate();
+            var found = W.Value.Util.CheckDuplicate(new object[] { new ZenreNo.CRMWrapper.CRM4Server.StringProperty { Name = "name", Value = name } }, "account");
+            Assert.Equal(id, found.EntityID);
+        }
+
         // The roles listed as "business unit.role", which needs the organisation's enabled business units.
         [Fact]
         public void RolesAreListedWithTheirBusinessUnit()

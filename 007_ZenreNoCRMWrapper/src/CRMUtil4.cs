@@ -584,11 +584,13 @@ namespace ZenreNo.CRMWrapper
             filter.Conditions = condition;
 
             QueryExpression query = new QueryExpression();
+            query.ColumnSet = colls;
             query.EntityName = entity;
             query.Criteria = filter;
 
             RetrieveMultipleRequest request = new RetrieveMultipleRequest();
             request.Query = query;
+            request.ReturnDynamicEntities = true;
 
             DynEntity ret = null;
             try
