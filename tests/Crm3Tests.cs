@@ -56,6 +56,14 @@ namespace ZenreNo.Tests
             Assert.Equal((int)AttributeInternalType.String, config.AttFieldAsInt("name", InternalAttributeFields.Type));
         }
 
+        // The service URL as usually written, with the service file name in mixed case, gives the MetadataService beside it.
+        [Fact]
+        public void MetadataIsReadWithAMixedCaseServiceUrl()
+        {
+            var w = new CrmWrapper3(Url.Replace("crmservice.asmx", "CrmService.asmx"), "crmservice", "pwd", "LOCAL", "crmservice", "pwd", "LOCAL", "", "", "");
+            Assert.Equal("name", w.Util.ExtractPrimaryFieldName(new EntityConfig(w, "account").entityMetaData));
+        }
+
         // A portal whose CRM server record says version 3 (a record added for the test, on a portal of its own) gets a
         // CrmWrapper3 on the record's Server3, initialized on the request: it has read the organisation.
         [Fact]

@@ -666,7 +666,7 @@ namespace ZenreNo.CRMWrapper {
             // Lecture de l'url pour modifier la valeur de la classe en fonction de la version CRM utilisée
             ServiceUrl = wurl.ToLower();
             // Recuperation de l'url metadata
-            MetaDataServiceUrl = wurl.Replace("crmservice.asmx", "metadataservice.asmx");
+            MetaDataServiceUrl = wurl.ToLower().Replace("crmservice.asmx", "metadataservice.asmx");
 
             CRMServiceAccount = wCRMServiceAccount;
             CRMServicePassword = wCRMServicePassword;
