@@ -146,10 +146,10 @@ namespace ZenreNo.CRMWrapper
             // Each Execute result is cast to the expected response type, so an unexpected response
             // type throws InvalidCastException.
             RetrieveEntityResponse resp = (RetrieveEntityResponse)CrmMetaServ4.Execute(req);
-            // The request is sent by LogicalName but the check compares SchemaName with ordinary
-            // case-sensitive string equality. A name whose casing differs therefore returns false.
-            // A fault raised by Execute propagates as an exception rather than producing false.
-            return(resp.EntityMetadata.SchemaName == entityName);
+            // The request is sent by LogicalName and the check compares LogicalName ignoring case.
+            // A fault raised by Execute propagates; CRMWrapperBase.ExistEntityMetadata turns the
+            // object-not-found fault into false.
+            return string.Equals(resp.EntityMetadata.LogicalName, entityName, System.StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>
