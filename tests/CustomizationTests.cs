@@ -33,6 +33,9 @@ namespace ZenreNo.Tests
             Assert.NotNull(back.ExistAttribute(tabName, "Notes", "nickname"));
             Assert.True(back.ExistAttributeInFirstTabAndSection("fullname"));
             Assert.Contains(tabName, back.RetrieveForm());
+            // A tab and a section named with an apostrophe, as French labels often are, are found too.
+            back.AddNewSection(back.AddNewTab("Onglet d'essai"), "Section d'essai");
+            Assert.NotNull(back.ExistSection("Onglet d'essai", "Section d'essai"));
         }
 
         // The portal's CRM install with its customisations backed up first (the default): the portal's ZenreNo menu in

@@ -618,6 +618,13 @@ namespace ZenreNo.CRMWrapper
             return (XmlElement)tabs[0];
         }
 
+        private static string XPathLiteral(string value)
+        {
+            if (value == null || value.IndexOf('\'') < 0) return "'" + value + "'";
+            if (value.IndexOf('"') < 0) return "\"" + value + "\"";
+            return "concat('" + value.Replace("'", "',\"'\",'") + "')";
+        }
+
         public XmlElement ExistTab(string tabName)
         {
             if (CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose)
@@ -625,9 +632,9 @@ namespace ZenreNo.CRMWrapper
                 string str = string.Format(CultureInfo.InvariantCulture, "[V]CrmUtil4Form ExistTab BEG tabName: {0}", tabName);
                 Trace.WriteLine(str, CRMMetaTrace.Sw.TraceVerbose ? CRMMetaTrace.Sw.Info : InstallTraceSwitchW.Sw.Info);
             }
-            // The tab name is put straight into the XPath literal, so a name containing an
-            // apostrophe makes the expression invalid.
-            XmlElement newTab = (XmlElement)FormNode.SelectSingleNode(string.Format("tabs/tab[@name='{0}']", tabName));
+            // The tab name is quoted as an XPath literal, so names containing an apostrophe are
+            // matched too.
+            XmlElement newTab = (XmlElement)FormNode.SelectSingleNode(string.Format("tabs/tab[@name={0}]", XPathLiteral(tabName)));
             if (newTab != null)
             {
                 return newTab;
@@ -635,7 +642,7 @@ namespace ZenreNo.CRMWrapper
 
             // Fallback: any tab whose label description equals the given name. The first match in
             // document order wins across all languages.
-            XmlNode labNode = FormNode.SelectSingleNode(string.Format("tabs/tab/labels/label[@description='{0}']", tabName));
+            XmlNode labNode = FormNode.SelectSingleNode(string.Format("tabs/tab/labels/label[@description={0}]", XPathLiteral(tabName)));
             if (CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose)
             {
                 string str = string.Format(CultureInfo.InvariantCulture, "[V]CrmUtil4Form ExistTab tab labNode found: {0}", labNode != null);
@@ -671,13 +678,13 @@ namespace ZenreNo.CRMWrapper
             }
 
             // Same lookup as the tab: by name first, then by any label description.
-            XmlElement newSection = (XmlElement)tab.SelectSingleNode(string.Format("sections/section[@name='{0}']", sectionName));
+            XmlElement newSection = (XmlElement)tab.SelectSingleNode(string.Format("sections/section[@name={0}]", XPathLiteral(sectionName)));
             if (newSection != null)
             {
                 return newSection;
             }
 
-            XmlNode labNode = tab.SelectSingleNode(string.Format("sections/section/labels/label[@description='{0}']", sectionName));
+            XmlNode labNode = tab.SelectSingleNode(string.Format("sections/section/labels/label[@description={0}]", XPathLiteral(sectionName)));
             if (CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose)
             {
                 string str = string.Format(CultureInfo.InvariantCulture, "[V]CrmUtil4Form ExistSection sections found: {0}", labNode != null);
@@ -770,7 +777,7 @@ namespace ZenreNo.CRMWrapper
             }
             // The tab is found only by label description, not by name. If no label matches,
             // labNode is null and the next line throws NullReferenceException.
-            XmlNode labNode = FormNode.SelectSingleNode(string.Format("tabs/tab/labels/label[@description='{0}']", tabName));
+            XmlNode labNode = FormNode.SelectSingleNode(string.Format("tabs/tab/labels/label[@description={0}]", XPathLiteral(tabName)));
 
             if (CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose)
             {
@@ -859,7 +866,7 @@ namespace ZenreNo.CRMWrapper
 
             // The section is found by label description only. A missing section makes labNode null
             // and throws on the parent lookup.
-            XmlNode labNode = newTab.SelectSingleNode(string.Format("sections/section/labels/label[@description='{0}']", sectionName));
+            XmlNode labNode = newTab.SelectSingleNode(string.Format("sections/section/labels/label[@description={0}]", XPathLiteral(sectionName)));
             if (CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose)
             {
                 string str = string.Format(CultureInfo.InvariantCulture, "[V]CrmUtil4Form AddAttributeInExistingSection sections found: {0}", labNode != null);
@@ -1175,7 +1182,7 @@ namespace ZenreNo.CRMWrapper
                 string str = string.Format(CultureInfo.InvariantCulture, "[V]CrmUtil4Form AddIframeInExistingTabNewSection BEG tabName: {0}", iFrameTabName);
                 Trace.WriteLine(str, CRMMetaTrace.Sw.TraceVerbose ? CRMMetaTrace.Sw.Info : InstallTraceSwitchW.Sw.Info);
             }
-            XmlElement newTab = (XmlElement)FormNode.SelectSingleNode(string.Format("tabs/tab[@name='{0}']", iFrameTabName));
+            XmlElement newTab = (XmlElement)FormNode.SelectSingleNode(string.Format("tabs/tab[@name={0}]", XPathLiteral(iFrameTabName)));
             if (CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose)
             {
                 string str = string.Format(CultureInfo.InvariantCulture, "[V]CrmUtil4Form AddIframeInExistingTabNewSection newTab found: {0}", newTab != null);
@@ -1185,7 +1192,7 @@ namespace ZenreNo.CRMWrapper
             {
                 // If the name match fails, the configured tab name is tried as the tab's id. This
                 // is what lets AddNewIframe(tabId, ...) pass an id in the tab-name slot.
-                newTab = (XmlElement)FormNode.SelectSingleNode(string.Format("tabs/tab[@id='{0}']", iFrameTabName));
+                newTab = (XmlElement)FormNode.SelectSingleNode(string.Format("tabs/tab[@id={0}]", XPathLiteral(iFrameTabName)));
                 if (CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose)
                 {
                     string str = string.Format(CultureInfo.InvariantCulture, "[V]CrmUtil4Form AddIframeInExistingTabNewSection using id Tab found: {0}", newTab != null);
@@ -1211,7 +1218,7 @@ namespace ZenreNo.CRMWrapper
             // useId records which lookup found the tab. The section is then searched first by the
             // same kind of key and, if that fails, by the other kind.
             bool useId = false;
-            XmlElement newTab = (XmlElement)FormNode.SelectSingleNode(string.Format("tabs/tab[@name='{0}']", iFrameTabName));
+            XmlElement newTab = (XmlElement)FormNode.SelectSingleNode(string.Format("tabs/tab[@name={0}]", XPathLiteral(iFrameTabName)));
             if (CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose)
             {
                 string str = string.Format(CultureInfo.InvariantCulture, "[V]CrmUtil4Form AddIframeInExistingTabAndSection newTab found: {0}", newTab != null);
@@ -1219,7 +1226,7 @@ namespace ZenreNo.CRMWrapper
             }
             if (newTab == null)
             {
-                newTab = (XmlElement)FormNode.SelectSingleNode(string.Format("tabs/tab[@id='{0}']", iFrameTabName));
+                newTab = (XmlElement)FormNode.SelectSingleNode(string.Format("tabs/tab[@id={0}]", XPathLiteral(iFrameTabName)));
                 useId = true;
                 if (CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose)
                 {
@@ -1276,11 +1283,11 @@ namespace ZenreNo.CRMWrapper
             XmlElement newsection = null;
             if (useId)
             {
-                newsection = (XmlElement)newTab.SelectSingleNode(string.Format("sections/section[@id='{0}']", iFrameSectionName));
+                newsection = (XmlElement)newTab.SelectSingleNode(string.Format("sections/section[@id={0}]", XPathLiteral(iFrameSectionName)));
             }
             else
             {
-                newsection = (XmlElement)newTab.SelectSingleNode(string.Format("sections/section[@name='{0}']", iFrameSectionName));
+                newsection = (XmlElement)newTab.SelectSingleNode(string.Format("sections/section[@name={0}]", XPathLiteral(iFrameSectionName)));
             }
 
             if (CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose)
@@ -1295,11 +1302,11 @@ namespace ZenreNo.CRMWrapper
             {
                 if (!useId)
                 {
-                    newsection = (XmlElement)newTab.SelectSingleNode(string.Format("sections/section[@id='{0}']", iFrameSectionName));
+                    newsection = (XmlElement)newTab.SelectSingleNode(string.Format("sections/section[@id={0}]", XPathLiteral(iFrameSectionName)));
                 }
                 else
                 {
-                    newsection = (XmlElement)newTab.SelectSingleNode(string.Format("sections/section[@name='{0}']", iFrameSectionName));
+                    newsection = (XmlElement)newTab.SelectSingleNode(string.Format("sections/section[@name={0}]", XPathLiteral(iFrameSectionName)));
                 }
                 if (CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose)
                 {
@@ -1467,9 +1474,10 @@ namespace ZenreNo.CRMWrapper
                 newScript = _metadata.CreateElement("script");
                 evt.AppendChild(newScript);
             }
-            // The text is set through InnerText, so the brackets are escaped as text and no XML
-            // CDATA section is created.
-            newScript.InnerText = string.Format("![CDATA[{0}]]", script);
+            // The previous content is cleared and the script text is stored in an XML CDATA
+            // section.
+            newScript.InnerXml = string.Empty;
+            newScript.AppendChild(_metadata.CreateCDataSection(script));
             return true;
         }
         #endregion
