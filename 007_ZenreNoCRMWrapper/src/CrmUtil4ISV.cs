@@ -81,6 +81,7 @@ namespace ZenreNo.CRMWrapper
                 Trace.WriteLine("[V]CrmUtil4ISV ExportXml BEG .", CRMTraceSwitch.Sw.Info);
             }
             ImportExportXml iex = new ImportExportXml(ImportExportType.isvconfigxml);
+            _errMsg = string.Empty;
             bool ok = iex.Export(wrapper);
             if (ok)
             {
@@ -114,6 +115,7 @@ namespace ZenreNo.CRMWrapper
                    (CultureInfo.InvariantCulture, "[V]CrmUtil4ISV ImportXml BEG publish: {0}.", publish), CRMTraceSwitch.Sw.Info);
             }
             ImportExportXml iex = new ImportExportXml(ImportExportType.isvconfigxml, DataXml);
+            _errMsg = string.Empty;
             bool ok = iex.Import(wrapper, publish);
             if (!ok)
             {
@@ -149,6 +151,7 @@ namespace ZenreNo.CRMWrapper
                         (CultureInfo.InvariantCulture, "[V]CrmUtil4ISV UpdateISVConfig DataXml: {0}.", DataXml), CRMTraceSwitch.Sw.Info);
                 }
                 ImportExportXml iex = new ImportExportXml(ImportExportType.isvconfigxml, DataXml);
+                _errMsg = string.Empty;
                 ok = iex.Import(wrapper, publish);
                 if (!ok)
                 {
