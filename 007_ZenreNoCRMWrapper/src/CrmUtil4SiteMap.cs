@@ -231,11 +231,11 @@ namespace ZenreNo.CRMWrapper
             if(success)
             {
                 DataXml = iei.DataXml;
+                this._errMsg = "";
             }
             else
             {
-                // errMsg is only ever overwritten on failure. A later successful call leaves the
-                // last error text in place.
+                // errMsg is cleared on success and set on failure, so it reflects the last export.
                 this._errMsg = iei.strErr;
             }
             if(CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, CRMTraceSwitch.Sw.TraceVerbose ? "[V]CrmUtil4SiteMap ExportXml END ret: {0}" : "", success), CRMTraceSwitch.Sw.Info);
@@ -252,7 +252,7 @@ namespace ZenreNo.CRMWrapper
             if (CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, CRMTraceSwitch.Sw.TraceVerbose ? "[V]CrmUtil4SiteMap ImportXml BEG publish: {0}" : "", publish), CRMTraceSwitch.Sw.Info);
             ImportExportXml iei = new ImportExportXml(ImportExportType.sitemap, DataXml);
             bool success = iei.Import(this.wrapper, publish);
-            if (!success) this._errMsg = iei.strErr;
+            this._errMsg = success ? "" : iei.strErr;
             if (CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, CRMTraceSwitch.Sw.TraceVerbose ? "[V]CrmUtil4SiteMap ImportXml END ret: {0}" : "", success), CRMTraceSwitch.Sw.Info);
             return DataXml;
         }
@@ -270,7 +270,7 @@ namespace ZenreNo.CRMWrapper
                 DataXml = newSiteMap;
                 ImportExportXml iei = new ImportExportXml(ImportExportType.sitemap, DataXml);
                 success = iei.Import(this.wrapper, publish);
-                if (!success) this._errMsg = iei.strErr;
+                this._errMsg = success ? "" : iei.strErr;
             }
             catch (Exception ex)
             {
