@@ -346,7 +346,7 @@ namespace ZenreNo.CRMWrapper
 			AttributeMetadata[] attributeMetaData = (((EntityMetadata)attribs.Content).Attributes);
 
 			// When filtering, the array is sized to the dictionary count, so every dictionary key
-			// is expected to match an attribute. Fewer matches leave trailing null slots; a
+			// is expected to match an attribute. Fewer matches are trimmed after the loop; a
 			// dictionary key that matches two attributes would overrun the array.
 			if (filterWithProperties && dicProperty.Count > 0)
 				props = new DynEntity.LocalPropertyDescriptor[dicProperty.Count];
@@ -360,7 +360,7 @@ namespace ZenreNo.CRMWrapper
 				AttributeMetadata md = attributeMetaData[i];
 
 				// If filterWithProperties is true and dicProperty is empty, ContainsKey never
-				// matches, so the full-size array is returned with every slot null.
+				// matches, so the trimmed array returned is empty.
 				if (!filterWithProperties || dicProperty.ContainsKey(md.Name))
 				{
 
@@ -385,6 +385,8 @@ namespace ZenreNo.CRMWrapper
 				}
             }  //end for
 
+			if (jj < props.Length)
+				Array.Resize(ref props, jj);
 			return new PropertyDescriptorCollection(props);
 		}
 
