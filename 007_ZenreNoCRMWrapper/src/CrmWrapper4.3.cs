@@ -20,10 +20,10 @@ namespace ZenreNo.CRMWrapper
         private RolePrivilege[] GetRolePrivileges(role wrole)
         {
             string sformat = "GetRolePrivileges_{0}_{1}_{2}";
-            // The key includes the user, the role's ToString() and the CRM version, so another
+            // The key includes the user, the role's id and the CRM version, so another
             // user or server version never reads this entry. Spaces and commas become underscores.
             // For example, user "a b" with version "4,0" gives "GetRolePrivileges_a_b_..._4_0".
-            string key = string.Format(sformat, userId, wrole, CrmVersion).Replace(' ', '_').Replace(',', '_');
+            string key = string.Format(sformat, userId, wrole.roleid.Value, CrmVersion).Replace(' ', '_').Replace(',', '_');
 
 
             //check in cache first
