@@ -243,8 +243,8 @@ namespace ZenreNo.CRMWrapper
             // filled.
             if (filterWithProperties && dicProperty.Count > 0)
             {
-                // Sized to the dictionary count; dictionary names that match no attribute leave
-                // trailing null slots in the array.
+                // Sized to the dictionary count; the array is trimmed after the loop when
+                // dictionary names match no attribute.
                 pc = new DynEntity.LocalPropertyDescriptor[dicProperty.Count];
             }
             else
@@ -278,6 +278,11 @@ namespace ZenreNo.CRMWrapper
                         pc[cnt++] = new DynEntity.LocalPropertyDescriptor(attMeta.LogicalName, ConvertAttributeType2Type(attMeta.AttributeType.Value));
                     }
                 }
+            }
+
+            if (cnt < pc.Length)
+            {
+                Array.Resize(ref pc, cnt);
             }
 
             return new PropertyDescriptorCollection(pc);
