@@ -492,18 +492,18 @@ namespace ZenreNo.CRMWrapper {
         /// otherwise the assignments below throw NullReferenceException.
         /// </summary>
         public virtual void Build(CRMWrapperBase wrapper4, bool publish) {
+            string oldPrefix = null;
+            bool prefixReset = false;
             try {
                 string newPrefix = "adn";
-                string oldPrefix = wrapper4.SchemaNamePrefix;
+                oldPrefix = wrapper4.SchemaNamePrefix;
                 if(CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose) {
                     string msg = string.Format(CultureInfo.InvariantCulture,
                      "[V]AttributeBuilder Build BEG oldPrefix: {0}", oldPrefix);
                     Trace.WriteLine(msg, (CRMMetaTrace.Sw.TraceVerbose ? CRMMetaTrace.Sw.Info : InstallTraceSwitchW.Sw.Info));
                 }
-                bool prefixReset = false;
                 // The prefix is switched only when it differs, and only then is it switched back
-                // afterward. If an exception escapes between this and the restore, the wrapper
-                // keeps the new prefix.
+                // afterward, also when an exception escapes to the catch below.
                 if(!oldPrefix.Equals(newPrefix)) {
                     wrapper4.Util.UpdateSchemaPrefix(newPrefix);
                     prefixReset = true;
@@ -570,6 +570,7 @@ namespace ZenreNo.CRMWrapper {
                     // old prefix.
                     if(prefixReset) {
                         wrapper4.Util.UpdateSchemaPrefix(oldPrefix);
+                        prefixReset = false;
                     }
                     if(publish) {
                         // Publish the entities added
@@ -603,6 +604,9 @@ namespace ZenreNo.CRMWrapper {
                     string msg = string.Format(CultureInfo.InvariantCulture,
                    "[E]AttributeBuilder Build ex: {0}", e);
                     Trace.WriteLine(msg, (CRMMetaTrace.Sw.TraceVerbose ? CRMMetaTrace.Sw.Info : InstallTraceSwitchW.Sw.Info));
+                }
+                if(prefixReset) {
+                    wrapper4.Util.UpdateSchemaPrefix(oldPrefix);
                 }
                 throw;
             }

@@ -341,10 +341,12 @@ namespace ZenreNo.CRMWrapper
 			// Uses the local time in the current culture's format. It is used when Description is
 			// empty, and always for the primary field description.
 			string defaultDi = string.Format("Created by ZenreNo on {0}.", DateTime.Now);
+			string prefix = null;
+			bool changedPrefix = false;
 			try
 			{
                 string oldPrefix = "adn";
-                string prefix = wrapper4.SchemaNamePrefix;
+                prefix = wrapper4.SchemaNamePrefix;
 				if (CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose)
 				{
 					string msg = string.Format(CultureInfo.InvariantCulture,
@@ -352,9 +354,9 @@ namespace ZenreNo.CRMWrapper
 					Trace.WriteLine(msg, CRMMetaTrace.Sw.TraceVerbose ?
 						 CRMMetaTrace.Sw.Info : InstallTraceSwitchW.Sw.Info);
 				}
-				bool changedPrefix = false;
+				changedPrefix = false;
 				// The organization prefix is switched to "adn" for the create. It is put back on
-				// the skip path and after a successful create.
+				// the skip path, after a successful create and when the build fails.
 				if (!prefix.Equals(oldPrefix))
 				{
 					wrapper4.Util.UpdateSchemaPrefix(oldPrefix);
@@ -458,6 +460,7 @@ namespace ZenreNo.CRMWrapper
 					{
 						//restore prefix
 						wrapper4.Util.UpdateSchemaPrefix(prefix);
+						changedPrefix = false;
 					}
 					// MetaDataBuilder passes false here and publishes once itself.
 					if (publish)
@@ -501,6 +504,11 @@ namespace ZenreNo.CRMWrapper
 						"[E]EntityBuilder Build ex: {0}", ex);
 					Trace.WriteLine(msg, CRMMetaTrace.Sw.TraceVerbose ?
 						 CRMMetaTrace.Sw.Info : InstallTraceSwitchW.Sw.Info);
+				}
+				if (changedPrefix)
+				{
+					//restore prefix
+					wrapper4.Util.UpdateSchemaPrefix(prefix);
 				}
 				throw;
 			}
