@@ -181,9 +181,14 @@ namespace ZenreNo.CRMWrapper
         ///<summary>Retrieve the query result sorted by Id
         /// </summary>    
         public SortedList<Guid, T> retrieveSortedList() {
-            // No default query is built in this overload, so _Query must already have been set by
-            // an earlier call that took a query. Paging setup replaces any PageInfo on the stored
+            // When no query has been supplied, an all-columns query on Name is built as in
+            // internalRetrieve. Paging setup replaces any PageInfo on the stored
             // query.
+            if (_Query == null && !String.IsNullOrEmpty(_Name)) {
+                _Query = new InternalQueryExpression();
+                _Query.EntityName = Name;
+                _Query.ColumnSet = new InternalAllColumns();
+            }
             if (UsePaging) {
                 _Query.PageInfo = new InternalPagingInfo();
                 _Query.PageInfo.PageNumber = PageNumber;
