@@ -573,10 +573,12 @@ namespace ZenreNo.CRMWrapper
         /// <param name="publish">Publish flag [obsolete].</param>
         public void Build(CRMWrapperBase wrapper4, bool publish)
         {
+            string prevPrefix = null;
+            bool resetPrefix = false;
             try
             {
                 string zenrenoPrefix = "adn";
-                string prevPrefix = wrapper4.SchemaNamePrefix;
+                prevPrefix = wrapper4.SchemaNamePrefix;
                 if (CRMMetaTrace.Sw.TraceVerbose || InstallTraceSwitchW.Sw.TraceVerbose)
                 {
                     string mx = string.Format(CultureInfo.InvariantCulture,
@@ -585,11 +587,10 @@ namespace ZenreNo.CRMWrapper
                         CRMMetaTrace.Sw.Info : InstallTraceSwitchW.Sw.Info);
                 }
 
-                bool resetPrefix = false;
+                resetPrefix = false;
                 // Build switches the wrapper's schema prefix to "adn" for the duration of the
-                // call. It restores the previous prefix on both the skip path and the success
-                // path, but not when an exception escapes to the outer catch. In that case the
-                // wrapper keeps "adn".
+                // call. It restores the previous prefix on the skip path, the success path,
+                // and in the outer catch when an exception escapes.
                 if (!prevPrefix.Equals(zenrenoPrefix))
                 {
                     wrapper4.Util.UpdateSchemaPrefix(zenrenoPrefix);
@@ -718,7 +719,11 @@ namespace ZenreNo.CRMWrapper
                         CRMMetaTrace.Sw.Info : InstallTraceSwitchW.Sw.Info);
                 }
                 // When this rethrow is reached after UpdateSchemaPrefix has run, the wrapper's
-                // prefix is left as "adn".
+                // previous prefix is put back first.
+                if (resetPrefix)
+                {
+                    wrapper4.Util.UpdateSchemaPrefix(prevPrefix);
+                }
                 throw;
             }
         }
