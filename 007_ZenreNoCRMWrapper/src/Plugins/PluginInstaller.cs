@@ -61,7 +61,7 @@ namespace ZenreNo.CRMWrapper.Plugins
                     Attribute.GetCustomAttribute(type, typeof(CrmWorkflowActivityAttribute));
                 // A type is taken only when it both derives from the activity base class and
                 // carries CrmWorkflowActivityAttribute; either one alone is skipped.
-                if ((type.IsSubclassOf(typeof(System.EnterpriseServices.Activity))) 
+                if ((type.IsSubclassOf(typeof(System.Workflow.ComponentModel.Activity))) 
                     && (activityAttribute != null))
                 {
                     plugintype workflowType = new plugintype();
