@@ -64,13 +64,15 @@ namespace ZenreNo.Tests
             Assert.Equal((int)AttributeInternalType.String, config.AttFieldAsInt("name", InternalAttributeFields.Type));
         }
 
-        // A queue item's lookups carry the entity they point to.
+        // A queue item's lookups, and an article comment's, carry the entity they point to.
         [Fact]
         public void QueueItemLookupsNameTheirTargetEntity()
         {
             var item = new TELVELORDynQueueItem(W.Value, Guid.NewGuid()) { queueid = Guid.NewGuid(), objecttypecode = "email", objectid = Guid.NewGuid() };
             Assert.Equal("queue", ((ZenreNo.CRMWrapper.CRM4Server.LookupProperty)item["queueid"].Content).Value.type);
             Assert.Equal("email", ((ZenreNo.CRMWrapper.CRM4Server.LookupProperty)item["objectid"].Content).Value.type);
+            var comment = new TELVELORDynKbarticlecomment(W.Value, Guid.NewGuid()) { kbarticleid = Guid.NewGuid() };
+            Assert.Equal("kbarticle", ((ZenreNo.CRMWrapper.CRM4Server.LookupProperty)comment["kbarticleid"].Content).Value.type);
         }
 
         // EntityConfig reads CRM 4 attribute and relation metadata through CRMUtil4's Extract* members.

@@ -95,8 +95,8 @@ namespace ZenreNo.CRMWrapper {
 		[CrmDyn("kbarticlecomment")]
 		public Guid kbarticleid {
 			get { return LookupPropertyValue("kbarticleid");}
-			// The lookup target is passed as the literal "CrmStr.xxx", not as "kbarticle".
-			set { AddLookupProperty("kbarticleid","CrmStr.xxx", value); }
+			// The lookup target is passed as "kbarticle".
+			set { AddLookupProperty("kbarticleid","kbarticle", value); }
 		}
 
 		[CrmDyn("kbarticlecomment")]
