@@ -136,11 +136,10 @@ namespace ZenreNo.CRMWrapper
         {
             var xmlStr = columnsetxml;
             var strReader = new System.IO.StringReader(xmlStr);
-            // A null columnsetxml throws at the StringReader. The columnset element must be a
-            // child of the loaded root, so a root that is itself named columnset yields no
-            // columns.
+            // A null columnsetxml throws at the StringReader. The columnset element may be the
+            // loaded root itself or a child of it.
             var xDoc = XElement.Load(strReader);
-            var columnz = xDoc.Elements("columnset").Elements("column").Select(c => new
+            var columnz = (xDoc.Name == "columnset" ? new[] { xDoc }.AsEnumerable() : xDoc.Elements("columnset")).Elements("column").Select(c => new
             {
                 ColName = c.Value
             });
