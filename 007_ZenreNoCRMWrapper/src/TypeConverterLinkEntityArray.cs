@@ -113,8 +113,8 @@ namespace ZenreNo.CRMWrapper
         }
 
         /// <summary>
-        /// The value is cast to the array type named by the destination before it is passed on.
-        /// This differs from the single-element converters.
+        /// A value already of the destination array type is returned as it is; any other value is
+        /// converted element by element to that type.
         /// </summary>
         public override object ConvertTo(
                 ITypeDescriptorContext context,
@@ -151,14 +151,14 @@ namespace ZenreNo.CRMWrapper
                 == typeof(LinkEntity[])
                 )
             {
-                return ConvertFrom((LinkEntity[])value);
+                return (value is LinkEntity[]) ? value : ConvertFrom((InternalLinkEntity[])value);
             }
 
             if (destinationType
                 == typeof(CRM4Server.LinkEntity[])
                 )
             {
-                return ConvertFrom((CRM4Server.LinkEntity[])value);
+                return (value is CRM4Server.LinkEntity[]) ? value : Array.ConvertAll((InternalLinkEntity[])value, e => (CRM4Server.LinkEntity)e);
             }
 
 
@@ -166,7 +166,7 @@ namespace ZenreNo.CRMWrapper
                 == typeof(InternalLinkEntity[])
                 )
             {
-                return ConvertFrom((InternalLinkEntity[])value);
+                return (value is InternalLinkEntity[]) ? value : ConvertFrom(context, culture, value);
             }
 
             return base.ConvertTo(
