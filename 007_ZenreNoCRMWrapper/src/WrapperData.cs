@@ -82,13 +82,13 @@ namespace ZenreNo.CRMWrapper
 				return ConvertFrom((CRM3Server.QueryExpression)value);
 
 			 if(value is CRM3Server.QueryBase )
-				return base.ConvertFrom((CRM3Server.QueryBase)value);
+				return null;
 
 			 if(value is CRM4Server.QueryExpression )
 				return ConvertFrom((CRM4Server.QueryExpression)value);
 
 			 if(value is CRM4Server.QueryBase )
-				return base.ConvertFrom((CRM4Server.QueryBase)value);
+				return null;
 
 			 // InternalQueryExpression derives from InternalQueryBase, so this test must stay
 			 // above the InternalQueryBase one.
