@@ -55,9 +55,12 @@ namespace ZenreNo.Tests
         [Fact]
         public void CurrentUsersContactIsReadAndItsUpdateWrittenBack()
         {
-            Assert.Equal("False Anna Paris | Lyon True False", PortalSite.Get().Call(() =>
+            Assert.Equal("False Anna Paris | Lyon True False | True False", PortalSite.Get().Call(() =>
             {
                 string name = NewContact("Paris");
+                // an anonymous visitor is not admin, though the wrapper's system user holds the admin role
+                HttpContext.Current.User = new GenericPrincipal(new GenericIdentity(""), new string[0]);
+                var anonymous = new ZenreNoUser();
                 HttpContext.Current.User = new GenericPrincipal(new GenericIdentity(name), new string[0]);
                 var user = new ZenreNoUser();
                 string before = user.IsAnonymous + " " + user.UserFirstName + " " + user.BillCity;
@@ -65,7 +68,7 @@ namespace ZenreNo.Tests
                 user.NewPwd = "secret";
                 user.Update();
                 var again = new ZenreNoUser();
-                return before + " | " + again.BillCity + " " + again.CheckPassword("secret") + " " + again.CheckPassword("wrong");
+                return before + " | " + again.BillCity + " " + again.CheckPassword("secret") + " " + again.CheckPassword("wrong") + " | " + anonymous.IsAnonymous + " " + anonymous.IsAdmin;
             }));
         }
     }

@@ -551,6 +551,8 @@ namespace ZenreNo.Authentication
             UserName = "Anonymous";
 
             InitWithSystemUser(wrapperUserId);
+            // The wrapper's system user roles do not apply to an anonymous visitor.
+            IsAdmin = false;
         }
         #endregion
 
@@ -934,7 +936,6 @@ namespace ZenreNo.Authentication
                     // system user id, or the membership key when a record was found.
                     ADNDynSystemUser u = new ADNDynSystemUser(wrapper, ProviderUserKey);
                         u.systemuserid = ProviderUserKey;
-                        u.lastname = UserName;
                         u.internalemailaddress = Email;
                         u.firstname = UserFirstName;
                         u.nickname = nickname;
