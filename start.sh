@@ -1,6 +1,6 @@
 #!/bin/bash
 # Builds the solution and starts what the portal needs on 127.0.0.1: MariaDB with the database,
-# fastcgi-mono-server4 serving 001_ZenreNo/src, behind nginx on port ${PORT:-8080}.
+# fastcgi-mono-server4 serving ZenreNo.Site/src, behind nginx on port ${PORT:-8080}.
 set -e
 root=$(cd "$(dirname "$0")" && pwd)
 port=${PORT:-8080}
@@ -21,7 +21,7 @@ for i in $(seq 1 30); do (echo > /dev/tcp/127.0.0.1/1433) 2>/dev/null && break; 
 stop "$run/fastcgi.pid"
 stop "$run/nginx.pid"
 # The CRM 4 stand-in (stubs/CrmServer) is a second application under /mscrmservices/, the path the wrapper builds.
-nohup fastcgi-mono-server4 /applications=/:"$root/001_ZenreNo/src",/mscrmservices/:"$root/stubs/CrmServer" /socket=tcp:127.0.0.1:9000 \
+nohup fastcgi-mono-server4 /applications=/:"$root/ZenreNo.Site/src",/mscrmservices/:"$root/stubs/CrmServer" /socket=tcp:127.0.0.1:9000 \
   /logfile="$run/fastcgi.log" > "$run/fastcgi.out" 2>&1 &
 echo $! > "$run/fastcgi.pid"
 sed -e "s|@PORT@|$port|g" -e "s|@RUN@|$run|g" "$root/nginx.conf" > "$run/nginx.conf"

@@ -27,8 +27,8 @@ namespace ZenreNo.Tests
     {
         static PortalSite _site;
         public static string Root;
-        /// <summary>The site's root, 001_ZenreNo/src.</summary>
-        public static readonly string Site = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../001_ZenreNo/src"));
+        /// <summary>The site's root, ZenreNo.Site/src.</summary>
+        public static readonly string Site = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../ZenreNo.Site/src"));
 
         public static PortalSite Get()
         {
@@ -45,7 +45,7 @@ namespace ZenreNo.Tests
                 + "value=\"Data Source=127.0.0.1,1433;Initial Catalog=zenreno;User ID=sa;Password=standin\"/></appSettings></configuration>");
             foreach (string f in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
                 File.Copy(f, Path.Combine(Root, "bin", Path.GetFileName(f)));
-            // the site's markup (001_ZenreNo/src, its own web.config and bin left out)
+            // the site's markup (ZenreNo.Site/src, its own web.config and bin left out)
             foreach (string f in Directory.GetFiles(Site, "*", SearchOption.AllDirectories).Where(f => !f.StartsWith(Path.Combine(Site, "bin")) && !f.EndsWith("web.config")))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(Root + f.Substring(Site.Length)));

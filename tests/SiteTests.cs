@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ZenreNo.Tests
 {
-    // The portal as start.sh serves it (001_ZenreNo/src behind nginx on 127.0.0.1:$PORT).
+    // The portal as start.sh serves it (ZenreNo.Site/src behind nginx on 127.0.0.1:$PORT).
     public class SiteTests
     {
         static readonly string Site = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("PORT") ?? "8080") + "/";

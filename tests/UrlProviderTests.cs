@@ -48,7 +48,7 @@ namespace ZenreNo.Tests
             Assert.Throws<ArgumentException>(() => providers.Add(new System.Web.XmlSiteMapProvider()));
         }
 
-        /// <summary>A host with the site's own web.config (001_ZenreNo/src): its urlBuilder section and its rewrite rules.</summary>
+        /// <summary>A host with the site's own web.config (ZenreNo.Site/src): its urlBuilder section and its rewrite rules.</summary>
         public class SiteHost : MarshalByRefObject
         {
             public string Link(int pageID)
