@@ -12,7 +12,7 @@ namespace ZenreNo.CRMWrapper
 {
     /// <summary>
     /// CRM 4 counterparts of the attribute and relation metadata readers, the customization
-    /// import/export/publish calls and the saved/user query tables of CRMUtil3.8 and CRMUtil3.9.
+    /// import/export/publish calls and the saved/user query tables of CRMUtil3.AttributesAndRelations and CRMUtil3.CustomizationsAndQueries.
     /// </summary>
     public partial class CRMUtil4 : CRMUtil
     {
