@@ -101,7 +101,7 @@ namespace ZenreNo.Configuration {
 
         [XmlAttribute("ID")]
         public int PageID {
-            get { return (int) _pageID; }
+            get { return _pageID; }
             set { _pageID = value; }
         }
         [XmlAttribute("PortalID")]

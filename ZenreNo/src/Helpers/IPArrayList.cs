@@ -36,7 +36,7 @@ namespace ZenreNo.Helpers
                 }
 
                 IPNum &= ipmask;
-                if (ipNumList.BinarySearch((object)IPNum) >= 0)
+                if (ipNumList.BinarySearch(IPNum) >= 0)
                     flag = true;
             }
             return flag;
