@@ -119,8 +119,7 @@ namespace ZenreNo.Configuration
     {
       // Returns null when the section is missing or holds another type, so callers must check
       // before use.
-      var iss = ConfigurationManager.GetSection("InitSubSystem") as InitSubSystem;
-      return iss;
+      return ConfigurationManager.GetSection("InitSubSystem") as InitSubSystem;
     }
 
     [ConfigurationProperty("InitClasses")]

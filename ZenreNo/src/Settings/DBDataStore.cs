@@ -266,8 +266,7 @@ namespace ZenreNo.Settings
                 dataIndex = dataIndex + (int)bytesRead;
                 wholeStream.Write(wholeRead, 0, (int)bytesRead);
             }
-            byte[] total = wholeStream.ToArray();
-            return total;
+            return wholeStream.ToArray();
         }
     }
 }

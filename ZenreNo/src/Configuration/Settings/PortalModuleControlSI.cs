@@ -32,8 +32,7 @@ namespace ZenreNo.Configuration.Settings
             {
                 Trace.WriteLine("[V]PortalModuleControlSI portalSettings in DESIGN MODE LOADING Portal '0'", ModuleTraceSwitch.Sw.Info);
             }
-            PortalSettings p = new PortalSettings(0);
-            return p;
+            return new PortalSettings(0);
         } }
         /// <summary>
         /// Owner

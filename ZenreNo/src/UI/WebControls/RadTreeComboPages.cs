@@ -150,8 +150,7 @@ namespace ZenreNo.UI.WebControls
 
                 // Empty entries are dropped, so "5;;7" yields "5" and "7", and an empty string
                 // yields an empty array.
-                string[] ret = UnSelectables.Split(new char[] {';'}, StringSplitOptions.RemoveEmptyEntries);
-                return ret;
+                return UnSelectables.Split(new char[] {';'}, StringSplitOptions.RemoveEmptyEntries);
             }
         }
 
