@@ -112,7 +112,7 @@ namespace ZenreNo.Configuration {
 
         public bool isCommonPage {
             get {
-                return PortalID == -2;
+                return PortalID == StStr.CommonPortalID;
             }
         }
 
@@ -168,7 +168,7 @@ namespace ZenreNo.Configuration {
                 // the current request's portal, so each portal keeps its own entry. Any other page
                 // uses its own PortalID.
                 int portalForKey = PortalID;
-                if(PortalID == -2) {
+                if(PortalID == StStr.CommonPortalID) {
                     PortalSettings pSettings = (PortalSettings)
                         HttpContext.Current.Items["PortalSettings"];
                     if(pSettings != null) {

@@ -708,7 +708,7 @@ namespace ZenreNo.UI.WebControls {
 			}
 			RadPanelItem rmn = new RadPanelItem(myPage.PageKeyPhrase);
 			// Page id 1 gets the portal name appended to its caption.
-			if (myPage.PageID == 1) { // Home page is different
+			if (myPage.PageID == StStr.HomePageID) { // Home page is different
 				rmn.Text = string.Format("{0} {1}", myPage.PageKeyPhrase, portalSettings.PortalName);
 			}
 			rmn.ToolTip = rmn.Text;

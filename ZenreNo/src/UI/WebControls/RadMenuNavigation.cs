@@ -438,7 +438,7 @@ namespace ZenreNo.UI.WebControls
                 
 				// The home page, id 1, gets the portal name added after its text. For example,
 				// "Home" becomes "Home MyPortal". The tooltip copies the text after this change.
-				if (myPage.PageID == 1)
+				if (myPage.PageID == StStr.HomePageID)
 				{
 					tab.Text = string.Format("{0} {1}",  myPage.PageKeyPhrase, portalSettings.PortalName);
 				}
