@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using wrapper = ZenreNo.CRMWrapper;
 using System.Diagnostics;
 using System.Globalization;
 
@@ -40,7 +39,7 @@ namespace ZenreNo.CRMWrapper
             {
             }
 
-            public override Type DynType { get { return typeof(wrapper.ADNDynList); } }
+            public override Type DynType { get { return typeof(ADNDynList); } }
 
             public override String DynTypename { get { return "list"; } }
 

@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.Globalization;
 
 using ZenreNo.CRMWrapper.CRM4Meta;
-using CRM4Server = ZenreNo.CRMWrapper.CRM4Server;
-using CRM4Meta = ZenreNo.CRMWrapper.CRM4Meta;
 using ZenreNo.CRMWrapper.Authentication;
 
 namespace ZenreNo.CRMWrapper

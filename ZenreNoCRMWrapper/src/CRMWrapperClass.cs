@@ -8,7 +8,6 @@ using System.Diagnostics;
 
 
 
-using wis=ZenreNo.CRMWrapper;
 namespace ZenreNo.CRMWrapper {
 public class TELVELORDynProduct : DynEntity {
     /// <summary>
@@ -39,10 +38,10 @@ public class TELVELORDynProduct : DynEntity {
 	}
 	public TELVELORDynProduct(CRMWrapperBase w, Guid CrmId) :base(w, "product", CrmId) { }
 	public TELVELORDynProduct(ResetWrapperHandler fn, Guid CrmId) :base(fn, "product", CrmId) { }
-	public TELVELORDynProduct(CRMWrapperBase w, wis.InternalDynamicEntity e) :base(w, "product", e, (PropertyDescriptorCollection)null, (wis.InternalColumnSet)null) { }
-	public TELVELORDynProduct(ResetWrapperHandler fn, wis.InternalDynamicEntity e) :base(fn, "product", e, (PropertyDescriptorCollection)null, (wis.InternalColumnSet)null) { }
-	public TELVELORDynProduct(CRMWrapperBase w, wis.InternalDynamicEntity e, PropertyDescriptorCollection prop, wis.InternalColumnSet s) :base(w, "product", e, prop, s) { }
-	public TELVELORDynProduct(ResetWrapperHandler fn, wis.InternalDynamicEntity e, PropertyDescriptorCollection prop, wis.InternalColumnSet s) :base(fn, "product", e, prop, s) { }
+	public TELVELORDynProduct(CRMWrapperBase w, InternalDynamicEntity e) :base(w, "product", e, (PropertyDescriptorCollection)null, (InternalColumnSet)null) { }
+	public TELVELORDynProduct(ResetWrapperHandler fn, InternalDynamicEntity e) :base(fn, "product", e, (PropertyDescriptorCollection)null, (InternalColumnSet)null) { }
+	public TELVELORDynProduct(CRMWrapperBase w, InternalDynamicEntity e, PropertyDescriptorCollection prop, InternalColumnSet s) :base(w, "product", e, prop, s) { }
+	public TELVELORDynProduct(ResetWrapperHandler fn, InternalDynamicEntity e, PropertyDescriptorCollection prop, InternalColumnSet s) :base(fn, "product", e, prop, s) { }
 
 	// Primary Key CRM property type: uniqueidentifier
 	[CrmDyn("product")]
@@ -688,8 +687,8 @@ public class TELVELORDynProduct : DynEntity {
         public override DynEntity Build()  { 
             return new TELVELORDynProduct();
         }
-        public override DynEntity Build(CRMWrapperBase w, wis.InternalDynamicEntity dEntity, PropertyDescriptorCollection wproperties) { 
-            return new TELVELORDynProduct(w, dEntity, wproperties, (wis.InternalColumnSet)null);
+        public override DynEntity Build(CRMWrapperBase w, InternalDynamicEntity dEntity, PropertyDescriptorCollection wproperties) { 
+            return new TELVELORDynProduct(w, dEntity, wproperties, (InternalColumnSet)null);
         }
         public override DynEntity Build(CRMWrapperBase w, string PrimaryFieldValue) { 
             return new TELVELORDynProduct(w, PrimaryFieldValue);
@@ -727,8 +726,8 @@ public class TELVELORDynUserquery : TELVELORDynXmlView
     }
 
     public TELVELORDynUserquery(CRMWrapperBase w, Guid CrmId):base(w, "userquery", CrmId) { }
-    public TELVELORDynUserquery(CRMWrapperBase w, wis.InternalDynamicEntity e):base(w, "userquery", e, (PropertyDescriptorCollection)null, (wis.InternalColumnSet)null) { }
-    public TELVELORDynUserquery(CRMWrapperBase w, wis.InternalDynamicEntity e, PropertyDescriptorCollection prop, wis.InternalColumnSet s):base(w, "userquery", e, prop, s) { }
+    public TELVELORDynUserquery(CRMWrapperBase w, InternalDynamicEntity e):base(w, "userquery", e, (PropertyDescriptorCollection)null, (InternalColumnSet)null) { }
+    public TELVELORDynUserquery(CRMWrapperBase w, InternalDynamicEntity e, PropertyDescriptorCollection prop, InternalColumnSet s):base(w, "userquery", e, prop, s) { }
 
     public TELVELORDynUserquery(ResetWrapperHandler fn, string PrimaryFieldValue):base(fn, "userquery") {
       // The name is set only for a non-empty value, so an empty string leaves name unset. A null
@@ -739,8 +738,8 @@ public class TELVELORDynUserquery : TELVELORDynXmlView
     }
 
     public TELVELORDynUserquery(ResetWrapperHandler fn, Guid CrmId):base(fn, "userquery", CrmId) { }
-    public TELVELORDynUserquery(ResetWrapperHandler fn, wis.InternalDynamicEntity e):base(fn, "userquery", e, (PropertyDescriptorCollection)null, (wis.InternalColumnSet)null) { }
-    public TELVELORDynUserquery(ResetWrapperHandler fn, wis.InternalDynamicEntity e, PropertyDescriptorCollection prop, wis.InternalColumnSet s):base(fn, "userquery", e, prop, s) { }
+    public TELVELORDynUserquery(ResetWrapperHandler fn, InternalDynamicEntity e):base(fn, "userquery", e, (PropertyDescriptorCollection)null, (InternalColumnSet)null) { }
+    public TELVELORDynUserquery(ResetWrapperHandler fn, InternalDynamicEntity e, PropertyDescriptorCollection prop, InternalColumnSet s):base(fn, "userquery", e, prop, s) { }
 
     // Primary Key CRM property type: uniqueidentifier
     [CrmDyn("userquery")]
@@ -826,8 +825,8 @@ public class TELVELORDynUserquery : TELVELORDynXmlView
         public override DynEntity Build()  { 
             return new TELVELORDynUserquery();
         }
-        public override DynEntity Build(CRMWrapperBase w, wis.InternalDynamicEntity dEntity, PropertyDescriptorCollection wproperties) { 
-            return new TELVELORDynUserquery(w, dEntity, wproperties, (wis.InternalColumnSet)null);
+        public override DynEntity Build(CRMWrapperBase w, InternalDynamicEntity dEntity, PropertyDescriptorCollection wproperties) { 
+            return new TELVELORDynUserquery(w, dEntity, wproperties, (InternalColumnSet)null);
         }
         public override DynEntity Build(CRMWrapperBase w, string PrimaryFieldValue) { 
             return new TELVELORDynUserquery(w, PrimaryFieldValue);

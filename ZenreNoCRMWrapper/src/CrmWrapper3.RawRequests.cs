@@ -13,7 +13,6 @@ using System.Web.Services.Protocols;
 
 
 
-using crmUtil = ZenreNo.CRMWrapper.CRMUtil;
 
 namespace ZenreNo.CRMWrapper
 {
@@ -69,7 +68,7 @@ namespace ZenreNo.CRMWrapper
 			catch(SoapException sex)
 			{
 				String msg = String.Format("[E]CRMWrapper3 RollupRaw sex: {0}-{1}", sex, sex.Detail.InnerText);
-                String errcode = crmUtil.GetErrorCode(sex);
+                String errcode = CRMUtil.GetErrorCode(sex);
                 // The code treats this error code as "record not found", so callers can catch
                 // CRMNotFoundException apart from other failures.
                 if (errcode == "0x80040217")
@@ -117,7 +116,7 @@ namespace ZenreNo.CRMWrapper
             catch (SoapException sex)
 			{
                 String msg = String.Format("[E]CRMWrapper3 userExecuteRaw ex: {0}-{1}", sex, sex.Detail.InnerText);
-                String errcode = crmUtil.GetErrorCode(sex);
+                String errcode = CRMUtil.GetErrorCode(sex);
                 // Same not-found mapping as RollupRaw: this code becomes CRMNotFoundException,
                 // every other SOAP fault becomes CRMWrapperException.
                 if (errcode == "0x80040217")
@@ -260,7 +259,7 @@ namespace ZenreNo.CRMWrapper
 			catch(SoapException sex)
 			{
 				String msg = String.Format("[E]CRMWrapper3 AdminExecuteRaw ex: {0}-{1}", sex, sex.Detail.InnerText);
-				String errcode = crmUtil.GetErrorCode(sex);
+				String errcode = CRMUtil.GetErrorCode(sex);
 				// Not-found code: traced with a short message and thrown as CRMNotFoundException,
 				// which the next clause does not wrap again.
 				if(errcode=="0x80040217")
@@ -314,7 +313,7 @@ namespace ZenreNo.CRMWrapper
 			catch(SoapException sex)
 			{
 				String msg = String.Format("[E]CRMWrapper3 adminAdminExecuteRaw ex: {0}-{1}", sex, sex.Detail.InnerText);
-				String errcode = crmUtil.GetErrorCode(sex);
+				String errcode = CRMUtil.GetErrorCode(sex);
                 // Same not-found mapping as the other Execute methods.
                 if (errcode == "0x80040217")
                 {

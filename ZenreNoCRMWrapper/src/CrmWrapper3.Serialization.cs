@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Globalization;
 using ZenreNo.CRMWrapper.CRM3Server;
-using Enstl = System.Text.ASCIIEncoding;
 using System.Xml.Serialization;
 using System.IO;
 using System.Xml;

@@ -10,7 +10,6 @@ namespace ZenreNo.CRMWrapper
     using System.Web.Services.Protocols;
 
     using ZenreNo.CRMWrapper.CRM3Server;
-    using to = ZenreNo.CRMWrapper.CRM3Server;
 
     using ZenreNo.Security;
     using ZenreNo.Settings;
@@ -37,7 +36,7 @@ namespace ZenreNo.CRMWrapper
         protected CrmWebService _adminService;
         protected CrmWebService _adminAdminService;
 
-        protected to.organization _CurrentOrganization;
+        protected CRM3Server.organization _CurrentOrganization;
 
         protected string _url = String.Empty;
         protected string _urlMeta = String.Empty;
@@ -1045,7 +1044,7 @@ namespace ZenreNo.CRMWrapper
             get { return this.CurrentOrganization.languagecode.Value; }
         }
 
-        public to.organization CurrentOrganization
+        public CRM3Server.organization CurrentOrganization
         {
             get { return _CurrentOrganization; }
             set
