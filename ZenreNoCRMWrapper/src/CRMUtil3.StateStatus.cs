@@ -15,7 +15,6 @@ using System.ComponentModel;
 
 
 using ZenreNo.CRMWrapper.CRM3Server;
-using CRMMETA=ZenreNo.CRMWrapper.CRM3Meta;
 
 #pragma warning disable 1591
 
@@ -117,12 +116,12 @@ namespace ZenreNo.CRMWrapper
 			EntityConfig entityConfig = new EntityConfig(wrapper3, EntName);
 			// Metadata is read outside the try. An unknown entity or a missing statecode attribute
 			// throws to the caller rather than returning false.
-			CRMMETA.AttributeMetadata attributeMetaData = (CRMMETA.AttributeMetadata)entityConfig["statecode"].Content;
-			CRMMETA.StateAttributeMetadata stateAttributeMetaData = (CRMMETA.StateAttributeMetadata)attributeMetaData;
+			CRM3Meta.AttributeMetadata attributeMetaData = (CRM3Meta.AttributeMetadata)entityConfig["statecode"].Content;
+			CRM3Meta.StateAttributeMetadata stateAttributeMetaData = (CRM3Meta.StateAttributeMetadata)attributeMetaData;
 			try
 			{
 				bool bFound = false;
-				foreach(CRMMETA.StateOption state in stateAttributeMetaData.Options)
+				foreach(CRM3Meta.StateOption state in stateAttributeMetaData.Options)
 				{
                 	if(CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(
 	                	string.Format(CultureInfo.InvariantCulture, 
@@ -154,7 +153,7 @@ namespace ZenreNo.CRMWrapper
                  			              "[V]CRMUtil3 SetStateOperationRaw trying with intvalue: {0}.", 
                  			              istateint), CRMTraceSwitch.Sw.Info);
                  		
-						foreach(CRMMETA.StateOption state in stateAttributeMetaData.Options)
+						foreach(CRM3Meta.StateOption state in stateAttributeMetaData.Options)
 						{
 							if(state.OptionValue == istateint)
 							{
@@ -239,12 +238,12 @@ namespace ZenreNo.CRMWrapper
 			//retrieve possibles values from metadata
 			EntityConfig entityConfig = new EntityConfig(wrapper3, EntName);
 			// Metadata errors here also escape the method instead of producing false.
-			CRMMETA.AttributeMetadata attributeMetaData = (CRMMETA.AttributeMetadata)entityConfig["statecode"].Content;
-			CRMMETA.StateAttributeMetadata stateAttributeMetaData = (CRMMETA.StateAttributeMetadata)attributeMetaData;
+			CRM3Meta.AttributeMetadata attributeMetaData = (CRM3Meta.AttributeMetadata)entityConfig["statecode"].Content;
+			CRM3Meta.StateAttributeMetadata stateAttributeMetaData = (CRM3Meta.StateAttributeMetadata)attributeMetaData;
 			try
 			{
 				bool bFound = false;
-				foreach(CRMMETA.StateOption state in stateAttributeMetaData.Options)
+				foreach(CRM3Meta.StateOption state in stateAttributeMetaData.Options)
 				{
                 	if(CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(
 	                	String.Format(CultureInfo.InvariantCulture, 
@@ -324,9 +323,9 @@ namespace ZenreNo.CRMWrapper
 			EntityConfig entityConfig = new EntityConfig(wrapper3, EntName);
 			try
 			{
-				CRMMETA.AttributeMetadata attributeMetaData = (CRMMETA.AttributeMetadata)entityConfig["statecode"].Content;
-				CRMMETA.StateAttributeMetadata stateAttributeMetaData = (CRMMETA.StateAttributeMetadata)attributeMetaData;
-				foreach(CRMMETA.StateOption state in stateAttributeMetaData.Options)
+				CRM3Meta.AttributeMetadata attributeMetaData = (CRM3Meta.AttributeMetadata)entityConfig["statecode"].Content;
+				CRM3Meta.StateAttributeMetadata stateAttributeMetaData = (CRM3Meta.StateAttributeMetadata)attributeMetaData;
+				foreach(CRM3Meta.StateOption state in stateAttributeMetaData.Options)
 				{
 					// SortedList.Add throws on a duplicate key. That exception is caught below, so
 					// the options after the duplicate are lost without any failure being reported.
@@ -386,9 +385,9 @@ namespace ZenreNo.CRMWrapper
 			EntityConfig entityConfig = new EntityConfig(wrapper3, EntName);
 			try
 			{
-				CRMMETA.AttributeMetadata attributeMetaData = (CRMMETA.AttributeMetadata)entityConfig["statuscode"].Content;
-				CRMMETA.StatusAttributeMetadata stateAttributeMetaData = (CRMMETA.StatusAttributeMetadata)attributeMetaData;
-				foreach(CRMMETA.StatusOption status in stateAttributeMetaData.Options)
+				CRM3Meta.AttributeMetadata attributeMetaData = (CRM3Meta.AttributeMetadata)entityConfig["statuscode"].Content;
+				CRM3Meta.StatusAttributeMetadata stateAttributeMetaData = (CRM3Meta.StatusAttributeMetadata)attributeMetaData;
+				foreach(CRM3Meta.StatusOption status in stateAttributeMetaData.Options)
 				{
 					// A duplicate status value ends the loop through the catch, with the same
 					// partial-result effect.
@@ -486,14 +485,14 @@ namespace ZenreNo.CRMWrapper
 			EntityConfig entityConfig = new EntityConfig(wrapper3, EntName);
 			// Metadata lookups before the try can throw to the caller. Later failures are
 			// swallowed and give -1.
-			CRMMETA.AttributeMetadata attributeMetaData = (CRMMETA.AttributeMetadata)entityConfig["statecode"].Content;
-			CRMMETA.StateAttributeMetadata stateAttributeMetaData = (CRMMETA.StateAttributeMetadata)attributeMetaData;
+			CRM3Meta.AttributeMetadata attributeMetaData = (CRM3Meta.AttributeMetadata)entityConfig["statecode"].Content;
+			CRM3Meta.StateAttributeMetadata stateAttributeMetaData = (CRM3Meta.StateAttributeMetadata)attributeMetaData;
 
 			int resp = -1;
 			
 			try
 			{
-				foreach(CRMMETA.StateOption state in stateAttributeMetaData.Options)
+				foreach(CRM3Meta.StateOption state in stateAttributeMetaData.Options)
 				{
                 	if(CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(
 	                	string.Format(CultureInfo.InvariantCulture, 
@@ -557,13 +556,13 @@ namespace ZenreNo.CRMWrapper
 			
 			EntityConfig entityConfig = new EntityConfig(wrapper3, EntName);
 			// Errors reading the metadata here are not caught and reach the caller.
-			CRMMETA.AttributeMetadata attributeMetaData = (CRMMETA.AttributeMetadata)entityConfig["statecode"].Content;
-			CRMMETA.StateAttributeMetadata stateAttributeMetaData = (CRMMETA.StateAttributeMetadata)attributeMetaData;
+			CRM3Meta.AttributeMetadata attributeMetaData = (CRM3Meta.AttributeMetadata)entityConfig["statecode"].Content;
+			CRM3Meta.StateAttributeMetadata stateAttributeMetaData = (CRM3Meta.StateAttributeMetadata)attributeMetaData;
 
 			String resp = String.Empty;
 			try
 			{
-				foreach(CRMMETA.StateOption state in stateAttributeMetaData.Options)
+				foreach(CRM3Meta.StateOption state in stateAttributeMetaData.Options)
 				{
 					if(CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(
 						string.Format(CultureInfo.InvariantCulture, 
@@ -623,12 +622,12 @@ namespace ZenreNo.CRMWrapper
 			
 			EntityConfig entityConfig = new EntityConfig(wrapper3, EntName);
 			// As in the other lookups, metadata errors before the try reach the caller.
-			CRMMETA.AttributeMetadata attributeMetaData = (CRMMETA.AttributeMetadata)entityConfig["statecode"].Content;
-			CRMMETA.StateAttributeMetadata stateAttributeMetaData = (CRMMETA.StateAttributeMetadata)attributeMetaData;
+			CRM3Meta.AttributeMetadata attributeMetaData = (CRM3Meta.AttributeMetadata)entityConfig["statecode"].Content;
+			CRM3Meta.StateAttributeMetadata stateAttributeMetaData = (CRM3Meta.StateAttributeMetadata)attributeMetaData;
 
 			try
 			{
-				foreach(CRMMETA.StateOption state in stateAttributeMetaData.Options)
+				foreach(CRM3Meta.StateOption state in stateAttributeMetaData.Options)
 				{
 					if(CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(
 						string.Format(CultureInfo.InvariantCulture, 

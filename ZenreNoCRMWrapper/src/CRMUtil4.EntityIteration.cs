@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MapCRM = ZenreNo.CRMWrapper.CRM4Meta;
-using EntCRM = ZenreNo.CRMWrapper.CRM4Server;
 using System.Diagnostics;
 using System.Globalization;
 using System.ComponentModel;
@@ -26,22 +24,22 @@ namespace ZenreNo.CRMWrapper
                 Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMUtil4 EntitiesLike BEG entityName: {0}, likename: {1}.", entityName, likename), CRMTraceSwitch.Sw.Info);
             }
  
-            EntCRM.ColumnSet cs = new EntCRM.ColumnSet();
+            CRM4Server.ColumnSet cs = new CRM4Server.ColumnSet();
             // Only the display attribute and the key are requested, which is why the loop below
             // looks at just those two names.
             cs.Attributes = new string[] { attributeName, entityId };
             
                   
-            EntCRM.ConditionExpression ce = new EntCRM.ConditionExpression();
+            CRM4Server.ConditionExpression ce = new CRM4Server.ConditionExpression();
             ce.AttributeName = attributeName;
-            ce.Operator = EntCRM.ConditionOperator.Like;
+            ce.Operator = CRM4Server.ConditionOperator.Like;
             ce.Values = new string[] { likename };
 
-            EntCRM.FilterExpression fe = new EntCRM.FilterExpression();
-            fe.FilterOperator = EntCRM.LogicalOperator.And;
-            fe.Conditions = new EntCRM.ConditionExpression[] { ce };
+            CRM4Server.FilterExpression fe = new CRM4Server.FilterExpression();
+            fe.FilterOperator = CRM4Server.LogicalOperator.And;
+            fe.Conditions = new CRM4Server.ConditionExpression[] { ce };
 
-            EntCRM.QueryExpression ent = new EntCRM.QueryExpression();
+            CRM4Server.QueryExpression ent = new CRM4Server.QueryExpression();
             ent.EntityName = entityName;
            
             ent.ColumnSet = cs;
@@ -50,12 +48,12 @@ namespace ZenreNo.CRMWrapper
             // negative value leaves paging unset, so the server's default applies.
             if (max > 0)
             {
-                ent.PageInfo = new EntCRM.PagingInfo();
+                ent.PageInfo = new CRM4Server.PagingInfo();
                 ent.PageInfo.Count = max;
                 ent.PageInfo.PageNumber = 1;
             }
 
-            EntCRM.RetrieveMultipleRequest retrieveMultiple = new EntCRM.RetrieveMultipleRequest();
+            CRM4Server.RetrieveMultipleRequest retrieveMultiple = new CRM4Server.RetrieveMultipleRequest();
             // Dynamic entities are needed because the loop below casts every result to
             // DynamicEntity.
             retrieveMultiple.ReturnDynamicEntities = true;
@@ -64,24 +62,24 @@ namespace ZenreNo.CRMWrapper
             List<CrmListItem> lst = new List<CrmListItem>();
             try
             {
-                EntCRM.RetrieveMultipleResponse retrieved =null;
+                CRM4Server.RetrieveMultipleResponse retrieved =null;
 
                 // The admin path runs under the administrative identity, and the other path under
                 // the current user's rights, so results can differ.
                 if (isAdmin)
                 {
-                    retrieved = (EntCRM.RetrieveMultipleResponse)wrapper4.adminExecuteRaw(retrieveMultiple);
+                    retrieved = (CRM4Server.RetrieveMultipleResponse)wrapper4.adminExecuteRaw(retrieveMultiple);
                 }
                 else
                 {
-                    retrieved = (EntCRM.RetrieveMultipleResponse)wrapper4.userExecuteRaw(retrieveMultiple);
+                    retrieved = (CRM4Server.RetrieveMultipleResponse)wrapper4.userExecuteRaw(retrieveMultiple);
                 }
 
-                EntCRM.BusinessEntityCollection col = retrieved.BusinessEntityCollection;
+                CRM4Server.BusinessEntityCollection col = retrieved.BusinessEntityCollection;
 
                 for(int i=0; i<col.BusinessEntities.Length; i++)
                 {
-                    EntCRM.DynamicEntity de = (EntCRM.DynamicEntity)col.BusinessEntities[i];
+                    CRM4Server.DynamicEntity de = (CRM4Server.DynamicEntity)col.BusinessEntities[i];
                     string name =string.Empty;
                     Guid id = Guid.Empty;
                     // The inner loop stops once both the name and the id are found. A record
@@ -89,13 +87,13 @@ namespace ZenreNo.CRMWrapper
                     // place.
                     for (int j = 0; j < de.Properties.Length; j++ )
                     {
-                        EntCRM.Property p = de.Properties[j];
+                        CRM4Server.Property p = de.Properties[j];
                         if(p.Name==attributeName)
                         {
                             // This cast assumes attributeName is a string attribute; any other
                             // type throws InvalidCastException, which is traced and rethrown
                             // below.
-                            name=((EntCRM.StringProperty)p).Value;
+                            name=((CRM4Server.StringProperty)p).Value;
                             // When the name is found first but is itself empty, the name test at
                             // line 92 never succeeds, so the loop runs to the end of the
                             // properties.
@@ -106,7 +104,7 @@ namespace ZenreNo.CRMWrapper
                         }                        
                         else if(p.Name==entityId)
                         {
-                            id =((EntCRM.KeyProperty)p).Value.Value;
+                            id =((CRM4Server.KeyProperty)p).Value.Value;
                             if (name != string.Empty)
                             {
                                 break;
@@ -155,10 +153,10 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public override void ExecForEachBusinessEntity(InternalBusinessEntityCollection beCol, BusinessEntityDelegate fn)
         {
-            EntCRM.BusinessEntityCollection be = (EntCRM.BusinessEntityCollection)beCol.Content;
+            CRM4Server.BusinessEntityCollection be = (CRM4Server.BusinessEntityCollection)beCol.Content;
             for (int i = 0; i < be.BusinessEntities.Length; i++)
             {
-                if ((be.BusinessEntities[i] is EntCRM.DynamicEntity) == false)
+                if ((be.BusinessEntities[i] is CRM4Server.DynamicEntity) == false)
                 {
                     if (!fn(new InternalBusinessEntity(be.BusinessEntities[i])))
                     {
@@ -174,10 +172,10 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public override void ExecForEachBusinessEntity(InternalBusinessEntityArray beCol, BusinessEntityDelegate fn)
         {
-            EntCRM.BusinessEntity[] be = (EntCRM.BusinessEntity[])beCol.Content;
+            CRM4Server.BusinessEntity[] be = (CRM4Server.BusinessEntity[])beCol.Content;
             for (int i = 0; i < be.Length; i++)
             {
-                if ((be[i] is EntCRM.DynamicEntity) == false)
+                if ((be[i] is CRM4Server.DynamicEntity) == false)
                 {
                     if(!fn(new InternalBusinessEntity(be[i])))
                     {
@@ -193,10 +191,10 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public override void ExecForEachDynamicEntity(InternalBusinessEntityCollection beCol, DynamicEntityDelegate fn)
         {
-            EntCRM.BusinessEntityCollection be = (EntCRM.BusinessEntityCollection)beCol.Content;
+            CRM4Server.BusinessEntityCollection be = (CRM4Server.BusinessEntityCollection)beCol.Content;
             for (int i = 0; i < be.BusinessEntities.Length; i++)
             {
-                if ((be.BusinessEntities[i] is EntCRM.DynamicEntity) == true)
+                if ((be.BusinessEntities[i] is CRM4Server.DynamicEntity) == true)
                 {
                     if (!fn(new InternalDynamicEntity(be.BusinessEntities[i])))
                     {
@@ -211,7 +209,7 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public override void ExecForEachDynamicEntity(InternalDynamicEntityArray Val, DynamicEntityDelegate fn)
         {
-            EntCRM.DynamicEntity[] be = (EntCRM.DynamicEntity[])Val.Content;
+            CRM4Server.DynamicEntity[] be = (CRM4Server.DynamicEntity[])Val.Content;
             for (int i = 0; i < be.Length; i++)
             {
                 if (!fn(new InternalDynamicEntity(be[i])))
@@ -226,7 +224,7 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public override InternalDynamicEntityArray MakeDynamicArray( List<DynEntity> Lst)
         {
-            EntCRM.DynamicEntity[] de = new EntCRM.DynamicEntity[Lst.Count];
+            CRM4Server.DynamicEntity[] de = new CRM4Server.DynamicEntity[Lst.Count];
             for (int i = 0; i < Lst.Count;i++)
             {
                 de[i] = wrapper4.ToDynamicEntityRaw(Lst[i]);
@@ -235,7 +233,7 @@ namespace ZenreNo.CRMWrapper
         }
         public override InternalDynamicEntityArray MakeDynamicArray(List<TELVELORDynActivityParty> Lst)
         {
-            EntCRM.DynamicEntity[] de = new EntCRM.DynamicEntity[Lst.Count];
+            CRM4Server.DynamicEntity[] de = new CRM4Server.DynamicEntity[Lst.Count];
             for (int i = 0; i < Lst.Count; i++)
             {
                 de[i] = wrapper4.ToDynamicEntityRaw(Lst[i]);
@@ -250,7 +248,7 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public override List<DynEntity> ExtractFromActivityParty(InternalDynamicEntityArray partyAr, bool retrieve, bool isAdmin)
         {
-            EntCRM.DynamicEntity[] party = (EntCRM.DynamicEntity[])partyAr.Content;
+            CRM4Server.DynamicEntity[] party = (CRM4Server.DynamicEntity[])partyAr.Content;
             List<DynEntity> entList = new List<DynEntity>();
             for (int i =0; i<party.Length;i++)
             {
@@ -260,7 +258,7 @@ namespace ZenreNo.CRMWrapper
                 {
                     if (party[i].Properties[j].Name == "partyid")
                     {
-                        EntCRM.LookupProperty lp = (EntCRM.LookupProperty)party[i].Properties[j];
+                        CRM4Server.LookupProperty lp = (CRM4Server.LookupProperty)party[i].Properties[j];
                         // A party with no lookup value contributes nothing to the result, so
                         // entList can be shorter than the party array.
                         if (lp.Value == null || lp.Value.IsNull)
@@ -297,7 +295,7 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public override List<TELVELORDynActivityParty> ExtractFromActivityParty(InternalDynamicEntityArray partyAr)
         {
-            EntCRM.DynamicEntity[] party = (EntCRM.DynamicEntity[])partyAr.Content;
+            CRM4Server.DynamicEntity[] party = (CRM4Server.DynamicEntity[])partyAr.Content;
             List<TELVELORDynActivityParty> apList = new List<TELVELORDynActivityParty>();
             for (int i = 0; i < party.Length; i++)
             {
@@ -316,7 +314,7 @@ namespace ZenreNo.CRMWrapper
         {
             foreach (string key in s.Keys)
             {
-                EntCRM.Property p = (EntCRM.Property)s[key].Content;
+                CRM4Server.Property p = (CRM4Server.Property)s[key].Content;
                 object val = null;
                 object formattedval =null;
                 object formattedval2 = null;
@@ -324,34 +322,34 @@ namespace ZenreNo.CRMWrapper
                 
                 try
                 {
-                    if (p is EntCRM.StringProperty)
+                    if (p is CRM4Server.StringProperty)
                     {
-                        val = ((EntCRM.StringProperty)p).Value;
+                        val = ((CRM4Server.StringProperty)p).Value;
                     }
-                    else if (p is EntCRM.CrmFloatProperty)
+                    else if (p is CRM4Server.CrmFloatProperty)
                     {
-                        EntCRM.CrmFloat cit = ((EntCRM.CrmFloatProperty)p).Value;
+                        CRM4Server.CrmFloat cit = ((CRM4Server.CrmFloatProperty)p).Value;
                         val = cit.IsNull?0:cit.Value;
                         formattedval = cit.IsNull ? null: cit.formattedvalue;
                         type = AttributeInternalType.Float;
                     }
-                    else if (p is EntCRM.CrmNumberProperty)
+                    else if (p is CRM4Server.CrmNumberProperty)
                     {
-                        EntCRM.CrmNumber cit = ((EntCRM.CrmNumberProperty)p).Value;
+                        CRM4Server.CrmNumber cit = ((CRM4Server.CrmNumberProperty)p).Value;
                         val = cit.IsNull ? 0 : cit.Value;
                         formattedval = cit.IsNull ? null : cit.formattedvalue;
                         type = AttributeInternalType.Integer;
                     }
-                    else if (p is EntCRM.CrmDecimalProperty)
+                    else if (p is CRM4Server.CrmDecimalProperty)
                     {
-                        EntCRM.CrmDecimal cit = ((EntCRM.CrmDecimalProperty)p).Value;
+                        CRM4Server.CrmDecimal cit = ((CRM4Server.CrmDecimalProperty)p).Value;
                         val = cit.IsNull ? (decimal)0 : cit.Value;
                         formattedval = cit.IsNull ? null : cit.formattedvalue;
                         type = AttributeInternalType.Decimal;
                     }
-                    else if (p is EntCRM.CrmDateTimeProperty)
+                    else if (p is CRM4Server.CrmDateTimeProperty)
                     {
-                        EntCRM.CrmDateTime cit = ((EntCRM.CrmDateTimeProperty)p).Value;
+                        CRM4Server.CrmDateTime cit = ((CRM4Server.CrmDateTimeProperty)p).Value;
                         // The DateTime value is taken even when IsNull is true. Only the date and
                         // time strings are guarded, and they go to formattedval and formattedval2
                         // respectively.
@@ -360,46 +358,46 @@ namespace ZenreNo.CRMWrapper
                         formattedval2 = cit.IsNull ? null : cit.time;
                         type = AttributeInternalType.DateTime;
                     }
-                    else if (p is EntCRM.CrmMoneyProperty)
+                    else if (p is CRM4Server.CrmMoneyProperty)
                     {
-                        EntCRM.CrmMoney cit = ((EntCRM.CrmMoneyProperty)p).Value;
+                        CRM4Server.CrmMoney cit = ((CRM4Server.CrmMoneyProperty)p).Value;
                         val = cit.IsNull ? (decimal)0 : cit.Value;
                         formattedval = cit.IsNull ? null : cit.formattedvalue;
                         type = AttributeInternalType.Money;
                     }
-                    else if (p is EntCRM.CrmBooleanProperty)
+                    else if (p is CRM4Server.CrmBooleanProperty)
                     {
-                        EntCRM.CrmBoolean cit = ((EntCRM.CrmBooleanProperty)p).Value;
+                        CRM4Server.CrmBoolean cit = ((CRM4Server.CrmBooleanProperty)p).Value;
                         val = cit.IsNull?false:cit.Value;
                         type = AttributeInternalType.Boolean;
                     }
-                    else if (p is EntCRM.PicklistProperty)
+                    else if (p is CRM4Server.PicklistProperty)
                     {
                         // Picklist metadata is read for each picklist property. When its display
                         // mask has ObjectTypeCode set, the property is read as an entity name
                         // reference rather than a picklist. That cast depends on the server's
                         // runtime type, not on the picklist test above.
-                        MapCRM.AttributeMetadata meta = wrapper4.internalRetrieveAttributeMetadataRaw(s.SchemaName,key,false,true);
-                        MapCRM.CrmDisplayMasks ms = meta.DisplayMask;
+                        CRM4Meta.AttributeMetadata meta = wrapper4.internalRetrieveAttributeMetadataRaw(s.SchemaName,key,false,true);
+                        CRM4Meta.CrmDisplayMasks ms = meta.DisplayMask;
                         // Both mask bits must be set, so a mask with other bits besides
                         // ObjectTypeCode still matches.
-                        if ((ms.Value & MapCRM.DisplayMasks.ObjectTypeCode) == MapCRM.DisplayMasks.ObjectTypeCode)
+                        if ((ms.Value & CRM4Meta.DisplayMasks.ObjectTypeCode) == CRM4Meta.DisplayMasks.ObjectTypeCode)
                         {
-                            EntCRM.EntityNameReference cit = ((EntCRM.EntityNameReferenceProperty)p).Value;
+                            CRM4Server.EntityNameReference cit = ((CRM4Server.EntityNameReferenceProperty)p).Value;
                             val = cit.IsNull ? null: cit.Value;
                             type = AttributeInternalType.EntityNameReference;
                         }
                         else
                         {
-                            EntCRM.Picklist cit = ((EntCRM.PicklistProperty)p).Value;
+                            CRM4Server.Picklist cit = ((CRM4Server.PicklistProperty)p).Value;
                             val = cit.IsNull ? 0 : cit.Value;
                             formattedval = cit.IsNull ? null : cit.name;
                             type = AttributeInternalType.Picklist;
                         }
                     }
-                    else if (p is EntCRM.LookupProperty)
+                    else if (p is CRM4Server.LookupProperty)
                     {
-                        EntCRM.Lookup cit = ((EntCRM.LookupProperty)p).Value;
+                        CRM4Server.Lookup cit = ((CRM4Server.LookupProperty)p).Value;
                         val = cit.IsNull ? Guid.Empty: cit.Value;
                         if (CRMTraceSwitch.Sw.TraceVerbose)
                         {
@@ -412,62 +410,62 @@ namespace ZenreNo.CRMWrapper
                         formattedval2 = cit.IsNull ? null: cit.name;
                         type = AttributeInternalType.Lookup;
                     }
-                    else if (p is EntCRM.OwnerProperty)
+                    else if (p is CRM4Server.OwnerProperty)
                     {
-                        EntCRM.Owner cit = ((EntCRM.OwnerProperty)p).Value;
+                        CRM4Server.Owner cit = ((CRM4Server.OwnerProperty)p).Value;
                         val = cit.IsNull ? Guid.Empty : cit.Value;
                         formattedval = cit.IsNull ? null : cit.type;
                         formattedval2 = cit.IsNull ? null : cit.name;
                         type = AttributeInternalType.Owner;
                     }
-                    else if (p is EntCRM.KeyProperty)
+                    else if (p is CRM4Server.KeyProperty)
                     {
-                        EntCRM.Key cit = ((EntCRM.KeyProperty)p).Value;
+                        CRM4Server.Key cit = ((CRM4Server.KeyProperty)p).Value;
                         val = cit.Value;
                         type = AttributeInternalType.PrimaryKey;
                     }
-                    else if (p is EntCRM.UniqueIdentifierProperty)
+                    else if (p is CRM4Server.UniqueIdentifierProperty)
                     {
-                        EntCRM.UniqueIdentifier cit = ((EntCRM.UniqueIdentifierProperty)p).Value;
+                        CRM4Server.UniqueIdentifier cit = ((CRM4Server.UniqueIdentifierProperty)p).Value;
                         val = cit.IsNull ? Guid.Empty : cit.Value;
                         type = AttributeInternalType.UniqueIdentifier;
                     }
-                    else if (p is EntCRM.CustomerProperty)
+                    else if (p is CRM4Server.CustomerProperty)
                     {
-                        EntCRM.Customer cit = ((EntCRM.CustomerProperty)p).Value;
+                        CRM4Server.Customer cit = ((CRM4Server.CustomerProperty)p).Value;
                         val = cit.IsNull ? Guid.Empty : cit.Value;
                         formattedval = cit.IsNull ? null : cit.type;
                         formattedval2 = cit.IsNull?null:cit.name;
                         type = AttributeInternalType.Customer;
                     }
-                    else if (p is EntCRM.StatusProperty)
+                    else if (p is CRM4Server.StatusProperty)
                     {
-                        EntCRM.Status cit = ((EntCRM.StatusProperty)p).Value;
+                        CRM4Server.Status cit = ((CRM4Server.StatusProperty)p).Value;
                         val = cit.IsNull ? 0: cit.Value;
                         formattedval = cit.IsNull ? null : cit.name;
                         type = AttributeInternalType.Status;
                     }
-                    else if (p is EntCRM.StateProperty)
+                    else if (p is CRM4Server.StateProperty)
                     {
-                        val = ((EntCRM.StateProperty)p).Value;
+                        val = ((CRM4Server.StateProperty)p).Value;
                         type = AttributeInternalType.State;
                     }
-                    else if (p is EntCRM.EntityNameReferenceProperty)
+                    else if (p is CRM4Server.EntityNameReferenceProperty)
                     {
-                        EntCRM.EntityNameReference cit = ((EntCRM.EntityNameReferenceProperty)p).Value;
+                        CRM4Server.EntityNameReference cit = ((CRM4Server.EntityNameReferenceProperty)p).Value;
                         val = cit.IsNull ? null : cit.Value;
                         type = AttributeInternalType.EntityNameReference;
                     }
-                    else if(p is EntCRM.DynamicEntityArrayProperty)
+                    else if(p is CRM4Server.DynamicEntityArrayProperty)
                     {
                         // The type is PartyList unless the first element is a calendarrule entity,
                         // in which case the whole array is treated as CalendarRules. Only element
                         // 0 is inspected.
                         type = AttributeInternalType.PartyList;
-                        EntCRM.DynamicEntity[] val2 = ((EntCRM.DynamicEntityArrayProperty)p).Value;
+                        CRM4Server.DynamicEntity[] val2 = ((CRM4Server.DynamicEntityArrayProperty)p).Value;
                         if (val2.Length > 0)
                         {
-                            EntCRM.DynamicEntity de = val2[0];
+                            CRM4Server.DynamicEntity de = val2[0];
                             if (de.Name == "calendarrule")
                             {
                                 type = AttributeInternalType.CalendarRules;
@@ -480,7 +478,7 @@ namespace ZenreNo.CRMWrapper
                             // attribute.
                             continue;
                         }
-                        val = new InternalDynamicEntityArray(((EntCRM.DynamicEntityArrayProperty)p).Value);
+                        val = new InternalDynamicEntityArray(((CRM4Server.DynamicEntityArrayProperty)p).Value);
                     }
                     else
                     {
@@ -518,16 +516,16 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public override InternalBusinessEntityCollection ExtractBusinessCollection(InternalResponse retrieved, ref int count)
         {
-            EntCRM.Response resp = (EntCRM.Response)retrieved.Content;
-            if (resp is EntCRM.RetrieveMultipleResponse)
+            CRM4Server.Response resp = (CRM4Server.Response)retrieved.Content;
+            if (resp is CRM4Server.RetrieveMultipleResponse)
             {
-                EntCRM.BusinessEntityCollection coll = ((EntCRM.RetrieveMultipleResponse)resp).BusinessEntityCollection;
+                CRM4Server.BusinessEntityCollection coll = ((CRM4Server.RetrieveMultipleResponse)resp).BusinessEntityCollection;
                 count = coll.BusinessEntities.Length;
                 return new InternalBusinessEntityCollection(coll);
             }
-            else if (resp is EntCRM.RollupResponse)
+            else if (resp is CRM4Server.RollupResponse)
             {
-                EntCRM.BusinessEntityCollection coll = ((CRM4Server.RollupResponse)resp).BusinessEntityCollection;
+                CRM4Server.BusinessEntityCollection coll = ((CRM4Server.RollupResponse)resp).BusinessEntityCollection;
                 count = coll.BusinessEntities.Length;
                 return new InternalBusinessEntityCollection(coll);
             }
@@ -537,7 +535,7 @@ namespace ZenreNo.CRMWrapper
         }
         public override string ExtractEntityName(InternalBusinessEntityCollection crmEntities)
         {
-            EntCRM.BusinessEntityCollection coll = (EntCRM.BusinessEntityCollection)crmEntities.Content;
+            CRM4Server.BusinessEntityCollection coll = (CRM4Server.BusinessEntityCollection)crmEntities.Content;
             return coll.EntityName;
         }
         /// <summary>
@@ -546,7 +544,7 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public override string ExtractPagingInfo(InternalBusinessEntityCollection crmEntities, ref string pagingCookie, ref bool moreRecords)
         {
-            EntCRM.BusinessEntityCollection coll = (EntCRM.BusinessEntityCollection)crmEntities.Content;
+            CRM4Server.BusinessEntityCollection coll = (CRM4Server.BusinessEntityCollection)crmEntities.Content;
             pagingCookie = coll.PagingCookie;
             moreRecords = coll.MoreRecords;
             return coll.Version;
@@ -558,15 +556,15 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public override bool ExtractFirstCrmId(InternalResponse retrieved, int typeCode, ref Guid CrmCustomerId)
         {
-            EntCRM.RetrieveMultipleResponse resp = (EntCRM.RetrieveMultipleResponse)retrieved.Content;
+            CRM4Server.RetrieveMultipleResponse resp = (CRM4Server.RetrieveMultipleResponse)retrieved.Content;
 
-            EntCRM.BusinessEntityCollection coll = resp.BusinessEntityCollection;
+            CRM4Server.BusinessEntityCollection coll = resp.BusinessEntityCollection;
             // An empty result returns false and leaves CrmCustomerId untouched.
             if (coll.BusinessEntities.Length == 0)
             {
                 return false;
             }
-            EntCRM.DynamicEntity be = (EntCRM.DynamicEntity) coll.BusinessEntities[0];
+            CRM4Server.DynamicEntity be = (CRM4Server.DynamicEntity) coll.BusinessEntities[0];
             bool found = false;
             // The loop ends at the first match. Any other typeCode never matches and returns
             // false.
@@ -577,28 +575,28 @@ namespace ZenreNo.CRMWrapper
                     case 1:
                         if(be.Properties[i].Name=="accountid")
                         {
-                            CrmCustomerId = ((EntCRM.KeyProperty)be.Properties[i]).Value.Value;
+                            CrmCustomerId = ((CRM4Server.KeyProperty)be.Properties[i]).Value.Value;
                             found=true;
                         }
                         break;
                     case 4:
                         if(be.Properties[i].Name=="leadid")
                         {
-                            CrmCustomerId = ((EntCRM.KeyProperty)be.Properties[i]).Value.Value;
+                            CrmCustomerId = ((CRM4Server.KeyProperty)be.Properties[i]).Value.Value;
                             found=true;
                         }
                         break;
                     case 2:
                         if (be.Properties[i].Name == "contactid")
                         {
-                            CrmCustomerId = ((EntCRM.KeyProperty)be.Properties[i]).Value.Value;
+                            CrmCustomerId = ((CRM4Server.KeyProperty)be.Properties[i]).Value.Value;
                             found = true;
                         }
                         break;
                     case 8:
                         if (be.Properties[i].Name == "systemuserid")
                         {
-                            CrmCustomerId = ((EntCRM.KeyProperty)be.Properties[i]).Value.Value;
+                            CrmCustomerId = ((CRM4Server.KeyProperty)be.Properties[i]).Value.Value;
                             found = true;
                         }
                         break;
@@ -613,7 +611,7 @@ namespace ZenreNo.CRMWrapper
         /// lang, then the first non-null label, and finally string.Empty. A lang of -1 means the
         /// current thread culture's LCID, for example 1033 for en-US.
         /// </summary>
-        public static string StringFromLocLabel(MapCRM.CrmLabel lbl, int lang)
+        public static string StringFromLocLabel(CRM4Meta.CrmLabel lbl, int lang)
         {
             string lab = lbl.UserLocLabel == null ? string.Empty : lbl.UserLocLabel.Label;
             // An empty user-localized label counts as missing, so the search falls through to the
@@ -633,7 +631,7 @@ namespace ZenreNo.CRMWrapper
                 l = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
             }
 
-            foreach (MapCRM.LocLabel loc in lbl.LocLabels)
+            foreach (CRM4Meta.LocLabel loc in lbl.LocLabels)
             {
                 // Entries without a language code are skipped here but may still be returned by
                 // the fallback loop below.
@@ -643,7 +641,7 @@ namespace ZenreNo.CRMWrapper
                 }
             }
             // not found, return first available language.
-            foreach (MapCRM.LocLabel loc in lbl.LocLabels)
+            foreach (CRM4Meta.LocLabel loc in lbl.LocLabels)
             {
                 if (loc.Label != null)
                 {
@@ -657,48 +655,48 @@ namespace ZenreNo.CRMWrapper
         /// This builds a label with a single localized entry. A langCode of -1 uses the current
         /// thread culture's LCID. UserLocLabel is left unset.
         /// </summary>
-        public static MapCRM.CrmLabel CreateSingleLabel(string label, int langCode)
+        public static CRM4Meta.CrmLabel CreateSingleLabel(string label, int langCode)
         {
             int l =langCode;
             if (langCode == -1)
             {
                 l = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
             }
-            MapCRM.CrmNumber langNum = new MapCRM.CrmNumber();
+            CRM4Meta.CrmNumber langNum = new CRM4Meta.CrmNumber();
             langNum.Value = l;
-            MapCRM.LocLabel ll = new MapCRM.LocLabel();
+            CRM4Meta.LocLabel ll = new CRM4Meta.LocLabel();
             ll.LanguageCode =langNum;
             ll.Label =label;
-            return new MapCRM.CrmLabel
+            return new CRM4Meta.CrmLabel
             {
-                LocLabels = new MapCRM.LocLabel[] { ll }
+                LocLabels = new CRM4Meta.LocLabel[] { ll }
             };
         }
         public override string ExtractPrimaryFieldName(EntityInternalMetadata entityMeta)
         {
-             MapCRM.EntityMetadata ent = (MapCRM.EntityMetadata)entityMeta.Content;
+             CRM4Meta.EntityMetadata ent = (CRM4Meta.EntityMetadata)entityMeta.Content;
              return ent.PrimaryField;
         }
         public override string ExtractPrimaryKeyName(EntityInternalMetadata entityMeta)
         {
-            MapCRM.EntityMetadata ent = (MapCRM.EntityMetadata)entityMeta.Content;
+            CRM4Meta.EntityMetadata ent = (CRM4Meta.EntityMetadata)entityMeta.Content;
             return ent.PrimaryKey;
 
         }
         public override string ExtractSchemaName(EntityInternalMetadata entityMeta)
         {
-            MapCRM.EntityMetadata ent = (MapCRM.EntityMetadata)entityMeta.Content;
+            CRM4Meta.EntityMetadata ent = (CRM4Meta.EntityMetadata)entityMeta.Content;
             return ent.SchemaName;
         }
         public override string ExtractSchemaName(InternalDynamicEntity DynEnt)
         {
-            EntCRM.DynamicEntity ent = (EntCRM.DynamicEntity)DynEnt.Content;
+            CRM4Server.DynamicEntity ent = (CRM4Server.DynamicEntity)DynEnt.Content;
             return ent.Name;
         }
 
         public override string ExtractDisplayName(EntityInternalMetadata entityMeta)
         {
-            MapCRM.EntityMetadata ent = (MapCRM.EntityMetadata)entityMeta.Content;
+            CRM4Meta.EntityMetadata ent = (CRM4Meta.EntityMetadata)entityMeta.Content;
             // With -1, the label uses the thread culture's language, falling back as described in
             // StringFromLocLabel.
             return StringFromLocLabel(ent.DisplayName, -1);
@@ -706,12 +704,12 @@ namespace ZenreNo.CRMWrapper
 
         public override string ExtractDisplayCollectionName(EntityInternalMetadata entityMeta)
         {
-            MapCRM.EntityMetadata ent = (MapCRM.EntityMetadata)entityMeta.Content;
+            CRM4Meta.EntityMetadata ent = (CRM4Meta.EntityMetadata)entityMeta.Content;
             return StringFromLocLabel(ent.DisplayCollectionName, -1);
         }
         public override string ExtractDescription(EntityInternalMetadata entityMeta)
         {
-            MapCRM.EntityMetadata ent = (MapCRM.EntityMetadata)entityMeta.Content;
+            CRM4Meta.EntityMetadata ent = (CRM4Meta.EntityMetadata)entityMeta.Content;
             return StringFromLocLabel(ent.Description, -1);
 
         }
@@ -721,7 +719,7 @@ namespace ZenreNo.CRMWrapper
         /// <param name="entityMeta">The entity metadata that contains the object type code</param>
         public override int ExtractObjectTypeCode(EntityInternalMetadata entityMeta)
         {
-            MapCRM.EntityMetadata ent = (MapCRM.EntityMetadata)entityMeta.Content;
+            CRM4Meta.EntityMetadata ent = (CRM4Meta.EntityMetadata)entityMeta.Content;
             // A missing type code is treated as an error rather than returning a default, because
             // callers need a real code.
             if (ent.ObjectTypeCode.IsNull)
@@ -742,7 +740,7 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public override InternalAttributeMetadata ExtractAttribute(EntityInternalMetadata entityMeta, int i)
         {
-            MapCRM.EntityMetadata ent = (MapCRM.EntityMetadata)entityMeta.Content;
+            CRM4Meta.EntityMetadata ent = (CRM4Meta.EntityMetadata)entityMeta.Content;
             if (i < ent.Attributes.GetLength(0))
             {
                 return new InternalAttributeMetadata(ent.Attributes[i]);
@@ -756,10 +754,10 @@ namespace ZenreNo.CRMWrapper
 
         public override InternalAttributeMetadata ExtractAttribute(EntityInternalMetadata entityMeta, string attSchName)
         {
-            MapCRM.EntityMetadata ent = (MapCRM.EntityMetadata)entityMeta.Content;
+            CRM4Meta.EntityMetadata ent = (CRM4Meta.EntityMetadata)entityMeta.Content;
             for (int i = 0; i < ent.Attributes.Length; i++)
             {
-                MapCRM.AttributeMetadata meta = ent.Attributes[i];
+                CRM4Meta.AttributeMetadata meta = ent.Attributes[i];
                 // The comparison is ordinal and case-sensitive. A metadata entry with a null
                 // SchemaName would throw here. The method returns null when nothing matches.
                 if (meta.SchemaName.Equals(attSchName))

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CrmWrapper = ZenreNo.CRMWrapper.CRM4Server;
 using System.Diagnostics;
 using System.Globalization;
 using System;
@@ -41,7 +40,7 @@ namespace ZenreNo.CRMWrapper
                     Trace.WriteLine(errMes, CRMDynTraceSwitch.Sw.Info);
                 throw new Exception(errMes);
             }
-            var businessEntity = new CrmWrapper.DynamicEntity();
+            var businessEntity = new CRM4Server.DynamicEntity();
             businessEntity.Name = dynEnt.SchemaName;
 
             // Entity metadata is loaded per call. It is used to drop attributes this server
@@ -49,11 +48,11 @@ namespace ZenreNo.CRMWrapper
             EntityConfig entityConfig = new EntityConfig(this, dynEnt.SchemaName);
 
             businessEntity.Name = dynEnt.SchemaName;
-            var propList = new List<CrmWrapper.Property>();
+            var propList = new List<CRM4Server.Property>();
 
             foreach (var pair in dynEnt.dicProperty)
             {
-                var property = (CrmWrapper.Property)pair.Value.Content;
+                var property = (CRM4Server.Property)pair.Value.Content;
                 // Properties missing from the metadata are skipped silently, apart from a verbose
                 // trace. Sending them would make the whole request fail.
                 if (!entityConfig.attributesDic.ContainsKey(property.Name))
@@ -79,25 +78,25 @@ namespace ZenreNo.CRMWrapper
             }
             // The request carries a fixed-size array. The filtered list is copied over in
             // dictionary order, so an empty list yields an empty array rather than null.
-            businessEntity.Properties = new CrmWrapper.Property[propList.Count];
+            businessEntity.Properties = new CRM4Server.Property[propList.Count];
             int i = 0;
             foreach (var property in propList)
             {
                 businessEntity.Properties[i++] = property;
             }
-            var targetUpdate = new CrmWrapper.TargetUpdateDynamic();
+            var targetUpdate = new CRM4Server.TargetUpdateDynamic();
             targetUpdate.Entity = businessEntity;
-            var request = new CrmWrapper.UpdateRequest();
+            var request = new CRM4Server.UpdateRequest();
             request.Target = targetUpdate;
             try
             {
-                CrmWrapper.UpdateResponse response = null;
+                CRM4Server.UpdateResponse response = null;
                 // isAdmin picks the admin connection instead of the calling user's, which changes
                 // whose permissions the server checks.
                 if (isAdmin)
-                    response = (CrmWrapper.UpdateResponse)this.adminExecuteRaw(request);
+                    response = (CRM4Server.UpdateResponse)this.adminExecuteRaw(request);
                 else
-                    response = (CrmWrapper.UpdateResponse)this.userExecuteRaw(request);
+                    response = (CRM4Server.UpdateResponse)this.userExecuteRaw(request);
                 
             }
             catch (Exception ex)
@@ -122,18 +121,18 @@ namespace ZenreNo.CRMWrapper
         {
             if (CRMDynTraceSwitch.Sw.TraceVerbose)
                 Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMWrapper4 DeleteFromDynEntity BEG SchemaName: {0}, isAdmin: {1}", dynEnt.SchemaName, isAdmin), CRMDynTraceSwitch.Sw.Info);
-            var target = new CrmWrapper.TargetDeleteDynamic();
+            var target = new CRM4Server.TargetDeleteDynamic();
             target.EntityId = dynEnt.EntityID;
             target.EntityName = dynEnt.SchemaName;
-            var request = new CrmWrapper.DeleteRequest();
+            var request = new CRM4Server.DeleteRequest();
             request.Target = target;
             try
             {
-                var response = new CrmWrapper.DeleteResponse();
+                var response = new CRM4Server.DeleteResponse();
                 if (isAdmin)
-                    response = (CrmWrapper.DeleteResponse)this.adminExecuteRaw(request);
+                    response = (CRM4Server.DeleteResponse)this.adminExecuteRaw(request);
                 else
-                    response = (CrmWrapper.DeleteResponse) this.userExecuteRaw(request);
+                    response = (CRM4Server.DeleteResponse) this.userExecuteRaw(request);
             }
             catch (Exception ex)
             {
@@ -154,7 +153,7 @@ namespace ZenreNo.CRMWrapper
             if (CRMDynTraceSwitch.Sw.TraceVerbose)
                 Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMWrapper4 RetrieveFromDynEntity SchemaName: {0}, EntityID: {1}", dynEnt.SchemaName, dynEnt.EntityID), CRMDynTraceSwitch.Sw.Info);
             
-            var target = new CrmWrapper.TargetRetrieveDynamic();
+            var target = new CRM4Server.TargetRetrieveDynamic();
             target.EntityName = dynEnt.SchemaName;
             // EntityID wins when both identifiers are set. PrimaryKeyGuidValue is used only when
             // EntityID is empty.
@@ -162,20 +161,20 @@ namespace ZenreNo.CRMWrapper
                 target.EntityId = dynEnt.EntityID;
             else
                 target.EntityId = dynEnt.PrimaryKeyGuidValue;
-            var request = new CrmWrapper.RetrieveRequest();
+            var request = new CRM4Server.RetrieveRequest();
             request.Target = target;
-            request.ColumnSet = new CrmWrapper.AllColumns();
+            request.ColumnSet = new CRM4Server.AllColumns();
             // Dynamic entities must be requested, or the cast of BusinessEntity to DynamicEntity
             // below would fail.
             request.ReturnDynamicEntities = true;
-            CrmWrapper.RetrieveResponse response = null;
+            CRM4Server.RetrieveResponse response = null;
             try
             {
 
                 if (isAdmin)
-                    response = (CrmWrapper.RetrieveResponse) this.adminExecuteRaw(request);
+                    response = (CRM4Server.RetrieveResponse) this.adminExecuteRaw(request);
                 else
-                    response = (CrmWrapper.RetrieveResponse)this.userExecuteRaw(request);
+                    response = (CRM4Server.RetrieveResponse)this.userExecuteRaw(request);
             }
             catch (Exception ex)
             {
@@ -188,8 +187,8 @@ namespace ZenreNo.CRMWrapper
             // Earlier values are discarded, so after this call the dictionary holds exactly what
             // the server returned. Attributes the server leaves out are no longer present.
             dynEnt.dicProperty.Clear();
-            var resultDynamicEntity = (CrmWrapper.DynamicEntity) response.BusinessEntity;
-            foreach (CrmWrapper.Property property in resultDynamicEntity.Properties)
+            var resultDynamicEntity = (CRM4Server.DynamicEntity) response.BusinessEntity;
+            foreach (CRM4Server.Property property in resultDynamicEntity.Properties)
             {
                 dynEnt.dicProperty.Add(property.Name, new InternalProperty(property));
                 if (CRMDynTraceSwitch.Sw.TraceVerbose)
@@ -209,26 +208,26 @@ namespace ZenreNo.CRMWrapper
             if (CRMDynTraceSwitch.Sw.TraceVerbose)
                 Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]CRMWrapper4 RetrieveFromDynEntity SchemaName: {0}, EntityID: {1}, cols.length: {2}.", dynEnt.SchemaName, dynEnt.EntityID, cols == null ? 0 : cols.Attributes.Length), CRMDynTraceSwitch.Sw.Info);
 
-            var target = new CrmWrapper.TargetRetrieveDynamic();
+            var target = new CRM4Server.TargetRetrieveDynamic();
             target.EntityName = dynEnt.SchemaName;
             if (dynEnt.EntityID != Guid.Empty)
                 target.EntityId = dynEnt.EntityID;
             else
                 target.EntityId = dynEnt.PrimaryKeyGuidValue;
-            var request = new CrmWrapper.RetrieveRequest();
+            var request = new CRM4Server.RetrieveRequest();
             request.Target = target;
             // The explicit conversion from InternalColumnSet to the service ColumnSet is applied
             // only when cols is not null.
-            request.ColumnSet = cols != null ? (CrmWrapper.ColumnSetBase)(CrmWrapper.ColumnSet)cols : new CrmWrapper.AllColumns();
+            request.ColumnSet = cols != null ? (CRM4Server.ColumnSetBase)(CRM4Server.ColumnSet)cols : new CRM4Server.AllColumns();
             request.ReturnDynamicEntities = true;
-            CrmWrapper.RetrieveResponse response = null;
+            CRM4Server.RetrieveResponse response = null;
             try
             {
 
                 if (isAdmin)
-                    response = (CrmWrapper.RetrieveResponse) this.adminExecuteRaw(request);
+                    response = (CRM4Server.RetrieveResponse) this.adminExecuteRaw(request);
                 else
-                    response = (CrmWrapper.RetrieveResponse)this.userExecuteRaw(request);
+                    response = (CRM4Server.RetrieveResponse)this.userExecuteRaw(request);
             }
             catch (Exception ex)
             {
@@ -239,8 +238,8 @@ namespace ZenreNo.CRMWrapper
             // Clearing only after success keeps a failed retrieve from emptying the caller's
             // entity.
             dynEnt.dicProperty.Clear();
-            var resultDynamicEntity = (CrmWrapper.DynamicEntity) response.BusinessEntity;
-            foreach (CrmWrapper.Property property in resultDynamicEntity.Properties)
+            var resultDynamicEntity = (CRM4Server.DynamicEntity) response.BusinessEntity;
+            foreach (CRM4Server.Property property in resultDynamicEntity.Properties)
             {
                 dynEnt.dicProperty.Add(property.Name, new InternalProperty(property));
                 if (CRMDynTraceSwitch.Sw.TraceVerbose)
@@ -257,21 +256,21 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         override public void AssignFromDynEntity(DynEntity dynEnt, Guid wUserId, bool isAdmin)
         {
-            var assignee = new CrmWrapper.SecurityPrincipal();
+            var assignee = new CRM4Server.SecurityPrincipal();
             assignee.PrincipalId = wUserId;
-            var targetOwned = new CrmWrapper.TargetOwnedDynamic();
+            var targetOwned = new CRM4Server.TargetOwnedDynamic();
             targetOwned.EntityName = dynEnt.SchemaName;
             targetOwned.EntityId = dynEnt.EntityID;
-            var request = new CrmWrapper.AssignRequest();
+            var request = new CRM4Server.AssignRequest();
             request.Assignee = assignee;
             request.Target = targetOwned;
             try
             {
-                CrmWrapper.AssignResponse response = null;
+                CRM4Server.AssignResponse response = null;
                 if (isAdmin)
-                    response = (CrmWrapper.AssignResponse)this.adminExecuteRaw(request);
+                    response = (CRM4Server.AssignResponse)this.adminExecuteRaw(request);
                 else
-                    response = (CrmWrapper.AssignResponse)this.userExecuteRaw(request);
+                    response = (CRM4Server.AssignResponse)this.userExecuteRaw(request);
 
             }
             catch (Exception ex)
@@ -293,7 +292,7 @@ namespace ZenreNo.CRMWrapper
         /// </returns>
         override public string GetEntityName(InternalDynamicEntity dEntity)
         {
-            return ((CrmWrapper.DynamicEntity)dEntity.Content).Name;
+            return ((CRM4Server.DynamicEntity)dEntity.Content).Name;
         }
 
         /// <summary>
@@ -304,7 +303,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public StringInternalProperty AddStringProperty(string key, string val, DicProperties dic)
         {
-            CrmWrapper.StringProperty prop = new CrmWrapper.StringProperty();
+            CRM4Server.StringProperty prop = new CRM4Server.StringProperty();
 			StringInternalProperty iProp = new StringInternalProperty(prop);
             dic[key] = iProp;
             prop.Name = key;
@@ -318,7 +317,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public CrmBooleanInternalProperty AddBooleanProperty(string key, bool val, DicProperties dic)
         {
-            CrmWrapper.CrmBooleanProperty prop = new CrmWrapper.CrmBooleanProperty();
+            CRM4Server.CrmBooleanProperty prop = new CRM4Server.CrmBooleanProperty();
 			CrmBooleanInternalProperty iProp = new CrmBooleanInternalProperty(prop);
             dic[key] = iProp;
             prop.Name = key;
@@ -335,7 +334,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public CrmDateTimeInternalProperty AddDateTimeProperty(string name, string value, DicProperties dic)
         {
-            var prop = new CrmWrapper.CrmDateTimeProperty();
+            var prop = new CRM4Server.CrmDateTimeProperty();
 			CrmDateTimeInternalProperty iProp = new CrmDateTimeInternalProperty(prop);
             dic[name] = iProp;
             prop.Name = name;
@@ -351,7 +350,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public CrmDecimalInternalProperty AddDecimalProperty(string name, decimal value, DicProperties dic)
         {
-            var prop = new CrmWrapper.CrmDecimalProperty();
+            var prop = new CRM4Server.CrmDecimalProperty();
 			CrmDecimalInternalProperty iProp = new CrmDecimalInternalProperty(prop);
             dic[name] = iProp;
             prop.Name = name;
@@ -367,7 +366,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public CrmFloatInternalProperty AddFloatProperty(string name, double value, DicProperties dic)
         {
-            var prop = new CrmWrapper.CrmFloatProperty();
+            var prop = new CRM4Server.CrmFloatProperty();
 			CrmFloatInternalProperty iProp = new CrmFloatInternalProperty(prop);
             dic[name] = iProp;
             prop.Name = name;
@@ -380,7 +379,7 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         override public CrmFloatInternalProperty AddFloatProperty(string name, float value, DicProperties dic)
         {
-            var prop = new CrmWrapper.CrmFloatProperty();
+            var prop = new CRM4Server.CrmFloatProperty();
 			CrmFloatInternalProperty iProp = new CrmFloatInternalProperty(prop);
             dic[name] = iProp;
             prop.Name = name;
@@ -396,7 +395,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public CrmMoneyInternalProperty AddMoneyProperty(string name, decimal value, DicProperties dic)
         {
-            var prop = new CrmWrapper.CrmMoneyProperty();
+            var prop = new CRM4Server.CrmMoneyProperty();
 			CrmMoneyInternalProperty iProp = new CrmMoneyInternalProperty(prop);
             dic[name] = iProp;
             prop.Name = name;
@@ -412,7 +411,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public CrmNumberInternalProperty AddNumberProperty(string name, int value, DicProperties dic)
         {
-            var prop = new CrmWrapper.CrmNumberProperty();
+            var prop = new CRM4Server.CrmNumberProperty();
 			CrmNumberInternalProperty iProp = new CrmNumberInternalProperty(prop);
             dic[name] = iProp;
             prop.Name = name;
@@ -429,7 +428,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public CustomerInternalProperty AddCustomerProperty(string name, string type, Guid value, DicProperties dic)
         {
-            var prop = new CrmWrapper.CustomerProperty();
+            var prop = new CRM4Server.CustomerProperty();
 			CustomerInternalProperty iProp = new CustomerInternalProperty(prop);
             dic[name] = iProp;
             prop.Name = name;
@@ -445,11 +444,11 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public DynamicEntityArrayInternalProperty AddDynamicEntityArrayProperty(string name, InternalDynamicEntityArray value, DicProperties dic)
         {
-            var prop = new CrmWrapper.DynamicEntityArrayProperty();
+            var prop = new CRM4Server.DynamicEntityArrayProperty();
 			DynamicEntityArrayInternalProperty iProp = new DynamicEntityArrayInternalProperty(prop);
             dic[name] = iProp;
             prop.Name = name;
-            prop.Value = (CrmWrapper.DynamicEntity[]) value.Content;
+            prop.Value = (CRM4Server.DynamicEntity[]) value.Content;
 			return iProp;
         }
 
@@ -461,7 +460,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public EntityNameReferenceInternalProperty AddEntityNameReferenceProperty(string name, string value, DicProperties dic)
         {
-            var prop = new CrmWrapper.EntityNameReferenceProperty();
+            var prop = new CRM4Server.EntityNameReferenceProperty();
 			EntityNameReferenceInternalProperty iProp = new EntityNameReferenceInternalProperty(prop);
             dic[name] = iProp;
             prop.Name = name;
@@ -477,7 +476,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public KeyInternalProperty AddKeyProperty(string name, Guid value, DicProperties dic)
         {
-            var prop = new CrmWrapper.KeyProperty();
+            var prop = new CRM4Server.KeyProperty();
 			KeyInternalProperty iProp = new KeyInternalProperty(prop);
             dic[name] = iProp;
             prop.Name = name;
@@ -494,7 +493,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public LookupInternalProperty AddLookupProperty(string name, string type, Guid value, DicProperties dic)
         {
-            var prop = new CrmWrapper.LookupProperty();
+            var prop = new CRM4Server.LookupProperty();
 			LookupInternalProperty iProp = new LookupInternalProperty(prop);
             dic[name] = iProp;
             prop.Name = name;
@@ -524,7 +523,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public OwnerInternalProperty AddOwnerProperty(string name, string type, Guid value, DicProperties dic)
         {
-            var prop = new CrmWrapper.OwnerProperty();
+            var prop = new CRM4Server.OwnerProperty();
 			OwnerInternalProperty iProp = new OwnerInternalProperty(prop);
             dic[name] = iProp;
             prop.Name = name;
@@ -540,7 +539,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public PicklistInternalProperty AddPicklistProperty(string name, int value, DicProperties dic)
         {
-            var prop = new CrmWrapper.PicklistProperty();
+            var prop = new CRM4Server.PicklistProperty();
 			PicklistInternalProperty iProp = new PicklistInternalProperty(prop);
             dic[name] = iProp;
             prop.Name = name;
@@ -556,7 +555,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public StateInternalProperty AddStateProperty(string name, string value, DicProperties dic)
         {
-            var prop = new CrmWrapper.StateProperty();
+            var prop = new CRM4Server.StateProperty();
 			StateInternalProperty iProp = new StateInternalProperty(prop);
             dic[name] = iProp;
             prop.Name = name;
@@ -572,7 +571,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public StatusInternalProperty AddStatusProperty(string name, int value, DicProperties dic)
         {
-            var prop = new CrmWrapper.StatusProperty();
+            var prop = new CRM4Server.StatusProperty();
 			StatusInternalProperty iProp = new StatusInternalProperty(prop);
             dic[name] = iProp;
             prop.Name = name;
@@ -588,7 +587,7 @@ namespace ZenreNo.CRMWrapper
 		/// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public UniqueIdentifierInternalProperty AddUniqueIdentifierProperty(string name, Guid value, DicProperties dic)
         {
-            var prop = new CrmWrapper.UniqueIdentifierProperty();
+            var prop = new CRM4Server.UniqueIdentifierProperty();
 			UniqueIdentifierInternalProperty iProp = new UniqueIdentifierInternalProperty(prop);
             dic[name] = iProp;
             prop.Name = name;
@@ -605,7 +604,7 @@ namespace ZenreNo.CRMWrapper
         {
             if (dic.ContainsKey(key))
             {
-                return ((CrmWrapper.StringProperty)dic[key].Content).Value;
+                return ((CRM4Server.StringProperty)dic[key].Content).Value;
             }
             return string.Empty;
         }
@@ -618,7 +617,7 @@ namespace ZenreNo.CRMWrapper
         {
             // This reader and the ones below index dic directly with no presence check and cast to
             // one exact property type. The key must exist and hold that type.
-            return ((CrmWrapper.CrmBooleanProperty)dic[key].Content).Value.IsNull;
+            return ((CRM4Server.CrmBooleanProperty)dic[key].Content).Value.IsNull;
         }
 
         /// <summary>
@@ -628,7 +627,7 @@ namespace ZenreNo.CRMWrapper
         override public bool BooleanPropertyValue(string key, DicProperties dic)
         {
             // The null flag is not checked here. Callers test IsBooleanPropertyValueNull first.
-            return ((CrmWrapper.CrmBooleanProperty)dic[key].Content).Value.Value;
+            return ((CRM4Server.CrmBooleanProperty)dic[key].Content).Value.Value;
         }
 
         /// <summary>
@@ -639,7 +638,7 @@ namespace ZenreNo.CRMWrapper
         override public string DateTimePropertyValue(string key, DicProperties dic)
         {
             // The date comes back as the raw service string, with no conversion and no null check.
-            return ((CrmWrapper.CrmDateTimeProperty)dic[key].Content).Value.Value;
+            return ((CRM4Server.CrmDateTimeProperty)dic[key].Content).Value.Value;
         }
 
         /// <summary>
@@ -654,13 +653,13 @@ namespace ZenreNo.CRMWrapper
         {
             // A null property or a null date gives CRMUtil.minDateTime instead of an exception.
             // Callers compare against that value to detect "no date".
-            var prop = (CrmWrapper.Property)dic[key].Content;
+            var prop = (CRM4Server.Property)dic[key].Content;
             if (prop != null &&
-                 !((CrmWrapper.CrmDateTimeProperty)prop).Value.IsNull)
+                 !((CRM4Server.CrmDateTimeProperty)prop).Value.IsNull)
             {
                 // toUserTime is passed through, so any shift to the current user's zone is applied
                 // by CRMUtil.ConvertDateFromCrm.
-                return CRMUtil.ConvertDateFromCrm(((CrmWrapper.CrmDateTimeProperty)prop).Value.Value, toUserTime);
+                return CRMUtil.ConvertDateFromCrm(((CRM4Server.CrmDateTimeProperty)prop).Value.Value, toUserTime);
             }
             return CRMUtil.minDateTime;
         }
@@ -672,7 +671,7 @@ namespace ZenreNo.CRMWrapper
         /// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>		
         override public bool IsDecimalPropertyValueNull(string key, DicProperties dic)
         {
-            return ((CrmWrapper.CrmDecimalProperty)dic[key].Content).Value.IsNull;
+            return ((CRM4Server.CrmDecimalProperty)dic[key].Content).Value.IsNull;
         }
 
         /// <summary>
@@ -683,7 +682,7 @@ namespace ZenreNo.CRMWrapper
        override public decimal DecimalPropertyValue(string key, DicProperties dic)
         {
             // Pair this with IsDecimalPropertyValueNull. This reader does not check the null flag.
-            return ((CrmWrapper.CrmDecimalProperty)dic[key].Content).Value.Value;
+            return ((CRM4Server.CrmDecimalProperty)dic[key].Content).Value.Value;
         }
 
         /// <summary>
@@ -693,7 +692,7 @@ namespace ZenreNo.CRMWrapper
          /// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public bool IsFloatPropertyValueNull(string key, DicProperties dic)
         {
-            return ((CrmWrapper.CrmFloatProperty)dic[key].Content).Value.IsNull;
+            return ((CRM4Server.CrmFloatProperty)dic[key].Content).Value.IsNull;
         }
 
         /// <summary>
@@ -706,12 +705,12 @@ namespace ZenreNo.CRMWrapper
         {
             // The stored double is narrowed to float, which keeps about 7 significant digits. For
             // example, 16777217.0 becomes 16777216f. DoublePropertyValue returns the full value.
-            return (float)(((CrmWrapper.CrmFloatProperty)dic[key].Content).Value.Value);
+            return (float)(((CRM4Server.CrmFloatProperty)dic[key].Content).Value.Value);
         }
 
         override public double DoublePropertyValue(string key, DicProperties dic)
         {
-            return ((CrmWrapper.CrmFloatProperty)dic[key].Content).Value.Value;
+            return ((CRM4Server.CrmFloatProperty)dic[key].Content).Value.Value;
         }
 
         /// <summary>
@@ -721,7 +720,7 @@ namespace ZenreNo.CRMWrapper
          /// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
        override public bool IsMoneyPropertyValueNull(string key, DicProperties dic)
         {
-            return ((CrmWrapper.CrmMoneyProperty)dic[key].Content).Value.IsNull;
+            return ((CRM4Server.CrmMoneyProperty)dic[key].Content).Value.IsNull;
         }
 
         /// <summary>
@@ -732,7 +731,7 @@ namespace ZenreNo.CRMWrapper
         override  public decimal MoneyPropertyValue(string key, DicProperties dic)
         {
             // Pair this with IsMoneyPropertyValueNull. This reader does not check the null flag.
-            return ((CrmWrapper.CrmMoneyProperty)dic[key].Content).Value.Value;
+            return ((CRM4Server.CrmMoneyProperty)dic[key].Content).Value.Value;
         }
 
         /// <summary>
@@ -742,7 +741,7 @@ namespace ZenreNo.CRMWrapper
        /// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param> 
         override public bool IsNumberPropertyValueNull(string key, DicProperties dic)
         {
-            return ((CrmWrapper.CrmNumberProperty)dic[key].Content).Value.IsNull;
+            return ((CRM4Server.CrmNumberProperty)dic[key].Content).Value.IsNull;
         }
 
         /// <summary>
@@ -753,7 +752,7 @@ namespace ZenreNo.CRMWrapper
         override public int NumberPropertyValue(string key, DicProperties dic)
         {
             // Pair this with IsNumberPropertyValueNull. This reader does not check the null flag.
-            return ((CrmWrapper.CrmNumberProperty)dic[key].Content).Value.Value;
+            return ((CRM4Server.CrmNumberProperty)dic[key].Content).Value.Value;
         }
 
         /// <summary>
@@ -763,7 +762,7 @@ namespace ZenreNo.CRMWrapper
        /// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param> 
         override public bool IsUniqueIdentifierPropertyValueNull(string key, DicProperties dic)
         {
-            return ((CrmWrapper.UniqueIdentifierProperty)dic[key].Content).Value.IsNull;
+            return ((CRM4Server.UniqueIdentifierProperty)dic[key].Content).Value.IsNull;
         }
 
         /// <summary>
@@ -775,7 +774,7 @@ namespace ZenreNo.CRMWrapper
         {
             // Pair this with IsUniqueIdentifierPropertyValueNull. This reader does not check the
             // null flag.
-            return ((CrmWrapper.UniqueIdentifierProperty)dic[key].Content).Value.Value;
+            return ((CRM4Server.UniqueIdentifierProperty)dic[key].Content).Value.Value;
         }
 
         /// <summary>
@@ -785,7 +784,7 @@ namespace ZenreNo.CRMWrapper
        /// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param> 
         override public bool IsPicklistPropertyIntValueNull(string key, DicProperties dic)
         {
-            return ((CrmWrapper.PicklistProperty)dic[key].Content).Value.IsNull;
+            return ((CRM4Server.PicklistProperty)dic[key].Content).Value.IsNull;
         }
 
         /// <summary>
@@ -797,7 +796,7 @@ namespace ZenreNo.CRMWrapper
         {
             // Pair this with IsPicklistPropertyIntValueNull. The result is the option's integer
             // value, not its label.
-            return ((CrmWrapper.PicklistProperty)dic[key].Content).Value.Value;
+            return ((CRM4Server.PicklistProperty)dic[key].Content).Value.Value;
         }
 
         /// <summary>
@@ -809,7 +808,7 @@ namespace ZenreNo.CRMWrapper
         {
             // This returns the property's own field name, which is the same as key, not the label
             // of the selected option.
-            return ((CrmWrapper.PicklistProperty)dic[key].Content).Name;
+            return ((CRM4Server.PicklistProperty)dic[key].Content).Name;
         }
 
         /// <summary>
@@ -819,7 +818,7 @@ namespace ZenreNo.CRMWrapper
        /// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public string EntityNameReferencePropertyValue(string key, DicProperties dic)
         {
-            return ((CrmWrapper.EntityNameReferenceProperty)dic[key].Content).Value.Value;
+            return ((CRM4Server.EntityNameReferenceProperty)dic[key].Content).Value.Value;
         }
 
         /// <summary>
@@ -832,10 +831,10 @@ namespace ZenreNo.CRMWrapper
         {
             // Key and lookup properties both hold a Guid, so either one is accepted. Any other
             // property type gives Guid.Empty instead of a cast error.
-            if (dic[key].Content is CrmWrapper.KeyProperty)
-                return ((CrmWrapper.KeyProperty)dic[key].Content).Value.Value;
-            if (dic[key].Content is CrmWrapper.LookupProperty)
-                return ((CrmWrapper.LookupProperty)dic[key].Content).Value.Value;
+            if (dic[key].Content is CRM4Server.KeyProperty)
+                return ((CRM4Server.KeyProperty)dic[key].Content).Value.Value;
+            if (dic[key].Content is CRM4Server.LookupProperty)
+                return ((CRM4Server.LookupProperty)dic[key].Content).Value.Value;
             return Guid.Empty;
         }
 
@@ -846,7 +845,7 @@ namespace ZenreNo.CRMWrapper
        /// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
        override public bool IsLookupPropertyValueNull(string key, DicProperties dic)
         {
-            return ((CrmWrapper.LookupProperty)dic[key].Content).Value.IsNull;
+            return ((CRM4Server.LookupProperty)dic[key].Content).Value.IsNull;
         }
 
         /// <summary>
@@ -858,7 +857,7 @@ namespace ZenreNo.CRMWrapper
         {
             // type is the entity name of the record the lookup points to, as stored on the lookup
             // value.
-            return ((CrmWrapper.LookupProperty)dic[key].Content).Value.type;
+            return ((CRM4Server.LookupProperty)dic[key].Content).Value.type;
         }
 
         /// <summary>
@@ -868,7 +867,7 @@ namespace ZenreNo.CRMWrapper
         /// <param name="dic"> a DicProperties class (InternalProperty dictionary)</param>
         override public string LookupPropertyName(string key, DicProperties dic)
         {
-            return ((CrmWrapper.LookupProperty)dic[key].Content).Value.name;
+            return ((CRM4Server.LookupProperty)dic[key].Content).Value.name;
         }
 
         /// <summary>
@@ -879,7 +878,7 @@ namespace ZenreNo.CRMWrapper
         override public Guid LookupPropertyValue(string key, DicProperties dic)
         {
             // Pair this with IsLookupPropertyValueNull. This reader does not check the null flag.
-            return ((CrmWrapper.LookupProperty)dic[key].Content).Value.Value;
+            return ((CRM4Server.LookupProperty)dic[key].Content).Value.Value;
         }
 
         /// <summary>
@@ -891,7 +890,7 @@ namespace ZenreNo.CRMWrapper
         {
             // This only succeeds if the entry was stored as a calendarrule array, for example by
             // AddCalendarRulesProperty or a retrieve. Otherwise the cast throws.
-            return ((CrmWrapper.calendarrule[])dic[key].Content);
+            return ((CRM4Server.calendarrule[])dic[key].Content);
         }
 
         /// <summary>
@@ -902,7 +901,7 @@ namespace ZenreNo.CRMWrapper
         override public int CalendarRulesPropertyLength(string key, DicProperties dic)
         {
             // An empty rules array gives 0. A null content gives a NullReferenceException, not 0.
-            return ((CrmWrapper.calendarrule[])dic[key].Content).Length;
+            return ((CRM4Server.calendarrule[])dic[key].Content).Length;
         }
 
 
