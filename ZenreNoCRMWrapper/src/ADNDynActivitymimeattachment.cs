@@ -72,7 +72,7 @@ namespace ZenreNo.CRMWrapper
                 if (_ObjectTypeCode == 0)
                 {
 
-                    _ObjectTypeCode = 1001;
+                    _ObjectTypeCode = (int)TELVELORTypeCodes.ActivityMimeAttachment;
                 }
                 return _ObjectTypeCode;
             }

@@ -157,7 +157,7 @@ namespace ZenreNo.CRMWrapper
             {
                 if (_ObjectTypeCode == 0)
                 {
-                    _ObjectTypeCode = 5;
+                    _ObjectTypeCode = (int)TELVELORTypeCodes.Annotation;
                 }
                 return _ObjectTypeCode;
             }

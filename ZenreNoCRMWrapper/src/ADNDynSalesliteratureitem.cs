@@ -92,7 +92,7 @@ namespace ZenreNo.CRMWrapper
                 // its value, so the code cannot be changed from outside.
                 if (_ObjectTypeCode ==0)
                 {
-                    _ObjectTypeCode = 1070;
+                    _ObjectTypeCode = (int)TELVELORTypeCodes.SalesLiteratureItem;
                 }
                 return _ObjectTypeCode;
             }

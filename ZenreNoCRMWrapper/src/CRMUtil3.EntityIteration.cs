@@ -655,7 +655,7 @@ namespace ZenreNo.CRMWrapper
             {
                 switch (typeCode)
                 {
-                    case 1:
+                    case (int)TELVELORTypeCodes.Account:
                         if (ent.Properties[i].Name == "accountid")
                         {
                             CrmCustomerId = ((CRM3Server.KeyProperty)ent.Properties[i]).Value.Value;
@@ -663,7 +663,7 @@ namespace ZenreNo.CRMWrapper
                         }
                         break;
 
-                    case 4:
+                    case (int)TELVELORTypeCodes.Lead:
                         if (ent.Properties[i].Name == "leadid")
                         {
                             CrmCustomerId = ((CRM3Server.KeyProperty)ent.Properties[i]).Value.Value;
@@ -671,7 +671,7 @@ namespace ZenreNo.CRMWrapper
                         }
                         break;
 
-                    case 2:
+                    case (int)TELVELORTypeCodes.Contact:
                         if (ent.Properties[i].Name == "contactid")
                         {
                             CrmCustomerId = ((CRM3Server.KeyProperty)ent.Properties[i]).Value.Value;
@@ -679,7 +679,7 @@ namespace ZenreNo.CRMWrapper
                         }
                         break;
 
-                    case 8:
+                    case (int)TELVELORTypeCodes.SystemUser:
                         if (ent.Properties[i].Name == "systemuserid")
                         {
                             CrmCustomerId = ((CRM3Server.KeyProperty)ent.Properties[i]).Value.Value;
@@ -687,7 +687,7 @@ namespace ZenreNo.CRMWrapper
                         }
                         break;
 
-                    case 3:
+                    case (int)TELVELORTypeCodes.Opportunity:
                         break;
                 }
             }

@@ -572,28 +572,28 @@ namespace ZenreNo.CRMWrapper
             {
                 switch(typeCode)
                 {
-                    case 1:
+                    case (int)TELVELORTypeCodes.Account:
                         if(be.Properties[i].Name=="accountid")
                         {
                             CrmCustomerId = ((CRM4Server.KeyProperty)be.Properties[i]).Value.Value;
                             found=true;
                         }
                         break;
-                    case 4:
+                    case (int)TELVELORTypeCodes.Lead:
                         if(be.Properties[i].Name=="leadid")
                         {
                             CrmCustomerId = ((CRM4Server.KeyProperty)be.Properties[i]).Value.Value;
                             found=true;
                         }
                         break;
-                    case 2:
+                    case (int)TELVELORTypeCodes.Contact:
                         if (be.Properties[i].Name == "contactid")
                         {
                             CrmCustomerId = ((CRM4Server.KeyProperty)be.Properties[i]).Value.Value;
                             found = true;
                         }
                         break;
-                    case 8:
+                    case (int)TELVELORTypeCodes.SystemUser:
                         if (be.Properties[i].Name == "systemuserid")
                         {
                             CrmCustomerId = ((CRM4Server.KeyProperty)be.Properties[i]).Value.Value;

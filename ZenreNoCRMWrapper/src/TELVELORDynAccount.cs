@@ -28,7 +28,7 @@ namespace ZenreNo.CRMWrapper
         /// Setting is ignored; a zero code falls back to 1 and is cached, so a code already stored
         /// and not zero is kept.
         /// </summary>
-        public override int ObjectTypeCode { get { if (_ObjectTypeCode == 0) _ObjectTypeCode = 1; return _ObjectTypeCode; } set { } }
+        public override int ObjectTypeCode { get { if (_ObjectTypeCode == 0) _ObjectTypeCode = (int)TELVELORTypeCodes.Account; return _ObjectTypeCode; } set { } }
 
 #pragma warning disable 1591
         public TELVELORDynAccount()
