@@ -65,7 +65,7 @@ namespace ZenreNo.CRMWrapper
 			// id again leaves the stored property untouched.
 			if ((!dicProperty.ContainsKey(
 				"activityid"))||(
-				(Guid)KeyPropertyValue("activityid") != crmId)) 
+				KeyPropertyValue("activityid") != crmId)) 
 			{
 						activityid = crmId;
 			}

@@ -198,7 +198,7 @@ namespace ZenreNo.CRMWrapper
         /// <param name="crmId"></param>
         protected override void SetCrmIdProperty(Guid crmId)
         {
-            if (!dicProperty.ContainsKey("activitymimeattachmentid") || (Guid)KeyPropertyValue("activitymimeattachmentid") != crmId)
+            if (!dicProperty.ContainsKey("activitymimeattachmentid") || KeyPropertyValue("activitymimeattachmentid") != crmId)
             {
                 this.activitymimeattachmentid = crmId;
             }

@@ -213,7 +213,7 @@ namespace ZenreNo.CRMWrapper
         [CrmDyn("annotation")]
         public Guid annotationid
         {
-            get { return (Guid)this.KeyPropertyValue("annotationid"); }
+            get { return this.KeyPropertyValue("annotationid"); }
             set { this.AddKeyProperty("annotationid", value); }
         }
         /// <summary>
@@ -222,7 +222,7 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         protected override void SetCrmIdProperty(Guid crmId)
         {
-            if (!dicProperty.ContainsKey("annotationid") || (Guid)this.KeyPropertyValue("annotationid") != crmId)
+            if (!dicProperty.ContainsKey("annotationid") || this.KeyPropertyValue("annotationid") != crmId)
                 this.annotationid = crmId;
         }
 
@@ -247,7 +247,7 @@ namespace ZenreNo.CRMWrapper
         [CrmDyn("annotation")]
         public string subject
         {
-            get { return (string)this.StringPropertyValue("subject"); }
+            get { return this.StringPropertyValue("subject"); }
             set { this.AddStringProperty("subject", value); }
         }
 
@@ -257,7 +257,7 @@ namespace ZenreNo.CRMWrapper
         [CrmDyn("annotation")]
         public string notetext
         {
-            get { return (string)this.StringPropertyValue("notetext"); }
+            get { return this.StringPropertyValue("notetext"); }
             set { this.AddStringProperty("notetext", value); }
         }
 
@@ -267,7 +267,7 @@ namespace ZenreNo.CRMWrapper
         [CrmDyn("annotation")]
         public string documentbody
         {
-            get { return (string)this.StringPropertyValue("documentbody"); }
+            get { return this.StringPropertyValue("documentbody"); }
             set { this.AddStringProperty("documentbody", value); }
         }
 
@@ -277,7 +277,7 @@ namespace ZenreNo.CRMWrapper
         [CrmDyn("annotation")]
         public string langid
         {
-            get { return (string)this.StringPropertyValue("langid"); }
+            get { return this.StringPropertyValue("langid"); }
             set { this.AddStringProperty("langid", value); }
         }
 

@@ -47,7 +47,7 @@ namespace ZenreNo.CRMWrapper
         [CrmDyn("activitymimeattachment")]
         public string filename
         {
-            get { return (string)StringPropertyValue("filename"); }
+            get { return StringPropertyValue("filename"); }
             set { AddStringProperty("filename", value); }
         }
 

@@ -91,7 +91,7 @@ namespace ZenreNo.CRMWrapper
         {
             // Sets the key only if absent or different from crmId, so the same id twice changes
             // nothing.
-            if ((!dicProperty.ContainsKey("documentindexid")) || (((Guid)KeyPropertyValue("documentindexid")) != crmId))
+            if ((!dicProperty.ContainsKey("documentindexid")) || (KeyPropertyValue("documentindexid") != crmId))
                 documentindexid = crmId;
         }
 

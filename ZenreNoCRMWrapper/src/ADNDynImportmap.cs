@@ -88,7 +88,7 @@ namespace ZenreNo.CRMWrapper
         {
             // Writes the key only when it is missing or differs from crmId, so repeating the same
             // id leaves the stored value as is.
-            if ((!dicProperty.ContainsKey("importmapid")) || (((Guid)KeyPropertyValue("importmapid")) != crmId))
+            if ((!dicProperty.ContainsKey("importmapid")) || (KeyPropertyValue("importmapid") != crmId))
                 importmapid = crmId;
         }
 

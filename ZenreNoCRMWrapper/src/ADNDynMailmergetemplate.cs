@@ -93,7 +93,7 @@ namespace ZenreNo.CRMWrapper
         {
             // Writes the key only when it is absent or holds a different id, so setting the same
             // id again leaves the stored property untouched.
-            if ((!dicProperty.ContainsKey("mailmergetemplateid")) || (((Guid)KeyPropertyValue("mailmergetemplateid")) != crmId))
+            if ((!dicProperty.ContainsKey("mailmergetemplateid")) || (KeyPropertyValue("mailmergetemplateid") != crmId))
                 mailmergetemplateid = crmId;
         }
 

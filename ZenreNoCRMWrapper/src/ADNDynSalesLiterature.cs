@@ -82,7 +82,7 @@ namespace ZenreNo.CRMWrapper
 			// leaves the stored property untouched.
 			if ((!dicProperty.ContainsKey(
 				"salesliteratureid"))||(
-				(Guid)KeyPropertyValue("salesliteratureid") != crmId)) 
+				KeyPropertyValue("salesliteratureid") != crmId)) 
 			{
 						salesliteratureid = crmId;
 			}

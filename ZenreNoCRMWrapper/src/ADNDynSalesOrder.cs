@@ -335,11 +335,11 @@ namespace ZenreNo.CRMWrapper {
                     case "account": 
                         // Loads the customer through the cache, so repeated mails to the same
                         // customer reuse the loaded record.
-                        customer = (TELVELORDynAccount)DynEntity.GetFromCache<TELVELORDynAccount>("account", 
+                        customer = DynEntity.GetFromCache<TELVELORDynAccount>("account", 
                             wrapper, fn, this.customerid, true);
                         break;
                     case "contact": 
-                        customer = (TELVELORDynContact)DynEntity.GetFromCache<TELVELORDynContact>("contact", 
+                        customer = DynEntity.GetFromCache<TELVELORDynContact>("contact", 
                             wrapper, fn, this.customerid, true);
                         break;
                     default:
@@ -353,7 +353,7 @@ namespace ZenreNo.CRMWrapper {
                 // Addressed to the customer's primary email field emailaddress1.
                 email.AddDest(customer, customer.emailaddress1);
 		        // The sender is the user the wrapper runs as, taken from wrapper.userId.
-		        ADNDynSystemUser sender = (ADNDynSystemUser)DynEntity.GetFromCache<ADNDynSystemUser>(
+		        ADNDynSystemUser sender = DynEntity.GetFromCache<ADNDynSystemUser>(
 		            "systemuser", wrapper, fn, wrapper.userId, true);
                 email.AddSender(sender, sender.internalemailaddress); 
                 
@@ -397,11 +397,11 @@ namespace ZenreNo.CRMWrapper {
                 TELVELORDynCustomer customer = null;
                 switch (customerType) {
                     case "account": 
-                        customer = (TELVELORDynAccount)DynEntity.GetFromCache<TELVELORDynAccount>("account", 
+                        customer = DynEntity.GetFromCache<TELVELORDynAccount>("account", 
                             wrapper, fn, this.customerid, true);
                         break;
                     case "contact": 
-                        customer = (TELVELORDynContact)DynEntity.GetFromCache<TELVELORDynContact>("contact", 
+                        customer = DynEntity.GetFromCache<TELVELORDynContact>("contact", 
                             wrapper, fn, this.customerid, true);
                         break;
                     default:

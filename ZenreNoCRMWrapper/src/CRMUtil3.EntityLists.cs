@@ -51,7 +51,7 @@ namespace ZenreNo.CRMWrapper {
             fe.FilterOperator = ZenreNo.CRMWrapper.CRM3Server.LogicalOperator.And;
             // Both conditions are joined with And, so a contact matches only if both first name
             // and last name are equal.
-            fe.Conditions = new ConditionExpression[2] {(ConditionExpression)ce1, (ConditionExpression)ce2};
+            fe.Conditions = new ConditionExpression[2] {ce1, ce2};
 
             QueryExpression qe = new QueryExpression();
             qe.EntityName = "contact";
@@ -416,10 +416,10 @@ namespace ZenreNo.CRMWrapper {
                     for (int pi=0; pi<de.Properties.Length; pi++){
                         Property p = de.Properties[pi];
                         if (p.Name == "fullname"){
-                            name=(String)((StringProperty)p).Value;
+                            name=((StringProperty)p).Value;
                             if (uid!=Guid.Empty) break;
                         }else if (p.Name == "systemuserid"){
-                            uid = (Guid) ((Key)((KeyProperty)p).Value).Value;
+                            uid = ((KeyProperty)p).Value.Value;
                             if (name!=String.Empty) break;
                         }
                     }

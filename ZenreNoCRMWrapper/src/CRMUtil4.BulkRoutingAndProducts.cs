@@ -300,7 +300,7 @@ namespace ZenreNo.CRMWrapper
                 // Only the first matching queue is used. If no queue is found, indexing
                 // BusinessEntities throws; that error is traced and rethrown.
                 queue = new ADNDynQueue(
-                    (CRMWrapperBase)this.wrapper4,
+                    this.wrapper4,
                     new InternalDynamicEntity(coll.BusinessEntities[0]));
             }
             catch (Exception ex)

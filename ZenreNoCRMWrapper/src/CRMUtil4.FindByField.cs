@@ -71,7 +71,7 @@ namespace ZenreNo.CRMWrapper
 
                     // The cast throws if the primary key value is null. That exception reaches the
                     // general catch below and is rethrown.
-                    obj.EntityID = (Guid)obj.PrimaryKeyGuidValue;
+                    obj.EntityID = obj.PrimaryKeyGuidValue;
                     if (CRMTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(
                     string.Format(CultureInfo.InvariantCulture, "[V]CRMUtil4 FindEntityByStringField existing entity found searchFieldName: {0}, Id: {1}", searchFieldValue, obj.EntityID),
                     CRMTraceSwitch.Sw.Info);
@@ -197,7 +197,7 @@ namespace ZenreNo.CRMWrapper
                     // parameterless constructor the generic constraint allows.
                     T o = new T();
                     o.InitTemplate(fn, new InternalDynamicEntity(de), null, null);
-                    o.EntityID = (Guid)o.PrimaryKeyGuidValue;
+                    o.EntityID = o.PrimaryKeyGuidValue;
                     // The whole row was fetched (AllColumns), so the cache can be rebuilt from
                     // this data.
                     o.ResetCache(true);
@@ -300,7 +300,7 @@ namespace ZenreNo.CRMWrapper
                     DynamicEntity de = (DynamicEntity)bu.BusinessEntities[i];
                     T o = new T();
                     o.InitTemplate(fn, new InternalDynamicEntity(de), null, null);
-                    o.EntityID = (Guid)o.PrimaryKeyGuidValue;
+                    o.EntityID = o.PrimaryKeyGuidValue;
                     // The cache is rebuilt only when every column was fetched. With a partial
                     // column set the entity holds only some attributes, so it is not treated as
                     // complete.

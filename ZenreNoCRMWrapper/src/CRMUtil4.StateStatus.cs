@@ -147,7 +147,7 @@ namespace ZenreNo.CRMWrapper
             CRMWrapper.CRM4Meta.RetrieveAttributeResponse xmlResponse =
                 (CRMWrapper.CRM4Meta.RetrieveAttributeResponse)
                 wrapper4.adminMetaExecuteRaw(attReq1);
-            CRMWrapper.CRM4Meta.AttributeMetadata zz = (CRMWrapper.CRM4Meta.AttributeMetadata) xmlResponse.AttributeMetadata;
+            CRMWrapper.CRM4Meta.AttributeMetadata zz = xmlResponse.AttributeMetadata;
             // This cast throws InvalidCastException if the statecode attribute metadata is not
             // StateAttributeMetadata.
             CRMWrapper.CRM4Meta.StateAttributeMetadata x = (CRMWrapper.CRM4Meta.StateAttributeMetadata)zz;
@@ -294,7 +294,7 @@ namespace ZenreNo.CRMWrapper
             CRMWrapper.CRM4Meta.RetrieveAttributeResponse xmlResponse =
                 (CRMWrapper.CRM4Meta.RetrieveAttributeResponse)
                 wrapper4.adminMetaExecuteRaw(attReq1);
-            CRMWrapper.CRM4Meta.AttributeMetadata zz = (CRMWrapper.CRM4Meta.AttributeMetadata)xmlResponse.AttributeMetadata;
+            CRMWrapper.CRM4Meta.AttributeMetadata zz = xmlResponse.AttributeMetadata;
             CRMWrapper.CRM4Meta.StateAttributeMetadata x = (CRMWrapper.CRM4Meta.StateAttributeMetadata)zz;
             try
             {
@@ -390,7 +390,7 @@ namespace ZenreNo.CRMWrapper
                 CRMWrapper.CRM4Meta.RetrieveAttributeResponse xmlResponse =
                     (CRMWrapper.CRM4Meta.RetrieveAttributeResponse)
                     wrapper4.adminMetaExecuteRaw(attReq1);
-                CRMWrapper.CRM4Meta.AttributeMetadata zz = (CRMWrapper.CRM4Meta.AttributeMetadata) xmlResponse.AttributeMetadata;
+                CRMWrapper.CRM4Meta.AttributeMetadata zz = xmlResponse.AttributeMetadata;
                 CRMWrapper.CRM4Meta.StateAttributeMetadata x = (CRMWrapper.CRM4Meta.StateAttributeMetadata)zz;
 
                 foreach (CRMWrapper.CRM4Meta.StateOption so in x.Options)
@@ -467,7 +467,7 @@ namespace ZenreNo.CRMWrapper
                 CRMWrapper.CRM4Meta.RetrieveAttributeResponse xmlResponse =
                     (CRMWrapper.CRM4Meta.RetrieveAttributeResponse)
                     wrapper4.adminMetaExecuteRaw(attReq1);
-                CRMWrapper.CRM4Meta.AttributeMetadata zz = (CRMWrapper.CRM4Meta.AttributeMetadata) xmlResponse.AttributeMetadata;
+                CRMWrapper.CRM4Meta.AttributeMetadata zz = xmlResponse.AttributeMetadata;
                 CRMWrapper.CRM4Meta.StatusAttributeMetadata x = (CRMWrapper.CRM4Meta.StatusAttributeMetadata)zz;
 
                 foreach (CRMWrapper.CRM4Meta.StatusOption so in x.Options)

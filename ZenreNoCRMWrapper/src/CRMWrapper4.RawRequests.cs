@@ -596,9 +596,9 @@ namespace ZenreNo.CRMWrapper
                 c1.Operator = CRM4Server.ConditionOperator.Equal;
                 c1.Values = new object[] { name };
 
-                ((CRM4Server.QueryExpression)qex).Criteria = new CRM4Server.FilterExpression();
-                ((CRM4Server.QueryExpression)qex).Criteria.FilterOperator = CRM4Server.LogicalOperator.And;
-                ((CRM4Server.QueryExpression)qex).Criteria.Conditions = new CRM4Server.ConditionExpression[] { c1 };
+                qex.Criteria = new CRM4Server.FilterExpression();
+                qex.Criteria.FilterOperator = CRM4Server.LogicalOperator.And;
+                qex.Criteria.Conditions = new CRM4Server.ConditionExpression[] { c1 };
 
                 // ReturnDynamicEntities is left unset, so the results are typed systemuser records
                 // and the cast below depends on that.

@@ -389,8 +389,8 @@ public partial class CrmWrapper3:CRMWrapperBase
 
         foreach (KeyValuePair<string, role> item in _AliasUserRoles)
         {
-            aRoles[k++] = (string)item.Key;
-            if (CRMTraceSwitch.Sw.TraceVerbose) sb.AppendFormat("{0}-", (string)item.Key);
+            aRoles[k++] = item.Key;
+            if (CRMTraceSwitch.Sw.TraceVerbose) sb.AppendFormat("{0}-", item.Key);
         }
 
         if (CRMTraceSwitch.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMWrapper3 GetStrAllRoles  {0}, nbroles : {1}", sb.ToString(), k), CRMTraceSwitch.Sw.Info);

@@ -48,7 +48,7 @@ namespace ZenreNo.CRMWrapper
             {
                 // The cast unboxes the rule's id. A rule whose id was never set does not come back
                 // as Guid.Empty here.
-                return (Guid)c[idx].calendarruleid.Value;
+                return c[idx].calendarruleid.Value;
             }
             return Guid.Empty;
         }
@@ -123,7 +123,7 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         public override int StatusPropertyIntValue(string key, DicProperties dic)
         {
-            return (int)((CRM4Types.StatusProperty)dic[key].Content).Value.Value;
+            return ((CRM4Types.StatusProperty)dic[key].Content).Value.Value;
         }
         public override String StatusPropertyNameValue(string key, DicProperties dic)
         {

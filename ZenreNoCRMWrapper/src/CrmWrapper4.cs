@@ -811,7 +811,7 @@ namespace ZenreNo.CRMWrapper {
 		public CRM4Server.Response userExecuteRaw(CRM4Server.Request r) {
 			CRM4Server.Response response = null;
 			try {
-				response = (CRM4Server.Response)userService4.ExecuteRaw(r);
+				response = userService4.ExecuteRaw(r);
 			} catch (SoapException sex) {
 				string msg = string.Format("[E]CRMWrapper4 userExecuteRaw sex: {0}-{1}",
 					 sex, sex.Detail.InnerText);

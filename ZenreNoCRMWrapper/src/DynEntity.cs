@@ -52,7 +52,7 @@ namespace ZenreNo.CRMWrapper
 					if(((DynEntity)component).dicProperty.ContainsKey(this.Name)) 
 					{
 						InternalProperty p = 
-							(InternalProperty)((DynEntity)component).dicProperty[this.Name];
+							((DynEntity)component).dicProperty[this.Name];
 					
 						val = ((DynEntity)component).wrapper.GetPropertyValue(p);
 					} 
@@ -635,7 +635,7 @@ namespace ZenreNo.CRMWrapper
     {
       get 
       {
-        return (string)this.StringPropertyValue("name");
+        return this.StringPropertyValue("name");
       }
       set 
       {
@@ -652,7 +652,7 @@ namespace ZenreNo.CRMWrapper
     {
       get 
       {
-        return (string)this.StringPropertyValue("adn_name");
+        return this.StringPropertyValue("adn_name");
       }
       set 
       {
@@ -669,7 +669,7 @@ namespace ZenreNo.CRMWrapper
     {
       get 
       {
-        return (string)this.StringPropertyValue("fullname");
+        return this.StringPropertyValue("fullname");
       }
       set 
       {
@@ -852,7 +852,7 @@ namespace ZenreNo.CRMWrapper
     {
       get 
       {
-        return (string)this.StringPropertyValue("versionnumber");
+        return this.StringPropertyValue("versionnumber");
       }
     }
     //read only props
@@ -916,7 +916,7 @@ namespace ZenreNo.CRMWrapper
 		{
       get 
       {
-        return (string)this.LookupPropertyName("createdby");
+        return this.LookupPropertyName("createdby");
       }
 		}
     /// <summary>
@@ -929,7 +929,7 @@ namespace ZenreNo.CRMWrapper
     {
       get 
       {
-        return (string)this.LookupPropertyName("createdby");
+        return this.LookupPropertyName("createdby");
       }
     }
     /// <summary>
@@ -953,7 +953,7 @@ namespace ZenreNo.CRMWrapper
 		{
       get 
       {
-        return (string)this.LookupPropertyName("createdonbehalfby");
+        return this.LookupPropertyName("createdonbehalfby");
       }
 		}
     /// <summary>
@@ -1001,7 +1001,7 @@ namespace ZenreNo.CRMWrapper
     {
       get 
       {
-        return (Guid)LookupPropertyValue("modifiedby");
+        return LookupPropertyValue("modifiedby");
       }
     }
     /// <summary>
@@ -1012,7 +1012,7 @@ namespace ZenreNo.CRMWrapper
 		{
       get 
       {
-        return (string)LookupPropertyName("modifiedby");
+        return LookupPropertyName("modifiedby");
       }
 		}
     /// <summary>
@@ -1023,7 +1023,7 @@ namespace ZenreNo.CRMWrapper
 		{
 			get 
 			{
-        return (string)this.LookupPropertyName("modifiedby");
+        return this.LookupPropertyName("modifiedby");
 			}
 		}
     /// <summary>
@@ -1036,7 +1036,7 @@ namespace ZenreNo.CRMWrapper
 		{
 			get 
 			{
-				return (Guid)this.LookupPropertyValue("modifiedonbehalfby");
+				return this.LookupPropertyValue("modifiedonbehalfby");
 			}
     }
     /// <summary>
@@ -1047,7 +1047,7 @@ namespace ZenreNo.CRMWrapper
 		{
 			get 
 			{
-				return (string)this.LookupPropertyName("modifiedonbehalfby");
+				return this.LookupPropertyName("modifiedonbehalfby");
 			}
 		}
 

@@ -94,7 +94,7 @@ namespace ZenreNo.CRMWrapper
                     _columnDescriptors = e.PropertyDescriptorCollection;
                     
                     /// Add it to the list
-                    _dynEntities.Add((T)e);
+                    _dynEntities.Add(e);
                     // Returning true tells the loop helper to continue with the next entity.
                     return true;
                 });

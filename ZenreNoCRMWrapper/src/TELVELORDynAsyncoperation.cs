@@ -67,7 +67,7 @@ namespace ZenreNo.CRMWrapper
  		[CrmDyn("asyncoperation")]
 		public Guid asyncoperationid
 		{
-			get{ return (Guid)KeyPropertyValue ("asyncoperationid");}
+			get{ return KeyPropertyValue ("asyncoperationid");}
 			set{ AddKeyProperty ("asyncoperationid", value);}
 		}
         /// <summary>
@@ -76,7 +76,7 @@ namespace ZenreNo.CRMWrapper
         /// </summary>
         protected override void SetCrmIdProperty(Guid crmId)
         {
-			if (!dicProperty.ContainsKey("asyncoperationid") || (Guid)KeyPropertyValue("asyncoperationid") != crmId)
+			if (!dicProperty.ContainsKey("asyncoperationid") || KeyPropertyValue("asyncoperationid") != crmId)
 			{
 				this.asyncoperationid = crmId;
 			}
@@ -122,7 +122,7 @@ namespace ZenreNo.CRMWrapper
 		[CrmDyn("asyncoperation")]
 		public Guid correlationid
 		{
-			get{ return (Guid)UniqueIdentifierPropertyValue ("correlationid");}
+			get{ return UniqueIdentifierPropertyValue ("correlationid");}
 			set{ AddUniqueIdentifierProperty ("correlationid", value);}
 		}
 
@@ -211,14 +211,14 @@ namespace ZenreNo.CRMWrapper
 		/// The lookup target type is fixed to "businessunit".
 		/// </summary>
 		[CrmDyn("asyncoperation")]
-		public Guid owningbusinessunit { get { return (Guid)LookupPropertyValue("owningbusinessunit"); } set { AddLookupProperty("owningbusinessunit", "businessunit", value); } }
+		public Guid owningbusinessunit { get { return LookupPropertyValue("owningbusinessunit"); } set { AddLookupProperty("owningbusinessunit", "businessunit", value); } }
 		public string businessunitName { get { return LookupPropertyName("owningbusinessunit"); } }
 
 		/// <summary>
 		/// The lookup target type is fixed to "systemuser".
 		/// </summary>
 		[CrmDyn("asyncoperation")]
-		public Guid owninguser { get { return (Guid)LookupPropertyValue("owninguser"); } set { AddLookupProperty("owninguser", "systemuser", value); } }
+		public Guid owninguser { get { return LookupPropertyValue("owninguser"); } set { AddLookupProperty("owninguser", "systemuser", value); } }
 		public string systemuserName { get { return LookupPropertyName("owninguser"); } }
 
 		[CrmDyn("asyncoperation")]
@@ -275,7 +275,7 @@ namespace ZenreNo.CRMWrapper
 		/// afterwards does not retag a lookup already stored.
 		/// </summary>
 		[CrmDyn("asyncoperation")]
-		public Guid regardingobjectid { get { return (Guid)LookupPropertyValue("regardingobjectid"); } set { AddLookupProperty("regardingobjectid", DefaultRegardingObjectName , value); } }
+		public Guid regardingobjectid { get { return LookupPropertyValue("regardingobjectid"); } set { AddLookupProperty("regardingobjectid", DefaultRegardingObjectName , value); } }
 		/// <summary>
 		/// Returns the type stored with the lookup, which may not match the current
 		/// DefaultRegardingObjectName.
@@ -286,7 +286,7 @@ namespace ZenreNo.CRMWrapper
 		[CrmDyn("asyncoperation")]
 		public Guid requestid
 		{
-			get{ return (Guid)UniqueIdentifierPropertyValue ("requestid");}
+			get{ return UniqueIdentifierPropertyValue ("requestid");}
 			set{ AddUniqueIdentifierProperty ("requestid", value);}
 		}
 
@@ -315,7 +315,7 @@ namespace ZenreNo.CRMWrapper
 		/// The lookup target type is fixed to "workflow".
 		/// </summary>
 		[CrmDyn("asyncoperation")]
-		public Guid workflowactivationid { get { return (Guid)LookupPropertyValue("workflowactivationid"); } set { AddLookupProperty("workflowactivationid", "workflow", value); } }
+		public Guid workflowactivationid { get { return LookupPropertyValue("workflowactivationid"); } set { AddLookupProperty("workflowactivationid", "workflow", value); } }
 		public string workflowactivationName { get { return LookupPropertyName("workflowactivationid"); } }
 
 		[CrmDyn("asyncoperation")]

@@ -87,7 +87,7 @@ namespace ZenreNo.CRMWrapper
  		[CrmDyn("competitor")]
 		public Guid competitorid
 		{
-			get{ return (Guid)KeyPropertyValue ("competitorid");}
+			get{ return KeyPropertyValue ("competitorid");}
 			set{ AddKeyProperty ("competitorid", value);}
 		}
         /// <summary>
@@ -98,7 +98,7 @@ namespace ZenreNo.CRMWrapper
         {
 			// The ContainsKey test runs first, so KeyPropertyValue is read only for a key that is
 			// already in dicProperty.
-			if (!dicProperty.ContainsKey("competitorid") || (Guid)KeyPropertyValue("competitorid") != crmId)
+			if (!dicProperty.ContainsKey("competitorid") || KeyPropertyValue("competitorid") != crmId)
 			{
 				this.competitorid = crmId;
 			}
@@ -498,7 +498,7 @@ namespace ZenreNo.CRMWrapper
 		[CrmDyn("competitor")]
 		public override Guid organizationid
 		{
- 			get{ return (Guid)LookupPropertyValue("organizationid");}
+ 			get{ return LookupPropertyValue("organizationid");}
 		}
 
 		[CrmDyn("competitor")]
@@ -586,7 +586,7 @@ namespace ZenreNo.CRMWrapper
 		/// The lookup is stored with the target type "transactioncurrency" together with the Guid.
 		/// </summary>
 		[CrmDyn("competitor")]
-		public Guid transactioncurrencyid { get { return (Guid)LookupPropertyValue("transactioncurrencyid"); } set { AddLookupProperty("transactioncurrencyid", "transactioncurrency", value); } }
+		public Guid transactioncurrencyid { get { return LookupPropertyValue("transactioncurrencyid"); } set { AddLookupProperty("transactioncurrencyid", "transactioncurrency", value); } }
 		/// <summary>
 		/// Read-only; returns the name part of the transactioncurrencyid lookup.
 		/// </summary>

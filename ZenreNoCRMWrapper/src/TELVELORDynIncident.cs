@@ -88,7 +88,7 @@ namespace ZenreNo.CRMWrapper
 		[CrmDyn("incident")]
         public Guid incidentid
         {
-            get { return (Guid)KeyPropertyValue("incidentid"); }
+            get { return KeyPropertyValue("incidentid"); }
             set { AddKeyProperty("incidentid", value); }
         }
 
@@ -100,7 +100,7 @@ namespace ZenreNo.CRMWrapper
 		{
 			// ContainsKey is tested first so KeyPropertyValue is read only when the key is
 			// present. An id that already matches is not written again.
-			if(!dicProperty.ContainsKey("incidentid") || (Guid)this.KeyPropertyValue("incidentid") != crmId)
+			if(!dicProperty.ContainsKey("incidentid") || this.KeyPropertyValue("incidentid") != crmId)
 				this.incidentid = crmId;
 		}
 		
@@ -145,7 +145,7 @@ namespace ZenreNo.CRMWrapper
         [CrmDyn("incident")]
         public string description
         {
-            get { return (string)StringPropertyValue("description"); }
+            get { return StringPropertyValue("description"); }
             set { AddStringProperty("description", value); }
         }
 		
@@ -156,7 +156,7 @@ namespace ZenreNo.CRMWrapper
         [CrmDyn("incident")]
         public string title
         {
-            get { return (string)StringPropertyValue("title"); }
+            get { return StringPropertyValue("title"); }
             set { AddStringProperty("title", value); }
         }
 
@@ -184,7 +184,7 @@ namespace ZenreNo.CRMWrapper
         [CrmDyn("incident")]
         public Guid customerid
         {
-            get { return (Guid)CustomerPropertyValue("customerid"); }
+            get { return CustomerPropertyValue("customerid"); }
             // The customer type comes from DefaultCustomerName when this setter runs. Set
             // DefaultCustomerName before customerid, because changing it later does not change a
             // customer already stored.
@@ -241,7 +241,7 @@ namespace ZenreNo.CRMWrapper
         [CrmDyn("incident")]
         public string ticketnumber
         {
-            get { return (string)StringPropertyValue("ticketnumber"); }
+            get { return StringPropertyValue("ticketnumber"); }
             set { AddStringProperty("ticketnumber", value); }
         }
 		
@@ -261,7 +261,7 @@ namespace ZenreNo.CRMWrapper
         [CrmDyn("incident")]
         public string productserialnumber
         {
-            get { return (string)StringPropertyValue("productserialnumber"); }
+            get { return StringPropertyValue("productserialnumber"); }
             set { AddStringProperty("productserialnumber", value); }
         }
 		
@@ -301,7 +301,7 @@ namespace ZenreNo.CRMWrapper
         [CrmDyn("incident")]
         public int actualserviceunits
         {
-            get { return (int)NumberPropertyValue("actualserviceunits"); }
+            get { return NumberPropertyValue("actualserviceunits"); }
             set { AddNumberProperty("actualserviceunits", value); }
         }
 		
@@ -311,7 +311,7 @@ namespace ZenreNo.CRMWrapper
         [CrmDyn("incident")]
         public int billedserviceunits
         {
-            get { return (int)NumberPropertyValue("billedserviceunits"); }
+            get { return NumberPropertyValue("billedserviceunits"); }
             set { AddNumberProperty("billedserviceunits", value); }
         }
 		
@@ -321,7 +321,7 @@ namespace ZenreNo.CRMWrapper
         [CrmDyn("incident")]
         public bool isdecrementing
         {
-            get { return (bool)BooleanPropertyValue("isdecrementing"); }
+            get { return BooleanPropertyValue("isdecrementing"); }
             set { AddBooleanProperty("isdecrementing", value); }
         }
 		
@@ -440,7 +440,7 @@ namespace ZenreNo.CRMWrapper
         public string followupby
         {
             // Exposed as a string, not a DateTime, so callers pass and receive the date as text.
-            get { return (string)DateTimePropertyValue("followupby"); }
+            get { return DateTimePropertyValue("followupby"); }
             set { AddDateTimeProperty("followupby", value); }
         }
 		
