@@ -457,15 +457,15 @@ namespace ZenreNo.CRMWrapper
                     continue;
                 // A key is "unit.role", for example "Sales.Manager". Roles with the same name in
                 // the same unit collapse to one entry, and the first one met is kept.
-                string him = String.Format("{0}.{1}", bu, r.name);
+                string roleKey = String.Format("{0}.{1}", bu, r.name);
 
                 // Si pas deja existant on l'ajoute a la liste
-                if (!olist.ContainsKey(him))
+                if (!olist.ContainsKey(roleKey))
                 {
-                    olist.Add(him, r);
+                    olist.Add(roleKey, r);
                     if (CRMTraceSwitch.Sw.TraceVerbose)
                         Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]CRMWrapper4 UserName : {0}, role : {1}",
-                            userName, him), CRMTraceSwitch.Sw.Info);
+                            userName, roleKey), CRMTraceSwitch.Sw.Info);
                 }
             }
 
