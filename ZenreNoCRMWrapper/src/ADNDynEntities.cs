@@ -1288,8 +1288,7 @@ namespace ZenreNo.CRMWrapper
     /// </summary>
     public static ADNDynSystemUser FindSystemUserByDomainName(CRMWrapperBase Wrapper, string domainName, bool All)
     {
-      ADNDynSystemUser toRet = Wrapper.Util.FindSystemUserByDomainName(domainName, All);
-      return toRet;
+      return Wrapper.Util.FindSystemUserByDomainName(domainName, All);
     }
 
     #endregion

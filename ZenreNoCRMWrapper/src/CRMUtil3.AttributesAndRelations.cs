@@ -43,8 +43,7 @@ namespace ZenreNo.CRMWrapper {
             CRM3Meta.AttributeMetadata attribute = entityMetaData.Attributes[i];
             // Name must be non-null for every attribute, because Equals is called on it.
             if (attribute.Name.Equals(attSchName)) {
-               InternalAttributeMetadata returnAttr = new InternalAttributeMetadata(attribute);
-               return returnAttr;
+               return new InternalAttributeMetadata(attribute);
             }
          }
          if (CRMQueryTraceSwitch.Sw.TraceVerbose) {

@@ -639,8 +639,7 @@ namespace ZenreNo.CRMWrapper
 					{
 						// DefaultStatus comes straight from the matched option. It is not checked
 						// against the statuscode options.
-						int resp = state.DefaultStatus;
-						return resp;
+						return state.DefaultStatus;
 					}
 				}
 			}

@@ -329,8 +329,7 @@ namespace ZenreNo.CRMWrapper
                 {
                     LoadMetaData();
                 }
-                XmlNode formEnt = _metadata.SelectSingleNode(sXPath);
-                return formEnt;
+                return _metadata.SelectSingleNode(sXPath);
             }
         }
 

@@ -761,8 +761,7 @@ namespace ZenreNo.CRMWrapper
             CrmDateTimeProperty dt = (CrmDateTimeProperty)dic[key].Content;
             if (dt != null)
                 {
-                DateTime d = CRMUtil.ConvertDateFromCrm(dt.Value.Value, toUserTime);
-                return d;
+                return CRMUtil.ConvertDateFromCrm(dt.Value.Value, toUserTime);
                 }
             return CRMUtil.minDateTime;
             }
