@@ -12,15 +12,14 @@ using ZenreNo.CRMWrapper;
 using ZenreNo.CRMWrapper.CRMImage;
 using ZenreNo.UI;
 using ZenreNo.CRMImage;
-using SysWeb = System.Web.UI.WebControls;
 using ZenreNo.CRMImage.UI;
 
 namespace ZenreNo.PageModules.CRMImage
 {
     public partial class CRMImageBookAdd : AddEditImagePage
     {
-        protected SysWeb.Label PageTitleLabel, PageTitleLib, PageTitleCreate, Message;
-        protected SysWeb.PlaceHolder PlaceHolderButtons2;
+        protected System.Web.UI.WebControls.Label PageTitleLabel, PageTitleLib, PageTitleCreate, Message;
+        protected System.Web.UI.WebControls.PlaceHolder PlaceHolderButtons2;
         protected System.Web.UI.ScriptManagerProxy SCMPImageBookAdd;
         protected RadProgressManager Radprogressmanager1;
         protected RadScriptBlock RadScriptBlock1;
@@ -32,26 +31,26 @@ namespace ZenreNo.PageModules.CRMImage
         protected RadMultiPage RadMultiPage2;
         protected RadPageView FilePageView;
         protected RadUpload RadUpload1;
-        protected SysWeb.Literal BulkFormatLiteral;
-        protected SysWeb.TextBox BulkFormat;
+        protected System.Web.UI.WebControls.Literal BulkFormatLiteral;
+        protected System.Web.UI.WebControls.TextBox BulkFormat;
         protected RadPageView BulkPageView;
-        protected SysWeb.Literal BulkDirLiteral;
-        protected SysWeb.TextBox BulkDir;
+        protected System.Web.UI.WebControls.Literal BulkDirLiteral;
+        protected System.Web.UI.WebControls.TextBox BulkDir;
         protected RadPageView ImageParameters;
-        protected SysWeb.Literal Literal2;
+        protected System.Web.UI.WebControls.Literal Literal2;
         protected RadComboBox selFlip;
-        protected SysWeb.Literal Literal3;
+        protected System.Web.UI.WebControls.Literal Literal3;
         protected RadComboBox selRotate;
-        protected SysWeb.Image Img2Edit;
+        protected System.Web.UI.WebControls.Image Img2Edit;
         protected RadProgressArea RadProgressArea1;
-        protected SysWeb.Literal Literal4;
-        protected SysWeb.TextBox Caption;
-        protected SysWeb.Literal Literal5;
+        protected System.Web.UI.WebControls.Literal Literal4;
+        protected System.Web.UI.WebControls.TextBox Caption;
+        protected System.Web.UI.WebControls.Literal Literal5;
         protected RadComboBox RadComboCat;
-        protected SysWeb.Literal OrderLiteral;
+        protected System.Web.UI.WebControls.Literal OrderLiteral;
         protected RadNumericTextBox Order;
-        protected SysWeb.Literal Literal1;
-        protected SysWeb.TextBox KeyWords;
+        protected System.Web.UI.WebControls.Literal Literal1;
+        protected System.Web.UI.WebControls.TextBox KeyWords;
 
         protected RadTabStrip RadTabStrip3;
         protected RadMultiPage RadMultiPage3;
@@ -60,7 +59,7 @@ namespace ZenreNo.PageModules.CRMImage
         protected RadPageView RadPageView2;
         protected RadEditor RadEditorLD;
 
-        protected SysWeb.PlaceHolder PlaceHolderButtons;
+        protected System.Web.UI.WebControls.PlaceHolder PlaceHolderButtons;
 
         #region private methods
 
@@ -330,12 +329,12 @@ namespace ZenreNo.PageModules.CRMImage
             this.Update += new PageEventHandler(CRMImageBookAdd_Update);
         }
 
-        protected override SysWeb.PlaceHolder placeHolderForButtons
+        protected override System.Web.UI.WebControls.PlaceHolder placeHolderForButtons
         {
             get { return PlaceHolderButtons; }
             set { }
         }
-        protected override SysWeb.PlaceHolder placeHolderForButtons2
+        protected override System.Web.UI.WebControls.PlaceHolder placeHolderForButtons2
         {
             get { return PlaceHolderButtons2; }
             set { }
