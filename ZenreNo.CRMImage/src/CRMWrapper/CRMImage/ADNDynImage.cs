@@ -137,7 +137,7 @@ namespace ZenreNo.CRMWrapper.CRMImage
 			// zero.
 			get {
 				if (ContainsKey("adn_externalid")) //I prefer accessing the propertybag value than the entity proper=ty
-					return (int)NumberPropertyValue("adn_externalid") ;
+					return NumberPropertyValue("adn_externalid") ;
 				else
 					{
 					if (ZenreNo.CRMWrapper.CRMTraceSwitch.Sw.TraceError)
@@ -160,7 +160,7 @@ namespace ZenreNo.CRMWrapper.CRMImage
 			// mean.
 			get {
 				if (ContainsKey("adn_category")) //I prefer accessing the propertybag value than the entity proper=ty
-					return (int)PicklistPropertyIntValue("adn_category") ; //here no value in form not a string but an enum.toString(i)
+					return PicklistPropertyIntValue("adn_category") ; //here no value in form not a string but an enum.toString(i)
 				else
 					{
 					if (ZenreNo.CRMWrapper.CRMTraceSwitch.Sw.TraceError)
@@ -222,7 +222,7 @@ namespace ZenreNo.CRMWrapper.CRMImage
 			// matching the attribute created in Builder.
 			get {
 				if (ContainsKey("adn_imagelibid")) //I prefer accessing the propertybag value than the entity proper=ty
-					return (int)NumberPropertyValue("adn_imagelibid") ;
+					return NumberPropertyValue("adn_imagelibid") ;
 				else
 					{
 					if (ZenreNo.CRMWrapper.CRMTraceSwitch.Sw.TraceError)
