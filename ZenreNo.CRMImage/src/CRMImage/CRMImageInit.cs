@@ -64,7 +64,7 @@ namespace ZenreNo.CRMImage
             try
             {
 
-                SettingItemGroup group = (SettingItemGroup)400000;
+                SettingItemGroup group = SettingItemGroup.CRM_IMAGE_SETTINGS;
 
                 // add to AllGroups if not present
                 if (!SettingItemGroups.AllGroups.ContainsKey((int)group))
