@@ -106,7 +106,7 @@ namespace ZenreNo.CRMImage
 
                 SettingItem iFrameMenu = new SettingItem(ImStr.IFramePageMenu, new IntegerDataType());
                 iFrameMenu.Required = true;
-                iFrameMenu.Value = 950.ToString();
+                iFrameMenu.Value = StStr.PageImageManMenuID.ToString();
                 iFrameMenu.Group = group;
                 iFrameMenu.Order = Order + 2;
                 iFrameMenu.ResourceFile = ImStr.ResourceFile;

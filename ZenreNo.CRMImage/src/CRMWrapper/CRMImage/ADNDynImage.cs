@@ -406,7 +406,7 @@ namespace ZenreNo.CRMWrapper.CRMImage
 			IDataReader dataReader = null;
 			try
 				{
-				dataReader = p.GetPortalPage(950);
+				dataReader = p.GetPortalPage(StStr.PageImageManMenuID);
 
 				dataReader.Read() ;
 
@@ -427,14 +427,14 @@ namespace ZenreNo.CRMWrapper.CRMImage
 				{
 				// Page 950 is restored as a shared parent with owner -2 before the per-portal
 				// pages are attached under it.
-				p.RecoverPage(950, -2, 0, 0) ;
-				p.UpdatePageSettings(950, "PAGEMETADESCRIPTION_EN", "Main menu for Imagine CRM package.") ;
-				p.UpdatePageSettings(950, "PAGEMETADESCRIPTION_FR", "Menu principal du package Imagine CRM.") ;
+				p.RecoverPage(StStr.PageImageManMenuID, -2, 0, 0) ;
+				p.UpdatePageSettings(StStr.PageImageManMenuID, "PAGEMETADESCRIPTION_EN", "Main menu for Imagine CRM package.") ;
+				p.UpdatePageSettings(StStr.PageImageManMenuID, "PAGEMETADESCRIPTION_FR", "Menu principal du package Imagine CRM.") ;
 				}
 
 
 			//first page creation
-			int newPageId = p.AddPage(PortalID, 950, // 950 = DefaultAdmin.aspx ==> will not be visible for non Imagine CRM pages.
+			int newPageId = p.AddPage(PortalID, StStr.PageImageManMenuID, // 950 = DefaultAdmin.aspx ==> will not be visible for non Imagine CRM pages.
 				"Imagine CRM", "DefaultSkin", 10, 3, 0, 0, 0, 0, 0, DBAllUser);
 
 			p.UpdatePageSettings(newPageId, "PAGEMETADESCRIPTION_EN", "Add, Update, Delete Images in a same library.") ;
@@ -457,7 +457,7 @@ namespace ZenreNo.CRMWrapper.CRMImage
 					"[V]ADNDynImage InsertIFrame CrmImageGuid moduleDefId: {0}, ModuleID: {1}.", moduleDefId, newModuleId), ZenreNo.Diagnostics.InstallTraceSwitch.Sw.Info) ;
 
 			//second page creation
-			newPageId = p.AddPage(PortalID, 950, // 950 = DefaultAdmin.aspx ==> will not be visible for non Imagine CRM pages.
+			newPageId = p.AddPage(PortalID, StStr.PageImageManMenuID, // 950 = DefaultAdmin.aspx ==> will not be visible for non Imagine CRM pages.
 				"Crm Add Image", "DefaultSkin", 20, 3, 0, 0, 0, 0, 0, DBAllUser);
 
 			p.UpdatePageSettings(newPageId, "PAGEMETADESCRIPTION_EN", "Attach an image library to an entity.") ;
@@ -477,7 +477,7 @@ namespace ZenreNo.CRMWrapper.CRMImage
 
 			//third page creation for the IFrame
 
-			int IframeParentPageID = p.AddPage(PortalID, 950, // 950 = DefaultAdmin.aspx ==> will not be visible for non Imagine CRM pages.
+			int IframeParentPageID = p.AddPage(PortalID, StStr.PageImageManMenuID, // 950 = DefaultAdmin.aspx ==> will not be visible for non Imagine CRM pages.
 				"IFrame Pages", "DefaultSkin", 30, 3, 0, 0, 0, 0, 0, DBAllUser);
 
 			// The portal setting records the iFrame parent page id so it can be found later
