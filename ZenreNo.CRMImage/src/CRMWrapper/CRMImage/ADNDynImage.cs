@@ -411,7 +411,7 @@ namespace ZenreNo.CRMWrapper.CRMImage
 				dataReader.Read() ;
 
 				if (dataReader["PortalID"] != DBNull.Value)
-					isAvailable = (-2 == (int)dataReader["PortalID"]) ;
+					isAvailable = (StStr.CommonPortalID == (int)dataReader["PortalID"]) ;
 				}
 			catch (Exception e1)
 				{
@@ -427,7 +427,7 @@ namespace ZenreNo.CRMWrapper.CRMImage
 				{
 				// Page 950 is restored as a shared parent with owner -2 before the per-portal
 				// pages are attached under it.
-				p.RecoverPage(StStr.PageImageManMenuID, -2, 0, 0) ;
+				p.RecoverPage(StStr.PageImageManMenuID, StStr.CommonPortalID, 0, 0) ;
 				p.UpdatePageSettings(StStr.PageImageManMenuID, "PAGEMETADESCRIPTION_EN", "Main menu for Imagine CRM package.") ;
 				p.UpdatePageSettings(StStr.PageImageManMenuID, "PAGEMETADESCRIPTION_FR", "Menu principal du package Imagine CRM.") ;
 				}
