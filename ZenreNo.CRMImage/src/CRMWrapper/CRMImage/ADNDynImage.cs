@@ -299,7 +299,7 @@ namespace ZenreNo.CRMWrapper.CRMImage
 				entityBuilder.PrimaryFieldName = "adn_name" ;
 				entityBuilder.PrimaryFieldDisplayName = LocalizeHelper.Localize("ResourcesIMGMAN", "ResourcesIMG", "IMAGE_PRIMARYDISPLAYNAME", "Name");
 				// This limits the length of the primary field adn_name to 100 characters.
-				entityBuilder.MaxLength = 100 ;
+				entityBuilder.MaxLength = ZenreNo.CRMImage.ImStr.ImagePrimaryMaxLen ;
 
 				//then attributes
 				List<AttributeBuilder> attributes = new List<AttributeBuilder>() ;
@@ -339,7 +339,7 @@ namespace ZenreNo.CRMWrapper.CRMImage
 					new StringAttributeBuilder("adn_image", "adn_thumbnail")	{
 						DisplayName = LocalizeHelper.Localize("ResourcesIMGMAN", "ResourcesIMG", "IMAGE_THUMBNAIL", "Thumbnail"),
 						DisplayCollectionName = LocalizeHelper.Localize("ResourcesIMGMAN", "ResourcesIMG", "IMAGE_THUMBNAILDS", "Thumbnails"),
-						MaxLength = 500
+						MaxLength = ZenreNo.CRMImage.ImStr.ImageThumbnailMaxLen
 						} ;
 				attributes.Add(stringAttributeBuilder) ;
 
