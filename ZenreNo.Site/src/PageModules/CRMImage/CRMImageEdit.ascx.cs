@@ -204,9 +204,8 @@ namespace ZenreNo.PageModules.CRMImage
                 {
                     Guid uniqueName = Guid.NewGuid();
                     string eventualFileName = FormatName(cpt++, Caption.Text, inexistPath);
-                    string operationName = eventualFileName;
-                    if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update BulkUpload ImageName: '{0}'", operationName), CrmImageTrace.Sw.Info);
-                    ADNDynImage imgCRM = new ADNDynImage(PortalSecurity.Wrapper, operationName);
+                    if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update BulkUpload ImageName: '{0}'", eventualFileName), CrmImageTrace.Sw.Info);
+                    ADNDynImage imgCRM = new ADNDynImage(PortalSecurity.Wrapper, eventualFileName);
                     imgCRM.SetOwnerFromUserId();
                     Guid crmId = Guid.Empty;
                     try
@@ -228,7 +227,7 @@ namespace ZenreNo.PageModules.CRMImage
                                     thumbnailWidth, thumbnailHeight, originalWidth, originalHeight,
                                     RadEditorSD.Content,
                                     RadEditorLD.Content,
-                                    operationName, category, KeyWords.Text, false,
+                                    eventualFileName, category, KeyWords.Text, false,
                                     selFlip.SelectedValue, selRotate.SelectedValue,
                                     thumbnailResize,
                                     originalResize,
