@@ -194,8 +194,8 @@ namespace ZenreNo.PageModules.CRMImage
             if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update Category: {0}", category), CrmImageTrace.Sw.Info);
             if (IsModeCreate && RadUpload1.UploadedFiles.Count == 0 && this.BulkDir.Text != string.Empty)  //	BULK UPLOAD ONLY	
             {
-                string inexistPath = Server.HtmlDecode(Server.HtmlEncode(BulkFormat.Text));
-                if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update BulkUpload BulkDir: '{0}', Caption: '{1}', BulkFormat: '{2}'-'{3}'", BulkDir.Text, Caption.Text, BulkFormat.Text, inexistPath), CrmImageTrace.Sw.Info);
+                string nameFormat = Server.HtmlDecode(Server.HtmlEncode(BulkFormat.Text));
+                if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update BulkUpload BulkDir: '{0}', Caption: '{1}', BulkFormat: '{2}'-'{3}'", BulkDir.Text, Caption.Text, BulkFormat.Text, nameFormat), CrmImageTrace.Sw.Info);
                 string[] serverFiles = GetAllServerFile(BulkDir.Text);
                 StringBuilder sberr = new StringBuilder();
                 int cpt = 1;
@@ -203,9 +203,9 @@ namespace ZenreNo.PageModules.CRMImage
                 foreach (string serverFile in serverFiles)
                 {
                     Guid uniqueName = Guid.NewGuid();
-                    string eventualFileName = FormatName(cpt++, Caption.Text, inexistPath);
-                    if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update BulkUpload ImageName: '{0}'", eventualFileName), CrmImageTrace.Sw.Info);
-                    ADNDynImage imgCRM = new ADNDynImage(PortalSecurity.Wrapper, eventualFileName);
+                    string imageName = FormatName(cpt++, Caption.Text, nameFormat);
+                    if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update BulkUpload ImageName: '{0}'", imageName), CrmImageTrace.Sw.Info);
+                    ADNDynImage imgCRM = new ADNDynImage(PortalSecurity.Wrapper, imageName);
                     imgCRM.SetOwnerFromUserId();
                     Guid crmId = Guid.Empty;
                     try
@@ -227,7 +227,7 @@ namespace ZenreNo.PageModules.CRMImage
                                     thumbnailWidth, thumbnailHeight, originalWidth, originalHeight,
                                     RadEditorSD.Content,
                                     RadEditorLD.Content,
-                                    eventualFileName, category, KeyWords.Text, false,
+                                    imageName, category, KeyWords.Text, false,
                                     selFlip.SelectedValue, selRotate.SelectedValue,
                                     thumbnailResize,
                                     originalResize,
@@ -269,13 +269,13 @@ namespace ZenreNo.PageModules.CRMImage
                 {
                     Guid uniqueName = Guid.NewGuid();
                     string temporaryfileName = string.Format("{0}_upl_{1}.{2}", entityName, uniqueName, extension);
-                    string phisicalPath = PathToSave + temporaryfileName;
+                    string physicalPath = PathToSave + temporaryfileName;
                     try
                     {
                         // Save the file in TEMPORARY repository
-                        if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update Saving file physicalPath: {0}", phisicalPath), CrmImageTrace.Sw.Info);
-                        file.SaveAs(phisicalPath);
-                        FileInfo fInfo = new FileInfo(phisicalPath);
+                        if (CrmImageTrace.Sw.TraceVerbose) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[V]CRMImageEdit CRMImageEdit_Update Saving file physicalPath: {0}", physicalPath), CrmImageTrace.Sw.Info);
+                        file.SaveAs(physicalPath);
+                        FileInfo fInfo = new FileInfo(physicalPath);
                         Guid crmId = EntityID;
                         ADNDynImage imgCRM = null;
                         if (!IsUnderCRM && IsModeCreate)
@@ -293,7 +293,7 @@ namespace ZenreNo.PageModules.CRMImage
                             catch (Exception exc)
                             {
                                 if (CrmImageTrace.Sw.TraceError) System.Diagnostics.Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[E]CRMImageEdit CRMImageEdit_Update Error adding in CRM ex: {0}", exc));
-                                File.Delete(phisicalPath);
+                                File.Delete(physicalPath);
                                 throw;
                             }
                         }
