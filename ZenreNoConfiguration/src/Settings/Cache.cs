@@ -33,7 +33,7 @@ namespace ZenreNo.Settings
                 }
                 foreach (string k in keys) HttpRuntime.Cache.Remove(k);
             }
-            // Portal core (004): inserts with a dependency, and the global pages key that every
+            // Portal core (ZenreNo): inserts with a dependency, and the global pages key that every
             // page-tree entry depends on.
             public static void Insert(string key, object obj, CacheDependency dep) { HttpRuntime.Cache.Insert(key, obj, dep, DateTime.UtcNow.AddMinutes(10), System.Web.Caching.Cache.NoSlidingExpiration); }
             public static void InsertLong(string key, object obj, CacheDependency dep) { HttpRuntime.Cache.Insert(key, obj, dep, DateTime.UtcNow.AddMinutes(60), System.Web.Caching.Cache.NoSlidingExpiration); }
@@ -49,7 +49,7 @@ namespace ZenreNo.Settings
             public static void RemoveGlobalPagesCacheKey() { HttpRuntime.Cache.Remove(GlobalPagesKey); }
         }
 
-        /// <summary>Cache keys of the portal core (004).</summary>
+        /// <summary>Cache keys of the portal core (ZenreNo).</summary>
         public static class Key
         {
             public static string ModuleSettings(int moduleID) { return "_ModuleSettings_" + moduleID; }
