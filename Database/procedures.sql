@@ -800,7 +800,7 @@ CREATE PROCEDURE adn_AddMonitoringEntry(IN LogType INT, IN UserID CHAR(36), IN U
     ActivityType, UserField, Referrer, UserAgent, UserHostAddress, BrowserType, BrowserName, BrowserVersion, BrowserPlatform,
     COALESCE(IsUnderCRM, 0), COALESCE(IsCrawler, 0), COALESCE(isCallBack, 0))//
 
--- ===== CRM images (002 CRMImageDB) =====
+-- ===== CRM images (ZenreNo.CRMImage CRMImageDB) =====
 -- Pages are numbered from 1; paged results carry the total row count in RecordCount.
 
 CREATE PROCEDURE adn_AddCRMImage(OUT ImageId INT, IN imageLibId INT, IN CrmImageId CHAR(36), IN Caption VARCHAR(256),
@@ -928,7 +928,7 @@ BEGIN
   LIMIT skip, RecordsPerPage;
 END//
 
--- ===== Profiles (008 ZenreNoProfileProvider) =====
+-- ===== Profiles (ZenreNoAuthentication ZenreNoProfileProvider) =====
 
 CREATE PROCEDURE adn_UpdateZenreNoProfileActivity(IN PortalID INT, IN CrmCustomerId CHAR(36), IN ProfileName VARCHAR(255), IN IsAnonymous BOOLEAN)
   INSERT INTO ZenreNoProfiles (PortalID, CrmCustomerId, ProfileName, ProfileLastActivityDate, ProfileLastUpdatedDate, ProfileIsAnonymous)
@@ -964,7 +964,7 @@ BEGIN
   ORDER BY p.ProfileName;
 END//
 
--- ===== Members (008 ZenreNoMembershipProvider) =====
+-- ===== Members (ZenreNoAuthentication ZenreNoMembershipProvider) =====
 
 CREATE PROCEDURE adn_GetZenreNoMember(IN PortalID INT, IN CrmCustomerId CHAR(36))
   SELECT m.Password, m.PasswordQuestion, m.PasswordAnswer, m.LastLoginDate FROM ZenreNoMembers m
@@ -980,7 +980,7 @@ CREATE PROCEDURE adn_UpdateZenreNoMember(IN PortalID INT, IN CrmCustomerId CHAR(
     ZenreNoMembers.PasswordAnswer = COALESCE(VALUES(PasswordAnswer), ZenreNoMembers.PasswordAnswer),
     ZenreNoMembers.LastLoginDate = COALESCE(VALUES(LastLoginDate), ZenreNoMembers.LastLoginDate)//
 
--- ===== Packages (004 PackageInstall, through DatabaseDB) =====
+-- ===== Packages (ZenreNo PackageInstall, through DatabaseDB) =====
 
 CREATE PROCEDURE adn_GetCurrentPackage(IN PackageName VARCHAR(50))
   SELECT k.`Release`, k.Version, k.ReleaseDate FROM Packages k WHERE k.PackageName = PackageName ORDER BY k.`Release` DESC LIMIT 1//

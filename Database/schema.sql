@@ -309,7 +309,7 @@ CREATE TABLE ZenreNoProfiles (
   PRIMARY KEY (PortalID, CrmCustomerId)
 );
 
--- The credentials of the portal's members (008 ZenreNoMembershipProvider); the rest is their CRM contact.
+-- The credentials of the portal's members (ZenreNoAuthentication ZenreNoMembershipProvider); the rest is their CRM contact.
 CREATE TABLE ZenreNoMembers (
   PortalID         INT NOT NULL,
   CrmCustomerId    CHAR(36) NOT NULL,
