@@ -212,6 +212,23 @@ namespace ZenreNo.Tests
             }));
         }
 
+        // The pictures a record's book can take (CRMImageBookSelect's list): the library's pictures named from CRM; a picture
+        // whose CRM lookup throws (here the request can make no CRM wrapper) is left out instead of failing the list.
+        [Fact]
+        public void BookChoiceListsTheLibrarysPicturesAndLeavesOutOnesCrmCannotGive()
+        {
+            Assert.Equal("Sea | 0", PortalSite.Get().Call(() =>
+            { try {
+                int lib = new Random().Next(1000, int.MaxValue);
+                new CRMImageDB().AddCRMImage(new ADNDynImage(W.Value, "Sea").adminCreate(), lib, "Sea", 0, new ZenreNo.CRMImage.UI.ImageMetaData().OuterXml, "", "", "admin", DateTime.Now, null, null);
+                HttpContext.Current.Items["PortalSecurityWrapper"] = W.Value;
+                string listed = string.Join(",", CRMImageListItemDAL.getImages(Guid.NewGuid(), lib).Select(i => i.adn_name));
+                HttpContext.Current.Items.Remove("PortalSecurityWrapper");
+                return listed + " | " + CRMImageListItemDAL.getImages(Guid.NewGuid(), lib).Count;
+            } catch (Exception ex) { return ex.ToString(); }
+            }));
+        }
+
         // The image entity's created attributes among the entities' attributes, as the entity pages list them.
         [Fact]
         public void ImageAttributesAreListedWithTheEntities()

@@ -162,17 +162,17 @@ namespace ZenreNo.Settings.CRMImage
             ImageUrl = wConfig.GetMetadata("ThumbnailFilename");
 
             LongDescription = wConfig.GetMetadata("LongDescription");
-            //Retrieve Dyn Obj from CRM
-            ZenreNo.CRMWrapper.CRMImage.ADNDynImage dynImg = DynEntity.GetFromCache<ZenreNo.CRMWrapper.CRMImage.ADNDynImage>(
-                                                            "adn_image",
-                                                            PortalSecurity.Wrapper,
-                                                            new ResetWrapperHandler(ResetWrapper),
-                                                            CrmImageId,
-                                                            true
-                                                            );
             //Populee champs manquants
             try
                 {
+                //Retrieve Dyn Obj from CRM
+                ZenreNo.CRMWrapper.CRMImage.ADNDynImage dynImg = DynEntity.GetFromCache<ZenreNo.CRMWrapper.CRMImage.ADNDynImage>(
+                                                                "adn_image",
+                                                                PortalSecurity.Wrapper,
+                                                                new ResetWrapperHandler(ResetWrapper),
+                                                                CrmImageId,
+                                                                true
+                                                                );
                 // When the entity is not retrieved the item still counts as ok, keeping the
                 // metadata caption and empty owner, unit and date.
                 if (dynImg.Retrieved)
