@@ -73,6 +73,8 @@ namespace ZenreNo.Tests
             Assert.Equal("email", ((ZenreNo.CRMWrapper.CRM4Server.LookupProperty)item["objectid"].Content).Value.type);
             var comment = new TELVELORDynKbarticlecomment(W.Value, Guid.NewGuid()) { kbarticleid = Guid.NewGuid() };
             Assert.Equal("kbarticle", ((ZenreNo.CRMWrapper.CRM4Server.LookupProperty)comment["kbarticleid"].Content).Value.type);
+            var close = new TELVELORDynOrderclose(W.Value, Guid.NewGuid()) { salesorderid = Guid.NewGuid() };
+            Assert.Equal("salesorder", ((ZenreNo.CRMWrapper.CRM4Server.LookupProperty)close["salesorderid"].Content).Value.type);
         }
 
         // EntityConfig reads CRM 4 attribute and relation metadata through CRMUtil4's Extract* members.

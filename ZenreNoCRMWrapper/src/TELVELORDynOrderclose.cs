@@ -201,8 +201,7 @@ namespace ZenreNo.CRMWrapper
 		public System.Guid salesorderid
 		{
 			get { return LookupPropertyValue("salesorderid"); }
-			// Both arguments are "salesorderid", while the other lookups here pass the target
-			// entity name.
+			// Like the other lookups here, the second argument is the target entity name.
 			set { AddLookupProperty("salesorderid", "salesorder", value); }
 		}
 
