@@ -75,6 +75,8 @@ namespace ZenreNo.Tests
             Assert.Equal("kbarticle", ((ZenreNo.CRMWrapper.CRM4Server.LookupProperty)comment["kbarticleid"].Content).Value.type);
             var close = new TELVELORDynOrderclose(W.Value, Guid.NewGuid()) { salesorderid = Guid.NewGuid() };
             Assert.Equal("salesorder", ((ZenreNo.CRMWrapper.CRM4Server.LookupProperty)close["salesorderid"].Content).Value.type);
+            var queue = new ADNDynQueue(W.Value, Guid.NewGuid()) { primaryuserid = Guid.NewGuid() };
+            Assert.Equal("systemuser", ((ZenreNo.CRMWrapper.CRM4Server.LookupProperty)queue["primaryuserid"].Content).Value.type);
         }
 
         // EntityConfig reads CRM 4 attribute and relation metadata through CRMUtil4's Extract* members.
