@@ -56,6 +56,17 @@ namespace ZenreNo.Tests
             Assert.Equal((int)AttributeInternalType.String, config.AttFieldAsInt("name", InternalAttributeFields.Type));
         }
 
+        // A picklist read for binding gives its label, of the type its column descriptor declares.
+        [Fact]
+        public void PicklistValueHasItsDescriptorsType()
+        {
+            var meta = new EntityInternalMetadata(new ZenreNo.CRMWrapper.CRM3Meta.EntityMetadata { Attributes = new ZenreNo.CRMWrapper.CRM3Meta.AttributeMetadata[] {
+                new ZenreNo.CRMWrapper.CRM3Meta.PicklistAttributeMetadata { Name = "gendercode", Type = ZenreNo.CRMWrapper.CRM3Meta.AttributeType.Picklist, DisplayMask = ZenreNo.CRMWrapper.CRM3Meta.DisplayMasks.ValidForForm } } });
+            object val = W.Value.GetPropertyValueRaw(new ZenreNo.CRMWrapper.CRM3Server.PicklistProperty { Name = "gendercode", Value = new ZenreNo.CRMWrapper.CRM3Server.Picklist { Value = 2, name = "Female" } });
+            Assert.Equal("Female", val);
+            Assert.IsType(W.Value.StaticCreatePropertyDescriptorCollection(meta)["gendercode"].PropertyType, val);
+        }
+
         // The service URL as usually written, with the service file name in mixed case, gives the MetadataService beside it.
         [Fact]
         public void MetadataIsReadWithAMixedCaseServiceUrl()

@@ -108,6 +108,17 @@ namespace ZenreNo.Tests
             Assert.Throws<Exception>(() => util.ExtractRelationFieldAsInt(rel, InternalEntityRelationshipType.OneToMany, InternalRelationField.Name));
         }
 
+        // A picklist read for binding gives its label, of the type its column descriptor declares.
+        [Fact]
+        public void PicklistValueHasItsDescriptorsType()
+        {
+            var meta = new EntityInternalMetadata(new Meta.EntityMetadata { Attributes = new Meta.AttributeMetadata[] { new Meta.PicklistAttributeMetadata { LogicalName = "gendercode",
+                AttributeType = new Meta.CrmAttributeType { Value = Meta.AttributeType.Picklist }, DisplayMask = new Meta.CrmDisplayMasks { Value = Meta.DisplayMasks.ValidForForm } } } });
+            object val = W.Value.GetPropertyValueRaw(new ZenreNo.CRMWrapper.CRM4Server.PicklistProperty { Name = "gendercode", Value = new ZenreNo.CRMWrapper.CRM4Server.Picklist { Value = 2, name = "Female" } });
+            Assert.Equal("Female", val);
+            Assert.IsType(W.Value.StaticCreatePropertyDescriptorCollection(meta)["gendercode"].PropertyType, val);
+        }
+
         // The standard entities' attributes the typed entities write are kept: an opportunity's customer and value.
         [Fact]
         public void OpportunityKeepsItsCustomerAndValue()

@@ -261,7 +261,6 @@ namespace ZenreNo.CRMWrapper
 					break;
 
 				case AttributeType.Integer:
-				case AttributeType.Picklist:
 				case AttributeType.Status:
 					t = typeof(int);
 					break;
@@ -282,6 +281,8 @@ namespace ZenreNo.CRMWrapper
 				case AttributeType.Double:
 				case AttributeType.Memo:
 				case AttributeType.String:
+				// A picklist reads as its option's name.
+				case AttributeType.Picklist:
 				// Any unmapped attribute type falls back to string, and so do Double and Memo.
 				default:
 					t = typeof(string);
@@ -321,7 +322,7 @@ namespace ZenreNo.CRMWrapper
 					CRMDynTraceSwitch.Sw.Info);
 
 				// A picklist attribute whose display mask includes ObjectTypeCode is exposed as a
-				// string, not as the int picklists normally map to.
+				// string, as other picklists are.
 				if ((md.DisplayMask & DisplayMasks.ObjectTypeCode) == DisplayMasks.ObjectTypeCode && md.Type ==
 					AttributeType.Picklist)
 				{
@@ -452,8 +453,8 @@ namespace ZenreNo.CRMWrapper
 			//5 Picklist
 			else if (ptype == typeof(PicklistProperty))
 			{
-				// Picklists return the option's name, not its integer value, unlike the int type
-				// that ConvertAttributeType2Type assigns to them.
+				// Picklists return the option's name, not its integer value, matching the string
+				// type that ConvertAttributeType2Type assigns to them.
 				return ((PicklistProperty)prop).Value.name;
 			}
 

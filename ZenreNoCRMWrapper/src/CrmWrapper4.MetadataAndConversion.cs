@@ -138,8 +138,8 @@ namespace ZenreNo.CRMWrapper
 
         /// <summary>
         /// Maps a CRM attribute type to the .NET type used for data binding. Lookup-like and key
-        /// types become Guid, picklist and status become int, and any type not listed falls back to
-        /// string.
+        /// types become Guid, status becomes int, picklist becomes string (its label is the value
+        /// read), and any type not listed falls back to string.
         /// </summary>
         public Type ConvertAttributeType2Type(Meta.AttributeType EntAtt)
         {
@@ -160,7 +160,6 @@ namespace ZenreNo.CRMWrapper
                     break;
 
                 case Meta.AttributeType.Integer:
-                case Meta.AttributeType.Picklist:
                 case Meta.AttributeType.Status:
                     ret = typeof(int);
                     break;
@@ -177,6 +176,7 @@ namespace ZenreNo.CRMWrapper
                     ret = typeof(double);
                     break;
 
+                case Meta.AttributeType.Picklist:
                 default:
                     ret = typeof(string);
                     break;
@@ -362,7 +362,7 @@ namespace ZenreNo.CRMWrapper
 
             if (t == typeof(Data.PicklistProperty))
             {
-                // Picklists return their label name rather than the integer, unlike the int type
+                // Picklists return their label name rather than the integer, matching the string type
                 // that ConvertAttributeType2Type gives them.
                 return ((Data.PicklistProperty)prop).Value.name;
             }
