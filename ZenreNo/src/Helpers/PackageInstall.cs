@@ -38,8 +38,9 @@ namespace ZenreNo.Helpers {
 
         /// <summary>
         /// Checks the release's required core version against PortalSettings.ProductVersion, part
-        /// by part over the shorter of the two dotted lists. Needed "2.1" against product "2.0.3"
-        /// fails because 1 &gt; 0, but "2.*" or an empty requirement always passes.
+        /// by part over the shorter of the two dotted lists; the first part that differs decides.
+        /// Needed "2.1" against product "2.0.3" fails because 1 &gt; 0, needed "1.5" against
+        /// product "2.0" passes because 1 &lt; 2, and "2.*" or an empty requirement always passes.
         /// </summary>
         private bool isCoreOkFor(string neededVersion) {
             if (String.IsNullOrEmpty(neededVersion)) {
@@ -68,6 +69,9 @@ namespace ZenreNo.Helpers {
                 // turns into a fatal install error.
                 if ((int.Parse(neededVersionPart[i])) > (int.Parse(currentPcCoreVersionPart[i]))) {
                     return false;
+                }
+                if ((int.Parse(neededVersionPart[i])) < (int.Parse(currentPcCoreVersionPart[i]))) {
+                    break;
                 }
             }
 
