@@ -41,17 +41,19 @@ namespace ZenreNo.Tests
         }
 
         // A package install's DB steps in one request, as InstallPackage takes them: a release's script, then the release
-        // recorded, for two releases; the package's release list then reads which of its releases are installed.
+        // recorded, for two releases; the package's release list then reads which of its releases are installed (of the
+        // recorded release 2, version 1.1: version 1.0 is, 1.2 is not).
         [Fact]
         public void PackageReleasesRecordedAfterTheirScriptsAreListedAsInstalled()
         {
-            Assert.Equal("True True False", PortalSite.Get().Call(() =>
+            Assert.Equal("True True True False False", PortalSite.Get().Call(() =>
             {
                 string dir = Path.Combine(Path.GetTempPath(), "zenreno-package");
                 Directory.CreateDirectory(dir);
                 File.WriteAllText(Path.Combine(dir, "s.sql"), "SELECT 1\nGO\nSELECT 2");
                 File.WriteAllText(Path.Combine(dir, "p.xml"), "<Package><Name>TestPackage</Name><ProductName>Test</ProductName><History>"
                     + "<Release><ID>1</ID><Version>1.0</Version></Release><Release><ID>2</ID><Version>1.1</Version></Release>"
+                    + "<Release><ID>2</ID><Version>1.0</Version></Release><Release><ID>2</ID><Version>1.2</Version></Release>"
                     + "<Release><ID>3</ID><Version>1.2</Version></Release></History></Package>");
                 for (int release = 1; release <= 2; release++)
                 {

@@ -79,10 +79,10 @@ namespace ZenreNo.Helpers {
         }
 
         /// <summary>
-        /// Compares two dotted versions over their common prefix and returns true as soon as a part
-        /// of lastVersion is greater than the matching part of Version. Lower parts do not stop the
-        /// scan: "1.2" against "1.3" gives false, while "2.0" against "1.5" and "1.5" against "2.0"
-        /// both give true. An empty Version always gives true.
+        /// Compares two dotted versions over their common prefix and returns true when Version is
+        /// newer than lastVersion; the first part that differs decides: "1.2" against "1.3" and
+        /// "1.5" against "2.0" give true, "2.0" against "1.5" gives false. An empty Version always
+        /// gives true.
         /// </summary>
         private bool isMoreRecent(string lastVersion, string Version) {
             if (InstallTraceSwitch.Sw.TraceVerbose)
@@ -104,8 +104,10 @@ namespace ZenreNo.Helpers {
 
             bool isMoreRecent = false;
             for (int i = 0; i < maxIndex && !isMoreRecent; i++) {
-                if ((int.Parse(lastVersionParts[i])) > (int.Parse(VersionParts[i]))) {
+                if ((int.Parse(VersionParts[i])) > (int.Parse(lastVersionParts[i]))) {
                     isMoreRecent = true;
+                } else if ((int.Parse(VersionParts[i])) < (int.Parse(lastVersionParts[i]))) {
+                    break;
                 }
             }
 
