@@ -566,7 +566,9 @@ namespace ZenreNo.Helpers {
 
                             // Each InitPackage runs after the CRM entities are installed, so it
                             // can rely on them through the wrapper.
-                            this.ExecPackageAssembly(initClass, loadAssembly, wrapper, portalID);
+                            if (!this.ExecPackageAssembly(initClass, loadAssembly, wrapper, portalID)) {
+                                throw new Exception(String.Format("[E]PackageInstall InstallPackage initPackage {0} failed, stopping install.", initClass));
+                            }
                         }
 
                         try {
