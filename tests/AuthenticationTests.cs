@@ -29,7 +29,7 @@ namespace ZenreNo.Tests
         [Fact]
         public void ProfilePropertySavedIsReadBackAndFound()
         {
-            Assert.Equal("anna@example.org France 1 True 0", PortalSite.Get().Call(() =>
+            Assert.Equal("anna@example.org France 1 True 0 1 0", PortalSite.Get().Call(() =>
             {
                 string name = NewContact("Paris");
                 var p = new ZenreNoProfileProvider();
@@ -48,7 +48,11 @@ namespace ZenreNo.Tests
                 ProfileInfoCollection found = p.FindProfilesByUserName(ProfileAuthenticationOption.Authenticated, name.Substring(0, 20) + "%", 0, 10, out total);
                 // pages count from 0: the one match is on page 0, page 1 is empty
                 ProfileInfoCollection page1 = p.FindProfilesByUserName(ProfileAuthenticationOption.Authenticated, name, 1, 1, out total);
-                return read["EMail"].PropertyValue + " " + read["BillingCountry"].PropertyValue + " " + total + " " + (found[name] != null) + " " + page1.Count;
+                string s = read["EMail"].PropertyValue + " " + read["BillingCountry"].PropertyValue + " " + total + " " + (found[name] != null) + " " + page1.Count;
+                // deleted along with a name that has no contact: its profile goes, the other is skipped
+                int deleted = p.DeleteProfiles(new[] { "Nobody " + Guid.NewGuid().ToString("N"), name });
+                p.FindProfilesByUserName(ProfileAuthenticationOption.Authenticated, name, 0, 10, out total);
+                return s + " " + deleted + " " + total;
             }));
         }
 

@@ -868,8 +868,12 @@ namespace ZenreNo.Authentication
             }
 
             // Profiles in SQL are keyed by portal and CRM contact id, so the user name is first
-            // resolved to the contact.
+            // resolved to the contact. A user with no contact has no profile to delete.
             DynEntity dynEnt = GetCrmCustomerId(username);
+            if (dynEnt == null)
+            {
+                return false;
+            }
 
             SqlCommand cmd = new SqlCommand("dbo.adn_DeleteZenreNoProfile", conn);
 
