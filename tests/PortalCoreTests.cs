@@ -111,7 +111,7 @@ namespace ZenreNo.Tests
         [Fact]
         public void SiteMapProviderBuildsNodesFromThePortalPages()
         {
-            Assert.Equal("1 /1/Default.aspx [X /X/Default.aspx []]|X /X/Default.aspx []", PortalSite.Get().Call(SiteMap));
+            Assert.Equal("1 /1/Default.aspx [X /X/Default.aspx []]|X /X/Default.aspx []|True>False", PortalSite.Get().Call(SiteMap));
         }
 
         static string SiteMap()
@@ -130,7 +130,19 @@ namespace ZenreNo.Tests
                     return list(p.RootNode.ChildNodes);
                 };
                 // the pages under a given parent (ParentPageID was not used before)
-                return (tree("BindOptionTop", "-1") + "|" + tree("BindOptionDefinedParent", "1")).Replace(child.ToString(), "X");
+                string s = tree("BindOptionTop", "-1") + "|" + tree("BindOptionDefinedParent", "1");
+                // one provider serves every request: an admin's first request, which shows Staff, does not decide a visitor's view
+                Func<SiteMapProvider, string> adminThenVisitor = p =>
+                {
+                    p.Initialize("shared", new NameValueCollection { { "UseTabNameInUrl", "false" } });
+                    Func<bool> staffShown = () => p.RootNode.ChildNodes.Cast<SiteMapNode>().Any(n => n.ChildNodes.Cast<SiteMapNode>().Any(c => c.Key == hidden.ToString()));
+                    HttpContext.Current.User = new GenericPrincipal(new GenericIdentity("admin"), new[] { ZenreNo.Settings.Config.CRMAdminRole });
+                    bool admin = staffShown();
+                    Begin(0);
+                    return admin + ">" + staffShown();
+                };
+                s += "|" + adminThenVisitor(new PageSiteMapProvider());
+                return s.Replace(child.ToString(), "X");
             }
             finally
             {

@@ -60,6 +60,11 @@ namespace ZenreNo.Core.Providers
         IDictionary _urlTable;
 
         SiteMapNode rootNode = null;
+        /// <summary>
+        /// The name of the user the tree was built for. The tree holds only that user's pages, so
+        /// BuildSiteMap builds it again when a request comes from another user.
+        /// </summary>
+        string builtForUser = null;
         const string strParentPageID = "ParentPageID";
         
         private bool _initialized;
@@ -403,7 +408,8 @@ namespace ZenreNo.Core.Providers
         #region RootNode
 
         /// <summary>
-        /// Builds the tree on first access under the lock. Later reads return the cached root.
+        /// Builds the tree on first access under the lock. Later reads by the same user return the
+        /// cached root.
         /// </summary>
         public override SiteMapNode RootNode
         {
@@ -755,8 +761,8 @@ namespace ZenreNo.Core.Providers
         #region BuildSiteMap
 
         /// <summary>
-        /// Builds the whole tree once under the lock and returns the cached root after that. It
-        /// throws if Initialize has not completed.
+        /// Builds the whole tree under the lock and returns the cached root after that, until a
+        /// request comes from another user. It throws if Initialize has not completed.
         /// </summary>
         public SiteMapNode BuildSiteMap()
         {
@@ -769,11 +775,14 @@ namespace ZenreNo.Core.Providers
                     throw new Exception("[E]MenuSiteMapProvider BuildSiteMap BuildSiteMap called incorrectly.");
                 }
 
-                if (rootNode == null)
+                HttpContext context = HttpContext.Current;
+                string user = (context != null && context.User != null) ? context.User.Identity.Name : builtForUser;
+                if (rootNode == null || user != builtForUser)
                 {
                     // Clearing first matters because AddNode throws on any key or URL already in
                     // the tables.
                     Clear();
+                    builtForUser = user;
                     int startingTabId = -1;
 
                     List<PageStripDetails> pages = GetInnerDataSource();
