@@ -111,7 +111,7 @@ namespace ZenreNo.Tests
         [Fact]
         public void SiteMapProviderBuildsNodesFromThePortalPages()
         {
-            Assert.Equal("1 /1/Default.aspx [X /X/Default.aspx []]|X /X/Default.aspx []|True>False", PortalSite.Get().Call(SiteMap));
+            Assert.Equal("1 /1/Default.aspx [X /X/Default.aspx []]|X /X/Default.aspx []|True>False|True>False", PortalSite.Get().Call(SiteMap));
         }
 
         static string SiteMap()
@@ -141,7 +141,7 @@ namespace ZenreNo.Tests
                     Begin(0);
                     return admin + ">" + staffShown();
                 };
-                s += "|" + adminThenVisitor(new PageSiteMapProvider());
+                s += "|" + adminThenVisitor(new PageSiteMapProvider()) + "|" + adminThenVisitor(new MenuSiteMapProvider());
                 return s.Replace(child.ToString(), "X");
             }
             finally

@@ -238,6 +238,11 @@ namespace ZenreNo.Core.Providers
         private SiteMapNode rootNode;
 
         /// <summary>
+        /// The name of the user the sitemap was built for (it holds only that user's pages)
+        /// </summary>
+        private string builtForUser;
+
+        /// <summary>
         /// Empty collection returned when a node has no children
         /// </summary>
         internal static SiteMapNodeCollection Empty = new SiteMapNodeCollection();
@@ -817,7 +822,7 @@ namespace ZenreNo.Core.Providers
         }
 
         /// <summary>
-        /// Builds the sitemap in memory when it is not already built and returns its root node.
+        /// Builds the sitemap in memory when it is not already built for the current user and returns its root node.
         /// The content depends on the authorized pages, the bind option and the current user;
         /// it is cleared when the language changes.
         /// </summary>
@@ -834,10 +839,13 @@ namespace ZenreNo.Core.Providers
                     throw new Exception("[E]MenuSiteMapProvider BuildSiteMap BuildSiteMap called incorrectly.");
                 } // if
 
-                if (rootNode == null)
+                HttpContext context = HttpContext.Current;
+                string user = (context != null && context.User != null) ? context.User.Identity.Name : builtForUser;
+                if (rootNode == null || user != builtForUser)
                 {
                     // for AddNode
                     Clear();
+                    builtForUser = user;
 
                     // get settings from persistent storage/db 
                     AuthorizedPageStripDetail authorizedPages = null;
