@@ -111,7 +111,7 @@ namespace ZenreNo.Tests
         [Fact]
         public void SiteMapProviderBuildsNodesFromThePortalPages()
         {
-            Assert.Equal("1 /1/Default.aspx [X /X/Default.aspx []]|X /X/Default.aspx []|True>False|True>False", PortalSite.Get().Call(SiteMap));
+            Assert.Equal("1 /1/Default.aspx [X /X/Default.aspx []]|X /X/Default.aspx []|True>False X|True>False X", PortalSite.Get().Call(SiteMap));
         }
 
         static string SiteMap()
@@ -139,7 +139,8 @@ namespace ZenreNo.Tests
                     HttpContext.Current.User = new GenericPrincipal(new GenericIdentity("admin"), new[] { ZenreNo.Settings.Config.CRMAdminRole });
                     bool admin = staffShown();
                     Begin(0);
-                    return admin + ">" + staffShown();
+                    // a page is found by its key, not taken for the active page
+                    return admin + ">" + staffShown() + " " + p.FindSiteMapNodeFromKey(child.ToString()).Key;
                 };
                 s += "|" + adminThenVisitor(new PageSiteMapProvider()) + "|" + adminThenVisitor(new MenuSiteMapProvider());
                 return s.Replace(child.ToString(), "X");

@@ -435,11 +435,13 @@ namespace ZenreNo.Core.Providers
                 System.Diagnostics.Trace.WriteLine(String.Format(System.Globalization.CultureInfo.InvariantCulture,
                     "[V]PageSiteMapProvider FindSiteMapNodeFromKey key: {0}", key), NavTraceSwitch.Sw.Info);
             }
-            // The base lookup is tried first. The key table is the fallback.
-            SiteMapNode node = base.FindSiteMapNodeFromKey(key);
+            // The key table, once BuildSiteMap has filled it, is tried first. The base lookup is the
+            // fallback: it takes the key for a URL and finds the active page.
+            BuildSiteMap();
+            SiteMapNode node = (SiteMapNode)KeyTable[key];
             if (node == null)
             {
-                node = (SiteMapNode)KeyTable[key];
+                node = base.FindSiteMapNodeFromKey(key);
             }
             return ReturnNodeIfAccessible(node);
         }

@@ -447,11 +447,13 @@ namespace ZenreNo.Core.Providers
                 Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "[V]MenuSiteMapProvider FindSiteMapNodeFromKey key: {0}", key), NavTraceSwitch.Sw.Info);
             }
 
-            SiteMapNode node = base.FindSiteMapNodeFromKey(key);
+            // the key table first, once filled (the base lookup takes the key for a url and finds the active page)
+            BuildSiteMap();
+            SiteMapNode node = (SiteMapNode)KeyTable[key];
 
             if (node == null)
             {
-                node = (SiteMapNode)KeyTable[key];
+                node = base.FindSiteMapNodeFromKey(key);
             }
 
             return ReturnNodeIfAccessible(node);
