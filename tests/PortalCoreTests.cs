@@ -261,6 +261,38 @@ namespace ZenreNo.Tests
             return ctl.ID + "|" + (page.GlobalPane == panes) + "|" + (page.GetPane("contentpane").Controls[0] == ctl);
         }
 
+        // A page with the browser's plain confirm on a button, under the site's ScriptManager: the page writes the
+        // confirm function the button calls.
+        [Fact]
+        public void PlainConfirmFunctionIsWrittenForTheButtons()
+        {
+            Assert.Equal("True", PortalSite.Get().Call(() => PlainConfirm(true)));
+        }
+
+        static string PlainConfirm(bool scriptManager)
+        { try {
+            Begin(1);
+            // a browser with JavaScript
+            HttpContext.Current.Request.Browser = new HttpBrowserCapabilities { Capabilities = new System.Collections.Hashtable { { "ecmascriptversion", "3.0" } } };
+            var page = new ZenreNo.UI.ADNPage { useRadConfirm = false };
+            var np = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(Page).GetField("_context", np).SetValue(page, HttpContext.Current);
+            typeof(Page).GetField("_request", np).SetValue(page, HttpContext.Current.Request);
+            typeof(Page).GetField("_application", np).SetValue(page, HttpContext.Current.Application);
+            var form = new HtmlForm();
+            page.Controls.Add(form);
+            if (scriptManager)
+                form.Controls.Add(new ScriptManager());
+            // the form and its controls' init (System.Web's InitRecursive), the button's prompt, the page's load
+            typeof(Control).GetMethod("InitRecursive", np).Invoke(form, new object[] { page });
+            page.setClientConfirmAttributes(new Button(), "Delete this?", "Delete");
+            typeof(Control).GetMethod("LoadRecursive", np).Invoke(page, null);
+            var html = new StringWriter();
+            typeof(ClientScriptManager).GetMethod("WriteClientScriptBlocks", np).Invoke(page.ClientScript, new object[] { new HtmlTextWriter(html) });
+            return html.ToString().Contains("function clientConfirm(ajaxManId,msg, event, oWidth, oHeight, callerObj, oTitle){\nvar agree=confirm(msg);").ToString();
+        } catch (Exception ex) { return ex.ToString(); }
+        }
+
         [Fact]
         public void CssHandlerCombinesThemeAndCompresses()
         {

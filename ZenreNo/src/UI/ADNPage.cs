@@ -843,8 +843,8 @@ namespace ZenreNo.UI
             }
             Version ver = Request.Browser.EcmaScriptVersion;
             if (ver.Major >= 1) {
-                string script = "clientConfirm(ajaxManId,msg, event, oWidth, oHeight, callerObj, oTitle)" +
-                    "{\nvar agree=confirm(txt); if (agree) return true; return false;}";
+                string script = "function clientConfirm(ajaxManId,msg, event, oWidth, oHeight, callerObj, oTitle)" +
+                    "{\nvar agree=confirm(msg); if (agree) return true; return false;}";
 
                 if (HasScriptManager) {
                     ScriptManager.RegisterClientScriptBlock(this, cs, "clientConfirm", script, true);
