@@ -261,15 +261,15 @@ namespace ZenreNo.Tests
             return ctl.ID + "|" + (page.GlobalPane == panes) + "|" + (page.GetPane("contentpane").Controls[0] == ctl);
         }
 
-        // A page with the browser's plain confirm on a button, under the site's ScriptManager: the page writes the
-        // confirm function the button calls.
+        // A page with the browser's plain confirm on a button, under the site's ScriptManager or without one (the
+        // button set before or after the form's init): the page writes the confirm function the button calls.
         [Fact]
         public void PlainConfirmFunctionIsWrittenForTheButtons()
         {
-            Assert.Equal("True", PortalSite.Get().Call(() => PlainConfirm(true)));
+            Assert.Equal("TrueTrueTrue", PortalSite.Get().Call(() => PlainConfirm(true, false) + PlainConfirm(false, false) + PlainConfirm(false, true)));
         }
 
-        static string PlainConfirm(bool scriptManager)
+        static string PlainConfirm(bool scriptManager, bool beforeInit)
         { try {
             Begin(1);
             // a browser with JavaScript
@@ -284,8 +284,11 @@ namespace ZenreNo.Tests
             if (scriptManager)
                 form.Controls.Add(new ScriptManager());
             // the form and its controls' init (System.Web's InitRecursive), the button's prompt, the page's load
+            if (beforeInit)
+                page.setClientConfirmAttributes(new Button(), "Delete this?", "Delete");
             typeof(Control).GetMethod("InitRecursive", np).Invoke(form, new object[] { page });
-            page.setClientConfirmAttributes(new Button(), "Delete this?", "Delete");
+            if (!beforeInit)
+                page.setClientConfirmAttributes(new Button(), "Delete this?", "Delete");
             typeof(Control).GetMethod("LoadRecursive", np).Invoke(page, null);
             var html = new StringWriter();
             typeof(ClientScriptManager).GetMethod("WriteClientScriptBlocks", np).Invoke(page.ClientScript, new object[] { new HtmlTextWriter(html) });

@@ -835,9 +835,10 @@ namespace ZenreNo.UI
                                                    PageTraceSwitch.Sw.Info);
             }
 
-            // Without a ScriptManager the registration is deferred. OnLoad calls
-            // RegisterClientConfirm again when the flag is set and the page has a form.
-            if (PageScriptManager == null) {
+            // Before the form's init it is not yet known whether the page has a ScriptManager, so
+            // the registration is deferred. OnLoad calls RegisterClientConfirm again when the flag
+            // is set and the page has a form; without a ScriptManager it then uses ClientScript.
+            if (PageScriptManager == null && Form == null) {
                 shouldRegisterConfirm = true;
                 return;
             }
@@ -1821,8 +1822,8 @@ namespace ZenreNo.UI
                                                                      shouldRegisterConfirm),
                                                        PageTraceSwitch.Sw.Info);
                 }
-                // Finishes the confirm registration that RegisterClientConfirm or
-                // RegisterClientRadConfirm deferred because a manager was missing.
+                // Finishes the confirm registration that RegisterClientConfirm deferred before the
+                // form's init, or RegisterClientRadConfirm because a manager was missing.
                 if (hasForm) {
                     if (shouldRegisterConfirm) {
                         this.RegisterClientConfirm();
