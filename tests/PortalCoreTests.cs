@@ -356,6 +356,8 @@ namespace ZenreNo.Tests
                 n.Val = n.Val;
                 d.Val = d.Val;
                 Assert.Equal("1.5|1.5", n.Val + "|" + d.Val);
+                // a decimal setting is checked as a decimal number, not as a whole one
+                Assert.Equal(ZenreNo.UI.DataTypes.PropertiesDataType.Double, d.Type);
             }
             finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
         }

@@ -11,8 +11,8 @@ namespace ZenreNo.UI.DataTypes
 	{
 	    public DecimalDataType()
 	    {
-	        // Stores as the Integer column type even though values are parsed as decimals.
-	        InnerDataType = PropertiesDataType.Integer;
+	        // Values are decimals, so the column type is Double, as in the base class.
+	        InnerDataType = PropertiesDataType.Double;
 	    }
 
         /// <summary>
