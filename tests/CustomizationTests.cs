@@ -54,6 +54,29 @@ namespace ZenreNo.Tests
             Assert.Equal("1 True True True True", PortalSite.Get().Call(() => Install(true)));
         }
 
+        // A group of modules uninstalled in one batch: its module, named in mixed case as the site's are, is loaded and
+        // uninstalled.
+        [Fact]
+        public void ModuleGroupIsUninstalled()
+        {
+            PortalSite.Write("PageModules/GroupTest/GroupModule.ascx", "<%@ Control Inherits=\"ZenreNo.UI.WebControls.PortalModuleControl\" %>");
+            PortalSite.Write("GroupTest.xml", "<Group><Module><FriendlyName>Group test</FriendlyName><DesktopSource>PageModules/GroupTest/GroupModule.ascx</DesktopSource></Module></Group>");
+            Assert.Equal("1", PortalSite.Get().Call(() =>
+            {
+                try
+                {
+                    System.Web.HttpContext.Current.Items["PortalSettings"] = new PortalSettings(0, "localhost");
+                    var w = NewWrapper();
+                    w.Initialize(false);
+                    w.CrmBackupFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "crm-backup-" + Guid.NewGuid().ToString("N"))).FullName;
+                    var uninstalled = new System.Collections.Hashtable();
+                    ModuleInstall.UninstallGroup(uninstalled, w, Path.Combine(System.Web.HttpRuntime.AppDomainAppPath, "GroupTest.xml"), null);
+                    return uninstalled.Count.ToString();
+                }
+                catch (Exception ex) { return ex.ToString(); }
+            }));
+        }
+
         // Runs the install (InstallPortal, InstallCrmServer, and InstallCrmUI when ui) of a package holding adn_image,
         // on a CRM server record of the stand-in on PORT, and tells what it left: the backup files, the menu's entry,
         // and after the UI the form's iframe tab and category field and the entity's site map entry.

@@ -182,10 +182,10 @@ namespace ZenreNo.Helpers
             {
                 string friendlyName = dr["FriendlyName"].ToString();
 
-                // Unlike InstallGroup, the path is lower-cased here before the control is loaded.
-                string desktopSource = dr["DesktopSource"].ToString().ToLower(CultureInfo.InvariantCulture);
+                // As in InstallGroup, the path keeps its case and points into the configured modules folder.
+                string desktopSource = dr["DesktopSource"].ToString();
                 string modulesPath = Config.ModulesPath.Replace("~/", string.Empty);
-                desktopSource.Replace("PageModules", modulesPath);
+                desktopSource = desktopSource.Replace("PageModules", modulesPath);
 
                 Uninstall(instalTb, desktopSource, false, false); 
             }
