@@ -945,10 +945,10 @@ CREATE PROCEDURE adn_UpdateZenreNoProfileActivity2(IN PortalID INT, IN CrmCustom
 CREATE PROCEDURE adn_DeleteZenreNoProfile(IN PortalID INT, IN CrmCustomerId CHAR(36))
   DELETE FROM ZenreNoProfiles WHERE ZenreNoProfiles.PortalID = PortalID AND ZenreNoProfiles.CrmCustomerId = CrmCustomerId//
 
--- Column 0 is the user name.
+-- Column 0 is the user name. A null IsAnonymous matches both kinds.
 CREATE PROCEDURE adn_GetAllZenreNoInactiveProfile(IN PortalID INT, IN LastActivityDate DATETIME, IN IsAnonymous BOOLEAN)
   SELECT p.ProfileName FROM ZenreNoProfiles p
-  WHERE p.PortalID = PortalID AND p.ProfileLastActivityDate <= LastActivityDate AND p.ProfileIsAnonymous = IsAnonymous
+  WHERE p.PortalID = PortalID AND p.ProfileLastActivityDate <= LastActivityDate AND (IsAnonymous IS NULL OR p.ProfileIsAnonymous = IsAnonymous)
     AND p.ProfileName IS NOT NULL//
 
 -- The profile searches (GetProfileInfo): the count, then the profiles. A null filter matches all;

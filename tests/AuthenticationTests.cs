@@ -29,7 +29,7 @@ namespace ZenreNo.Tests
         [Fact]
         public void ProfilePropertySavedIsReadBackAndFound()
         {
-            Assert.Equal("anna@example.org France 1 True 0 1 0", PortalSite.Get().Call(() =>
+            Assert.Equal("anna@example.org France 1 True 0 1 0 0", PortalSite.Get().Call(() =>
             {
                 string name = NewContact("Paris");
                 var p = new ZenreNoProfileProvider();
@@ -52,7 +52,13 @@ namespace ZenreNo.Tests
                 // deleted along with a name that has no contact: its profile goes, the other is skipped
                 int deleted = p.DeleteProfiles(new[] { "Nobody " + Guid.NewGuid().ToString("N"), name });
                 p.FindProfilesByUserName(ProfileAuthenticationOption.Authenticated, name, 0, 10, out total);
-                return s + " " + deleted + " " + total;
+                s += " " + deleted + " " + total;
+                // the inactive profiles of both kinds go when All is asked for: an authenticated one too
+                string other = NewContact("Nice");
+                p.SetPropertyValues(new SettingsContext { { "UserName", other }, { "IsAuthenticated", true } }, values);
+                p.DeleteInactiveProfiles(ProfileAuthenticationOption.All, DateTime.Now.AddDays(1));
+                p.FindProfilesByUserName(ProfileAuthenticationOption.Authenticated, other, 0, 10, out total);
+                return s + " " + total;
             }));
         }
 

@@ -791,14 +791,15 @@ namespace ZenreNo.Authentication
 
             switch (authenticationOption)
             {
-                // Anonymous and every other option, including All, query anonymous profiles. Only
-                // Authenticated selects non-anonymous ones.
+                // Anonymous and Authenticated select their kind; All matches both kinds, hence null.
                 case ProfileAuthenticationOption.Anonymous:
-                default:
                     cmd.Parameters.Add("@IsAnonymous", System.Data.SqlDbType.Bit).Value = true; 
                     break;
                 case ProfileAuthenticationOption.Authenticated:
                     cmd.Parameters.Add("@IsAnonymous", System.Data.SqlDbType.Bit).Value = false; 
+                    break;
+                default:
+                    cmd.Parameters.Add("@IsAnonymous", System.Data.SqlDbType.Bit).Value = DBNull.Value; 
                     break;
             }
 
