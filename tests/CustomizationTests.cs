@@ -119,20 +119,25 @@ namespace ZenreNo.Tests
         }
 
         // A package release through InstallPackage on the seeded CRM server, its InitPackage class missing from its
-        // assembly: the install fails and the release is left unrecorded, listed as not installed.
+        // assembly: the install fails and the release is left unrecorded, listed as not installed. Without that
+        // installer, and with no progress delegate, as a caller may pass: installed and recorded.
         [Fact]
-        public void PackageReleaseWhoseInstallerFailsIsNotRecorded()
+        public void PackageReleaseIsRecordedOnlyWhenItsInstallSucceeds()
         {
-            Assert.Equal("False False", PortalSite.Get().Call(() =>
+            Assert.Equal("False False True True", PortalSite.Get().Call(() =>
             {
                 var w = NewWrapper();
                 w.Initialize(false);
                 w.CrmBackupFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "crm-backup-" + Guid.NewGuid().ToString("N"))).FullName;
                 string file = Path.Combine(w.CrmBackupFolder, "p.xml");
+                string installer = "<InitPackage><InitClass>ZenreNo.CRMImage.NoInstaller</InitClass><LoadAssembly>ZenreNo.CRMImage.dll</LoadAssembly></InitPackage>";
                 File.WriteAllText(file, "<Package><Name>Pack " + Guid.NewGuid().ToString("N").Substring(0, 8) + "</Name><ProductName>Test</ProductName><History><Release><ID>1</ID>"
-                    + "<Version>1.0</Version><Date>2020-01-01</Date><InitPackage><InitClass>ZenreNo.CRMImage.NoInstaller</InitClass><LoadAssembly>ZenreNo.CRMImage.dll</LoadAssembly></InitPackage></Release></History></Package>");
+                    + "<Version>1.0</Version><Date>2020-01-01</Date>" + installer + "</Release></History></Package>");
                 bool done = new PackageInstall().InstallPackage(file, w, 0, new CrmDB().GetFirstCrmServerByPortal(0), (m, n) => { }, (n, v) => { });
-                return done + " " + new PackageInstall().BuildInfoTb(file).Rows[0]["Installed"];
+                string s = done + " " + new PackageInstall().BuildInfoTb(file).Rows[0]["Installed"];
+                File.WriteAllText(file, File.ReadAllText(file).Replace(installer, ""));
+                done = new PackageInstall().InstallPackage(file, w, 0, new CrmDB().GetFirstCrmServerByPortal(0), null, (n, v) => { });
+                return s + " " + done + " " + new PackageInstall().BuildInfoTb(file).Rows[0]["Installed"];
             }));
         }
     }

@@ -423,7 +423,8 @@ namespace ZenreNo.Helpers {
                             if (InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]PackageInstall InstallPackage module friendlyName: {0}, desktopSource: {1}", friendlyName, desktopSource), InstallTraceSwitch.Sw.Info);
 
                             string title = string.Format("Release: {0}, Version: {1}, module: {2}", this.Release, this.Version, friendlyName);
-                            fn(title, progressionStepSizeAve);
+                            if (fn != null)
+                                fn(title, progressionStepSizeAve);
 
                             ModuleInstall.Install(
                                 installTb,
@@ -453,7 +454,8 @@ namespace ZenreNo.Helpers {
                             XmlElement script = (XmlElement)scriptSql;
 
                             string title = string.Format("Release: {0}, Version: {1}, script: {2}", this.Release, this.Version, script.InnerText);
-                            fn(title, progressionStepSizeAve);
+                            if (fn != null)
+                                fn(title, progressionStepSizeAve);
 
                             if (InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]PackageInstall InstallPackage Slq Post script name: '{0}', HasAttributes: {1}", script.InnerText, script.HasAttributes), InstallTraceSwitch.Sw.Info);
 
@@ -500,7 +502,8 @@ namespace ZenreNo.Helpers {
                                            delegate(string msg, int countInc) {
                                                if (InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]PackageInstall InstallPackage PROGRESS title: {0}.", msg), InstallTraceSwitch.Sw.Info);
 
-                                               fn(msg, countInc);
+                                               if (fn != null)
+                                                   fn(msg, countInc);
                                            },
                                            delegate(int newTot, int newVal) {
                                                if (InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]PackageInstall InstallPackage RESET PROGRESS newTot: {0}.", newTot), InstallTraceSwitch.Sw.Info);
@@ -547,7 +550,8 @@ namespace ZenreNo.Helpers {
                             if (InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]PackageInstall InstallPackage initSubsystem initClass: {0}, loadAssembly: {1}", initClass, loadAssembly), InstallTraceSwitch.Sw.Info);
 
                             string title = string.Format("InitSubsystems initClass: {0}, loadAssembly: {1}", initClass, loadAssembly);
-                            fn(title, progressionStepSizeAve);
+                            if (fn != null)
+                                fn(title, progressionStepSizeAve);
 
                             InitSubSystem.CreateSection(this.ProductName, initClass, loadAssembly);
                         }
@@ -562,7 +566,8 @@ namespace ZenreNo.Helpers {
                             if (InstallTraceSwitch.Sw.TraceVerbose) Trace.WriteLine(String.Format(CultureInfo.InvariantCulture, "[V]PackageInstall InstallPackage initPackage initClass: {0}, loadAssembly: {1}", initClass, loadAssembly), InstallTraceSwitch.Sw.Info);
 
                             string title = string.Format("InitPackage initClass: {0}, loadAssembly: {1}", initClass, loadAssembly);
-                            fn(title, progressionStepSizeAve);
+                            if (fn != null)
+                                fn(title, progressionStepSizeAve);
 
                             // Each InitPackage runs after the CRM entities are installed, so it
                             // can rely on them through the wrapper.
