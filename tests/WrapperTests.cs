@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using Xunit;
 using ZenreNo.CRMWrapper;
@@ -135,7 +136,7 @@ namespace ZenreNo.Tests
         [Fact]
         public void NoteAttachmentIsListedAndDownloaded()
         {
-            Assert.Equal("True hello True", PortalSite.Get().Call(() =>
+            Assert.Equal("True hello True hello", PortalSite.Get().Call(() =>
             { try {
                 Guid account = new TELVELORDynAccount(U.Value, "Docs").adminCreate();
                 var note = new ADNDynAnnotation(U.Value, "Contract") { objectid = account, filename = "a.txt", mimetype = "text/plain",
@@ -143,7 +144,11 @@ namespace ZenreNo.Tests
                 note.annotationid = note.adminCreate();
                 var rows = ADNDynAnnotation.ReadForGrid(U.Value, null, false).Rows.Cast<DataRow>();
                 bool ok = false;
-                return rows.Any(r => (Guid)r["annotationid"] == note.annotationid) + " " + System.Text.Encoding.ASCII.GetString(note.DownloadAttachment(false, null, ref ok)) + " " + ok;
+                string s = rows.Any(r => (Guid)r["annotationid"] == note.annotationid) + " " + System.Text.Encoding.ASCII.GetString(note.DownloadAttachment(false, null, ref ok)) + " " + ok;
+                // saved from the content the record holds: the file gets the document, not its Base64 text
+                string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "note-" + Guid.NewGuid().ToString("N"))).FullName;
+                note.DownloadAttachment2(true, dir);
+                return s + " " + File.ReadAllText(Path.Combine(dir, "a.txt"));
             } catch (Exception ex) { return ex.ToString(); }
             }));
         }

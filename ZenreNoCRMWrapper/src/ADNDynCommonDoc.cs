@@ -507,10 +507,9 @@ namespace ZenreNo.CRMWrapper
         }
 
         /// <summary>
-        /// Takes the content already held on the record instead of calling the server. The bytes
-        /// are the UTF-8 encoding of the stored Base64 text, not the decoded file, so a saved file
-        /// contains Base64 characters. GetBytes does not emit the byte-order mark that the true
-        /// argument enables.
+        /// Takes the content already held on the record instead of calling the server. The record
+        /// holds the document as Base64 text, which is decoded, so the bytes returned and saved are
+        /// the file's own.
         /// </summary>
         public byte[] DownloadAttachment2(bool save, string PathToSave)
         {
@@ -526,9 +525,9 @@ namespace ZenreNo.CRMWrapper
                         AttachmentID, filename, filesize), CRMDynTraceSwitch.Sw.Info);
                 }
 
-                // A null DocumentContent makes GetBytes throw ArgumentNullException, which the
-                // catch below traces and rethrows.
-                buffer = new UTF8Encoding(true).GetBytes(DocumentContent);
+                // A null DocumentContent makes FromBase64String throw ArgumentNullException, which
+                // the catch below traces and rethrows.
+                buffer = Convert.FromBase64String(DocumentContent);
 
                 if (CRMDynTraceSwitch.Sw.TraceVerbose)
                 {
