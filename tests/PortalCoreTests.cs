@@ -344,6 +344,23 @@ namespace ZenreNo.Tests
             Assert.Equal("b/a|/|b,a", moved + "|" + cleared + "/" + box.Values(1) + "|" + box.Values(0));
         }
 
+        // A tree's selection set anew once nodes are chosen (as on a postback): the nodes left out go back to the
+        // available tree, below its root.
+        [Fact]
+        public void SelTreeGivesBackTheNodesLeftOutOfANewSelection()
+        {
+            var tree = new ZenreNo.UI.WebControls.SelTree { DataFieldID = "Id", DataFieldParentID = "Parent", DataTextField = "Name", DataValueField = "Key", MaxDataBindDepth = -1,
+                DataSource = new[] { new { Id = "1", Parent = "", Name = "All", Key = "all" }, new { Id = "2", Parent = "1", Name = "A", Key = "a" }, new { Id = "3", Parent = "1", Name = "B", Key = "b" } } };
+            var setSelection = typeof(ZenreNo.UI.WebControls.SelTree).GetMethod("SetSelection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Func<int, string> values = i => string.Join(",", ((Telerik.Web.UI.RadTreeView)tree.Controls[i].Controls[0]).Nodes[0].Nodes.Select(n => n.Value));
+            tree.DataBind();
+            tree.SelectedValue = "a;";
+            setSelection.Invoke(tree, null);
+            tree.SelectedValue = "b;";
+            setSelection.Invoke(tree, null);
+            Assert.Equal("a/b", values(0) + "/" + values(1));
+        }
+
         [Fact]
         public void NumericValuesKeepTheirPointUnderACommaCulture()
         {

@@ -258,11 +258,19 @@ namespace ZenreNo.UI.WebControls
 			set
 			{
 				ViewState["SelTreeSelectedValue"]=value;
-				// Clearing the selection tree makes SetSelection build a fresh root from the new
-				// list during OnPreRender.
+				// The nodes chosen so far go back below the available tree's root, so SetSelection
+				// finds them again; clearing the selection tree then makes it build a fresh root
+				// from the new list during OnPreRender.
 				if(ChildControlsCreated)
 					if(TreeView2.Nodes.Count>0)
 					{
+						RadTreeNodeCollection available=TreeView1.Nodes.Count>0 ? TreeView1.Nodes[0].Nodes : TreeView1.Nodes;
+						while(TreeView2.Nodes[0].Nodes.Count>0)
+						{
+							RadTreeNode nd=TreeView2.Nodes[0].Nodes[0];
+							nd.Remove();
+							available.Add(nd);
+						}
 						TreeView2.Nodes.Clear();
 					}
 			}
